@@ -1,0 +1,14 @@
+namespace Evolution
+{
+    /// <summary>
+    /// Lifecycle states of an action.
+    /// </summary>
+    public enum ActionState
+    {
+        Started,
+        Stopped,
+        Paused,
+        Continued,
+        Cancelled
+    }
+}

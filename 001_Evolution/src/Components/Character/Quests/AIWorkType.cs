@@ -1,0 +1,23 @@
+namespace Evolution.Components.Character.Quests
+{
+    /// <summary>
+    /// Kinds of work an AI step can perform.
+    /// </summary>
+    public enum AIWorkType
+    {
+        AI_GOTO,
+        AI_ROTATE_TO,
+        AI_SHOOT,
+        AI_PLAY_ANIMATION
+    }
+
+    /// <summary>
+    /// Outcome a quest step reports.
+    /// </summary>
+    public enum QuestCompleteResult
+    {
+        Success,
+        Fail,
+        Ignore
+    }
+}

@@ -1,0 +1,11 @@
+namespace Evolution.Components
+{
+    /// <summary>
+    /// Groupings shown in the editor.
+    /// </summary>
+    public enum EditorCategory
+    {
+        Nature,
+        Misc
+    }
+}

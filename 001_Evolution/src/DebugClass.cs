@@ -1,0 +1,14 @@
+namespace Evolution
+{
+    /// <summary>
+    /// Categories used to group debug output.
+    /// </summary>
+    public enum DebugClass
+    {
+        AI,
+        UI,
+        MISC,
+        IAP,
+        Collision
+    }
+}

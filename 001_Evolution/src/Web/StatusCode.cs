@@ -1,0 +1,23 @@
+namespace Evolution.Web
+{
+    /// <summary>
+    /// WebService API StatusCodes for web requests returning status codes (e.g. many PlayerService operations).
+    /// </summary>
+    public enum StatusCode
+    {
+        /// <summary>
+        /// OK is implicitly 0; the other codes carry explicit values, so reordering them keeps
+        /// their numbers.
+        /// </summary>
+        OK,
+
+        PlayerNotLoggedInOrTimeout = 3,
+        PlayerNotFound = 100,
+        NameAlreadyTaken = 101,
+        PlayerAlreadyRegistered = 102,
+
+        HarvestableNotExistent = 330,
+
+        SessionTimeOut = 400
+    }
+}

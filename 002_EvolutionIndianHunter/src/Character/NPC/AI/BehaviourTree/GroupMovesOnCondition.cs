@@ -1,0 +1,31 @@
+using UnityEngine;
+using Evolution.IndianHunter.Character;
+
+namespace Evolution.IndianHunter.Character.NPC.AI.BehaviourTree
+{
+    /// <summary>
+    /// Reads the move-on decision from the shared group board; throws if the group board is unset.
+    /// </summary>
+    internal class GroupMovesOnCondition : ConditionNode
+    {
+        public GroupMovesOnCondition(string name = null) : base(name) {
+            State = NodeState.ready;
+        }
+
+        public override NodeState Execute() {
+
+            if (State == NodeState.ready)
+            {
+                if (this.groupBlackboard.shouldMove)
+                {
+                    return NodeState.success;
+                }
+                else
+                {
+                    return NodeState.fail;
+                }
+            }
+            return NodeState.error;
+        }
+    }
+}

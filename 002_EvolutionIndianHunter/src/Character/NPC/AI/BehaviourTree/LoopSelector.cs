@@ -1,0 +1,80 @@
+using UnityEngine;
+
+namespace Evolution.IndianHunter.Character.NPC.AI.BehaviourTree
+{
+    /// <summary>
+    /// Tries children in order until one succeeds, then starts again from the first child; returns
+    /// only when a child is running or reports an unknown state.
+    /// </summary>
+    public class LoopSelector : Node
+    {
+        Node lastRunningNode = null;
+
+        public LoopSelector(string name = null) : base(name)
+        {
+        }
+
+        public override NodeState Execute()
+        {
+             if (children == null)
+            {
+                
+                return NodeState.error;
+            }
+            while(true){
+            foreach (Node child in children)
+            {
+                NodeState childResult = child.Execute();
+                if ( childResult == NodeState.running || childResult == NodeState.success)
+                {
+                    // A different child taking over stops the one that was running before, so two
+                    // children never run side by side.
+                    if(lastRunningNode != null && child != lastRunningNode)
+                    {
+                        lastRunningNode.Stop();
+                    }
+                }
+               
+                 
+                // Clears the stored child once it has been executed again, whatever it returned.
+                if (child == lastRunningNode)
+                {
+                    lastRunningNode = null;
+                }
+                if (childResult == NodeState.success)
+                {
+                    break;
+                }
+                else if (childResult == NodeState.running)
+                {
+                    lastRunningNode = child;
+                    return NodeState.running;
+                }
+                else if (childResult == NodeState.fail)
+                {
+                   continue;
+                }
+                else if (childResult == NodeState.error)
+                {
+                   // Error is logged and treated like fail, so the next child is tried.
+                   Debug.LogWarning("Error in Selector Node child - continuing");
+                   continue;
+				
+                }
+                else
+                {
+                   // Only states other than success, running, fail and error end the selector with
+                   // error.
+                   Debug.LogWarning("Error in Selector Node child - returning error");
+                   return NodeState.error;
+                }
+            }
+            }
+        }
+        public override void Stop()
+        {
+                if (lastRunningNode != null)
+                    lastRunningNode.Stop();
+        }
+    }
+}

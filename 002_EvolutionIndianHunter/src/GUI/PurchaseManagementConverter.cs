@@ -1,0 +1,22 @@
+using Evolution.IAP;
+using Lanvovio.Mobile.UI.Converter;
+using System;
+
+namespace Evolution.IndianHunter.GUI
+{
+  /// <summary>
+  /// Case-insensitive parse of layout text into PurchaseManagementIdentifier; unknown names throw.
+  /// </summary>
+  public class PurchaseManagementConverter : IXmlTypeConverter
+  {
+    public object ConvertTo(string value, IFormatProvider provider = null)
+    {
+      return Enum.Parse(typeof(PurchaseManagementIdentifier), value, true);
+    }
+    public string ConvertBack(object value, IFormatProvider provider = null)
+    {
+      // Cast to string; an enum value passed here throws an InvalidCastException.
+      return (string)value;
+    }
+  }
+}

@@ -1,0 +1,24 @@
+using System;
+using System.Collections.Generic;
+using Evolution.Components.Character.Quests;
+
+namespace Evolution.IndianHunter {
+
+    public static partial class QuestLibrary {
+
+        /// <summary>
+        /// Priority levels are spaced ten apart, so values can sit between them.
+        /// </summary>
+        public const Int32 PRIORITY_IMMEDIATELY = 0;
+        public const Int32 PRIORITY_IMPORTANT = 10;
+        public const Int32 PRIORITY_HIGH = 20;
+
+        /// <summary>
+        /// These can only be set by an initializer or static constructor, though array contents
+        /// stay writable.
+        /// </summary>
+        private readonly static QuestInfo[] Quests;
+        private readonly static Dictionary<NPC, QuestInfo[]> NPCQuests;
+        public readonly static QuestInfo Empty;
+    }
+}

@@ -1,0 +1,10 @@
+namespace Evolution.IndianHunter.World.Triggers
+{
+	public enum NpcAction
+	{
+		/// <summary>
+		/// Target is currently the only action.
+		/// </summary>
+		Target
+	}
+}

@@ -1,0 +1,73 @@
+namespace Evolution.IndianHunter.Types
+{
+	public enum UpgradeIdentifier
+	{
+		Unspecified,
+		UpgradeIndianSneakAbility,
+		UpgradeIndianEyeSightAbility,
+		UpgradeIndianRunAbility,
+		UpgradeToInfiniteSpearCount,
+		UpgradeToInfiniteArrowCount,
+		UpgradeToInfiniteTomahawksCount,
+		UpgradeToInfiniteTrails,
+		UpgradeItemConstructionSpeed,
+		UpgradeLearningBoxScoring,
+		UpgradeArrowFlightDistance,
+		UpgradeArrowWindImmunity,
+		UpgradeToNoiseReductionWhenSteppingOnItems,
+		Riding,
+		Jumping,
+		Spear0,
+		Spear1,
+		Spear2,
+		Spear3,
+		Spear4,
+		Spear5,
+		Spear6,
+		Spear7,
+		Spear8,
+		Spear9,
+		Spear10,
+		Bow0,
+		Bow1,
+		Bow2,
+		Bow3,
+		Bow4,
+		Bow5,
+		Bow6,
+		Bow7,
+		Bow8,
+		Bow9,
+		Bow10,
+		Tomahawk0,
+		Tomahawk1,
+		Tomahawk2,
+		Tomahawk3,
+		Tomahawk4,
+		Tomahawk5,
+		Tomahawk6,
+		Tomahawk7,
+		Tomahawk8,
+		Tomahawk9,
+		Tomahawk10,
+		Arrow0,
+		Arrow1,
+		Arrow2,
+		Arrow3,
+		Arrow4,
+		Arrow5,
+		Level13,
+		CombatRiding,
+		UpgradeSpiritAnimal,
+		ChallengeMap2,
+		ChallengeMap3,
+		RemoveAds,
+
+		/// <summary>
+		/// Counts every identifier before it, Unspecified included, so it must remain the last
+		/// member; add new upgrades above it. The numbered Spear, Bow, Tomahawk and Arrow runs are
+		/// contiguous, so inserting a member anywhere earlier shifts every later value.
+		/// </summary>
+		NumberOfUpgradePossibilities
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+class DestroyOnClick : MonoBehaviour
+{
+	public GameObject ObjectToDestroy;
+	void OnClick()
+	{
+		Destroy(ObjectToDestroy);
+	}
+}

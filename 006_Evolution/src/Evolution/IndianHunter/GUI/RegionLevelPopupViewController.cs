@@ -1,0 +1,34 @@
+using Assets.Scripts.Meta.GUITest;
+using Evolution.IndianHunter.StateManager;
+using Evolution.IndianHunter.Types;
+using Evolution.IndianHunter.World.Resources;
+using UnityEngine;
+
+namespace Evolution.IndianHunter.GUI
+{
+    public class RegionLevelPopupViewController : LevelPopupViewController
+    {
+        public string collectableKey;
+        public string harvestingKey;
+
+        [HideInInspector]
+        public string collectableText;
+        [HideInInspector]
+        public string harvestingText;
+
+        public override void Initialize(LevelID level, string levelDescKey)
+        {
+            base.Initialize(level, levelDescKey);
+            //process harvestable items
+            var harvestableItems = ResourceManager.Instance.HarvestingItems;
+            // Both counts are per level; an item is counted in whichever state flag it currently
+            // has.
+            var inProgress = harvestableItems.FindAll(x => x.Level == level && x.IsHarvesting).Count.ToString();
+            collectableText = global::Localization.Get(collectableKey) + ": " + inProgress;
+            var finished = harvestableItems.FindAll(x => x.Level == level && x.ReadyToCollect).Count.ToString();
+            // The harvesting key's label shows the ready-to-collect count and the collectable
+            // key's label the in-progress count.
+            harvestingText = global::Localization.Get(harvestingKey) + ": " + finished;  
+        }
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Adding members before ResourcePicture changes its integer value.
+/// </summary>
+public enum HarvestableInfoPicOutPut
+{
+    ResourcePicture,
+}

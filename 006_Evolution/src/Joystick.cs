@@ -1,0 +1,9 @@
+/// <summary>
+/// Reordering members changes their underlying integer values.
+/// </summary>
+public enum Joystick
+{
+	Vertical,
+	Horizontal,
+	Force
+}
