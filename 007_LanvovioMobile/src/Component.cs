@@ -128,7 +128,7 @@ namespace Lanvovio.Mobile
             bool b = true;
             foreach (object child in childs)
             {
-                b |= AddChild(child);
+                b &= AddChild(child);
             }
             return b;
         }
@@ -301,9 +301,7 @@ namespace Lanvovio.Mobile
         }
         
         /// <summary>
-        /// _IsUpdating blocks re-entry into UpdateInternal only. Children are updated after the
-        /// guard is cleared, so a Control that also updates its children in UpdateInternal updates
-        /// them twice.
+        /// _IsUpdating blocks re-entry into UpdateInternal, which updates the children.
         /// </summary>
         public void Update()
         {
@@ -317,11 +315,6 @@ namespace Lanvovio.Mobile
                 finally
                 {
                     _IsUpdating = false;
-                }
-                
-                foreach (IComponent component in _Children)
-                {
-                    component.Update();
                 }
             }
         }

@@ -104,7 +104,7 @@ namespace Lanvovio.Mobile
             bool b = true;
             foreach (object child in childs)
             {
-                b |= AddChild(child);
+                b &= AddChild(child);
             }
             return b;
         }

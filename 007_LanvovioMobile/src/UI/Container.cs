@@ -30,21 +30,12 @@ namespace Lanvovio.Mobile.UI
 			base.SetParent(child, value);
 		}
 		
-		protected override void DrawInternal ()
-		{
-			// Iterates a copy so a child may be added or removed while drawing.
-			foreach(var child in _Children.ToArray())
-			{
-				Draw(child);
-			}
-		}
-
 		protected internal override void OnTouchesBegan(TouchEvent args)
 		{
 			// Every child hit by the touch receives it, not only the topmost, and each gets its
 			// own clone with no control set. Children with InputIgnoreSize receive every touch
 			// regardless of position. The container itself handles the touch after its children.
-			foreach(var c in _Children)
+			foreach(Control c in _Children)
 			{
 				if (c == null || c.IgnoreInput) {
 					continue;					
@@ -60,7 +51,7 @@ namespace Lanvovio.Mobile.UI
 		}
 		protected internal override void OnTouchesMoved(TouchEvent args)
 		{
-			foreach(var c in _Children)
+			foreach(Control c in _Children)
 			{
 				if (c == null || c.IgnoreInput) {
 					continue;					
@@ -76,7 +67,7 @@ namespace Lanvovio.Mobile.UI
 		}
 		protected internal override void OnTouchesEnded(TouchEvent args)
 		{
-			foreach(var c in _Children)
+			foreach(Control c in _Children)
 			{
 				if (c == null || c.IgnoreInput) {
 					continue;					

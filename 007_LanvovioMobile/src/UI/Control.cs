@@ -11,6 +11,7 @@ namespace Lanvovio.Mobile.UI
     public abstract class Control
 		: Component
 		, IVisualComponent
+		, IChild
     {
         /// <summary>
         /// Represents the local position of the component

@@ -15,7 +15,9 @@ namespace Lanvovio.Mobile.UI
 		/// </summary>
 		Left,
 		Right,
-		Center
+		Center,
+		CENTER = Center,
+		LEFT = Left
 	}
 
 	/// <summary>
@@ -31,7 +33,10 @@ namespace Lanvovio.Mobile.UI
 		/// bottom aligned
 		/// </summary>
 		Bottom,
-		Center
+		Center,
+		TOP = Top,
+		CENTER = Center,
+		Middle = Center
 	}
 
 	#endregion

@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Lanvovio.Mobile.UI
 {
 	/// <summary>
-	/// Text and Style are stored but not drawn. Children are not drawn either, because DrawInternal
-	/// replaces Container's version without calling it.
+	/// Text and Style are stored but not drawn. Children are drawn over the texture by
+	/// Control.Draw.
 	/// </summary>
 	public class Panel : Container
 	{

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 using System.Xml.XPath;
 using System.Linq;
 using System.Reflection;
@@ -24,8 +25,8 @@ namespace Lanvovio.Mobile.UI {
 
 		/// <summary>
 		/// Each handler sets the property only when parsing succeeds, so a malformed number or bool
-		/// leaves the property at its current value without an error. Parsing uses the current
-		/// culture.
+		/// leaves the property at its current value without an error. Numbers are read in the
+		/// invariant culture, as Vector2Converter reads them.
 		/// </summary>
 		private static Dictionary<Type, ParseValueHandler> ParseHandlers = new Dictionary<Type, ParseValueHandler> {
 			{typeof(string), (v, i, p) => p.SetValue(i, v, null)},
@@ -35,8 +36,8 @@ namespace Lanvovio.Mobile.UI {
 			{typeof(uint), (v, i, p) => { uint r; if(uint.TryParse(v, out r)) p.SetValue(i, r, null); }},
 			{typeof(ushort), (v, i, p) => { ushort r; if(ushort.TryParse(v, out r)) p.SetValue(i, r, null); }},
 			{typeof(ulong), (v, i, p) => { ulong r; if(ulong.TryParse(v, out r)) p.SetValue(i, r, null); }},
-			{typeof(float), (v, i, p) => { float r; if(float.TryParse(v, out r)) p.SetValue(i, r, null); }},
-			{typeof(double), (v, i, p) => { double r; if(double.TryParse(v, out r)) p.SetValue(i, r, null); }},
+			{typeof(float), (v, i, p) => { float r; if(float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out r)) p.SetValue(i, r, null); }},
+			{typeof(double), (v, i, p) => { double r; if(double.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out r)) p.SetValue(i, r, null); }},
 			{typeof(bool), (v, i, p) => { bool r; if(bool.TryParse(v, out r)) p.SetValue(i, r, null); }},
 		};
 

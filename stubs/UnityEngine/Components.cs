@@ -1,0 +1,97 @@
+// Stand-in for Unity's built-in components the game uses: Rigidbody and the plain physics step,
+// Renderer/Material, legacy Animation.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+
+    public static class Physics
+    {
+        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+
+        /// <summary>One fixed step: each Rigidbody takes its forces and gravity, then moves.</summary>
+        internal static void Step(float dt)
+        {
+            foreach (GameObject go in EngineHost.Objects)
+            {
+                if (!go.activeInHierarchy) continue;
+                Rigidbody rb = go.GetComponent<Rigidbody>();
+                if (rb == null || rb.isKinematic) continue;
+                if (rb.useGravity) rb.velocity += gravity * dt;
+                go.transform.position += rb.velocity * dt;
+            }
+        }
+    }
+
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity;
+        public float mass = 1f;
+        public bool useGravity = true;
+        public bool isKinematic;
+
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        {
+            float dt = Time.fixedDeltaTime;
+            switch (mode)
+            {
+                case ForceMode.Force: velocity += force * (dt / mass); break;
+                case ForceMode.Acceleration: velocity += force * dt; break;
+                case ForceMode.Impulse: velocity += force / mass; break;
+                default: velocity += force; break;
+            }
+        }
+
+        public void AddForce(float x, float y, float z)
+        {
+            AddForce(new Vector3(x, y, z));
+        }
+    }
+
+    public class Material : Object
+    {
+        readonly Dictionary<string, Vector2> _Offsets = new Dictionary<string, Vector2>();
+
+        public void SetTextureOffset(string propertyName, Vector2 offset)
+        {
+            _Offsets[propertyName] = offset;
+        }
+
+        public Vector2 GetTextureOffset(string propertyName)
+        {
+            Vector2 v;
+            return _Offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero;
+        }
+    }
+
+    public class Renderer : Component
+    {
+        Material _Material;
+
+        /// <summary>The renderer's own material, made on first use.</summary>
+        public Material material
+        {
+            get { return _Material ?? (_Material = new Material { name = name + " (Instance)" }); }
+            set { _Material = value; }
+        }
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public sealed class AnimationState
+    {
+        public string name;
+        public float speed = 1f;
+        public float length = 1f;
+    }
+
+    /// <summary>Legacy animation: bookkeeping of its clips' states.</summary>
+    public sealed class Animation : Behaviour, IEnumerable
+    {
+        readonly List<AnimationState> _States = new List<AnimationState>();
+
+        public IEnumerator GetEnumerator() { return _States.ToArray().GetEnumerator(); }
+    }
+}

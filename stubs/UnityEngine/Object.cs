@@ -1,0 +1,278 @@
+// Stand-in for Unity's object model: Object, GameObject, Component, Behaviour, MonoBehaviour.
+// Plain and deterministic; lifecycle messages run through EngineHost.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        internal bool _Destroyed;
+        internal bool _DestroyPending;
+        string _Name;
+
+        public virtual string name
+        {
+            get { return _Name; }
+            set { _Name = value; }
+        }
+
+        static bool IsNull(Object o)
+        {
+            return ReferenceEquals(o, null) || o._Destroyed;
+        }
+
+        public static bool operator ==(Object x, Object y)
+        {
+            bool xn = IsNull(x), yn = IsNull(y);
+            if (xn || yn) return xn && yn;
+            return ReferenceEquals(x, y);
+        }
+
+        public static bool operator !=(Object x, Object y)
+        {
+            return !(x == y);
+        }
+
+        public static implicit operator bool(Object o)
+        {
+            return !IsNull(o);
+        }
+
+        public override bool Equals(object other)
+        {
+            Object o = other as Object;
+            if (o == null && other != null) return false;
+            return this == o;
+        }
+
+        public override int GetHashCode()
+        {
+            return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
+        }
+
+        public override string ToString()
+        {
+            return name + " (" + GetType().FullName + ")";
+        }
+
+        /// <summary>Takes effect at the end of the frame (OnDisable, OnDestroy).</summary>
+        public static void Destroy(Object obj)
+        {
+            Destroy(obj, 0f);
+        }
+
+        public static void Destroy(Object obj, float t)
+        {
+            if (IsNull(obj)) return;
+            EngineHost.ScheduleDestroy(obj, t);
+        }
+
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target as GameObject;
+            if (go == null && target is Component) go = ((Component)target).gameObject;
+            if (go != null) go.transform.root.gameObject._KeepOnLoad = true;
+        }
+    }
+
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> _Components = new List<Component>();
+        internal bool _ActiveSelf = true;
+        internal bool _KeepOnLoad;
+        Transform _Transform;
+
+        public GameObject() : this("New Game Object") { }
+
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            _Transform = new Transform();
+            _Transform.Attach(this);
+            _Components.Add(_Transform);
+            EngineHost.Register(this);
+            foreach (Type t in components) AddComponent(t);
+        }
+
+        public Transform transform { get { return _Transform; } }
+
+        public GameObject gameObject { get { return this; } }
+
+        public bool activeSelf { get { return _ActiveSelf; } }
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                if (!_ActiveSelf) return false;
+                Transform p = _Transform.parent;
+                return p == null || p.gameObject.activeInHierarchy;
+            }
+        }
+
+        public void SetActive(bool value)
+        {
+            if (value == _ActiveSelf) return;
+            List<GameObject> before = _Transform.SelfAndDescendants().Where(g => g.activeInHierarchy).ToList();
+            _ActiveSelf = value;
+            foreach (GameObject g in _Transform.SelfAndDescendants())
+            {
+                bool was = before.Contains(g);
+                if (!was && g.activeInHierarchy) g.OnActivated();
+                else if (was && !g.activeInHierarchy) g.OnDeactivated();
+            }
+        }
+
+        internal void OnActivated()
+        {
+            foreach (Component c in _Components.ToArray()) EngineHost.Activate(c);
+        }
+
+        internal void OnDeactivated()
+        {
+            foreach (Component c in _Components.ToArray())
+            {
+                Behaviour b = c as Behaviour;
+                if (b != null && b._Enabled && b._Awoken) EngineHost.Invoke(b, "OnDisable");
+            }
+        }
+
+        public Component AddComponent(Type componentType)
+        {
+            foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                foreach (Type req in new[] { r.m_Type0, r.m_Type1 })
+                {
+                    if (req != null && GetComponent(req) == null) AddComponent(req);
+                }
+            }
+            Component c = (Component)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(componentType);
+            c.Attach(this);
+            _Components.Add(c);
+            System.Reflection.ConstructorInfo ctor = componentType.GetConstructor(
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic,
+                null, Type.EmptyTypes, null);
+            if (ctor != null) ctor.Invoke(c, null);
+            EngineHost.Created(c);
+            if (activeInHierarchy) EngineHost.Activate(c);
+            return c;
+        }
+
+        public T AddComponent<T>() where T : Component
+        {
+            return (T)AddComponent(typeof(T));
+        }
+
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in _Components)
+            {
+                if (type.IsInstanceOfType(c) && !c._Destroyed) return c;
+            }
+            return null;
+        }
+
+        public T GetComponent<T>()
+        {
+            foreach (Component c in _Components)
+            {
+                if (c is T && !c._Destroyed) return (T)(object)c;
+            }
+            return default(T);
+        }
+
+        public static GameObject Find(string name)
+        {
+            foreach (GameObject g in EngineHost.Objects)
+            {
+                if (g.activeInHierarchy && g.name == name) return g;
+            }
+            return null;
+        }
+    }
+
+    public class Component : Object
+    {
+        GameObject _GameObject;
+
+        internal void Attach(GameObject go)
+        {
+            _GameObject = go;
+        }
+
+        public override string name
+        {
+            get { return _GameObject.name; }
+            set { _GameObject.name = value; }
+        }
+
+        public GameObject gameObject { get { return _GameObject; } }
+
+        public Transform transform { get { return _GameObject.transform; } }
+
+        public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+
+        public Animation animation { get { return GetComponent<Animation>(); } }
+
+        public T GetComponent<T>()
+        {
+            return _GameObject.GetComponent<T>();
+        }
+
+        public Component GetComponent(Type type)
+        {
+            return _GameObject.GetComponent(type);
+        }
+    }
+
+    public class Behaviour : Component
+    {
+        internal bool _Enabled = true;
+        internal bool _Awoken;
+        internal bool _Started;
+
+        public bool enabled
+        {
+            get { return _Enabled; }
+            set
+            {
+                if (value == _Enabled) return;
+                _Enabled = value;
+                if (_Awoken && gameObject.activeInHierarchy) EngineHost.Invoke(this, value ? "OnEnable" : "OnDisable");
+            }
+        }
+
+        public bool isActiveAndEnabled
+        {
+            get { return !_Destroyed && _Enabled && gameObject.activeInHierarchy; }
+        }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            return EngineHost.StartCoroutine(this, routine);
+        }
+    }
+
+    public enum Space { World, Self }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public Type m_Type0;
+        public Type m_Type1;
+
+        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+
+        public RequireComponent(Type requiredComponent, Type requiredComponent2)
+        {
+            m_Type0 = requiredComponent;
+            m_Type1 = requiredComponent2;
+        }
+    }
+}

@@ -1,0 +1,196 @@
+// Stand-in for Unity's static services: Time, Screen, Application, Debug, Resources, PlayerPrefs.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    /// <summary>One frame is 1/30 s of game time; nothing reads the wall clock.</summary>
+    public static class Time
+    {
+        public static float time { get; internal set; }
+        public static float deltaTime { get; internal set; }
+        public static float fixedDeltaTime = 0.02f;
+        public static float timeScale = 1f;
+        public static float realtimeSinceStartup { get; internal set; }
+        public static float timeSinceLevelLoad { get; internal set; }
+        public static int frameCount { get; internal set; }
+    }
+
+    public static class Screen
+    {
+        public static int width = 1024;
+        public static int height = 768;
+    }
+
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0,
+        OSXPlayer = 1,
+        WindowsPlayer = 2,
+        WindowsEditor = 7,
+        IPhonePlayer = 8,
+        Android = 11,
+        LinuxPlayer = 13
+    }
+
+    public static class Application
+    {
+        /// <summary>A host setting.</summary>
+        public static RuntimePlatform platform = RuntimePlatform.WindowsPlayer;
+
+        public static string loadedLevelName { get; internal set; }
+
+        public static int loadedLevel { get; internal set; }
+
+        /// <summary>Destroys every object not kept by DontDestroyOnLoad and runs the registered scene builder.</summary>
+        public static void LoadLevel(string name)
+        {
+            EngineHost.RequestScene(name);
+        }
+    }
+
+    public static class Debug
+    {
+        public static void Log(object message)
+        {
+            Console.WriteLine(message);
+        }
+
+        public static void LogWarning(object message)
+        {
+            Console.WriteLine("Warning: " + message);
+        }
+
+        public static void LogError(object message)
+        {
+            Console.WriteLine("Error: " + message);
+        }
+
+        public static void LogException(Exception exception)
+        {
+            Console.WriteLine("Exception: " + exception);
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        internal byte[] _Bytes;
+
+        public string text { get { return new StreamReader(new MemoryStream(_Bytes)).ReadToEnd(); } }
+
+        public byte[] bytes { get { return _Bytes; } }
+    }
+
+    public static class Resources
+    {
+        /// <summary>The folder that holds Resources/&lt;path&gt;.*; a host or test setting.</summary>
+        public static string Root = FindRoot();
+
+        static string FindRoot()
+        {
+            for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+            {
+                string r = Path.Combine(d.FullName, "Resources");
+                if (File.Exists(Path.Combine(d.FullName, "Game.sln")) && Directory.Exists(r)) return r;
+            }
+            return Path.Combine(AppContext.BaseDirectory, "Resources");
+        }
+
+        /// <summary>A data file as a TextAsset; anything else is a blank placeholder named after the path.</summary>
+        public static Object Load(string path)
+        {
+            return Load(path, null);
+        }
+
+        public static Object Load(string path, Type type)
+        {
+            string file = DataFile(path);
+            if (file != null && (type == null || type == typeof(TextAsset) || type == typeof(Object)))
+            {
+                return new TextAsset { name = Path.GetFileName(path), _Bytes = File.ReadAllBytes(file) };
+            }
+            if (type == null || type == typeof(Object)) type = typeof(Texture2D);
+            if (!typeof(Texture).IsAssignableFrom(type)) return null;
+            Texture t = (Texture)Activator.CreateInstance(type);
+            t.name = path;
+            return t;
+        }
+
+        static string DataFile(string path)
+        {
+            string dir = Path.Combine(Root, Path.GetDirectoryName(path) ?? "");
+            if (!Directory.Exists(dir)) return null;
+            string name = Path.GetFileName(path);
+            return Directory.GetFiles(dir).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == name);
+        }
+    }
+
+    /// <summary>A dictionary; Save writes it as JSON to FilePath.</summary>
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, object> _Values = new Dictionary<string, object>();
+        static string _FilePath;
+
+        /// <summary>Where Save writes; setting it reads what the file holds.</summary>
+        public static string FilePath
+        {
+            get { return _FilePath; }
+            set
+            {
+                _FilePath = value;
+                _Values = new Dictionary<string, object>();
+                if (value == null || !File.Exists(value)) return;
+                var saved = JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(value));
+                foreach (var p in saved)
+                {
+                    string v = p.Value[1];
+                    if (p.Value[0] == "i") _Values[p.Key] = int.Parse(v, CultureInfo.InvariantCulture);
+                    else if (p.Value[0] == "f") _Values[p.Key] = float.Parse(v, CultureInfo.InvariantCulture);
+                    else _Values[p.Key] = v;
+                }
+            }
+        }
+
+        public static int GetInt(string key, int defaultValue = 0)
+        {
+            object v;
+            return _Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
+        }
+
+        public static float GetFloat(string key, float defaultValue = 0f)
+        {
+            object v;
+            return _Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
+        }
+
+        public static string GetString(string key, string defaultValue = "")
+        {
+            object v;
+            return _Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
+        }
+
+        public static void SetInt(string key, int value) { _Values[key] = value; }
+
+        public static void SetFloat(string key, float value) { _Values[key] = value; }
+
+        public static void SetString(string key, string value) { _Values[key] = value; }
+
+        public static bool HasKey(string key) { return _Values.ContainsKey(key); }
+
+        public static void DeleteKey(string key) { _Values.Remove(key); }
+
+        public static void DeleteAll() { _Values.Clear(); }
+
+        public static void Save()
+        {
+            if (_FilePath == null) return;
+            var saved = _Values.ToDictionary(p => p.Key, p => new[] {
+                p.Value is int ? "i" : p.Value is float ? "f" : "s", Convert.ToString(p.Value, CultureInfo.InvariantCulture) });
+            File.WriteAllText(_FilePath, JsonSerializer.Serialize(saved));
+        }
+    }
+}

@@ -1,0 +1,134 @@
+// Stand-in for Unity's Transform: hierarchy and local/world pose.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component, IEnumerable
+    {
+        Transform _Parent;
+        readonly List<Transform> _Children = new List<Transform>();
+
+        public Vector3 localPosition = Vector3.zero;
+        public Quaternion localRotation = Quaternion.identity;
+        public Vector3 localScale = Vector3.one;
+
+        public Transform parent
+        {
+            get { return _Parent; }
+            set
+            {
+                Vector3 p = position;
+                Quaternion r = rotation;
+                if (_Parent != null) _Parent._Children.Remove(this);
+                _Parent = value;
+                if (value != null) value._Children.Add(this);
+                position = p;
+                rotation = r;
+            }
+        }
+
+        public Transform root { get { return _Parent == null ? this : _Parent.root; } }
+
+        public int childCount { get { return _Children.Count; } }
+
+        public Transform GetChild(int index) { return _Children[index]; }
+
+        public IEnumerator GetEnumerator() { return _Children.ToArray().GetEnumerator(); }
+
+        internal IEnumerable<GameObject> SelfAndDescendants()
+        {
+            yield return gameObject;
+            foreach (Transform c in _Children.ToArray())
+                foreach (GameObject g in c.SelfAndDescendants()) yield return g;
+        }
+
+        public Vector3 position
+        {
+            get { return _Parent == null ? localPosition : _Parent.TransformPoint(localPosition); }
+            set { localPosition = _Parent == null ? value : _Parent.InverseTransformPoint(value); }
+        }
+
+        public Quaternion rotation
+        {
+            get { return _Parent == null ? localRotation : _Parent.rotation * localRotation; }
+            set { localRotation = _Parent == null ? value : Quaternion.Inverse(_Parent.rotation) * value; }
+        }
+
+        public Vector3 eulerAngles
+        {
+            get { return rotation.eulerAngles; }
+            set { rotation = Quaternion.Euler(value); }
+        }
+
+        public Vector3 localEulerAngles
+        {
+            get { return localRotation.eulerAngles; }
+            set { localRotation = Quaternion.Euler(value); }
+        }
+
+        public Vector3 TransformPoint(Vector3 p)
+        {
+            Vector3 scaled = Vector3.Scale(p, localScale);
+            Vector3 local = localRotation * scaled + localPosition;
+            return _Parent == null ? local : _Parent.TransformPoint(local);
+        }
+
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 local = _Parent == null ? p : _Parent.InverseTransformPoint(p);
+            Vector3 v = Quaternion.Inverse(localRotation) * (local - localPosition);
+            return new Vector3(v.x / localScale.x, v.y / localScale.y, v.z / localScale.z);
+        }
+
+        public void Translate(Vector3 translation)
+        {
+            Translate(translation, Space.Self);
+        }
+
+        public void Translate(Vector3 translation, Space relativeTo)
+        {
+            position += relativeTo == Space.Self ? rotation * translation : translation;
+        }
+
+        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
+        {
+            Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
+        }
+
+        public void Rotate(Vector3 eulerAngles, Space relativeTo)
+        {
+            Quaternion q = Quaternion.Euler(eulerAngles);
+            if (relativeTo == Space.Self) localRotation = localRotation * q;
+            else rotation = q * rotation;
+        }
+
+        public void Rotate(Vector3 axis, float angle)
+        {
+            localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
+        }
+
+        /// <summary>A child by name, or by a path of names separated by '/'.</summary>
+        public Transform Find(string name)
+        {
+            Transform t = this;
+            foreach (string part in name.Split('/'))
+            {
+                Transform next = null;
+                foreach (Transform c in t._Children)
+                {
+                    if (c.name == part) { next = c; break; }
+                }
+                if (next == null) return null;
+                t = next;
+            }
+            return t;
+        }
+
+        internal void Detach()
+        {
+            if (_Parent != null) _Parent._Children.Remove(this);
+            _Parent = null;
+        }
+    }
+}

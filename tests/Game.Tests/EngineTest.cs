@@ -1,0 +1,19 @@
+using Lanvovio.Mobile;
+using UnityEngine;
+
+// The engine stand-in is one process-wide state, so the tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	/// <summary>Each test starts with an empty scene and UI registry on the touch platform.</summary>
+	public abstract class EngineTest
+	{
+		protected EngineTest()
+		{
+			Application.platform = RuntimePlatform.IPhonePlayer;
+			EngineHost.Reset();
+			UIContext.Instance.Clear();
+		}
+	}
+}
