@@ -50,7 +50,7 @@ namespace Evolution
 		/// <param name="name">Name.</param>
 		/// <param name="state">State.</param>
 		/// <param name="tag">Tag.</param>
-		public ActionData (object sender, string name, ActionState state, object tag = null) 
+		public ActionData (object sender, string name, ActionState state = default(ActionState), object tag = null) 
 		{
 			this.Sender = sender;
 			this.Name = name;

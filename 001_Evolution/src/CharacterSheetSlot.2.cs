@@ -1,5 +1,4 @@
 using Evolution.Components;
-using Evolution.Components.Explosion;
 using Evolution.Weather;
 
 using Lanvovio;

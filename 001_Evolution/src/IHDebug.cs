@@ -38,7 +38,7 @@ namespace Evolution {
 			// FilePath is static, so it stays empty until the first instance wakes.
 			FilePath  = Application.persistentDataPath + "/";
 			if(Instance != null)
-				throw new InvalidOperationException("AchievementManager is a singletone-class");
+				throw new InvalidOperationException("IHDebug is a singletone-class");
 			
 			Instance = this;
 			
@@ -48,8 +48,8 @@ namespace Evolution {
 		}
 		
 		/// <summary>
-		/// The category c is ignored and file entries are always MISC. logList and the file only
-		/// grow; only LogFile is reset, by ClearLog.
+		/// The file entry is marked with the category c. logList and the file only grow; only
+		/// LogFile is reset, by ClearLog.
 		/// </summary>
 		public void Log(string str, DebugClass c = DebugClass.MISC) {
 			UnityEngine.Debug.Log(str);
@@ -61,7 +61,7 @@ namespace Evolution {
 				
 				LogFile += str + "\n";
 				
-				LogToFile(str, DebugClass.MISC);
+				LogToFile(str, c);
 			}
 			
 		}

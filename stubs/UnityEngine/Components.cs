@@ -50,9 +50,33 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Keeps the shader properties set on it.</summary>
     public class Material : Object
     {
         readonly Dictionary<string, Vector2> _Offsets = new Dictionary<string, Vector2>();
+        readonly Dictionary<string, object> _Properties = new Dictionary<string, object>();
+
+        T Get<T>(string name)
+        {
+            object v;
+            return _Properties.TryGetValue(name, out v) && v is T ? (T)v : default(T);
+        }
+
+        public void SetColor(string name, Color color) { _Properties[name] = color; }
+
+        public Color GetColor(string name) { return Get<Color>(name); }
+
+        public void SetFloat(string name, float value) { _Properties[name] = value; }
+
+        public float GetFloat(string name) { return Get<float>(name); }
+
+        public void SetVector(string name, Vector4 vector) { _Properties[name] = vector; }
+
+        public Vector4 GetVector(string name) { return Get<Vector4>(name); }
+
+        public void SetTexture(string name, Texture texture) { _Properties[name] = texture; }
+
+        public Texture GetTexture(string name) { return Get<Texture>(name); }
 
         public void SetTextureOffset(string propertyName, Vector2 offset)
         {
@@ -69,6 +93,15 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material _Material;
+
+        public bool enabled = true;
+
+        /// <summary>The material the renderer shares with others; here the same object as material.</summary>
+        public Material sharedMaterial
+        {
+            get { return material; }
+            set { material = value; }
+        }
 
         /// <summary>The renderer's own material, made on first use.</summary>
         public Material material

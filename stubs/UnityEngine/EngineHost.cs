@@ -65,8 +65,16 @@ namespace UnityEngine
             }
             IEnumerator routine = result as IEnumerator;
             MonoBehaviour mb = target as MonoBehaviour;
-            if (routine != null && mb != null) StartCoroutine(mb, routine);
+            if (routine != null && mb != null) StartCoroutine(mb, routine, message);
             return true;
+        }
+
+        /// <summary>Calls a method by name, public or not, and returns what it returns.</summary>
+        internal static object Call(object target, string method, object arg)
+        {
+            MethodInfo m = FindMethod(target.GetType(), method, arg == null ? 0 : 1);
+            if (m == null) return null;
+            return m.Invoke(target, m.GetParameters().Length == 0 ? null : new[] { arg });
         }
 
         static MethodInfo FindMethod(Type type, string name, int argc)
@@ -109,6 +117,13 @@ namespace UnityEngine
         static void Frame()
         {
             _InFrame = true;
+            foreach (var load in _AsyncScenes.ToArray())
+            {
+                _AsyncScenes.Remove(load);
+                LoadScene(load.Key);
+                load.Value.isDone = true;
+            }
+            WWW.Settle(SettleMilliseconds);
             Input.BeginFrame();
             if (_InputFrames.Count > 0) _InputFrames.Dequeue()();
             Time.frameCount++;
@@ -240,15 +255,26 @@ namespace UnityEngine
             public Stack<IEnumerator> Stack = new Stack<IEnumerator>();
             public Func<bool> Until;
             public Coroutine Handle;
+            public string Name;
         }
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
         {
-            CoroutineState s = new CoroutineState { Owner = owner, Handle = new Coroutine() };
+            CoroutineState s = new CoroutineState { Owner = owner, Handle = new Coroutine(), Name = name };
             s.Stack.Push(routine);
             _Coroutines.Add(s);
             Advance(s);
             return s.Handle;
+        }
+
+        /// <summary>Stops the owner's coroutines started by that method name, or all of them.</summary>
+        internal static void StopCoroutines(MonoBehaviour owner, string name)
+        {
+            foreach (CoroutineState s in _Coroutines.Where(c => c.Owner == owner && (name == null || c.Name == name)).ToArray())
+            {
+                _Coroutines.Remove(s);
+                s.Handle.isDone = true;
+            }
         }
 
         static void RunCoroutines()
@@ -309,6 +335,10 @@ namespace UnityEngine
             }
             Coroutine c = y as Coroutine;
             if (c != null) return () => c.isDone;
+            WWW www = y as WWW;
+            if (www != null) return () => www.isDone;
+            AsyncOperation op = y as AsyncOperation;
+            if (op != null) return () => op.isDone;
             return null;
         }
 
@@ -323,6 +353,15 @@ namespace UnityEngine
         {
             _SceneBuilders[name] = builder;
             if (!_SceneOrder.Contains(name)) _SceneOrder.Add(name);
+        }
+
+        static readonly List<KeyValuePair<string, AsyncOperation>> _AsyncScenes = new List<KeyValuePair<string, AsyncOperation>>();
+
+        internal static AsyncOperation RequestSceneAsync(string name)
+        {
+            AsyncOperation op = new AsyncOperation();
+            _AsyncScenes.Add(new KeyValuePair<string, AsyncOperation>(name, op));
+            return op;
         }
 
         internal static void RequestScene(string name)
@@ -340,6 +379,25 @@ namespace UnityEngine
             Action builder;
             if (_SceneBuilders.TryGetValue(name, out builder)) builder();
             foreach (Behaviour b in Live()) Invoke(b, "OnLevelWasLoaded", Application.loadedLevel);
+        }
+
+        #endregion
+
+        #region Network
+
+        /// <summary>How long a frame waits for the requests in flight.</summary>
+        public static int SettleMilliseconds = 100;
+
+        /// <summary>Base URLs the game names, mapped to the servers that answer here (a host or test setting).</summary>
+        public static readonly Dictionary<string, string> UrlMap = new Dictionary<string, string>();
+
+        internal static string MapUrl(string url)
+        {
+            foreach (var p in UrlMap)
+            {
+                if (url.StartsWith(p.Key, StringComparison.Ordinal)) return p.Value + url.Substring(p.Key.Length);
+            }
+            return url;
         }
 
         #endregion
@@ -386,6 +444,7 @@ namespace UnityEngine
             _Coroutines.RemoveAll(c => c.Owner._Destroyed);
             _InputFrames.Clear();
             _PendingScene = null;
+            _AsyncScenes.Clear();
             _FixedAccumulator = 0;
             Input.Reset();
             Drawn.Clear();

@@ -146,6 +146,11 @@ namespace UnityEngine
             return PressButton(position, text, null);
         }
 
+        public static bool Button(Rect position, string text)
+        {
+            return PressButton(position, text, null);
+        }
+
         public static bool Button(Rect position, Texture image, GUIStyle style)
         {
             return PressButton(position, null, image);
@@ -186,6 +191,11 @@ namespace UnityEngine
         public static string PasswordField(Rect position, string password, char maskChar, GUIStyle style)
         {
             return EditText("PasswordField", position, password, new string(maskChar, (password ?? "").Length));
+        }
+
+        public static string TextArea(Rect position, string text)
+        {
+            return TextArea(position, text, null);
         }
 
         public static string TextArea(Rect position, string text, GUIStyle style)

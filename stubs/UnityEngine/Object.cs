@@ -70,6 +70,72 @@ namespace UnityEngine
             EngineHost.ScheduleDestroy(obj, t);
         }
 
+        /// <summary>A copy of a GameObject (or a component's GameObject) with new components of the same types and field values.</summary>
+        public static Object Instantiate(Object original)
+        {
+            return Instantiate(original, null);
+        }
+
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        {
+            Object copy = Instantiate(original, null);
+            GameObject go = copy as GameObject ?? (copy as Component)?.gameObject;
+            if (go != null)
+            {
+                go.transform.position = position;
+                go.transform.rotation = rotation;
+            }
+            return copy;
+        }
+
+        static Object Instantiate(Object original, Transform parent)
+        {
+            Component comp = original as Component;
+            if (comp != null)
+            {
+                GameObject goCopy = (GameObject)Instantiate(comp.gameObject, parent);
+                return goCopy.GetComponent(comp.GetType());
+            }
+            GameObject source = original as GameObject;
+            if (source == null)
+            {
+                Object o = (Object)original.MemberwiseClone();
+                o.name = original.name + "(Clone)";
+                return o;
+            }
+            GameObject go = new GameObject(parent == null ? source.name + "(Clone)" : source.name);
+            go._ActiveSelf = false;
+            go.layer = source.layer;
+            go.tag = source.tag;
+            go.transform.localPosition = source.transform.localPosition;
+            go.transform.localRotation = source.transform.localRotation;
+            go.transform.localScale = source.transform.localScale;
+            if (parent != null) go.transform.parent = parent;
+            foreach (Component c in source._Components)
+            {
+                if (c is Transform) continue;
+                Component copy = go.AddComponent(c.GetType());
+                for (System.Type t = c.GetType(); t != typeof(Component); t = t.BaseType)
+                {
+                    foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                    {
+                        f.SetValue(copy, f.GetValue(c));
+                    }
+                }
+            }
+            foreach (Transform child in source.transform) Instantiate(child.gameObject, go.transform);
+            if (source._ActiveSelf) go.SetActive(true);
+            return go;
+        }
+
+        /// <summary>The active GameObjects, or the enabled components, of the type.</summary>
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            var objects = EngineHost.Objects.Where(g => g.activeInHierarchy);
+            if (type == typeof(GameObject)) return objects.ToArray();
+            return objects.SelectMany(g => g._Components).Where(c => type.IsInstanceOfType(c) && !c._Destroyed).ToArray();
+        }
+
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject;
@@ -84,6 +150,10 @@ namespace UnityEngine
         internal bool _ActiveSelf = true;
         internal bool _KeepOnLoad;
         Transform _Transform;
+
+        public string tag = "Untagged";
+
+        public int layer;
 
         public GameObject() : this("New Game Object") { }
 
@@ -140,6 +210,27 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The component class of that name, from any loaded assembly.</summary>
+        public Component AddComponent(string className)
+        {
+            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                foreach (Type t in asm.GetTypes())
+                {
+                    if (t.Name == className && typeof(Component).IsAssignableFrom(t)) return AddComponent(t);
+                }
+            }
+            return null;
+        }
+
+        public Light light { get { return GetComponent<Light>(); } }
+
+        public Renderer renderer { get { return GetComponent<Renderer>(); } }
+
+        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+
+        public Camera camera { get { return GetComponent<Camera>(); } }
+
         public Component AddComponent(Type componentType)
         {
             foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
@@ -155,7 +246,13 @@ namespace UnityEngine
             System.Reflection.ConstructorInfo ctor = componentType.GetConstructor(
                 System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic,
                 null, Type.EmptyTypes, null);
-            if (ctor != null) ctor.Invoke(c, null);
+            if (ctor == null)
+            {
+                // Unity runs the field initialisers even without a parameterless constructor.
+                ctor = componentType.GetConstructors(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+                    .OrderBy(k => k.GetParameters().Length).FirstOrDefault();
+            }
+            if (ctor != null) ctor.Invoke(c, ctor.GetParameters().Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray());
             EngineHost.Created(c);
             if (activeInHierarchy) EngineHost.Activate(c);
             return c;
@@ -182,6 +279,21 @@ namespace UnityEngine
                 if (c is T && !c._Destroyed) return (T)(object)c;
             }
             return default(T);
+        }
+
+        public T[] GetComponents<T>()
+        {
+            return _Components.Where(c => c is T && !c._Destroyed).Cast<T>().ToArray();
+        }
+
+        /// <summary>Calls the method of that name on every component that has it.</summary>
+        public void SendMessage(string methodName, object value = null)
+        {
+            foreach (Component c in _Components.ToArray())
+            {
+                if (value == null) EngineHost.Invoke(c, methodName);
+                else EngineHost.Invoke(c, methodName, value);
+            }
         }
 
         public static GameObject Find(string name)
@@ -213,7 +325,21 @@ namespace UnityEngine
 
         public Transform transform { get { return _GameObject.transform; } }
 
+        public string tag
+        {
+            get { return _GameObject.tag; }
+            set { _GameObject.tag = value; }
+        }
+
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+
+        public Light light { get { return GetComponent<Light>(); } }
+
+        public Renderer renderer { get { return GetComponent<Renderer>(); } }
+
+        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+
+        public Camera camera { get { return GetComponent<Camera>(); } }
 
         public Animation animation { get { return GetComponent<Animation>(); } }
 
@@ -255,7 +381,29 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            return EngineHost.StartCoroutine(this, routine);
+            return EngineHost.StartCoroutine(this, routine, null);
+        }
+
+        /// <summary>Runs the method of that name, public or not, as a coroutine.</summary>
+        public Coroutine StartCoroutine(string methodName, object value = null)
+        {
+            IEnumerator routine = EngineHost.Call(this, methodName, value) as IEnumerator;
+            return routine == null ? null : EngineHost.StartCoroutine(this, routine, methodName);
+        }
+
+        public void StopCoroutine(string methodName)
+        {
+            EngineHost.StopCoroutines(this, methodName);
+        }
+
+        public void StopAllCoroutines()
+        {
+            EngineHost.StopCoroutines(this, null);
+        }
+
+        public static void print(object message)
+        {
+            Debug.Log(message);
         }
     }
 

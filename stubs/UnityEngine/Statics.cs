@@ -42,6 +42,15 @@ namespace UnityEngine
         /// <summary>A host setting.</summary>
         public static RuntimePlatform platform = RuntimePlatform.WindowsPlayer;
 
+        public static bool isEditor;
+
+        public static bool isPlaying = true;
+
+        public static SystemLanguage systemLanguage = SystemLanguage.English;
+
+        /// <summary>The host's data folder.</summary>
+        public static string persistentDataPath = System.IO.Path.GetTempPath();
+
         public static string loadedLevelName { get; internal set; }
 
         public static int loadedLevel { get; internal set; }
@@ -51,6 +60,31 @@ namespace UnityEngine
         {
             EngineHost.RequestScene(name);
         }
+
+        /// <summary>Done on the next frame.</summary>
+        public static AsyncOperation LoadLevelAsync(string name)
+        {
+            return EngineHost.RequestSceneAsync(name);
+        }
+
+        /// <summary>Logs the URL.</summary>
+        public static void OpenURL(string url)
+        {
+            Console.WriteLine("OpenURL: " + url);
+        }
+    }
+
+    public enum SystemLanguage
+    {
+        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
+        Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean,
+        Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
+        Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, Unknown
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; internal set; }
     }
 
     public static class Debug
@@ -68,6 +102,11 @@ namespace UnityEngine
         public static void LogError(object message)
         {
             Console.WriteLine("Error: " + message);
+        }
+
+        public static void LogError(object message, Object context)
+        {
+            LogError(message);
         }
 
         public static void LogException(Exception exception)

@@ -67,6 +67,25 @@ namespace UnityEngine
             set { localRotation = Quaternion.Euler(value); }
         }
 
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
+
+        public Vector3 up { get { return rotation * Vector3.up; } }
+
+        public Vector3 right { get { return rotation * Vector3.right; } }
+
+        public Vector3 InverseTransformDirection(Vector3 direction)
+        {
+            return Quaternion.Inverse(rotation) * direction;
+        }
+
+        /// <summary>Turns forward toward the point, with world up.</summary>
+        public void LookAt(Vector3 worldPosition)
+        {
+            Vector3 d = worldPosition - position;
+            if (d.magnitude < 1e-6f) return;
+            rotation = Quaternion.LookRotation(d);
+        }
+
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 scaled = Vector3.Scale(p, localScale);

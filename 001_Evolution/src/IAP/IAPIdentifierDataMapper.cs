@@ -58,12 +58,12 @@ namespace Evolution.IAP
 
             String version = GetVersionFromConfig(document);
 
-            // Value1..Value5 map to BeaverSkin_0..BeaverSkin_4. Value0 gets no entry.
-            _mappingTable[IAPIdentifier.Value1]=IAPIdentifierDataMapper.GetIdentifierStringForVersion( "BeaverSkin_0",version ,document);
-            _mappingTable[IAPIdentifier.Value2]=IAPIdentifierDataMapper.GetIdentifierStringForVersion( "BeaverSkin_1",version ,document);
-            _mappingTable[IAPIdentifier.Value3]=IAPIdentifierDataMapper.GetIdentifierStringForVersion( "BeaverSkin_2",version ,document);
-            _mappingTable[IAPIdentifier.Value4]=IAPIdentifierDataMapper.GetIdentifierStringForVersion( "BeaverSkin_3",version ,document);
-            _mappingTable[IAPIdentifier.Value5]=IAPIdentifierDataMapper.GetIdentifierStringForVersion( "BeaverSkin_4",version ,document);
+            // BeaverSkin_0..BeaverSkin_4 map to their product ids. Unspecified gets no entry.
+            _mappingTable[IAPIdentifier.BeaverSkin_0]=IAPIdentifierDataMapper.GetIdentifierStringForVersion( "BeaverSkin_0",version ,document);
+            _mappingTable[IAPIdentifier.BeaverSkin_1]=IAPIdentifierDataMapper.GetIdentifierStringForVersion( "BeaverSkin_1",version ,document);
+            _mappingTable[IAPIdentifier.BeaverSkin_2]=IAPIdentifierDataMapper.GetIdentifierStringForVersion( "BeaverSkin_2",version ,document);
+            _mappingTable[IAPIdentifier.BeaverSkin_3]=IAPIdentifierDataMapper.GetIdentifierStringForVersion( "BeaverSkin_3",version ,document);
+            _mappingTable[IAPIdentifier.BeaverSkin_4]=IAPIdentifierDataMapper.GetIdentifierStringForVersion( "BeaverSkin_4",version ,document);
         }
 
         /// <summary>
@@ -129,14 +129,14 @@ namespace Evolution.IAP
         }
 
         /// <summary>
-        /// Compares the enum names Value0..Value5 without regard to case. No match gives Value0,
-        /// and so does the name "Value0" itself.
+        /// Compares the enum names Unspecified..BeaverSkin_4 without regard to case. No match gives
+        /// Unspecified, and so does the name "Unspecified" itself.
         /// </summary>
         public static IAPIdentifier getWeaponIdentifierFromWeaponIdentifier(string WeaponIdentifier)
         {
-            IAPIdentifier resultingIdentifier = IAPIdentifier.Value0;
+            IAPIdentifier resultingIdentifier = IAPIdentifier.Unspecified;
 
-            for (IAPIdentifier arrIAP = IAPIdentifier.Value0; arrIAP <= IAPIdentifier.Value5; arrIAP++) {
+            for (IAPIdentifier arrIAP = IAPIdentifier.Unspecified; arrIAP <= IAPIdentifier.BeaverSkin_4; arrIAP++) {
                 if (String.Equals(arrIAP.ToString(), WeaponIdentifier, StringComparison.OrdinalIgnoreCase))
                 {
                     resultingIdentifier = (IAPIdentifier)arrIAP;
@@ -148,10 +148,10 @@ namespace Evolution.IAP
         
         public static IAPIdentifier identifierFromProductKey(string productIdentifierToSearch)
         {
-            IAPIdentifier resultingIdentifier = IAPIdentifier.Value0;
+            IAPIdentifier resultingIdentifier = IAPIdentifier.Unspecified;
 
             // If several entries share the product id, the one enumerated last wins, and Hashtable
-            // order is not fixed. No match gives Value0.
+            // order is not fixed. No match gives Unspecified.
             foreach (DictionaryEntry entry in IAPIdentifierDataMapper._mappingTable)
                 {
                     int identifierId = (int)entry.Key;

@@ -254,7 +254,7 @@ namespace Evolution.Weather
 						dcm.moon.light.enabled=true;
 					}
 					if(!overrideAmbientLight){
-						if(dcm.weatherManager.Current.PrecipStatus==WeatherPrecipitationType.None)
+						if(dcm.weatherManager.Current.PrecipStatus!=WeatherPrecipitationType.None)
 						{
 
 							RenderSettings.ambientLight=Color.Lerp(ambColorPrecip.DawnDusk,ambColorPrecip.Night,t);
@@ -284,7 +284,7 @@ namespace Evolution.Weather
 					// The daytime target intensity is reduced by cloud cover and clamped to 0..1.
 					dcm.sun.gameObject.light.intensity=Mathf.Lerp(dcm.sun.gameObject.light.intensity, Mathf.Clamp01(dcm.sun.MaxIntensity-dcm.clouds.Parameters.Cover), t);
 					if(!overrideAmbientLight){
-						if(dcm.weatherManager.Current.PrecipStatus==WeatherPrecipitationType.None)
+						if(dcm.weatherManager.Current.PrecipStatus!=WeatherPrecipitationType.None)
 						{
 							RenderSettings.ambientLight=Color.Lerp(ambColorPrecip.DawnDusk,ambColorPrecip.Day,t);
 							RenderSettings.fogColor = Color.Lerp(fogColorPrecip.DawnDusk,fogColorPrecip.Day,t);
@@ -308,7 +308,7 @@ namespace Evolution.Weather
 					dcm.sun.gameObject.light.intensity=Mathf.Clamp01(dcm.sun.MaxIntensity-dcm.clouds.Parameters.Cover);
 					if(!overrideAmbientLight)
 					{
-						if(dcm.weatherManager.Current.PrecipStatus==WeatherPrecipitationType.None)
+						if(dcm.weatherManager.Current.PrecipStatus!=WeatherPrecipitationType.None)
 						{
 							RenderSettings.ambientLight=ambColorPrecip.Day;
 							RenderSettings.fogColor = fogColorPrecip.Day;
@@ -370,7 +370,7 @@ namespace Evolution.Weather
 						dcm.moon.light.enabled=true;
 					}
 					if(!overrideAmbientLight){
-						if(dcm.weatherManager.Current.PrecipStatus==WeatherPrecipitationType.None)
+						if(dcm.weatherManager.Current.PrecipStatus!=WeatherPrecipitationType.None)
 						{
 
 							RenderSettings.ambientLight=Color.Lerp(ambColorPrecip.DawnDusk,ambColorPrecip.Night,t);
@@ -399,7 +399,7 @@ namespace Evolution.Weather
 	
 					dcm.sun.gameObject.light.intensity=Mathf.Lerp(dcm.sun.gameObject.light.intensity, Mathf.Clamp01(dcm.sun.MaxIntensity-dcm.clouds.Parameters.Cover), t);
 					if(!overrideAmbientLight){
-						if(dcm.weatherManager.Current.PrecipStatus==WeatherPrecipitationType.None)
+						if(dcm.weatherManager.Current.PrecipStatus!=WeatherPrecipitationType.None)
 						{
 							RenderSettings.ambientLight=Color.Lerp(ambColorPrecip.DawnDusk,ambColorPrecip.Day,t);
 							RenderSettings.fogColor = Color.Lerp(fogColorPrecip.DawnDusk,fogColorPrecip.Day,t);
@@ -423,7 +423,7 @@ namespace Evolution.Weather
 					dcm.sun.gameObject.light.intensity=Mathf.Clamp01(dcm.sun.MaxIntensity-dcm.clouds.Parameters.Cover);
 					if(!overrideAmbientLight)
 					{
-						if(dcm.weatherManager.Current.PrecipStatus==WeatherPrecipitationType.None)
+						if(dcm.weatherManager.Current.PrecipStatus!=WeatherPrecipitationType.None)
 						{
 							RenderSettings.ambientLight=ambColorPrecip.Day;
 							RenderSettings.fogColor = fogColorPrecip.Day;

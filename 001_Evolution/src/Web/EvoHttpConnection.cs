@@ -136,9 +136,11 @@ namespace Evolution.Web
             request.State = EvoHttpRequest.RequestState.Processing;
             StartCoroutine(TimeoutRequest(request, www));
             if (VerboseOutput) IHDebug.Instance.Log("Consuming Webservice: " + request, DebugClass.MISC);
-            // TimeoutRequest may dispose this download while it is waiting, so its state is
-            // checked afterwards instead of trusting the result.
+            // TimeoutRequest may dispose this download while it is waiting; it then counts the
+            // attempt, closes the connection and queues the request again, and this attempt ends.
+            int attempt = request.Attempts;
             yield return www;
+            if (request.Attempts != attempt) yield break;
             openConnections--;
             if (request.State != EvoHttpRequest.RequestState.TimedOut)
             {

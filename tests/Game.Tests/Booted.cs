@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Evolution.IndianHunter.Preloader;
+using Lanvovio.Mobile;
+using UnityEngine;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The game started once for the whole test run, as the host starts it: the first scene, the
+	/// preloader through to IN_Main and the menu background. The managers of IN_Main are
+	/// singletons and live on for the other tests.
+	/// </summary>
+	public static class Booted
+	{
+		public static readonly List<string> Events = new List<string>();
+		public static readonly string DataFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		public static GameObject Camera;
+		public static PreloadedImage[] BackgroundImages;
+		public static bool PreloaderGone;
+
+		static Booted()
+		{
+			Application.platform = RuntimePlatform.IPhonePlayer;
+			EngineHost.Reset();
+			UIContext.Instance.Clear();
+			Host.Scenes.Setup(DataFolder);
+			Preloader.PreloaderCompleted += () => Events.Add("completed");
+			Preloader.Invoke(() => Events.Add("queued action, completed=" + Preloader.Completed));
+			var preloader = Host.Scenes.BuildFirstScene();
+			Camera = preloader.MainCamera.gameObject;
+			Events.Add("level " + Application.loadedLevelName);
+			EngineHost.Wait(5f);
+			Events.Add("level " + Application.loadedLevelName);
+			BackgroundImages = UIContext.Instance.OfType<PreloadedImage>().ToArray();
+			PreloaderGone = preloader == null;
+		}
+
+		/// <summary>Starts the game if this run has not yet.</summary>
+		public static void Ensure()
+		{
+			Events.ToString();
+		}
+	}
+}
