@@ -9,6 +9,7 @@ namespace Evolution
         Stopped,
         Paused,
         Continued,
-        Cancelled
+        Cancelled,
+        START = Started
     }
 }

@@ -2,7 +2,6 @@ using System;
 using Lanvovio;
 using UnityEngine;
 
-using Evolution.IndianHunter.Net;
 using Evolution.IndianHunter.World.Resources;
 
 public class CollectHarvestableButtonController : MonoBehaviour { 

@@ -1,6 +1,5 @@
 	using System.Collections.Generic;
 using Evolution.Common;
-using Lanvovio.Mobile.InputSystem;
 using Lanvovio.Mobile.UI.Converter;
 using UnityEngine;
 

@@ -4,7 +4,6 @@ using UnityEngine;
 using Evolution.Components.Character;
 using Evolution.Components.Character.Items;
 using Evolution.IndianHunter.World.Items;
-using Evolution.Math;
 using Evolution.IndianHunter.World;
 using Evolution.IndianHunter.Types;
 
@@ -183,8 +182,8 @@ namespace Evolution.IndianHunter
             AllItems[(int)IH_ItemType.IH_LEVEL_04_WHITE_BISON] = new MiscItem(offset++) { Name = "IH_LEVEL_04_WHITE_BISON", IconLarge = "UI/lernboxen/20_Heilige_Tiere_und_Orte" };
             AllItems[(int)IH_ItemType.IH_LEVEL_04_BISON_USAGE] = new MiscItem(offset++) { Name = "IH_LEVEL_04_BISON_USAGE", IconLarge = "UI/lernboxen/19_Nutzen_der_Bison" };
             AllItems[(int)IH_ItemType.IH_LEVEL_04_BISON_HUNT] = new MiscItem(offset++) { Name = "IH_LEVEL_04_BISON_HUNT", IconLarge = "UI/lernboxen/21_Bison_Jagd" };
-            AllItems[(int)IH_ItemType.WEAPON_Spear_0] = new RangedWeaponInfo(offset++, WeaponInfo.WeaponClassification.Ranged) { Name = "IH_Spear_0", Icon = Resources.Load("UI/speer") as Texture, Animation = "SpearThrow", AnimationFactor = 0.1875f, AnimationOffset = 0.3f, lookAt = new Vector3(0, 0, 1), Rotation = Vector3.zero, Offset = Vector3.zero, IconLarge = "UI/speer" };
-            AllItems[(int)IH_ItemType.WEAPON_Spear_1] = new RangedWeaponInfo(offset++, WeaponInfo.WeaponClassification.Ranged) { Name = "IH_Spear_1", Icon = Resources.Load("UI/speer") as Texture, IconLarge = "UI/speer" };
+            AllItems[(int)IH_ItemType.WEAPON_Spear_0] = new RangedWeaponInfo(offset++, WeaponInfo.WeaponClassification.Spear) { Name = "IH_Spear_0", Icon = Resources.Load("UI/speer") as Texture, Animation = "SpearThrow", AnimationFactor = 0.1875f, AnimationOffset = 0.3f, lookAt = new Vector3(0, 0, 1), Rotation = Vector3.zero, Offset = Vector3.zero, IconLarge = "UI/speer" };
+            AllItems[(int)IH_ItemType.WEAPON_Spear_1] = new RangedWeaponInfo(offset++, WeaponInfo.WeaponClassification.Spear) { Name = "IH_Spear_1", Icon = Resources.Load("UI/speer") as Texture, IconLarge = "UI/speer" };
             AllItems[(int)IH_ItemType.ITEM_Bowstring] = new MiscItem(offset++) { Name = "ITEM_Bowstring", IconLarge = "UI/tomahawk" };
             AllItems[(int)IH_ItemType.ITEM_Bowwood] = new MiscItem(offset++) { Name = "ITEM_Bowwood", IconLarge = "UI/speer" };
             var Bow = new RangedWeaponInfo(offset++, WeaponInfo.WeaponClassification.Bow)

@@ -6,7 +6,6 @@ namespace Evolution.IndianHunter
 	using Preloader;
 
 	using IndianHunter.Types;
-	using IndianHunter.Trackers;
 	using IndianHunter.GUI.Utilities;
 
 	/// <summary>

@@ -2,8 +2,6 @@ namespace Evolution.IndianHunter
 {
 	using System;
 	using Types;
-	using Cheats;
-	using Trackers;
 	using GUI.Utilities;
 
 	public sealed class LevelStates : ILevelStates

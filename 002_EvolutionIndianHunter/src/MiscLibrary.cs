@@ -1,12 +1,9 @@
 using System;
 using Evolution;
-using Evolution.Common.Controls;
 using Evolution.Components.Character;
 using Evolution.IndianHunter.Character;
-using Evolution.IndianHunter.Character.Action;
 using Evolution.IndianHunter.Components;
 using Evolution.IndianHunter.Types;
-using Lanvovio.Core;
 using SystemException = System.SystemException;
 
 namespace Evolution.IndianHunter

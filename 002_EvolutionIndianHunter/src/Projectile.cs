@@ -129,7 +129,7 @@ namespace Evolution.IndianHunter
 					
 					if(WasNPC(hitObject))
 					{
-						if ( !collider.GetComponent<BodyPartHitDetector>()) 
+						if ( !collider.GetComponent<BodyPartHitDetector_new>()) 
 						{
 							UnityEngine.Debug.LogWarning("No BodyPartHitDetector found..");
 							// A body-part hit without a detector leaves the projectile frozen
@@ -139,7 +139,7 @@ namespace Evolution.IndianHunter
 
 						// The detector is expected to call back OnNPCHit to attach the projectile
 						// to the body part.
-						collider.GetComponent<BodyPartHitDetector>().Hit(gameObject);
+						collider.GetComponent<BodyPartHitDetector_new>().Hit(gameObject);
 					}
 					else
 					{

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using Evolution.Components.Character;
 using Evolution.Components.Character.Quests;
-using Evolution.Components.Dialog;
 using Lanvovio;
 using UnityEngine;
 
@@ -10,11 +9,6 @@ namespace Evolution.IndianHunter
 {
     public static partial class QuestLibrary
     {
-        private static readonly QuestInfo[] Quests;
-        private static readonly Dictionary<NPC, QuestInfo[]> NPCQuests;
-
-        public static readonly QuestInfo Empty;
-
         /// <summary>
         /// Each NPC gets one slot per level, indexed by the Level value cast to int. Adding the
         /// same NPC twice throws, because Dictionary.Add rejects duplicate keys.

@@ -20,5 +20,16 @@ namespace Evolution.IndianHunter {
         private readonly static QuestInfo[] Quests;
         private readonly static Dictionary<NPC, QuestInfo[]> NPCQuests;
         public readonly static QuestInfo Empty;
+
+        /// <summary>
+        /// The tables start empty, so every level and NPC gets Empty: a quest with nothing to do
+        /// that is not shown to the player.
+        /// </summary>
+        static QuestLibrary()
+        {
+            Quests = new QuestInfo[Level.Count];
+            NPCQuests = new Dictionary<NPC, QuestInfo[]>();
+            Empty = new QuestInfo(0) { Name = "EMPTY", InvisibleToPlayer = true };
+        }
     }
 }

@@ -5,7 +5,6 @@ using UnityEngine;
 using System.Xml;
 using Evolution.Components.Character;
 using Evolution.IndianHunter.Character.Player;
-using Evolution.IndianHunter.Common.Components.Character;
 using Evolution.IndianHunter.GUI.Controls;
 using Evolution.IndianHunter.Quests;
 using Evolution.IndianHunter.Types;
@@ -316,9 +315,9 @@ namespace Evolution.IndianHunter {
 		/// from the fields set by SetWeaponStats.
 		/// </summary>
 		public static WeaponStats GetWeaponStats(IH_ItemType? h_ItemType) {
-			float damage = 0;
-			float wind = 0;
-			float distance = 0;
+			double damage = 0;
+			double wind = 0;
+			double distance = 0;
 			string name = "";
 			
 			switch (h_ItemType) {
@@ -358,9 +357,9 @@ namespace Evolution.IndianHunter {
 						break;
 				}
 			WeaponStats ws = new WeaponStats {
-							damage = damage,
-							wind = wind,
-							distance = distance,
+							damage = (float)damage,
+							wind = (float)wind,
+							distance = (float)distance,
 							name = name
 					};
 			return ws;

@@ -314,6 +314,14 @@ using System.IO;
 
         #region Properties
 
+        /// <summary>
+        /// IN_GAME while a scene is played, including its in-game menu; IN_MENU otherwise.
+        /// </summary>
+        public static GameState State
+        {
+            get { return (_UIType == UIType.Game || _UIType == UIType.IngameMenu) ? GameState.IN_GAME : GameState.IN_MENU; }
+        }
+
         public static UIType UIType
         {
             get { return _UIType; }
@@ -686,7 +694,7 @@ using System.IO;
                 List<KeyValuePair<AchievementIdentifier, double>> achievements = new List<KeyValuePair<AchievementIdentifier, double>>();
                 
                 //first kill
-                AchievementIdentifier achi1Id = AchievementIdentifier.Undefined;
+                AchievementIdentifier achi1Id = AchievementIdentifier.Unspecified;
                 // Only these levels carry a hunt achievement. Other levels leave achi1Id
                 // Undefined, and then nothing is submitted or shown.
                 if (compLevel.LevelID == LevelID.Level01)
@@ -714,7 +722,7 @@ using System.IO;
                 else if (compLevel.LevelID == LevelID.Level12)
                     achi1Id = AchievementIdentifier.HuntRhino;
 
-                if (achi1Id != AchievementIdentifier.Undefined)
+                if (achi1Id != AchievementIdentifier.Unspecified)
                 { 
                     // Completed achievements are skipped, so a replay adds nothing for them and
                     // shows no window.

@@ -1,6 +1,4 @@
-    using TempFix;
 
-    using Evolution.IndianHunter.Character.Enemy;
 
 namespace Evolution.IndianHunter
 {

@@ -1,4 +1,3 @@
-    using TempFix;
 
     using UnityEngine;
 

@@ -24,6 +24,7 @@ namespace Evolution.IndianHunter.Types
 		Challenge_02,
 		Challenge_03,
 		Map,
-		AllLevels
+		AllLevels,
+		None
 	}
 }

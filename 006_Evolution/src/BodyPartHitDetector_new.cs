@@ -5,6 +5,7 @@ using Evolution.IndianHunter.Character.NPC;
 using Evolution.IndianHunter.AI;
 using Evolution.IndianHunter.Character;
 using Evolution.IndianHunter.World.Items;
+using Evolution.IndianHunter.World.Weapons;
 
 /// <summary>
 /// Trigger on a body-part collider. When a weapon enters, the hit is passed to the animal or fish
@@ -118,6 +119,10 @@ public class BodyPartHitDetector_new : MonoBehaviour
 	/// </summary>
 	void RealeseWeaponComponentsAndResetCamera(bool isAllowedToHunt = true)
 	{
+		// A scripted Projectile carries no WeaponBase; its OnNPCHit does its own clean-up.
+		if (_HitWeapon == null)
+			return;
+
 		_HitWeapon.DestroyWeaponComponents(true);
 		if(isAllowedToHunt)
 		{
@@ -162,6 +167,18 @@ public class BodyPartHitDetector_new : MonoBehaviour
 		return rv;
 	}
 
+
+	/// <summary>
+	/// For a scripted Projectile, which raycasts instead of entering this trigger: the owner is told
+	/// as for a thrown weapon (direction = the projectile's forward), then the projectile sticks to
+	/// this part and reports the hit.
+	/// </summary>
+	public void Hit(GameObject projectile)
+	{
+		_WasWeaponThatHitMe(projectile);
+		_TellParentThatWeWereHit(this.gameObject, this.gameObject, projectile, projectile.transform.position, projectile.transform.forward);
+		projectile.GetComponent<Projectile>().OnNPCHit(this.gameObject);
+	}
 
 	void OnTriggerEnter(Collider theCollider)
 	{

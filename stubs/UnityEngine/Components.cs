@@ -1,5 +1,4 @@
-// Stand-in for Unity's built-in components the game uses: Rigidbody and the plain physics step,
-// Renderer/Material, legacy Animation.
+// Stand-in for Unity's built-in components the game uses: Rigidbody, Renderer/Material.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -7,23 +6,7 @@ namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 
-    public static class Physics
-    {
-        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
-
-        /// <summary>One fixed step: each Rigidbody takes its forces and gravity, then moves.</summary>
-        internal static void Step(float dt)
-        {
-            foreach (GameObject go in EngineHost.Objects)
-            {
-                if (!go.activeInHierarchy) continue;
-                Rigidbody rb = go.GetComponent<Rigidbody>();
-                if (rb == null || rb.isKinematic) continue;
-                if (rb.useGravity) rb.velocity += gravity * dt;
-                go.transform.position += rb.velocity * dt;
-            }
-        }
-    }
+    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
 
     public class Rigidbody : Component
     {
@@ -31,6 +14,7 @@ namespace UnityEngine
         public float mass = 1f;
         public bool useGravity = true;
         public bool isKinematic;
+        public CollisionDetectionMode collisionDetectionMode;
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -60,6 +44,20 @@ namespace UnityEngine
         {
             object v;
             return _Properties.TryGetValue(name, out v) && v is T ? (T)v : default(T);
+        }
+
+        public Shader shader;
+
+        public Color color
+        {
+            get { return GetColor("_Color"); }
+            set { SetColor("_Color", value); }
+        }
+
+        public Texture mainTexture
+        {
+            get { return GetTexture("_MainTex"); }
+            set { SetTexture("_MainTex", value); }
         }
 
         public void SetColor(string name, Color color) { _Properties[name] = color; }
@@ -96,6 +94,14 @@ namespace UnityEngine
 
         public bool enabled = true;
 
+        public Material[] sharedMaterials = new Material[0];
+
+        public Material[] materials
+        {
+            get { return sharedMaterials.Length == 0 ? new[] { material } : sharedMaterials; }
+            set { sharedMaterials = value; }
+        }
+
         /// <summary>The material the renderer shares with others; here the same object as material.</summary>
         public Material sharedMaterial
         {
@@ -112,19 +118,4 @@ namespace UnityEngine
     }
 
     public class MeshRenderer : Renderer { }
-
-    public sealed class AnimationState
-    {
-        public string name;
-        public float speed = 1f;
-        public float length = 1f;
-    }
-
-    /// <summary>Legacy animation: bookkeeping of its clips' states.</summary>
-    public sealed class Animation : Behaviour, IEnumerable
-    {
-        readonly List<AnimationState> _States = new List<AnimationState>();
-
-        public IEnumerator GetEnumerator() { return _States.ToArray().GetEnumerator(); }
-    }
 }

@@ -383,6 +383,38 @@ namespace UnityEngine
 
         #endregion
 
+        #region Prefabs
+
+        static readonly Dictionary<string, Func<GameObject>> _PrefabBuilders = new Dictionary<string, Func<GameObject>>();
+        static readonly Dictionary<string, GameObject> _Prefabs = new Dictionary<string, GameObject>();
+
+        /// <summary>Registers what builds a prefab the code loads, with the game's real classes (built inactive).</summary>
+        public static void RegisterPrefab(string path, Func<GameObject> builder)
+        {
+            _PrefabBuilders[path] = builder;
+            _Prefabs.Remove(path);
+        }
+
+        /// <summary>The prefab of a path: an asset, outside every scene; a blank inactive object if none is registered.</summary>
+        internal static GameObject Prefab(string path)
+        {
+            GameObject prefab;
+            if (_Prefabs.TryGetValue(path, out prefab) && prefab != null) return prefab;
+            Func<GameObject> builder;
+            if (_PrefabBuilders.TryGetValue(path, out builder)) prefab = builder();
+            else
+            {
+                prefab = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+                prefab.SetActive(false);
+            }
+            foreach (GameObject g in prefab.transform.SelfAndDescendants()) _Objects.Remove(g);
+            prefab._IsAsset = true;
+            _Prefabs[path] = prefab;
+            return prefab;
+        }
+
+        #endregion
+
         #region Network
 
         /// <summary>How long a frame waits for the requests in flight.</summary>
@@ -426,6 +458,14 @@ namespace UnityEngine
                 QueueFrame(() => Input.Pointer(p, TouchPhase.Moved));
             }
             QueueFrame(() => Input.Pointer(to, TouchPhase.Ended));
+        }
+
+        /// <summary>A key held down for the given frames (at least one), then released.</summary>
+        public static void Key(KeyCode key, int frames = 1)
+        {
+            QueueFrame(() => Input.Key(key, true));
+            for (int i = 1; i < frames; i++) QueueFrame(() => { });
+            QueueFrame(() => Input.Key(key, false));
         }
 
         /// <summary>Text typed into the focused text field.</summary>

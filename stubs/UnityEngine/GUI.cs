@@ -35,19 +35,38 @@ namespace UnityEngine
         public void Use() { type = EventType.Used; }
     }
 
-    public class Texture : Object { }
+    /// <summary>A blank placeholder: 64 by 64 unless made with a size.</summary>
+    public class Texture : Object
+    {
+        public int width = 64;
+        public int height = 64;
+    }
 
     public class Texture2D : Texture
     {
         public Texture2D() { }
 
-        public Texture2D(int width, int height) { }
+        public Texture2D(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+        }
     }
 
     public class Font : Object { }
 
     public class RectOffset
     {
+        public RectOffset() { }
+
+        public RectOffset(int left, int right, int top, int bottom)
+        {
+            this.left = left;
+            this.right = right;
+            this.top = top;
+            this.bottom = bottom;
+        }
+
         public int left;
         public int right;
         public int top;
@@ -70,6 +89,40 @@ namespace UnityEngine
         public GUIStyleState normal = new GUIStyleState();
         public GUIStyleState hover = new GUIStyleState();
         public GUIStyleState onHover = new GUIStyleState();
+        public GUIStyleState active = new GUIStyleState();
+        public GUIStyleState onActive = new GUIStyleState();
+        public GUIStyleState onNormal = new GUIStyleState();
+        public GUIStyleState focused = new GUIStyleState();
+        public GUIStyleState onFocused = new GUIStyleState();
+        public int fontSize;
+        public float fixedWidth;
+        public float fixedHeight;
+        public bool stretchWidth;
+        public bool stretchHeight;
+
+        public GUIStyle() { }
+
+        public GUIStyle(GUIStyle other)
+        {
+            name = other.name;
+            font = other.font;
+            wordWrap = other.wordWrap;
+            alignment = other.alignment;
+            padding = other.padding;
+            normal = other.normal;
+            hover = other.hover;
+            onHover = other.onHover;
+            active = other.active;
+            onActive = other.onActive;
+            onNormal = other.onNormal;
+            focused = other.focused;
+            onFocused = other.onFocused;
+            fontSize = other.fontSize;
+            fixedWidth = other.fixedWidth;
+            fixedHeight = other.fixedHeight;
+            stretchWidth = other.stretchWidth;
+            stretchHeight = other.stretchHeight;
+        }
 
         public static GUIStyle none { get { return new GUIStyle(); } }
     }
@@ -83,6 +136,12 @@ namespace UnityEngine
         public GUIContent() { }
 
         public GUIContent(string text) { this.text = text; }
+
+        public GUIContent(Texture image, string tooltip)
+        {
+            this.image = image;
+            this.tooltip = tooltip;
+        }
     }
 
     public class GUISkin
@@ -91,6 +150,7 @@ namespace UnityEngine
         public GUIStyle horizontalSliderThumb = new GUIStyle { name = "horizontalsliderthumb" };
         public GUIStyle verticalSlider = new GUIStyle { name = "verticalslider" };
         public GUIStyle verticalSliderThumb = new GUIStyle { name = "verticalsliderthumb" };
+        public GUIStyle toggle = new GUIStyle { name = "toggle" };
     }
 
     public static class GUIUtility
@@ -173,6 +233,37 @@ namespace UnityEngine
             Record("Label", position, text, null);
         }
 
+        public static void Label(Rect position, string text)
+        {
+            Record("Label", position, text, null);
+        }
+
+        public static void Label(Rect position, Texture image)
+        {
+            Record("Label", position, null, image);
+        }
+
+        /// <summary>True after a click inside flips it.</summary>
+        public static bool Toggle(Rect position, bool value, string text, GUIStyle style)
+        {
+            return PressButton(position, text, null) ? !value : value;
+        }
+
+        static readonly System.Collections.Generic.Stack<Matrix4x4> _Scrolls = new System.Collections.Generic.Stack<Matrix4x4>();
+
+        /// <summary>The view's content is drawn at the position, moved by the scroll.</summary>
+        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical)
+        {
+            _Scrolls.Push(matrix);
+            matrix = matrix * Matrix4x4.TRS(new Vector3(position.x - viewRect.x - scrollPosition.x, position.y - viewRect.y - scrollPosition.y, 0), Quaternion.identity, Vector3.one);
+            return scrollPosition;
+        }
+
+        public static void EndScrollView()
+        {
+            if (_Scrolls.Count > 0) matrix = _Scrolls.Pop();
+        }
+
         public static void DrawTexture(Rect position, Texture image)
         {
             DrawTexture(position, image, ScaleMode.StretchToFill);
@@ -181,6 +272,12 @@ namespace UnityEngine
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode)
         {
             Record("Texture", position, null, image);
+        }
+
+        public static string TextField(Rect position, string text, int maxLength)
+        {
+            string edited = EditText("TextField", position, text, text);
+            return edited.Length > maxLength ? edited.Substring(0, maxLength) : edited;
         }
 
         public static string TextField(Rect position, string text, GUIStyle style)

@@ -10,6 +10,38 @@ namespace UnityEngine
     {
         public Color backgroundColor;
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+        public float fieldOfView = 60f;
+        public float nearClipPlane = 0.3f;
+        public float farClipPlane = 1000f;
+        public float depth;
+        public int cullingMask = -1;
+
+        public float aspect { get { return (float)Screen.width / Screen.height; } }
+
+        /// <summary>Unity 3's name for main.</summary>
+        public static Camera mainCamera { get { return main; } }
+
+        /// <summary>Pixels from the bottom left, z the distance in front of the camera.</summary>
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 p = transform.InverseTransformPoint(position);
+            float f = 1f / Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float x = p.z == 0 ? 0 : p.x * f / (aspect * p.z), y = p.z == 0 ? 0 : p.y * f / p.z;
+            return new Vector3((x + 1) * 0.5f * Screen.width, (y + 1) * 0.5f * Screen.height, p.z);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            float f = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float x = (position.x / Screen.width * 2 - 1) * f * aspect, y = (position.y / Screen.height * 2 - 1) * f;
+            return transform.TransformPoint(new Vector3(x * position.z, y * position.z, position.z));
+        }
+
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            Vector3 far = ScreenToWorldPoint(new Vector3(position.x, position.y, 1f));
+            return new Ray(transform.position, far - transform.position);
+        }
 
         /// <summary>The first enabled camera tagged MainCamera.</summary>
         public static Camera main
@@ -24,6 +56,11 @@ namespace UnityEngine
                 return null;
             }
         }
+    }
+
+    public class AudioListener : Behaviour
+    {
+        public static float volume = 1f;
     }
 
     public class Light : Behaviour
@@ -53,7 +90,15 @@ namespace UnityEngine
             get { return clip != null && (loop ? _PlayedAt > float.MinValue : Time.time < _PlayedAt + clip.length); }
         }
 
+        public float pitch = 1f;
+        public float time;
+
         public void Play() { _PlayedAt = Time.time; }
+
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
+
+        /// <summary>A sound at a place: nothing is heard.</summary>
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f) { }
 
         public void Stop() { _PlayedAt = float.MinValue; }
     }
@@ -61,9 +106,39 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public float emissionRate;
+        public float startLifetime = 5f;
+        public float startSpeed = 5f;
+        public bool isPlaying { get; private set; }
 
-        public bool IsAlive() { return emissionRate > 0; }
+        public bool IsAlive() { return isPlaying && emissionRate > 0; }
+
+        public void Play() { isPlaying = true; }
+
+        public void Stop() { isPlaying = false; }
     }
+
+    /// <summary>Screen text of Unity 3: kept, not drawn.</summary>
+    public class GUIText : Behaviour
+    {
+        public string text;
+        public TextAnchor anchor;
+        public int fontSize;
+        public Material material = new Material();
+    }
+
+    /// <summary>The Mecanim animator: bookkeeping of its parameters.</summary>
+    public class Animator : Behaviour
+    {
+        readonly System.Collections.Generic.HashSet<string> _Triggers = new System.Collections.Generic.HashSet<string>();
+
+        public void SetTrigger(string name) { _Triggers.Add(name); }
+
+        public void ResetTrigger(string name) { _Triggers.Remove(name); }
+    }
+
+    public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
+
+    public enum DeviceType { Unknown, Handheld, Console, Desktop }
 
     public static class RenderSettings
     {
@@ -71,12 +146,17 @@ namespace UnityEngine
         public static Color fogColor;
         public static float fogDensity;
         public static bool fog;
+        public static FogMode fogMode = FogMode.ExponentialSquared;
+        public static float fogStartDistance;
+        public static float fogEndDistance = 300f;
     }
 
     public static class SystemInfo
     {
         public static string deviceUniqueIdentifier = "host-device";
         public static string deviceName = "host";
+        public static string deviceModel = "host";
+        public static DeviceType deviceType = DeviceType.Desktop;
     }
 
     /// <summary>Editor drawing: nothing is drawn.</summary>
@@ -85,5 +165,11 @@ namespace UnityEngine
         public static Color color;
 
         public static void DrawSphere(Vector3 center, float radius) { }
+
+        public static void DrawWireSphere(Vector3 center, float radius) { }
+
+        public static void DrawWireCube(Vector3 center, Vector3 size) { }
+
+        public static void DrawLine(Vector3 from, Vector3 to) { }
     }
 }

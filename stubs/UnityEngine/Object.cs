@@ -124,7 +124,7 @@ namespace UnityEngine
                 }
             }
             foreach (Transform child in source.transform) Instantiate(child.gameObject, go.transform);
-            if (source._ActiveSelf) go.SetActive(true);
+            if (source._ActiveSelf || source._IsAsset) go.SetActive(true);
             return go;
         }
 
@@ -149,6 +149,7 @@ namespace UnityEngine
         internal readonly List<Component> _Components = new List<Component>();
         internal bool _ActiveSelf = true;
         internal bool _KeepOnLoad;
+        internal bool _IsAsset;
         Transform _Transform;
 
         public string tag = "Untagged";
@@ -281,6 +282,69 @@ namespace UnityEngine
             return default(T);
         }
 
+        public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+
+        public Collider collider { get { return GetComponent<Collider>(); } }
+
+        public Animation animation { get { return GetComponent<Animation>(); } }
+
+        /// <summary>Unity 3's name for activeSelf and SetActive.</summary>
+        public bool active
+        {
+            get { return activeSelf; }
+            set { SetActive(value); }
+        }
+
+        /// <summary>Sets this object and every descendant.</summary>
+        public void SetActiveRecursively(bool state)
+        {
+            foreach (GameObject g in transform.SelfAndDescendants().ToArray()) g.SetActive(state);
+        }
+
+        public static GameObject FindGameObjectWithTag(string tag)
+        {
+            return FindGameObjectsWithTag(tag).FirstOrDefault();
+        }
+
+        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            return EngineHost.Objects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
+        }
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            SendMessage(methodName, value);
+        }
+
+        public void SendMessage(string methodName, SendMessageOptions options)
+        {
+            SendMessage(methodName);
+        }
+
+        /// <summary>SendMessage on this object and every active descendant.</summary>
+        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            foreach (GameObject g in transform.SelfAndDescendants().Where(x => x.activeInHierarchy).ToArray()) g.SendMessage(methodName, parameter);
+        }
+
+        public void BroadcastMessage(string methodName, SendMessageOptions options)
+        {
+            BroadcastMessage(methodName, null, options);
+        }
+
+        /// <summary>On this object or the first of its descendants that has one, active ones only.</summary>
+        public T GetComponentInChildren<T>()
+        {
+            return GetComponentsInChildren<T>().FirstOrDefault();
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            return transform.SelfAndDescendants().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray();
+        }
+
         public T[] GetComponents<T>()
         {
             return _Components.Where(c => c is T && !c._Destroyed).Cast<T>().ToArray();
@@ -343,6 +407,37 @@ namespace UnityEngine
 
         public Animation animation { get { return GetComponent<Animation>(); } }
 
+        public Collider collider { get { return GetComponent<Collider>(); } }
+
+        public GUIText guiText { get { return GetComponent<GUIText>(); } }
+
+        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+
+        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            _GameObject.SendMessage(methodName, value);
+        }
+
+        public void SendMessage(string methodName, SendMessageOptions options)
+        {
+            _GameObject.SendMessage(methodName);
+        }
+
+        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            _GameObject.BroadcastMessage(methodName, parameter, options);
+        }
+
+        public void BroadcastMessage(string methodName, SendMessageOptions options)
+        {
+            _GameObject.BroadcastMessage(methodName, null, options);
+        }
+
+        public Component[] GetComponentsInChildren(Type type)
+        {
+            return _GameObject.transform.SelfAndDescendants().Where(g => g.activeInHierarchy).SelectMany(g => g._Components).Where(c => type.IsInstanceOfType(c) && !c._Destroyed).ToArray();
+        }
+
         public T GetComponent<T>()
         {
             return _GameObject.GetComponent<T>();
@@ -351,6 +446,21 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             return _GameObject.GetComponent(type);
+        }
+
+        public T GetComponentInChildren<T>()
+        {
+            return _GameObject.GetComponentInChildren<T>();
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            return _GameObject.GetComponentsInChildren<T>(includeInactive);
+        }
+
+        public T[] GetComponents<T>()
+        {
+            return _GameObject.GetComponents<T>();
         }
     }
 
@@ -408,6 +518,8 @@ namespace UnityEngine
     }
 
     public enum Space { World, Self }
+
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute

@@ -33,5 +33,12 @@ namespace UnityEngine
         {
             callback(false);
         }
+
+        public static void ReportScore(long score, string board, Action<bool> callback)
+        {
+            callback(false);
+        }
+
+        public static void ShowLeaderboardUI() { }
     }
 }

@@ -44,6 +44,9 @@ namespace UnityEngine
 
         public static bool isEditor;
 
+        /// <summary>The host reaches its own servers over the local network.</summary>
+        public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+
         public static bool isPlaying = true;
 
         public static SystemLanguage systemLanguage = SystemLanguage.English;
@@ -109,6 +112,11 @@ namespace UnityEngine
             LogError(message);
         }
 
+        /// <summary>Editor lines: nothing is drawn.</summary>
+        public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
+
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
+
         public static void LogException(Exception exception)
         {
             Console.WriteLine("Exception: " + exception);
@@ -145,6 +153,11 @@ namespace UnityEngine
             return Load(path, null);
         }
 
+        public static T Load<T>(string path) where T : Object
+        {
+            return Load(path, typeof(T)) as T;
+        }
+
         public static Object Load(string path, Type type)
         {
             string file = DataFile(path);
@@ -152,11 +165,28 @@ namespace UnityEngine
             {
                 return new TextAsset { name = Path.GetFileName(path), _Bytes = File.ReadAllBytes(file) };
             }
-            if (type == null || type == typeof(Object)) type = typeof(Texture2D);
-            if (!typeof(Texture).IsAssignableFrom(type)) return null;
-            Texture t = (Texture)Activator.CreateInstance(type);
-            t.name = path;
-            return t;
+            if (type == null || type == typeof(Object)) type = ArtType(path);
+            if (type == typeof(GameObject)) return EngineHost.Prefab(path);
+            if (!typeof(Object).IsAssignableFrom(type) || type.IsAbstract || typeof(Component).IsAssignableFrom(type)) return null;
+            Object art = (Object)Activator.CreateInstance(type);
+            art.name = path;
+            return art;
+        }
+
+        /// <summary>What an untyped load of art gives, by the folder it lies in.</summary>
+        static Type ArtType(string path)
+        {
+            string folder = path.Split('/')[0];
+            if (folder == "Fonts") return typeof(Font);
+            if (folder.Contains("Prefab")) return typeof(GameObject);
+            if (folder == "Sounds" || folder == "Audio" || folder == "Music") return typeof(AudioClip);
+            return typeof(Texture2D);
+        }
+
+        /// <summary>Nothing to unload; done at once.</summary>
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            return new AsyncOperation { isDone = true };
         }
 
         static string DataFile(string path)

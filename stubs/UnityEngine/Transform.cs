@@ -67,6 +67,11 @@ namespace UnityEngine
             set { localRotation = Quaternion.Euler(value); }
         }
 
+        public Vector3 lossyScale
+        {
+            get { return _Parent == null ? localScale : Vector3.Scale(_Parent.lossyScale, localScale); }
+        }
+
         public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 up { get { return rotation * Vector3.up; } }
@@ -81,10 +86,35 @@ namespace UnityEngine
         /// <summary>Turns forward toward the point, with world up.</summary>
         public void LookAt(Vector3 worldPosition)
         {
+            LookAt(worldPosition, Vector3.up);
+        }
+
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        {
             Vector3 d = worldPosition - position;
             if (d.magnitude < 1e-6f) return;
-            rotation = Quaternion.LookRotation(d);
+            rotation = Quaternion.LookRotation(d, worldUp);
         }
+
+        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
+
+        public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
+
+        public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
+
+        public Matrix4x4 localToWorldMatrix
+        {
+            get
+            {
+                Matrix4x4 local = Matrix4x4.TRS(localPosition, localRotation, localScale);
+                return _Parent == null ? local : _Parent.localToWorldMatrix * local;
+            }
+        }
+
+        public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
+
+        /// <summary>Unity 3's name for Find.</summary>
+        public Transform FindChild(string name) { return Find(name); }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -113,6 +143,16 @@ namespace UnityEngine
         public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
         {
             Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
+        }
+
+        public void Rotate(float xAngle, float yAngle, float zAngle)
+        {
+            Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
+        }
+
+        public void Rotate(Vector3 eulerAngles)
+        {
+            Rotate(eulerAngles, Space.Self);
         }
 
         public void Rotate(Vector3 eulerAngles, Space relativeTo)

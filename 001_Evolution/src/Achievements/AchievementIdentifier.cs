@@ -1,8 +1,8 @@
 namespace Evolution.Achievements
 {
     /// <summary>
-    /// NumberOfAchievements must stay last so it equals the count of entries. Inserting entries in
-    /// the middle shifts the numeric values of everything after them.
+    /// NumberOfAchievements equals the count of the entries before it. Inserting entries in the
+    /// middle shifts the numeric values of everything after them, so later entries follow it.
     /// </summary>
     public enum AchievementIdentifier
     {
@@ -36,6 +36,26 @@ namespace Evolution.Achievements
         Level_2_Bison,
 
         NumberOfAchievements,
+
+        // Achievements the game code grants under these names. Their names become PlayerPrefs
+        // keys (IH_ACHIEVEMENT_<name>), texture paths and window keys, so they are members of
+        // their own, added after NumberOfAchievements (no code counts with it) so that no
+        // existing value moves. The config has no platform id for them.
+        HuntRabbit,
+        HuntElch,
+        FeatherTutor0,
+        HuntBeaver,
+        HuntBear,
+        HuntMoose,
+        HuntBison,
+        HuntWolf,
+        HuntLion,
+        HuntRhino,
+        RelicOfTheAncestors,
+        YouDirtyCoyote,
+        MaximumFeathers,
+        MUTE_BISON_FRIST,
+        HUNT_BISON_FRIST,
     }
    
 }//end namespace Evolution.Achievements

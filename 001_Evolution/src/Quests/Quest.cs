@@ -235,6 +235,20 @@ namespace Evolution.Quests
         }
 
         /// <summary>
+        /// Completes an active quest as its conditions would: the subtree stops, then the state is
+        /// set.
+        /// </summary>
+        public void Complete()
+        {
+            if (State == QuestState.Active)
+            {
+                StopAll();
+
+                State = QuestState.Completed;
+            }
+        }
+
+        /// <summary>
         /// Unlike Stop, this never changes any state. It stops conditions and runs stop triggers
         /// throughout the subtree while the children keep their current state.
         /// </summary>

@@ -88,7 +88,7 @@ namespace Evolution.IndianHunter.AI
             // physically blocking the fish.
             this.HitCollider.isTrigger = true;
 
-            this.gameObject.AddComponent<BodyPartHitDetector>();
+            this.gameObject.AddComponent<BodyPartHitDetector_new>();
             // A kinematic rigidbody without gravity lets the trigger fire while the fish is still
             // moved only by script.
             this.gameObject.AddComponent<Rigidbody>();

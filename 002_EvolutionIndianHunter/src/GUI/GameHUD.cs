@@ -8,7 +8,6 @@ using Evolution.IndianHunter.GUI.Behaviours;
 using Evolution.IndianHunter.GUI.Controls;
 using Evolution.Components.Character.Items;
 using Evolution.Common;
-using Evolution.Constant;
 using Evolution.IndianHunter.GUI.Utilities;
 using Evolution.IndianHunter.Quests;
 using Evolution.IndianHunter.Preloader;

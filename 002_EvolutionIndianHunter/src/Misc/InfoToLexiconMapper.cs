@@ -1,14 +1,10 @@
 using System.Collections.Generic;
-using Lanvovio.Ingame.Level;
 using UnityEngine;
 using Lanvovio;
 using Evolution.IndianHunter.Components;
 using Evolution.IndianHunter;
 using Evolution.IndianHunter.GUI;
 using Evolution.IndianHunter.Types;
-using Evolution.IndianHunter.Menu.GUI;
-using Standard;
-using Lanvovio.Factories;
 
 namespace Evolution.IndianHunter.Misc
 {

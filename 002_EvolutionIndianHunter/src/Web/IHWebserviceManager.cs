@@ -13,13 +13,9 @@ using Evolution.IndianHunter.Types;
 using Evolution.IndianHunter.Character;
 using Evolution.IndianHunter.Character.Player;
 using Evolution.IndianHunter.World;
-using Evolution.IndianHunter.World.CharacterBehaviour;
-using Evolution.IndianHunter.World.CharacterBehaviour.Weapontypes;
-using Evolution.IndianHunter.World.rabbitfalls.challenge;
 using Evolution.IndianHunter.World.Resources;
 using Evolution.IndianHunter.World.Items;
 using Evolution.IndianHunter.GUI;
-using Evolution.IndianHunter.World.Challenges.GUI;
 
 using Evolution.Web;
 using Evolution.Serialization;

@@ -1,21 +1,12 @@
 using System;
 using System.Collections.Generic;
-using Evolution.Common.Providers;
-using Evolution.IndianHunter.Character.CharacterStats;
 using Evolution.IndianHunter.GUI;
-using Evolution.IndianHunter.GUI.Animation;
 using Evolution.IndianHunter.GUI.Controls;
-using Evolution.IndianHunter.GUI.Popups;
 using Evolution.IndianHunter.Types;
-using Evolution.IndianHunter.UI;
-using Evolution.IndianHunter.World.GameEvents;
 using Evolution.IndianHunter.World.Resources;
 using Lanvovio;
 using Lanvovio.Mobile;
 using UnityEngine;
-using UnityEngine.Internal;
-using Logger = Lanvovio.Logger;
-using Utils = Lanvovio.Utils;
 
 namespace Evolution.IndianHunter.World
 {

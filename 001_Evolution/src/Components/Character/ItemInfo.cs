@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Evolution.Components.Character {
@@ -22,11 +23,47 @@ namespace Evolution.Components.Character {
 		/// <summary>Only attachable items can be put into a sheet slot.</summary>
 		public bool IsAttachable { get; protected set; }
 
+		private readonly List<BuildItemResourceInfo> _BuildItemResources = new List<BuildItemResourceInfo>();
+
+		/// <summary>The recipe: the parts the item is built from, in build order.</summary>
+		public List<BuildItemResourceInfo> BuildItemResources {
+			get { return _BuildItemResources; }
+		}
+
+		/// <summary>True when the item has a recipe.</summary>
+		public bool HasBuildResources {
+			get { return BuildItemResources.Count > 0; }
+		}
+
 		public ItemInfo(uint id) {
 			ID = id;
 		}
 
 		protected ItemInfo() { }
+
+		/// <summary>
+		/// True when the character's inventory holds at least one of every recipe part.
+		/// </summary>
+		public bool HasAllBuildResources(ICharacter character) {
+			foreach (var part in BuildItemResources) {
+				bool found = false;
+				foreach (var slot in character.Inventory) {
+					if (slot.Item == part.Item && slot.Count > 0) found = true;
+				}
+				if (!found) return false;
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Takes one of every recipe part from the character's inventory and adds the item to it.
+		/// </summary>
+		public void Build(ICharacter character) {
+			foreach (var part in BuildItemResources) {
+				character.Inventory.CreateSlot(part.Item).Count--;
+			}
+			character.Inventory.CreateSlot(this).Count++;
+		}
 
 		public override string ToString() {
 			return Name;

@@ -10,7 +10,6 @@ using Evolution.IndianHunter.Quests;
 using Evolution.IndianHunter.Types;
 using Pathfinding;
 using Lanvovio.Mobile;
-using Lanvovio.Mobile.Controls;
 using UnityEngine;
 using Component = Lanvovio.Mobile.Component;
 

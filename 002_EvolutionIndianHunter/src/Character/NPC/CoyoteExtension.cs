@@ -3,7 +3,6 @@ using Evolution.Achievements;
 using UnityEngine;
 using Lanvovio.Mobile;
 using Evolution.IndianHunter.GUI.Controls;
-using Evolution.IndianHunter.Utils;
 
 namespace Evolution.IndianHunter.Character.NPC
 {

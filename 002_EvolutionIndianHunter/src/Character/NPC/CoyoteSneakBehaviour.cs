@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Evolution.IndianHunter.Character.NPC;
-using Evolution.IndianHunter.Utils;
 
 namespace Evolution.IndianHunter.Character.NPC
 {

@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Evolution.IndianHunter.Character.Npc;
 using Evolution.IndianHunter.Character.Player;
 using Evolution.IndianHunter.Quests.Conditions;
 using Evolution.IndianHunter.Types;

@@ -3,7 +3,6 @@ using System.Linq;
 using Evolution.IndianHunter;
 using Evolution.IndianHunter.Character.Player;
 using Evolution.IndianHunter.Types;
-using Lanvovio.Filesystem;
 using UnityEngine;
 
 namespace Evolution.IndianHunter.Character.NPC

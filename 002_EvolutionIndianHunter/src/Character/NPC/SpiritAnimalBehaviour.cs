@@ -2,14 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Evolution;
-using Evolution.Characters;
 using Evolution.Common;
 using Evolution.Quests;
-using Evolution.Audio;
-using Evolution.Prefabs;
-using Evolution.Weapons;
-using Evolution.Items;
-using Lanvovio.Core;
 using Pathfinding;
 
 

@@ -1,12 +1,9 @@
 using Evolution.Common;
-using Evolution.IndianHunter.Character.NPC.Bison;
-using Evolution.IndianHunter.Level;
 using Evolution.IndianHunter.Types;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Serialization;
 using Debug = UnityEngine.Debug;
 
 namespace Evolution.IndianHunter.Character.NPC

@@ -3,7 +3,6 @@ namespace Evolution.IndianHunter.Character.Player
     using Evolution.Components.Character;
     using Evolution.Components.Character.Items;
     using Evolution.IndianHunter.Character.Player;
-    using Evolution.IndianHunter.Character.Player.Inventory;
     using System;
     using System.Collections;
     using UnityEngine;

@@ -2,8 +2,6 @@ namespace Evolution.IndianHunter.Character.Player {
     using System.Collections;
     using System.Collections.Generic;
     using Evolution.IndianHunter.Types;
-    using Evolution.IndianHunter.Types.Items;
-    using Evolution.Data;
     using Evolution.IndianHunter.Components;
     using Evolution.IndianHunter.World;
     using Lanvovio.Mobile.UI;

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Evolution;
-using Evolution.Items;
-using Evolution.Weapons;
 
 namespace Evolution.IndianHunter.Character.Player
 {
@@ -30,7 +28,7 @@ namespace Evolution.IndianHunter.Character.Player
 		protected abstract IEnumerator resetCameraToCharacter();  
 		public abstract void setReleaseCameraTarget();
 		public abstract void SetNewPlayerTarget();
-		public abstract void SetNewCutSceneTarget(Transform position, Transform target, bool showGUI = false); 
+		public abstract void SetNewCutSceneTarget(Transform position = null, Transform target = null, bool showGUI = false); 
 		public abstract void StartFadeOut(float seconds = 5.0f, bool showGUI = false);
 		public abstract void StartFadeOutAndStayInBlack(float seconds = 5.0f, bool showGUI = false);
 		public abstract void StartFadeIn(float seconds = 5.0f, bool showGUI = false);

@@ -1,12 +1,8 @@
 using UnityEngine;
 using Evolution.Components;
-using Evolution.Extensions;
-using Evolution.Specification;
 using Evolution.IndianHunter.Types;
-using Evolution.IndianHunter.Player;
 using Evolution.IndianHunter.Components;
 using Lanvovio.Mobile;
-using Lanvovio.Mobile.UI.Extensions;
 using Evolution.IndianHunter.GUI.Controls;
 
 namespace Evolution.IndianHunter.Character.Player

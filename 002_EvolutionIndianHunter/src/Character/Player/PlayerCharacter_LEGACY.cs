@@ -6,24 +6,15 @@ using Evolution.Achievements;
 using Evolution.Components;
 using Evolution.Components.Character;
 using Evolution.Components.Character.Items;
-using Evolution.Components.Character.Magic;
 using Evolution.Equipment;
 using Evolution.IndianHunter.Character.NPC;
-using Evolution.IndianHunter.Character.ObjectPlay;
 using Evolution.IndianHunter.Character.Player;
-using Evolution.IndianHunter.Character.Player.AI;
 using Evolution.IndianHunter.GUI.Controls;
-using Evolution.IndianHunter.HUD;
-using Evolution.IndianHunter.Preloader.Communication;
-using Evolution.IndianHunter.Preloader.Gateways;
-using Evolution.IndianHunter.Preloader.Model;
 using Evolution.IndianHunter.Types;
 using Evolution.IndianHunter.World;
 using Evolution.IndianHunter.World.Items;
 using UnityEngine;
-using Wave.Resources.Behaviour;
 using Evolution.IndianHunter.Character.Player;
-using Evolution.IndianHunter.Object;
 
 namespace Evolution.IndianHunter.Character.Player
 {
@@ -116,6 +107,28 @@ namespace Evolution.IndianHunter.Character.Player
 			{
 				_TomahawkAngle = UnityEngine.Mathf.Clamp(value, -20f, 30f);
 			}
+		}
+
+		/// <summary>
+		/// AnimationController sets the flag of the weapon in hand on entering combat and clears
+		/// all three on every state change.
+		/// </summary>
+		public bool LeanSpearInThrow
+		{
+			get;
+			set;
+		}
+
+		public bool LeanTomahawkInThrow
+		{
+			get;
+			set;
+		}
+
+		public bool LeanBowInThrow
+		{
+			get;
+			set;
 		}
 
 		protected override Evolution.IndianHunter.Components.CharacterInfo CharacterSettings

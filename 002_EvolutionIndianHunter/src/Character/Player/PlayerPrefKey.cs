@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Evolution.IndianHunter.Web;
 using UnityEngine;
-using Evolution.IndianHunter.General;
 
 namespace Evolution.IndianHunter.Character.Player
 {

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Evolution.IndianHunter;
 using System.Xml.Serialization;
-using Lanvovio.InputSystem;
 
 namespace Evolution.Equipment
 {

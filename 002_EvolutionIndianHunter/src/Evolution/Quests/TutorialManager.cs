@@ -6,7 +6,6 @@ namespace Evolution.Quests {
     using UnityEngine;
     using Evolution.Components.Character.Quests;
     using Evolution.Components;
-    using Evolution.Framework;
 
     using Evolution.IndianHunter;
     using Evolution.IndianHunter.GUI;

@@ -3,10 +3,8 @@ using Lanvovio.Mobile;
 using Lanvovio.Mobile.UI;
 using Lanvovio.Mobile.UI.Converter;
 using Evolution.IndianHunter.GUI.Controls;
-using Evolution.IndianHunter.Player;
 using Evolution.IndianHunter.Types;
 using UnityEngine;
-using Lanvovio.Mobile.UI.Extensions;
 
 namespace Evolution.IndianHunter.GUI.Behaviours
 {

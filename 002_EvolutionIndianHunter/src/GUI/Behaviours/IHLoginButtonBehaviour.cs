@@ -4,7 +4,6 @@ using Lanvovio.Mobile.UI;
 using UnityEngine;
 using Evolution.IndianHunter.Misc;
 using Lanvovio.Mobile.UI.Converter;
-using Lanvovio.Mobile.Config;
 using Evolution.IndianHunter.GUI.Controls;
 
 namespace Evolution.IndianHunter.GUI.Behaviours

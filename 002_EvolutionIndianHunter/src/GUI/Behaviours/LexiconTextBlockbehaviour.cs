@@ -1,7 +1,6 @@
 using System;
 using Lanvovio;
 using Lanvovio.Mobile;
-using Lanvovio.Mobile.Config;
 using Lanvovio.Mobile.UI;
 using Lanvovio.Mobile.UI.Converter;
 using UnityEngine;

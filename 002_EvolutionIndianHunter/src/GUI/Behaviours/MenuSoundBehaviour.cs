@@ -1,5 +1,4 @@
 using Lanvovio.Mobile;
-using Lanvovio.Mobile.Behaviours;
 using Lanvovio.Mobile.UI;
 using Evolution.IndianHunter.GUI.Controls;
 using Evolution.IndianHunter.GUI.Utilities;

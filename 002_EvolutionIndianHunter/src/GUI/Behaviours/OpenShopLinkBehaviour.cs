@@ -1,6 +1,5 @@
 using Lanvovio;
 using Lanvovio.Mobile;
-using Lanvovio.Mobile.Config;
 using Lanvovio.Mobile.UI;
 using UnityEngine;
 using Evolution.IndianHunter;

@@ -66,7 +66,7 @@ namespace Evolution.IndianHunter.GUI.Behaviours
 			// All weapons are deactivated first, then this one is activated, so exactly one weapon
 			// in the list stays active.
 			if (_Target.IsActive == false) {
-				List<WeaponShopButton> weapons = _Target.GetWeaponList();
+				IEnumerable<WeaponShopButton> weapons = _Target.GetWeaponList();
 				foreach (WeaponShopButton weaponButton in weapons) {
 					weaponButton.IsActive = false;
 				}

@@ -2,7 +2,6 @@ using System;
 using Evolution.IndianHunter.GUI.Controls;
 
 using Lanvovio.Mobile;
-using Lanvovio.Mobile.States;
 using Evolution.Components.Character.Quests.Conditions;
 
 using UnityEngine;

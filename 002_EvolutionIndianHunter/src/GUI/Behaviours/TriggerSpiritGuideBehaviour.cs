@@ -1,7 +1,6 @@
 using System.Collections;
 using Evolution.IndianHunter.Character.NPC;
 using Evolution.IndianHunter.GUI.Controls;
-using Evolution.IndianHunter.Management;
 using Evolution.IndianHunter.Misc;
 using Evolution.IndianHunter.Types;
 using Lanvovio;

@@ -1,5 +1,4 @@
 using System;
-using Evolution.Common.Extensions;
 using Evolution.Common;
 using Evolution.IndianHunter.GUI.Controls;
 using Evolution.IndianHunter.Misc;
@@ -8,7 +7,6 @@ using Lanvovio.Mobile;
 using Lanvovio.Mobile.UI;
 using Lanvovio.Mobile.UI.Converter;
 using UnityEngine;
-using Evolution.IndianHunter.Net;
 using Lanvovio;
 
 namespace Evolution.IndianHunter.GUI.Behaviours

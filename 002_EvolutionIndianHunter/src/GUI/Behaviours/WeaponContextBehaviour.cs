@@ -76,7 +76,7 @@ namespace Evolution.IndianHunter.GUI.Behaviours
 			this._Target = null;
 			this.selWeaponButton.Click -= this.HandlerSelectedWeaponButtonClicked;
 			this.selWeaponButton = null;
-			EvoApplication.PlayerCharacterChanged -= new Action<LanvovioTML.Character.ICharacter>(this.HandlePlayerCharacterChanged);
+			EvoApplication.PlayerCharacterChanged -= new Action<ICharacter>(this.HandlePlayerCharacterChanged);
 			StateManager.LevelLoaded -= new Action<Level>(HandleLevelLoaded);
 			EvoApplication.ActionChannels ["GUIINVISIBLE"].Remove (this.HandleGUIInvisibleAction);
 		}
@@ -90,7 +90,7 @@ namespace Evolution.IndianHunter.GUI.Behaviours
 			// The selectedWeaponButton must exist when this initializes.
 			this.selWeaponButton = UIContext.Instance.GetComponent<IHButton>("selectedWeaponButton", true);
 			this.selWeaponButton.Click += this.HandlerSelectedWeaponButtonClicked;
-			EvoApplication.PlayerCharacterChanged += new Action<LanvovioTML.Character.ICharacter>(this.HandlePlayerCharacterChanged);
+			EvoApplication.PlayerCharacterChanged += new Action<ICharacter>(this.HandlePlayerCharacterChanged);
 			StateManager.LevelLoaded += new Action<Level>(HandleLevelLoaded);
 			EvoApplication.ActionChannels ["GUIINVISIBLE"].Add (this.HandleGUIInvisibleAction);
 		}
@@ -144,7 +144,7 @@ namespace Evolution.IndianHunter.GUI.Behaviours
 			}
 		}
 		
-		private void HandlePlayerCharacterChanged(LanvovioTML.Character.ICharacter oldCharacter)
+		private void HandlePlayerCharacterChanged(ICharacter oldCharacter)
 		{
 			// Moves the weapon change subscription to the new player so the old one stops hiding
 			// this button.

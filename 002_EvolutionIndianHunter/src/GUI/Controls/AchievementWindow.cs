@@ -1,9 +1,9 @@
 using System;
 using System.Collections;
 using UnityEngine;
+using Lanvovio;
 using Lanvovio.Mobile;
 using Lanvovio.Mobile.UI;
-using Lanvovio.Math;
 
 namespace Evolution.IndianHunter.GUI.Controls
 {

@@ -7,8 +7,6 @@ using Evolution.IndianHunter;
 using Evolution.IndianHunter.GUI.Behaviours;
 using Evolution.IndianHunter.Character;
 using Evolution.IndianHunter.Character.Player;
-using Evolution.IndianHunter.GUI.Controls.IngameHUD;
-using Evolution.IndianHunter.Items;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Evolution.IndianHunter.Misc;
-using Evolution.IndianHunter.Net;
 using Evolution.IndianHunter.World;
 using Lanvovio;
 using Lanvovio.Mobile;

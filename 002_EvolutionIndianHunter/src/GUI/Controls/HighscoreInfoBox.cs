@@ -4,8 +4,6 @@ using System.Linq;
 using UnityEngine;
 using Evolution.IndianHunter.Types;
 using Evolution.Components.Character;
-using Evolution.Net.Client;
-using Evolution.Net.Client.Events;
 
 using Evolution.Components;
 using Evolution.Common;

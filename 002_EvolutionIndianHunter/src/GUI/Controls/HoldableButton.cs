@@ -1,7 +1,6 @@
 using UnityEngine;
 using Evolution.IndianHunter.Types;
 using Evolution.IndianHunter.GUI.Behaviours;
-using Evolution.Common.Controls;
 
 namespace Evolution.IndianHunter.GUI.Controls
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Lanvovio;
-using Lanvovio.Math;
 using Lanvovio.Mobile.UI;
 
 

@@ -8,8 +8,6 @@ using Evolution.Quests;
 using Evolution.Common;
 using Evolution.Components.Character;
 using Evolution.Components.Character.Quests;
-using Evolution.Net.Client;
-using Evolution.Net.Client.Events;
 
 using Evolution.Components;
 

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Evolution.IndianHunter.World;
 using Evolution.IndianHunter.Preloader;
 using Evolution.IndianHunter.Types;
-using Evolution.Sound;
 using Evolution.Achievements;
 using Evolution.Components.Character;
 

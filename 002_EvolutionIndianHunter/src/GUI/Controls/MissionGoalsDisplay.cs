@@ -5,19 +5,13 @@ using Evolution.Common;
 using Lanvovio.Mobile;
 using Lanvovio.Mobile.UI;
 using Evolution.Components;
-using Evolution.Components.Data.Fonts;
-using Evolution.Components.Entities;
 using Evolution.IndianHunter.Character;
 using Evolution.IndianHunter.Character.Player;
 using UnityEngine;
-using Evolution.Input;
 using Evolution.Quests;
 using Evolution.IndianHunter.Quests;
-using Evolution.Audio;
 using Lanvovio.Mobile.UI.Converter;
 using Evolution.IndianHunter.Quests.Conditions;
-using Lanvovio.Mobile.UI.Controls;
-using Evolution.IndianHunter.Quests.Types;
 
 namespace Evolution.IndianHunter.GUI.Controls
 {

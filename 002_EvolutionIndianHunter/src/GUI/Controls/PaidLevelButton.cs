@@ -1,6 +1,5 @@
 using Evolution.IndianHunter.GUI.Behaviours;
 using Evolution.IndianHunter.Types;
-using Evolution.IndianHunter.Legacy;
 using Lanvovio.Mobile.UI;
 using Lanvovio.Mobile.UI.Converter;
 using UnityEngine;

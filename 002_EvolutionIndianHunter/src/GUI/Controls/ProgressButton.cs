@@ -3,11 +3,9 @@ using Lanvovio.Mobile.UI;
 using UnityEngine;
 using Evolution.Common;
 using Lanvovio.Mobile;
-using Lanvovio.Mobile.UI.Controls;
 using Lanvovio.Mobile.UI.Converter;
 using Evolution.IndianHunter.GUI.Behaviours;
 using Evolution.IndianHunter.Types;
-using Evolution.IndianHunter.Legacy;
 
 namespace Evolution.IndianHunter.GUI.Controls
 {

@@ -1,10 +1,7 @@
 using Lanvovio.Mobile;
 using Lanvovio.Mobile.UI;
 using UnityEngine;
-using Evolution.Components.Data.Fonts;
-using Lanvovio.Mobile.Data;
 using Evolution.Components;
-using Evolution.Common.Statistics;
 using Evolution.Common;
 
 

@@ -1,10 +1,8 @@
 using Lanvovio;
 using Lanvovio.Mobile.UI;
-using Lanvovio.Mobile.Configuration;
 using Lanvovio.Mobile.UI.Converter;
 using UnityEngine;
 using Evolution.Common;
-using Lanvovio.Mobile.Configuration.Common;
 
 namespace Evolution.IndianHunter.GUI.Controls
 {

@@ -73,6 +73,16 @@ namespace Evolution.IndianHunter.GUI.Controls
         this.configurePurchasedMode();
       }
     }
+
+    // ----
+    // Asks the store's saved transactions each time, so a purchase shows at once.
+    private bool IsAlreadyPurchased
+    {
+      get
+      {
+        return IAPManager.Instance.isProductAlreadyPurchased(this._iapIdentifier);
+      }
+    }
     // ----
     private string _TextKeyPrefix;
     public string TextKeyPrefix

@@ -1,5 +1,4 @@
 using Evolution.IndianHunter.Character;
-using Evolution.IndianHunter.XML;
 using Lanvovio.Mobile;
 using Lanvovio.Mobile.UI;
 using Lanvovio.Mobile.UI.Converter;

@@ -34,7 +34,7 @@ namespace Evolution.IndianHunter.GUI.Controls
 			{
 				return base.Parent;
 			}
-			protected set
+			protected internal set
 			{
 				// Moves the text block off the old parent first so it is not added twice. Only the
 				// text block is removed; the other children stay on the old parent.

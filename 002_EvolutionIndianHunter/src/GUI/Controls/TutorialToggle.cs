@@ -36,7 +36,7 @@ namespace Evolution.IndianHunter.GUI.Controls
 			var mySize = Size;
 			// A new style is built each draw from the skin toggle; Style must be set before
 			// drawing or this throws.
-			var toggle = new GUIStyle(GUI.skin.toggle);
+			var toggle = new GUIStyle(UnityEngine.GUI.skin.toggle);
             toggle.font = _Style.font;
 		    toggle.fontSize = _Style.fontSize;
 							
@@ -50,7 +50,7 @@ namespace Evolution.IndianHunter.GUI.Controls
 			toggle.onNormal.textColor = _Style.normal.textColor;
 			toggle.focused.textColor = _Style.normal.textColor;
 			// The leading space separates the label from the checkbox graphic.
-			StateManager.TutorialsEnabled = GUI.Toggle(new Rect(myGlobalPosition.x, myGlobalPosition.y, mySize.x, mySize.y), StateManager.TutorialsEnabled," " +  Text, toggle);
+			StateManager.TutorialsEnabled = UnityEngine.GUI.Toggle(new Rect(myGlobalPosition.x, myGlobalPosition.y, mySize.x, mySize.y), StateManager.TutorialsEnabled," " +  Text, toggle);
 		}
 	}
 }

@@ -246,7 +246,7 @@ namespace Evolution.IndianHunter.GUI.Controls {
             // that is never disposed stays subscribed.
             Evolution.IAP.IAPManager.Instance.ProductListReceivedFromServer += HandleProductsReceivedFromServer;
             REFACTOR_LEGACY_TODO.ShopItemPurchased += HandleProductPurchasedSuccessfully;
-            Behaviours.ValidateCodeBehaviour.ShopItemPurchased += HandleProductPurchasedSuccessfully;
+            GUI.Behaviours.ValidateCodeBehaviour.ShopItemPurchased += HandleProductPurchasedSuccessfully;
         }
 
         #endregion
@@ -279,7 +279,7 @@ namespace Evolution.IndianHunter.GUI.Controls {
         public override void Dispose () {
 			Evolution.IAP.IAPManager.Instance.ProductListReceivedFromServer -= HandleProductsReceivedFromServer;
             REFACTOR_LEGACY_TODO.ShopItemPurchased -= HandleProductPurchasedSuccessfully;
-            Behaviours.ValidateCodeBehaviour.ShopItemPurchased -= HandleProductPurchasedSuccessfully;
+            GUI.Behaviours.ValidateCodeBehaviour.ShopItemPurchased -= HandleProductPurchasedSuccessfully;
             base.Dispose ();
         }
         

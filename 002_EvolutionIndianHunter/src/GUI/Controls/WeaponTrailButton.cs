@@ -1,9 +1,7 @@
 using System;
 using Evolution.IndianHunter.Character;
 using Evolution.IndianHunter.GUI.Controls;
-using Evolution.IndianHunter.GUI.Controls.IngameHUD;
 using Evolution.IndianHunter.Character.Player;
-using Evolution.IndianHunter.Items;
 using Lanvovio;
 using Lanvovio.Mobile.UI;
 using Lanvovio.Mobile;

@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using Lanvovio;
+using Lanvovio.Mobile;
 using Lanvovio.Mobile.UI;
 using Evolution.Common;
 

@@ -2,7 +2,6 @@ using Evolution.IndianHunter.GUI.Converter;
 using Evolution.IndianHunter.Types;
 using Lanvovio.Mobile;
 using Lanvovio.Mobile.UI.Converter;
-using Lanvovio.Mobile.XML;
 using System;
 using System.Collections.Generic;
 

@@ -68,7 +68,7 @@ namespace Evolution.IndianHunter.Tutorials.Conditions
 			Stage = stage;
 		}
 
-		protected override Condition CreateConditionObject( Quests.QuestContext context )
+		protected override Condition CreateConditionObject( QuestContext context )
 		{
 			return new HarvestingStageStartedCondition( context, this );
 		}

@@ -1,6 +1,5 @@
 namespace Evolution.IndianHunter.Tutorials.Conditions {
     using Evolution.Quests;
-    using Evolution.Framework;
     using System.Collections.Generic;
     using UnityEngine;
     using Evolution.IndianHunter;

@@ -1,9 +1,6 @@
 using Evolution;
 using Evolution.Common;
-using Evolution.Components.Level;
-using Evolution.Components.Level.LevelStates;
 using Evolution.IndianHunter;
-using Evolution.IndianHunter.Levels;
 using Evolution.IndianHunter.Types;
 using Evolution.IndianHunter.World.Items;
 using Evolution.IndianHunter.World.Resources;

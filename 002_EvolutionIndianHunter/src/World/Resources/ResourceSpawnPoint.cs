@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using RalbeRo;
 using Evolution.IndianHunter.Character.NPC;
 using Evolution.IndianHunter.World.Items;
 

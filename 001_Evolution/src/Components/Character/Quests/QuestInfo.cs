@@ -25,6 +25,11 @@ namespace Evolution.Components.Character.Quests
 		public string[] Location { get; set; }
 		public GameObject[] LocationObject { get; set; }
 
+		/// <summary>
+		/// Scripted NPC work for this quest; null when the quest has none.
+		/// </summary>
+		public AIInfo AIInfo { get; set; }
+
 		public IEnumerable<QuestInfo> Childs { get; private set; }
 		public IEnumerable<ConditionInfo> Conditions { get; private set; }
 		public IEnumerable<TriggerInfo> StartTriggers { get; private set; }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Linq;
 using Evolution.Common;
-using Evolution.IndianHunter.Character.NPC.NpcExt;
 using Evolution.Components.Character;
 using Evolution.Components.Character.Quests;
 using Evolution.Quests;

@@ -157,7 +157,7 @@ namespace Evolution.IndianHunter.Character.NPC.AI
 
                 // Adds 1 to 10 ms of jitter so many animals do not all rescan on the same frame,
                 // e.g. Slow gives 0.401 to 0.410 seconds.
-                _NextUpdate = Time.timeSinceLevelLoad + ((int)_UpdateSteps / 1000.0f) + Random.Range(0.001f, 0.01f);
+                _NextUpdate = Time.timeSinceLevelLoad + ((int)_UpdateSteps / 1000.0f) + UnityEngine.Random.Range(0.001f, 0.01f);
 
                 return true;
             }

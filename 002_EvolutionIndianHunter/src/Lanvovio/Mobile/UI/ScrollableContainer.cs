@@ -2,15 +2,10 @@ using System;
 using Evolution;
 using Evolution.Common;
 using Evolution.Components;
-using Evolution.Components.Collections;
-using Evolution.Components.Entities;
 using UnityEngine;
 using Lanvovio.Mobile;
 using Lanvovio.Mobile.UI;
 using Lanvovio.Mobile.UI.Converter;
-using Evolution.Components.Data;
-using Evolution.Components.Data.Translations;
-using Lanvovio.Mobile.Collections.Specialized;
 using Evolution.IndianHunter;
    
 

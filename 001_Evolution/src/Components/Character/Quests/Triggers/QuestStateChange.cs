@@ -18,6 +18,11 @@ namespace Evolution.Components.Character.Quests.Triggers
         /// <summary>
         /// Changed when a quest is stopped.
         /// </summary>
-        Stop
+        Stop,
+
+        /// <summary>
+        /// Changed when a quest is completed from outside its conditions.
+        /// </summary>
+        Completed
     }
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using AssemblyCSharp;
 using Evolution.IndianHunter.Character;
 
 namespace Evolution.IndianHunter.Character.NPC.AI.BehaviourTree

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using AssemblyCSharp;
 using Evolution.IndianHunter.Character;
 using Evolution.IndianHunter.Components;
 

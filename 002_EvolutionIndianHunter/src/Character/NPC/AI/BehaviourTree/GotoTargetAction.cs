@@ -1,5 +1,4 @@
 using UnityEngine;
-using AssemblyCSharp;
 using Evolution.IndianHunter.Character;
 
 namespace Evolution.IndianHunter.Character.NPC.AI.BehaviourTree{
