@@ -10,6 +10,6 @@ namespace Evolution
         Paused,
         Continued,
         Cancelled,
-        START = Started
+        Exclusive
     }
 }

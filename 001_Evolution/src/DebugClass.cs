@@ -9,6 +9,13 @@ namespace Evolution
         UI,
         MISC,
         IAP,
-        Collision
+        Collision,
+
+        // Categories the game parts log under. The name becomes the CSS class of the entry in
+        // the HTML log file, so each is a member of its own.
+        ERROR,
+        Warning,
+        TEST_LOG,
+        Debug
     }
 }

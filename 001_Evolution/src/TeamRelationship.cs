@@ -7,6 +7,11 @@ namespace Evolution
     {
         Neutral,
         Allied,
-        Enemy
+        Enemy,
+
+        // The same relationships under the names the AI and Teams use; never turned into
+        // strings, and Team's setter accepts them (Enum.IsDefined checks the value).
+        Friendly = Allied,
+        Hostile = Enemy
     }
 }

@@ -12,8 +12,8 @@ namespace Evolution.IndianHunter
 			[AddComponentMenu("! EVO !/Items/Misc/Arrow-Trail-Renderer")]
 			public class ArrowTrailRenderer : Evolution.IndianHunter.World.Weapons.TrailRendererBase {
 				
-				private UpgradeIdentifier _purchasedDistanceID = UpgradeIdentifier.DistanceUpgrade;
-				private UpgradeIdentifier _purchasedWindID = UpgradeIdentifier.WindUpgrade;
+				private UpgradeIdentifier _purchasedDistanceID = UpgradeIdentifier.UpgradeArrowFlightDistance;
+				private UpgradeIdentifier _purchasedWindID = UpgradeIdentifier.UpgradeArrowWindImmunity;
 				
 				// Use this for initialization
 				void Awake () {

@@ -16,8 +16,8 @@ namespace Evolution.IndianHunter
 			{
 				private WeaponStats ArrowStats;
 				
-				private UpgradeIdentifier _purchasedDistanceID = UpgradeIdentifier.DistanceUpgrade;
-				private UpgradeIdentifier _purchasedWindID = UpgradeIdentifier.WindUpgrade;
+				private UpgradeIdentifier _purchasedDistanceID = UpgradeIdentifier.UpgradeArrowFlightDistance;
+				private UpgradeIdentifier _purchasedWindID = UpgradeIdentifier.UpgradeArrowWindImmunity;
 				
 				public ArrowWeapon()
 				{

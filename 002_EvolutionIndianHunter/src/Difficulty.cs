@@ -76,7 +76,7 @@ namespace Evolution.IndianHunter
 
                 if (stage < 0)
                 {
-                    m_chosen = Stats[DifficultyStages.Normal];
+                    m_chosen = Stats[DifficultyStages.IH_DIFF_NORMAL];
                 }
                 else
                 {
@@ -152,9 +152,9 @@ namespace Evolution.IndianHunter
         	var stats = new List<DifficultyStats>();
         	
         	stats.Add(new DifficultyStats { 
-        		Stage = DifficultyStages.Easy, 
-        		Previous = DifficultyStages.Hard,
-        		Next = DifficultyStages.Normal, 
+        		Stage = DifficultyStages.IH_DIFF_EASY, 
+        		Previous = DifficultyStages.IH_DIFF_HARD,
+        		Next = DifficultyStages.IH_DIFF_NORMAL, 
         		SeeSense = .5f, 
         		HearSense = .5f, 
         		SmellSense = .5f, 
@@ -168,9 +168,9 @@ namespace Evolution.IndianHunter
         	// Normal holds 1 for every factor except MovementNoise (1.2). Easy sits below it and
         	// Hard above, except TimeAdjustment, where Easy gets 1.5 and Hard 0.9.
         	stats.Add(new DifficultyStats { 
-        		Stage = DifficultyStages.Normal, 
-        		Previous = DifficultyStages.Easy,
-        		Next = DifficultyStages.Hard, 
+        		Stage = DifficultyStages.IH_DIFF_NORMAL, 
+        		Previous = DifficultyStages.IH_DIFF_EASY,
+        		Next = DifficultyStages.IH_DIFF_HARD, 
         		SeeSense = 1, 
         		HearSense = 1, 
         		SmellSense = 1, 
@@ -182,9 +182,9 @@ namespace Evolution.IndianHunter
 			});
 			
         	stats.Add(new DifficultyStats { 
-        		Stage = DifficultyStages.Hard, 
-        		Previous = DifficultyStages.Normal,
-        		Next = DifficultyStages.Easy, 
+        		Stage = DifficultyStages.IH_DIFF_HARD, 
+        		Previous = DifficultyStages.IH_DIFF_NORMAL,
+        		Next = DifficultyStages.IH_DIFF_EASY, 
         		SeeSense = 1.5f, 
         		HearSense = 1.5f, 
         		SmellSense = 1.5f, 

@@ -157,7 +157,7 @@ namespace Evolution.IndianHunter
             // index, so reordering these lines changes every later item's offset even though
             // AllItems positions stay the same.
             uint offset = 0;
-            AllItems[(int)IH_ItemType.IH_Stone] = new MiscItem(offset++) { Name = "IH_Stone" };
+            AllItems[(int)IH_ItemType.TEST_Stone] = new MiscItem(offset++) { Name = "IH_Stone" };
             AllItems[(int)IH_ItemType.IH_LEVEL_01_BONFIRE] = new MiscItem(offset++) { Name = "IH_LEVEL_01_BONFIRE", IconLarge = "UI/lernboxen/2_Das_Leben_der_Lakota" };
             AllItems[(int)IH_ItemType.IH_LEVEL_01_WAMBLEE] = new MiscItem(offset++) { Name = "IH_LEVEL_01_WAMBLEE", IconLarge = "UI/lernboxen/1_Die Lakota" };
             AllItems[(int)IH_ItemType.IH_LEVEL_01_TIPI] = new MiscItem(offset++) { Name = "IH_LEVEL_01_TIPI", IconLarge = "UI/lernboxen/3_Tipis" };
@@ -221,7 +221,7 @@ namespace Evolution.IndianHunter
                 Rotation = new Vector3(0.617806f, -109.1113f, 89.89419f),
                 Offset = Vector3.zero
             };
-            AllItems[(int)IH_ItemType.WEAPON_Weidenring] = new RangedWeaponInfo(offset++, WeaponInfo.WeaponClassification.Weidenring)
+            AllItems[(int)IH_ItemType.IH_LEVEL_01_WEIDENRING] = new RangedWeaponInfo(offset++, WeaponInfo.WeaponClassification.Weidenring)
             {
                 Name = "IH_Weidenring",
                 Animation = "ringthrow",
@@ -316,7 +316,7 @@ namespace Evolution.IndianHunter
             AllItems[(int)IH_ItemType.IH_REROLL_POTION] = new MiscItem(offset++) { Name = "IH_REROLL_POTION", IconLarge = "UI/lernboxen/56_Weisskopfadler" };
             AllItems[(int)IH_ItemType.IH_POISON_POTION] = new MiscItem(offset++) { Name = "IH_POISON_POTION", IconLarge = "UI/lernboxen/56_Weisskopfadler" };
 
-            AllItems[(int)IH_ItemType.IH_CHIEFCARD_BARBONCITO_01] = new MiscItem(offset++) { Name = "IH_CHIEFCARD_BARBONCITO_01", IconLarge = "UI/Chiefs/barboncito_iconlarge" };
+            AllItems[(int)IH_ItemType.IH_CHIEFCARD_01_BARBONCITO] = new MiscItem(offset++) { Name = "IH_CHIEFCARD_BARBONCITO_01", IconLarge = "UI/Chiefs/barboncito_iconlarge" };
             AllItems[(int)IH_ItemType.IH_CHIEFCARD_02_BIGFOOT] = new MiscItem(offset++) { Name = "IH_CHIEFCARD_02_BIGFOOT", IconLarge = "UI/Chiefs/bigFoot_iconlarge" };
             AllItems[(int)IH_ItemType.IH_CHIEFCARD_03_BLACKCOAL] = new MiscItem(offset++) { Name = "IH_CHIEFCARD_03_BLACKCOAL", IconLarge = "UI/Chiefs/blackCoal_iconlarge" };
             AllItems[(int)IH_ItemType.IH_CHIEFCARD_04_BLACKKETTLE] = new MiscItem(offset++) { Name = "IH_CHIEFCARD_04_BLACKKETTLE", IconLarge = "UI/Chiefs/blackKettle_iconlarge" };

@@ -201,7 +201,7 @@ namespace Evolution.IndianHunter {
 		public static void HandleIAPManagerInstanceProductSuccessfullyPurchased(IAPIdentifier productIdentifier, int quantity)
 		{
 			// Unknown products are neither registered nor announced to purchase listeners.
-			if (productIdentifier != IAPIdentifier.Unknown)
+			if (productIdentifier != IAPIdentifier.Unspecified)
 			{
 				StateManager.RegisterPurchasedProduct(productIdentifier, quantity);
 				
@@ -217,7 +217,7 @@ namespace Evolution.IndianHunter {
 				// The speed is 2 with the WorkerImprovedSpeed upgrade and 1 without it.
 				int buildSpeed = 1;
 				
-				if (IsUpgradeAvailable(UpgradeIdentifier.WorkerImprovedSpeed)) {
+				if (IsUpgradeAvailable(UpgradeIdentifier.UpgradeItemConstructionSpeed)) {
 					buildSpeed = 2;
 				}
 				return buildSpeed;

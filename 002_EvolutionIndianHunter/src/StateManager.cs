@@ -618,11 +618,11 @@ using System.IO;
                 // Leaderboard id is "IH_" plus the LevelID name, e.g. "IH_Level04". The result is
                 // only logged by pointsReported.
                 Social.ReportScore(compLevelPts, "IH_" + compLevel.LevelID, pointsReported);
-                IHWebserviceManager.Instance.InsertMissionData(compLevel.LevelID, MissionState.missionStateSuccess,
+                IHWebserviceManager.Instance.InsertMissionData(compLevel.LevelID, MissionState.Won,
                     new IHWebserviceManager.LevelStateData()
                     {
                         LevelID = compLevel.LevelID,
-                        missionState = MissionState.missionStateSuccess,
+                        missionState = MissionState.Won,
                         FeatherPoints = StateManager.LevelStates.FeatherPoints,
                         HuntPoints = StateManager.LevelStates.HuntPoints,
                         MiscPoints = StateManager.LevelStates.MiscPoints,
@@ -642,23 +642,23 @@ using System.IO;
                 // added again on replays.
                 switch (compLevel.LevelID)
                 {
-                    case LevelID.Level04:
+                    case LevelID.Level_04:
                         //unlock pants (level 1)
                         IHWebserviceManager.Instance.Inventory.AddUnlockedItem("avatar_a_pants_all_11_01");
                         break;
-                    case LevelID.Level06:
+                    case LevelID.Level_06:
                         //unlock pinny (level 1)
                         IHWebserviceManager.Instance.Inventory.AddUnlockedItem("avatar_a_pinny_all_11_01");	
                         break;
-                    case LevelID.Level08:
+                    case LevelID.Level_08:
                         //unlock shield (level 1)
                         IHWebserviceManager.Instance.Inventory.AddUnlockedItem("avatar_a_shield_all_10_01");
                         break;
-                    case LevelID.Level10:
+                    case LevelID.Level_10:
                         //unlock shoulderskin (level 1)
                         IHWebserviceManager.Instance.Inventory.AddUnlockedItem("avatar_a_shoulder_all_11_01");
                         break;
-                    case LevelID.Level12:
+                    case LevelID.Level_12:
                         //unlock war-shirt (level 1)
                         IHWebserviceManager.Instance.Inventory.AddUnlockedItem("avatar_a_warshirt_all_11_01");
                         break;
@@ -670,12 +670,12 @@ using System.IO;
                 // the Highscores indexer.
                 Highscores[compLevel] = compLevelPts;
 
-                bIsDemoEnd = (REFACTOR_LEGACY_TODO.IsDemoVersion && compLevel.LevelID == LevelID.Level10) ? true : false;
+                bIsDemoEnd = (REFACTOR_LEGACY_TODO.IsDemoVersion && compLevel.LevelID == LevelID.Level_10) ? true : false;
 
                 Debug.Log("STATEMANGER: Checking if level was completed for first time...");
                 // This must be read before the write below sets it to true. Otherwise the
-                // first-completion event could never fire. For LevelID.Level04 the key is
-                // "IH_LEVEL04".
+                // first-completion event could never fire. For LevelID.Level_04 the key is
+                // "IH_LEVEL_04".
                 if(LevelSucceededStates[StateManager.GetIHLevelName(compLevel.LevelID.ToString())] == false)
                 {
                     Debug.Log("STATEMANGER: Level  "+compLevel.LevelID +"was completed for first time!");
@@ -697,11 +697,11 @@ using System.IO;
                 AchievementIdentifier achi1Id = AchievementIdentifier.Unspecified;
                 // Only these levels carry a hunt achievement. Other levels leave achi1Id
                 // Undefined, and then nothing is submitted or shown.
-                if (compLevel.LevelID == LevelID.Level01)
+                if (compLevel.LevelID == LevelID.Level_01)
                     achi1Id = AchievementIdentifier.HuntRabbit;
-                else if (compLevel.LevelID == LevelID.Level03)
+                else if (compLevel.LevelID == LevelID.Level_03)
                     achi1Id = AchievementIdentifier.HuntElch;
-                else if (compLevel.LevelID == LevelID.Level06)
+                else if (compLevel.LevelID == LevelID.Level_06)
                 {
                     //check feather level achi
                     if (!AchievementManager.Instance.IsAchievementComplete(AchievementIdentifier.FeatherTutor0) && StateManager.LevelStates.Feathers == 5)
@@ -709,17 +709,17 @@ using System.IO;
                     
                     achi1Id = AchievementIdentifier.HuntBeaver;
                 }
-                else if (compLevel.LevelID == LevelID.Level07)
+                else if (compLevel.LevelID == LevelID.Level_07)
                     achi1Id = AchievementIdentifier.HuntBear;
-                else if (compLevel.LevelID == LevelID.Level08)
+                else if (compLevel.LevelID == LevelID.Level_08)
                     achi1Id = AchievementIdentifier.HuntMoose;
-                else if (compLevel.LevelID == LevelID.Level09)
+                else if (compLevel.LevelID == LevelID.Level_09)
                     achi1Id = AchievementIdentifier.HuntBison;
-                else if (compLevel.LevelID == LevelID.Level10)
+                else if (compLevel.LevelID == LevelID.Level_10)
                     achi1Id = AchievementIdentifier.HuntWolf;
-                else if (compLevel.LevelID == LevelID.Level11)
+                else if (compLevel.LevelID == LevelID.Level_11)
                     achi1Id = AchievementIdentifier.HuntLion;
-                else if (compLevel.LevelID == LevelID.Level12)
+                else if (compLevel.LevelID == LevelID.Level_12)
                     achi1Id = AchievementIdentifier.HuntRhino;
 
                 if (achi1Id != AchievementIdentifier.Unspecified)
@@ -743,13 +743,13 @@ using System.IO;
             if (failed)
             {
                 // LevelStates.Level must still be the level being left when this method runs.
-                IHWebserviceManager.Instance.InsertMissionData(LevelStates.Level.LevelID, MissionState.missionStateFailed, null);
+                IHWebserviceManager.Instance.InsertMissionData(LevelStates.Level.LevelID, MissionState.Lost, null);
                 LevelStates.Failed = true;
             }
 
             if (!finished)
             {
-                IHWebserviceManager.Instance.InsertMissionData(LevelStates.Level.LevelID, MissionState.missionStateLost, null);
+                IHWebserviceManager.Instance.InsertMissionData(LevelStates.Level.LevelID, MissionState.Quit, null);
             }
 
             if (finished)
@@ -895,7 +895,7 @@ using System.IO;
                 ActiveUI = UIState.Undefined;
 
             if(level != Level.Map)
-                IHWebserviceManager.Instance.InsertMissionData(level.LevelID, MissionState.missionStateUndefined, null);
+                IHWebserviceManager.Instance.InsertMissionData(level.LevelID, MissionState.Started, null);
 
             // TouchManager only hosts the coroutine, so its instance must exist when any load
             // starts.

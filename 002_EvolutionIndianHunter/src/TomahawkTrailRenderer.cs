@@ -21,7 +21,7 @@ namespace Evolution.IndianHunter
 					_Speed = TomahawkWeapon.TomahawkSpeed;
 					_WindEffectStrength = 0.5f;
 					
-					if(REFACTOR_LEGACY_TODO.IsUpgradeAvailable(UpgradeIdentifier.WindUpgrade))
+					if(REFACTOR_LEGACY_TODO.IsUpgradeAvailable(UpgradeIdentifier.UpgradeArrowWindImmunity))
 					{
 						_WindEffectStrength *= 0.5f;
 					}

@@ -26,7 +26,7 @@ namespace Evolution.IndianHunter
 					// Drift scales with the chosen difficulty, and the wind upgrade halves it.
 					_WindEffectStrength = Stats.wind * Difficulty.Chosen.WindDeviation;
 					
-					if(REFACTOR_LEGACY_TODO.IsUpgradeAvailable(UpgradeIdentifier.WindUpgrade))
+					if(REFACTOR_LEGACY_TODO.IsUpgradeAvailable(UpgradeIdentifier.UpgradeArrowWindImmunity))
 					{
 						_WindEffectStrength *= 0.5f;
 					}

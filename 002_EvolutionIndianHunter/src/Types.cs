@@ -137,6 +137,8 @@ namespace Evolution.IndianHunter
 		Akecheta,
 		Animal,
 		Crow,
-		Bird
+		Bird,
+		/// <summary>A human hunter NPC; NpcCharacter puts it on the player's team.</summary>
+		Hunter
 	}
 }

@@ -25,6 +25,41 @@ namespace Evolution.IndianHunter.Types
 		Challenge_03,
 		Map,
 		AllLevels,
-		None
+		None,
+
+		// Levels and sub-areas the game parts name that have no member above. LevelID names
+		// become level file names, PlayerPrefs and web keys, and arrays are sized by the number
+		// of values, so each is a member of its own, appended with no explicit value so the
+		// values stay contiguous and none of the above moves.
+		// Start inventories of level sub-areas (ItemLibrary).
+		Bonfire,
+		Tipi,
+		ShootTarget,
+		PrairieStone,
+		River,
+		TramblingAspen,
+		CreepingJuniper,
+		BisonTrack,
+		HorseHerd,
+		WhiteBison,
+		BisonBoss,
+		BisonHide,
+		Bow,
+		WarArea,
+		// Level checks of NPCs and HUD parts.
+		HuntTutorial,
+		HuntReader,
+		BhuteaClearningFollow,
+		Level12Boss,
+		MapEasy,
+		MapHard,
+		LIBRARY_ALT,
+		// Tutorial targets: any challenge level, and the market tutorial.
+		CHALLENGE_COUNTER_ATTACK,
+		Tutorial_Market,
+		// Capacity requests sent by name to the web service.
+		BASIC_TUTORIAL,
+		ADVANCED_TUTORIAL,
+		CHALLENGE_TUTORIAL,
 	}
 }

@@ -64,10 +64,27 @@ namespace Evolution.IndianHunter.Types
 		RemoveAds,
 
 		/// <summary>
-		/// Counts every identifier before it, Unspecified included, so it must remain the last
-		/// member; add new upgrades above it. The numbered Spear, Bow, Tomahawk and Arrow runs are
-		/// contiguous, so inserting a member anywhere earlier shifts every later value.
+		/// Counts every identifier before it, Unspecified included. The numbered Spear, Bow,
+		/// Tomahawk and Arrow runs are contiguous, so inserting a member anywhere earlier shifts
+		/// every later value; no code counts with this member, so later upgrades follow it.
 		/// </summary>
-		NumberOfUpgradePossibilities
+		NumberOfUpgradePossibilities,
+
+		// Upgrades the game parts check by these names, with no member above. The name becomes
+		// the PlayerPrefs key IH_PFI_DONE_<name> and is compared with weapon stat names, so each
+		// is a member of its own. AbilityManager only syncs values 1..59.
+		WindDeviation3,
+		Upgrade_SoundlessArrows,
+		Upgrade_Horse,
+		Entrails3,
+		LeapOne,
+		BowSkin3,
+		BowSkin4,
+		IH_UPGRADEACC,
+		IH_SPEAR_10,
+		IH_TOMAHAWK_20,
+		IH_BOW_20,
+		IH_BUILDINGSET_10,
+		SCORPION,
 	}
 }

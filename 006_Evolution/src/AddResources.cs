@@ -18,6 +18,6 @@ public class AddResources : MonoBehaviour
 	{
 		ResourceManager.Instance.SetResourceCount(ResourceType.Killpoint, 5000);
 		ResourceManager.Instance.SetResourceCount(ResourceType.Wood, 5000);
-		ResourceManager.Instance.SetResourceCount(ResourceType.Rock, 5000);
+		ResourceManager.Instance.SetResourceCount(ResourceType.Stone, 5000);
 	}
 }

@@ -214,7 +214,7 @@ public class ChallengeSceneViewController : MonoBehaviour
     IH_ItemType GetBestWeapon(IEnumerable<IHWebserviceManager.UserWeapons> weapons)
     {
         int lHighestLevel = 0;
-        IH_ItemType lWeaponType = IH_ItemType.UNIQUE_Spear;
+        IH_ItemType lWeaponType = IH_ItemType.WEAPON_Spear_0;
         foreach (var weapon in weapons)
         {
             if (weapon.Type == "Arrow" || !IsWeapon(weapon.Type))
@@ -224,7 +224,7 @@ public class ChallengeSceneViewController : MonoBehaviour
             if (lHighestLevel != level)
             {
                 lHighestLevel = level;
-                // The type maps as it stands: "Bow" gives IH_ItemType.ARROW, and unmatched strings
+                // The type maps as it stands: "Bow" gives IH_ItemType.WEAPON_Arrow, and unmatched strings
                 // give the spear.
                 lWeaponType = GetWeaponFromString(weapon.Type);
             }
@@ -238,13 +238,13 @@ public class ChallengeSceneViewController : MonoBehaviour
         switch (str)
         {
             case "Tomahawk":
-                return IH_ItemType.UNIQUE_Tomahawk;
+                return IH_ItemType.WEAPON_Tomahawk;
             case "Bow":
-                return IH_ItemType.ARROW;
+                return IH_ItemType.WEAPON_Arrow;
             case "Spear":
-                return IH_ItemType.UNIQUE_Spear;
+                return IH_ItemType.WEAPON_Spear_0;
         }
-        return IH_ItemType.UNIQUE_Spear; ;
+        return IH_ItemType.WEAPON_Spear_0; ;
     }
 
     /// <summary>
@@ -255,15 +255,15 @@ public class ChallengeSceneViewController : MonoBehaviour
         switch (str)
         {
             case "Tomahawk":
-                return ItemLibrary.GetItem(IH_ItemType.UNIQUE_Tomahawk);
+                return ItemLibrary.GetItem(IH_ItemType.WEAPON_Tomahawk);
             case "Bow":
-                return ItemLibrary.GetItem(IH_ItemType.UNIQUE_Bow);
+                return ItemLibrary.GetItem(IH_ItemType.WEAPON_Bow);
             case "Spear":
-                return ItemLibrary.GetItem(IH_ItemType.UNIQUE_Spear);
+                return ItemLibrary.GetItem(IH_ItemType.WEAPON_Spear_0);
             case "Arrow":
-                return ItemLibrary.GetItem(IH_ItemType.ARROW);
+                return ItemLibrary.GetItem(IH_ItemType.WEAPON_Arrow);
         }
-        return ItemLibrary.GetItem(IH_ItemType.UNIQUE_Tomahawk);
+        return ItemLibrary.GetItem(IH_ItemType.WEAPON_Tomahawk);
     }
 
     public IEnumerator ReadyWeaponsAndFire(Action callback)
@@ -273,7 +273,7 @@ public class ChallengeSceneViewController : MonoBehaviour
 
         // Crafting types are turned into strings by their enum names; only names matching "Bow",
         // "Spear" or "Tomahawk" count in GetBestWeapon.
-        List<CraftingItem> lPlayerWeapons = CraftingManager.Instance.GetAllExistingItems().FindAll(x => x.Type == CraftingItemType.MELEE || x.Type == CraftingItemType.SHOOTRANGED || x.Type == CraftingItemType.TOMAHAWK || x.Type == CraftingItemType.BOW);
+        List<CraftingItem> lPlayerWeapons = CraftingManager.Instance.GetAllExistingItems().FindAll(x => x.Type == CraftingItemType.Spear || x.Type == CraftingItemType.Arrow || x.Type == CraftingItemType.Tomahawk || x.Type == CraftingItemType.Bow);
         List<IHWebserviceManager.UserWeapons> lPlayerWeaponList = new List<IHWebserviceManager.UserWeapons>();
 
         foreach (CraftingItem weapon in lPlayerWeapons)

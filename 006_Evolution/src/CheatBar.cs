@@ -21,9 +21,9 @@ public class CheatBar : MonoBehaviour
 
 	public void PotOfGold()
 	{
-		ResourceManager.Instance.SetResourceCount(ResourceType.Beaverskin, 1000);
+		ResourceManager.Instance.SetResourceCount(ResourceType.BeaverSkin, 1000);
 
-		ResourceManager.Instance.SetResourceCount(ResourceType.Rock, 1000);
+		ResourceManager.Instance.SetResourceCount(ResourceType.Stone, 1000);
 		ResourceManager.Instance.SetResourceCount(ResourceType.Wood, 1000);
 		ResourceManager.Instance.SetResourceCount(ResourceType.Killpoint, 1000);
 		ResourceManager.Instance.SetResourceCount(ResourceType.Food, 1000);

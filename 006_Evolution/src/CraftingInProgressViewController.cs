@@ -45,7 +45,7 @@ public class CraftingInProgressViewController : MonoBehaviour
 			Debug.Log("Clicked");
 			CraftingManager.Instance.FinishCrafting(_item.Type);
 			ResourceManager.Instance.RemoveResources(new System.Collections.Generic.Dictionary<ResourceType, int>()
-				 { {ResourceType.Beaverskin, BeaverskinCount } }, false);
+				 { {ResourceType.BeaverSkin, BeaverskinCount } }, false);
 			IHWebserviceManager.Instance.StoreValue("BEAVERSKINSUSED_SKIPTIME_CRAFTING", _item.GetNameKey() + "," + BeaverskinCount, "TRANSACTIONS");
 			Destroy(gameObject);
 		}
@@ -66,7 +66,7 @@ public class CraftingInProgressViewController : MonoBehaviour
 			{
 				BeaverskinCount = ResourceManager.Instance.GetMissingBeaverskinsForTime(RemainingTime);
 				BeaverskinCountString = BeaverskinCount.ToString();
-				EnoughBeaverskins = ResourceManager.Instance.GetResourceCount(ResourceType.Beaverskin) >= BeaverskinCount;
+				EnoughBeaverskins = ResourceManager.Instance.GetResourceCount(ResourceType.BeaverSkin) >= BeaverskinCount;
 			}
 
 

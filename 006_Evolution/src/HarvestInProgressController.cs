@@ -26,7 +26,7 @@ public class HarvestInProgressController : MonoBehaviour
 		{
 			BeaverskinCount = ResourceManager.Instance.GetMissingBeaverskinsForTime(ResourceManager.Instance.GetRemainingTime(info));
 			BeaverskinCountString = BeaverskinCount.ToString();
-			EnoughBeaverskins = ResourceManager.Instance.GetResourceCount(ResourceType.Beaverskin) >= BeaverskinCount;
+			EnoughBeaverskins = ResourceManager.Instance.GetResourceCount(ResourceType.BeaverSkin) >= BeaverskinCount;
 		}
 	}
 
@@ -36,7 +36,7 @@ public class HarvestInProgressController : MonoBehaviour
 		{
 			ResourceManager.Instance.TryCollect(info);
 			ResourceManager.Instance.RemoveResources(new System.Collections.Generic.Dictionary<ResourceType, int>()
-				 { {ResourceType.Beaverskin, BeaverskinCount } }, false);
+				 { {ResourceType.BeaverSkin, BeaverskinCount } }, false);
 			IHWebserviceManager.Instance.StoreValue("BEAVERSKINSUSED_SKIPTIME_HARVESTING", BeaverskinCount.ToString(), "TRANSACTIONS");
 			Destroy(gameObject);
 		}

@@ -69,7 +69,7 @@ public class HighlightMapButtonTrigger : MonoBehaviour
             HighlightButton();
         }
 
-        if (data.State == ActionState.Done)
+        if (data.State == ActionState.Stopped)
         {
             if (_highlightInstance != null)
             {

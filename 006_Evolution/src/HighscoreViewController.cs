@@ -293,7 +293,7 @@ public class HighscoreViewController : MonoBehaviour
                 case ResourceType.Bone:
                     BoneCount = string.Format("[00FF00]{0}[-]", gainedReward.Value.ToString("+#;-#"));
                     break;
-                case ResourceType.Beaver:
+                case ResourceType.BeaverSkin:
                     BeaverCount = string.Format("[00FF00]{0}[-]", gainedReward.Value.ToString("+#;-#"));
                     break;
                 default:

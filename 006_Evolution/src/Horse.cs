@@ -150,7 +150,7 @@ public class Horse : MonoBehaviour, IDrivable
 
     private bool PlayerHasUnlockedRiding()
     {
-        var isActive = Evolution.IndianHunter.World.AttributeManager.Instance.GetCachedAttributeValue(Evolution.IndianHunter.World.Items.ItemAttributeType.RidingHorse);
+        var isActive = Evolution.IndianHunter.World.AttributeManager.Instance.GetCachedAttributeValue(Evolution.IndianHunter.World.Items.ItemAttributeType.Riding);
         // Any cached attribute value above zero counts as unlocked.
         return isActive > 0;
     }

@@ -62,7 +62,7 @@ public class IAPViewController : MonoBehaviour
 		{
 			BuyingInProgress = false;
 			ReadyToBuy = true;
-			ResourceManager.Instance.SetResourceCount(ResourceType.Beaverskin, ResourceManager.Instance.Resources[ResourceType.Beaverskin] + Amount);
+			ResourceManager.Instance.SetResourceCount(ResourceType.BeaverSkin, ResourceManager.Instance.Resources[ResourceType.BeaverSkin] + Amount);
 			IHWebserviceManager.Instance.StoreValue("Purchase_" + ResourceManager.Instance.GetUnixTime(), transactionInfo, "TRANSACTIONS");
 			IHWebserviceManager.Instance.Inventory.AddUnlockedItem("avatar_a_headdress_all_07_01");
 		}

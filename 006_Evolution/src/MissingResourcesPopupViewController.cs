@@ -45,7 +45,7 @@ public class MissingResourcesPopupViewController : MonoBehaviour
             MissingBeaverSkins = (int)missingBeaverskins;
             // The two flags always hold opposite values: paying is offered only when no
             // beaverskins would be missing after converting the shortfall.
-            if (ResourceManager.Instance.GetMissingResource(ResourceType.BEAVERSKIN, (int)missingBeaverskins) > 0)
+            if (ResourceManager.Instance.GetMissingResource(ResourceType.BeaverSkin, (int)missingBeaverskins) > 0)
             {
                 NotEnoughBeaverskins = true;
                 PayWithBeaverskins = false; 

@@ -130,7 +130,7 @@ public class MissionGoalDisplayController: MonoBehaviour
             
             switch (state)
             {
-                case QuestState.RUNNING:
+                case QuestState.Active:
                     var Keys = EvoApplication.Language.GetKeys(actQuest.Info.Name + "_GOAL");
 
                     if (Keys.Length > 0)
@@ -180,7 +180,7 @@ public class MissionGoalDisplayController: MonoBehaviour
                         this.Visible2 = false;
                     }
                     break;
-                case QuestState.FINISHED:
+                case QuestState.Completed:
                     break;
 
                 default:
@@ -258,12 +258,12 @@ public class MissionGoalDisplayController: MonoBehaviour
     {
         if (data.Name == null)
         {
-            if (data.State == ActionState.START)
+            if (data.State == ActionState.Started)
             {
                 this.Visible = true;
 
             }
-            else if (data.State == ActionState.END)
+            else if (data.State == ActionState.Stopped)
             {
                 this.Visible = false;
 

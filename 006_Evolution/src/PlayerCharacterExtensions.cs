@@ -213,7 +213,7 @@ public class PlayerCharacterExtensions : PlayerCharacter
         // before the default flint is selected, because selecting raises SelectedWeaponChanged.
         InitInventory();
         InitItemPrefabs();
-        EquipDefaultWeapon(IH_ItemType.ITEM_FLINT);
+        EquipDefaultWeapon(IH_ItemType.WEAPON_Bow);
 
         ListenToDayNightCycle();
 
@@ -281,17 +281,17 @@ public class PlayerCharacterExtensions : PlayerCharacter
     {
         // Upgrades come from cached attribute values, so they reflect the state at Start, not
         // later purchases during the level.
-        _hasJumpUpgrade = Convert.ToBoolean(AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.CanJump));
+        _hasJumpUpgrade = Convert.ToBoolean(AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.Jumping));
 
-        float walkSpeedMultiplier = (float)AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.WalkingSpeed);
+        float walkSpeedMultiplier = (float)AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.Speed);
         // The multiplier scales the motor's current speed, not WalkSpeed, so a value of 1.2 turns
         // a motor speed of 4.5 into 5.4 while WalkSpeed stays 4.5.
         _motor.Settings.MoveSpeed *= walkSpeedMultiplier;
         Debug.Log("Walkspeed: " + WalkSpeed);
 
-        SneakVolumeModifier = (float)AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.SneakingVolume);
+        SneakVolumeModifier = (float)AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.Noise);
 
-        _hasRidingAndShootingUpgrade = Convert.ToBoolean(AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.ShootingWhileRiding));
+        _hasRidingAndShootingUpgrade = Convert.ToBoolean(AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.ShootingAndRiding));
     }
 
     void UpdateMovementSpeed()
@@ -534,14 +534,14 @@ public class PlayerCharacterExtensions : PlayerCharacter
 
         switch (weapon)
         {
-            case IH_ItemType.ITEM_FLINT:
-                EquipDefaultWeapon(IH_ItemType.ITEM_FLINT);
+            case IH_ItemType.WEAPON_Bow:
+                EquipDefaultWeapon(IH_ItemType.WEAPON_Bow);
                 break;
-            case IH_ItemType.ITEM_TOMAHAWK:
-                EquipDefaultWeapon(IH_ItemType.ITEM_TOMAHAWK);
+            case IH_ItemType.WEAPON_Tomahawk:
+                EquipDefaultWeapon(IH_ItemType.WEAPON_Tomahawk);
                 break;
-            case IH_ItemType.ITEM_SPEAR:
-                EquipDefaultWeapon(IH_ItemType.ITEM_SPEAR);
+            case IH_ItemType.WEAPON_Spear_0:
+                EquipDefaultWeapon(IH_ItemType.WEAPON_Spear_0);
                 break;
             default:
                 Debug.LogError("The itemtype is not a weapon");
@@ -787,9 +787,9 @@ public class PlayerCharacterExtensions : PlayerCharacter
             // Any other scene gets six of each weapon.
             var itemsAndcount = new Dictionary<IH_ItemType, int>();
            
-            itemsAndcount.Add(IH_ItemType.ITEM_FLINT, 6);
-            itemsAndcount.Add(IH_ItemType.ITEM_TOMAHAWK, 6);
-            itemsAndcount.Add(IH_ItemType.ITEM_SPEAR, 6);
+            itemsAndcount.Add(IH_ItemType.WEAPON_Bow, 6);
+            itemsAndcount.Add(IH_ItemType.WEAPON_Tomahawk, 6);
+            itemsAndcount.Add(IH_ItemType.WEAPON_Spear_0, 6);
            
             foreach (var kvp in itemsAndcount)
             {
@@ -803,10 +803,10 @@ public class PlayerCharacterExtensions : PlayerCharacter
     private void InitItemPrefabs()
     {
         // The arrow prefab is needed for the left-hand arrow shown with the bow.
-        _ItemPrefabs[ItemLibrary.GetItem(IH_ItemType.ITEM_FLINT)] = ItemLibrary.GetActiveWeaponPrefab(IH_ItemType.ITEM_FLINT);
-        _ItemPrefabs[ItemLibrary.GetItem(IH_ItemType.ITEM_SPEAR)] = ItemLibrary.GetActiveWeaponPrefab(IH_ItemType.ITEM_SPEAR);
-        _ItemPrefabs[ItemLibrary.GetItem(IH_ItemType.ITEM_TOMAHAWK)] = ItemLibrary.GetActiveWeaponPrefab(IH_ItemType.ITEM_TOMAHAWK);
-        _ItemPrefabs[ItemLibrary.GetItem(IH_ItemType.ITEM_ARROW)] = ItemLibrary.GetActiveWeaponPrefab(IH_ItemType.ITEM_ARROW);
+        _ItemPrefabs[ItemLibrary.GetItem(IH_ItemType.WEAPON_Bow)] = ItemLibrary.GetActiveWeaponPrefab(IH_ItemType.WEAPON_Bow);
+        _ItemPrefabs[ItemLibrary.GetItem(IH_ItemType.WEAPON_Spear_0)] = ItemLibrary.GetActiveWeaponPrefab(IH_ItemType.WEAPON_Spear_0);
+        _ItemPrefabs[ItemLibrary.GetItem(IH_ItemType.WEAPON_Tomahawk)] = ItemLibrary.GetActiveWeaponPrefab(IH_ItemType.WEAPON_Tomahawk);
+        _ItemPrefabs[ItemLibrary.GetItem(IH_ItemType.WEAPON_Arrow)] = ItemLibrary.GetActiveWeaponPrefab(IH_ItemType.WEAPON_Arrow);
     }
 
     private void EquipDefaultWeapon(IH_ItemType item)
@@ -927,7 +927,7 @@ public class PlayerCharacterExtensions : PlayerCharacter
             {
                 // if the item being dropped is the bow, add an arrow to left hand
                 GameObject arrow;
-                _ItemPrefabs.TryGetValue(ItemLibrary.GetItem(IH_ItemType.ITEM_ARROW), out arrow);
+                _ItemPrefabs.TryGetValue(ItemLibrary.GetItem(IH_ItemType.WEAPON_Arrow), out arrow);
                 // Left-hand arrow placement is tuned by hand and must match the bow hold
                 // animation.
                 BowItemLeftHand = (GameObject)Instantiate(arrow, _LeftHandBone.position, _LeftHandBone.rotation);

@@ -52,7 +52,7 @@ public class PlayerInfoViewController : MonoBehaviour
             case RankingClass.Scout: classPath = "scout"; break;
             case RankingClass.Hunter: classPath = "hunter"; break;
             case RankingClass.Warrior: classPath = "warrior"; break;
-            case RankingClass.Medicine_Man: classPath = "medicine_man"; break;
+            case RankingClass.MedicineMan: classPath = "medicine_man"; break;
             case RankingClass.Chief: classPath = "chief"; break;
         }
 
@@ -117,7 +117,7 @@ public class PlayerInfoViewController : MonoBehaviour
             case RankingClass.Warrior:
                 IHWebserviceManager.Instance.Inventory.AddUnlockedItem("avatar_a_headdress_all_08_01");
                 break;
-            case RankingClass.Medicine_Man:
+            case RankingClass.MedicineMan:
                 IHWebserviceManager.Instance.Inventory.AddUnlockedItem("avatar_a_headdress_all_09_01");
                 break;
             case RankingClass.Chief:

@@ -127,7 +127,7 @@ public class SelectWeaponBehaviour : MonoBehaviour
     {
         // Only right-hand slots affect the count; sheet count becomes 1 when that slot holds the
         // selected weapon and 0 otherwise.
-        if ((slot.Info.SlotUsage & SlotUsage.RightHand) == SlotUsage.RightHand)
+        if ((slot.Info.SlotUsage & Evolution.Components.Character.UsageType.RightHand) == Evolution.Components.Character.UsageType.RightHand)
         {
             if (slot.Item == (EvoApplication.PlayerCharacter as Evolution.IndianHunter.Character.Player.PlayerCharacter).SelectedWeapon)
                 _sheetCount = 1;

@@ -130,7 +130,7 @@ public class SelectWeaponButton : MonoBehaviour {
     public void HandleCharacterSheetSlotChanged(CharacterSheetSlot slot)
     {
         // Only weapon slots touch the count, and the sheet part is always 0 or 1.
-        if ((slot.Info.SlotUsage & SlotUsage.Weapon) == SlotUsage.Weapon)
+        if ((slot.Info.SlotUsage & UsageType.Weapon) == UsageType.Weapon)
         {
             if (slot.Item == ((Player.PlayerCharacter)EvoApplication.PlayerCharacter).SelectedWeapon)
             {

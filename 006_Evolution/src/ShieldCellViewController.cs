@@ -25,7 +25,7 @@ public class ShieldCellViewController : MonoBehaviour {
 		IsBuying = true;
 	
 		// This is only a pre-check; skins are taken after the server has added the shield.
-		if (ResourceManager.Instance.HasResources (new Dictionary<ResourceType, int> () { { ResourceType.BEAVER_SKIN, Cost } }) == false)
+		if (ResourceManager.Instance.HasResources (new Dictionary<ResourceType, int> () { { ResourceType.BeaverSkin, Cost } }) == false)
 		{
 			PopupManager.Instance.Alert("IH_NOT_ENOUGH_BEAVERSKINS_TITLE","IH_NOT_ENOUGH_BEAVERSKINS_DESC");
 			IsBuying = false;
@@ -41,7 +41,7 @@ public class ShieldCellViewController : MonoBehaviour {
 				(int x) => 
 				{
 					// On failure an alert is shown and the confirmation popup stays open.
-					if (ResourceManager.Instance.RemoveResources (new Dictionary<ResourceType, int> () { { ResourceType.BEAVER_SKIN, Cost } }, false) == false)
+					if (ResourceManager.Instance.RemoveResources (new Dictionary<ResourceType, int> () { { ResourceType.BeaverSkin, Cost } }, false) == false)
 					{
 						PopupManager.Instance.Alert("IH_NOT_ENOUGH_BEAVERSKINS_TITLE","IH_NOT_ENOUGH_BEAVERSKINS_DESC");
 					}

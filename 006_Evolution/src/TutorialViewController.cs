@@ -29,7 +29,7 @@ public class TutorialViewController : PopUpBase
 
     void Awake()
     {
-        new ActionData(this, "TUTORIAL_OPENED", ActionState.NotSet, null).Send("TUTORIAL");
+        new ActionData(this, "TUTORIAL_OPENED", ActionState.Started, null).Send("TUTORIAL");
         EvoApplication.ActionChannels["QUESTS"].Add(OnQuestStateChanged);
     }
 
@@ -40,7 +40,7 @@ public class TutorialViewController : PopUpBase
         if (questSender == null) return;
         if(questSender.Info.Name != TutorialIdentifier) return;
         // The popup closes when its own quest has either taken place or completed.
-        if(obj.State == ActionState.HasTakenPlace || obj.State == ActionState.Completed)
+        if(obj.State == ActionState.Stopped || obj.State == ActionState.Stopped)
         {
             Dismiss();
         }
@@ -68,7 +68,7 @@ public class TutorialViewController : PopUpBase
     {
         try
         {
-            new ActionData(this, "TUTORIAL_CLOSED", ActionState.NotSet, gameObject).Send("TUTORIAL");
+            new ActionData(this, "TUTORIAL_CLOSED", ActionState.Started, gameObject).Send("TUTORIAL");
             EvoApplication.ActionChannels["QUESTS"].Remove(OnQuestStateChanged);
         }
         catch (Exception ex)

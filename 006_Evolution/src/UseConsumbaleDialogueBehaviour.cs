@@ -27,7 +27,7 @@ public class UseConsumbaleDialogueBehaviour : PopUpBase
 
     private bool HasSufficientConsumbales()
     {
-        return ResourceManager.Instance.Resources[ResourceType.IH_REROLL_POTION] > 0;
+        return ResourceManager.Instance.Resources[ResourceType.RerollPotion] > 0;
     }
 
     private string GetDialogueTextByKey()

@@ -18,6 +18,12 @@ namespace Evolution.Web
 
         HarvestableNotExistent = 330,
 
-        SessionTimeOut = 400
+        SessionTimeOut = 400,
+
+        /// <summary>
+        /// Code the login handling of the game tests for a failed connection; no reply of the
+        /// service carries it. Added after the others, so it takes 401.
+        /// </summary>
+        NETWORKERROR
     }
 }

@@ -606,7 +606,7 @@ namespace Evolution.IndianHunter.Character
         {
             // First throws if no sheet slot has WeaponArms usage. The cast below yields null for
             // non-ranged items, which then fails on .Animation.
-            CharacterSheetSlot weaponSlot = this.Sheet.First(p => (p.Info.SlotUsage & SlotUsage.WeaponArms) == SlotUsage.WeaponArms);
+            CharacterSheetSlot weaponSlot = this.Sheet.First(p => (p.Info.SlotUsage & UsageType.WeaponArms) == UsageType.WeaponArms);
 
             if (weaponSlot.Item != null) {
 

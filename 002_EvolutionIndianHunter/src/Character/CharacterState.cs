@@ -11,7 +11,14 @@ namespace Evolution.IndianHunter.Character
 		Combat,
 		CombatShoot,
 		Dead,
-		Injured
+		Injured,
+		/// <summary>A human hunter NPC's own state (006 player extensions).</summary>
+		Hunter,
+		/// <summary>An NPC that only moves away, e.g. a horse that flees after being hit.</summary>
+		Move,
+
+		// Name 006 uses for the normal state; never turned into strings, so an alias.
+		None = Normal
 	}
 	
 	/// <summary>

@@ -103,7 +103,7 @@ namespace Evolution.IndianHunter.Character
             }
 
             // Send action, that noise is changed
-            new ActionData((ICharacter) _Character, "CURRENT", ActionState.Stop, Noise).Send("NOISE");
+            new ActionData((ICharacter) _Character, "CURRENT", ActionState.Stopped, Noise).Send("NOISE");
 
             // Notify any callbacks that are subscribed to noise system
             var subscribers = _NoiseChanged;
@@ -147,7 +147,7 @@ namespace Evolution.IndianHunter.Character
         
             if (this.GetComponent<Evolution.IndianHunter.Character.Player.PlayerCharacter>())
             {
-                isPlayerCharacterAndSneakAbilityAvailable = REFACTOR_LEGACY_TODO.IsUpgradeAvailable(Evolution.IndianHunter.Types.UpgradeIdentifier.SneakTallgrass);
+                isPlayerCharacterAndSneakAbilityAvailable = REFACTOR_LEGACY_TODO.IsUpgradeAvailable(Evolution.IndianHunter.Types.UpgradeIdentifier.UpgradeIndianSneakAbility);
             }
             
             return isPlayerCharacterAndSneakAbilityAvailable;
@@ -159,7 +159,7 @@ namespace Evolution.IndianHunter.Character
         
             if (this.GetComponent<Evolution.IndianHunter.Character.Player.PlayerCharacter>())
             {
-                isPlayerCharacterAndSneakAbilityAvailable = REFACTOR_LEGACY_TODO.IsUpgradeAvailable(Evolution.IndianHunter.Types.UpgradeIdentifier.SteppingOnItemReduction);
+                isPlayerCharacterAndSneakAbilityAvailable = REFACTOR_LEGACY_TODO.IsUpgradeAvailable(Evolution.IndianHunter.Types.UpgradeIdentifier.UpgradeToNoiseReductionWhenSteppingOnItems);
             }
             
             return isPlayerCharacterAndSneakAbilityAvailable;

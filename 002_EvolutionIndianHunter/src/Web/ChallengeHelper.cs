@@ -84,15 +84,15 @@ namespace Evolution.IndianHunter.Web
                 case IHStat.ArrowLevel:
                     return CraftingManager.Instance.GetItemLevel(CraftingItemType.Arrow);
                 case IHStat.BeaverCount:
-                    return ResourceManager.Instance.Resources[ResourceType.Beaver];
+                    return ResourceManager.Instance.Resources[ResourceType.BeaverSkin];
                 case IHStat.BonesCount:
-                    return ResourceManager.Instance.Resources[ResourceType.Bones];
+                    return ResourceManager.Instance.Resources[ResourceType.Bone];
                 case IHStat.BowLevel:
                     return CraftingManager.Instance.GetItemLevel(CraftingItemType.Bow);
                 case IHStat.FeathersFromMissions:
-                    return ResourceManager.Instance.Resources[ResourceType.Feathers];
+                    return ResourceManager.Instance.Resources[ResourceType.Feather];
                 case IHStat.SkinCount:
-                    return ResourceManager.Instance.Resources[ResourceType.Skins];
+                    return ResourceManager.Instance.Resources[ResourceType.Skin];
                 case IHStat.ItemCount:
                     // FirstOrDefault gives null when no slot holds the reroll potion, so reading
                     // Count then throws; ItemCount assumes that slot exists.

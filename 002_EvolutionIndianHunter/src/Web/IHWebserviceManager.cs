@@ -579,35 +579,35 @@ namespace Evolution.IndianHunter.Web
 		public Evolution.IndianHunter.Types.RankingClass GetRankingClassFromFeathers(int feathers)
 		{
 			if(feathers < 1199){
-				return Evolution.IndianHunter.Types.RankingClass.FIVE;
+				return Evolution.IndianHunter.Types.RankingClass.Gatherer;
 			}
 			
 			if(feathers >= 1199  && feathers < 1499)
 			{
-				return Evolution.IndianHunter.Types.RankingClass.FIVE_P;
+				return Evolution.IndianHunter.Types.RankingClass.Scout;
 			}
 			
 			if(feathers >= 1499 && feathers < 1799)
 			{
-				return Evolution.IndianHunter.Types.RankingClass.BPO;
+				return Evolution.IndianHunter.Types.RankingClass.Hunter;
 			}
 			
 			if(feathers >= 1799 && feathers < 2199)
 			{
-				return Evolution.IndianHunter.Types.RankingClass.BPO_P;
+				return Evolution.IndianHunter.Types.RankingClass.Warrior;
 			}
 			
 			if(feathers >= 2199 && feathers < 2499)
 			{
-				return Evolution.IndianHunter.Types.RankingClass.BPM;
+				return Evolution.IndianHunter.Types.RankingClass.MedicineMan;
 			}
 			
 			if(feathers >= 2499)
 			{
-				return Evolution.IndianHunter.Types.RankingClass.BPM_P;
+				return Evolution.IndianHunter.Types.RankingClass.Chief;
 			}
 
-			return RankingClass.FIVE;
+			return RankingClass.Gatherer;
 			
 		}
 
@@ -2080,7 +2080,7 @@ namespace Evolution.IndianHunter.Web
 
 						Debug.Log(response.code + " Not handled in ProcessLoginHandle");
 
-						new ActionData(this, "NameAlreadyTaken", ActionState.NONE, response).Send("DEFAULT");
+						new ActionData(this, "NameAlreadyTaken", ActionState.Started, response).Send("DEFAULT");
 
 						Debug.Log("IHWebserviceManager : ProcessLogin :  Couldnt Login => LoginData = null");
 
@@ -2091,7 +2091,7 @@ namespace Evolution.IndianHunter.Web
 
 				case StatusCode.NETWORKERROR:
 
-					new ActionData(this, "NameAlreadyTaken", ActionState.NONE, response).Send("DEFAULT");
+					new ActionData(this, "NameAlreadyTaken", ActionState.Started, response).Send("DEFAULT");
 
 					StateManager.ActiveUI = UIState.LoginMenu;
 					
@@ -2101,7 +2101,7 @@ namespace Evolution.IndianHunter.Web
 
 					Debug.Log(response.code + " Not handled in ProcessLoginHandle");
 
-					new ActionData(this, "NameAlreadyTaken", ActionState.NONE, response).Send("DEFAULT");
+					new ActionData(this, "NameAlreadyTaken", ActionState.Started, response).Send("DEFAULT");
 
 					StateManager.ActiveUI = UIState.LoginMenu;
 
@@ -2180,14 +2180,14 @@ namespace Evolution.IndianHunter.Web
 
 			if(jsonString == "TIMEOUT")
 			{
-				new ActionData(this, "CONNECTIONERROR", ActionState.NONE, null).Send("DEFAULT");
+				new ActionData(this, "CONNECTIONERROR", ActionState.Started, null).Send("DEFAULT");
 
 				IHDebug.Instance.Log("Connection Timed Out",DebugClass.ERROR);
 				StateManager.ActiveUI = UIState.RegistrationMenu;
 			}
 			else if(jsonString == "")
 			{
-				new ActionData(this, "CONNECTIONERROR", ActionState.NONE, null).Send("DEFAULT");
+				new ActionData(this, "CONNECTIONERROR", ActionState.Started, null).Send("DEFAULT");
 				IHDebug.Instance.Log("Connection Error - Trying Again",DebugClass.ERROR);
 				StateManager.ActiveUI = UIState.RegistrationMenu;
 			}
@@ -2236,12 +2236,12 @@ namespace Evolution.IndianHunter.Web
 					}
 					
 					break;
-				case StatusCode.NAMEALREADYTAKEN:
+				case StatusCode.NameAlreadyTaken:
 
 					Debug.LogWarning("Playername Already Taken");
 					try
 					{
-						new ActionData(this, "NameAlreadyTaken", ActionState.NONE, null).Send("DEFAULT");
+						new ActionData(this, "NameAlreadyTaken", ActionState.Started, null).Send("DEFAULT");
 					}
 					catch(Exception e)
 					{
@@ -2249,14 +2249,14 @@ namespace Evolution.IndianHunter.Web
 					}
 					break;
 					
-				case StatusCode.ALREADYREGISTERED:
+				case StatusCode.PlayerAlreadyRegistered:
 				{
 
 					_userId = GetSaltedHashForUserId(SystemInfo.deviceUniqueIdentifier);
 
 					try
 					{
-						new ActionData(this, "AlreadyRegistered", ActionState.NONE, null).Send("DEFAULT");
+						new ActionData(this, "AlreadyRegistered", ActionState.Started, null).Send("DEFAULT");
 					}
 					catch(Exception e)
 					{

@@ -80,12 +80,12 @@ namespace Evolution.IndianHunter.World
 
                     craftingItem.SetResourcesCost(new Dictionary<ResourceType, int>()
                     {
-                        {ResourceType.Feathers, int.Parse(line[col++]) },
-                        {ResourceType.Skins, int.Parse(line[col++]) },
+                        {ResourceType.Feather, int.Parse(line[col++]) },
+                        {ResourceType.Skin, int.Parse(line[col++]) },
                         {ResourceType.Food, int.Parse(line[col++]) },
-                        {ResourceType.Bones, int.Parse(line[col++]) },
-                        {ResourceType.Stones, int.Parse(line[col++]) },
-                        {ResourceType.Beaver, int.Parse(line[col++]) },
+                        {ResourceType.Bone, int.Parse(line[col++]) },
+                        {ResourceType.Stone, int.Parse(line[col++]) },
+                        {ResourceType.BeaverSkin, int.Parse(line[col++]) },
                         {ResourceType.Ivory, int.Parse(line[col++]) },
                         {ResourceType.BeaverFur, int.Parse(line[col++]) },
                         {ResourceType.GoldBars, int.Parse(line[col++]) },

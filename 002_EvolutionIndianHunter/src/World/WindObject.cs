@@ -29,9 +29,9 @@ public class WindObject : MonoBehaviour {
 
 	// Use this for initialization
 	void Awake() {
-		if ( StateManager.LevelStates.Level.LevelID != LevelID.Level01 &&
-			StateManager.LevelStates.Level.LevelID != LevelID.Level02 &&
-			StateManager.LevelStates.Level.LevelID != LevelID.Level03 ) {
+		if ( StateManager.LevelStates.Level.LevelID != LevelID.Level_01 &&
+			StateManager.LevelStates.Level.LevelID != LevelID.Level_02 &&
+			StateManager.LevelStates.Level.LevelID != LevelID.Level_03 ) {
 			if (RandomWind) {
 				// Random.value lies in 0..1, so the clamp yields 0.5..1 and never reaches the
 				// maximum of 3.

@@ -294,11 +294,11 @@ namespace Evolution.IndianHunter.Character.NPC {
 
         private void HandleQuestActionData(ActionData data) {
             if (data.Name == "LEVEL02_HUNT_BISON") {
-                if (data.State == ActionState.Start) {
+                if (data.State == ActionState.Paused) {
                     _Level2PointsActive = true;
                     _Level2SpecialEscapeActive = true;
                 }
-                else if (data.State == ActionState.Finish) {
+                else if (data.State == ActionState.Stopped) {
                     _Level2PointsActive = false;
                 }
             }
@@ -344,15 +344,15 @@ namespace Evolution.IndianHunter.Character.NPC {
         }
 
         static bool _IsLevel2() {
-            return StateManager.LevelStates.Level.LevelID == LevelID.LEVEL_02;
+            return StateManager.LevelStates.Level.LevelID == LevelID.Level_02;
         }
 
         static bool _IsLevel4() {
-            return StateManager.LevelStates.Level.LevelID == LevelID.LEVEL_04;
+            return StateManager.LevelStates.Level.LevelID == LevelID.Level_04;
         }
 
         static bool _IsLevelWithBisonGroup() {
-            return _IsLevel4() || StateManager.LevelStates.Level.LevelID == LevelID.LEVEL_05 || StateManager.LevelStates.Level.LevelID == LevelID.LEVEL_06;
+            return _IsLevel4() || StateManager.LevelStates.Level.LevelID == LevelID.Level_05 || StateManager.LevelStates.Level.LevelID == LevelID.Level_06;
         }
 
         protected override BisonWaypoint GetNextWaypointFromHere() {

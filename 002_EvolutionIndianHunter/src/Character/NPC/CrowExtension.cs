@@ -167,17 +167,17 @@ namespace Evolution.IndianHunter.Character.NPC
 
         private static bool _IsLevel6()
         {
-            return StateManager.LevelStates.Level.LevelID == LevelID.Intermediate06;
+            return StateManager.LevelStates.Level.LevelID == LevelID.Level_06;
         }
 
         private static bool _IsLevel11()
         {
-            return StateManager.LevelStates.Level.LevelID == LevelID.ArenaFight;
+            return StateManager.LevelStates.Level.LevelID == LevelID.Level_11;
         }
 
         protected static bool _IsLevel12()
         {
-            return StateManager.LevelStates.Level.LevelID == LevelID.Intermediate11;
+            return StateManager.LevelStates.Level.LevelID == LevelID.Level_12;
         }
 
         protected void HandleNPCDistanceConditionConditionAchieved(GameObject one, GameObject two)

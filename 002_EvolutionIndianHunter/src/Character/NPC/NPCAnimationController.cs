@@ -75,7 +75,7 @@ namespace Evolution.IndianHunter.Character.NPC {
                         PlayAnimation("", true);
                     }
                 }
-                else if (state != MovementState.None) {
+                else if (state != MovementState.Unknown) {
                     PlayAnimation(state.ToString(), false);
                 }
             }

@@ -676,7 +676,7 @@ namespace Evolution.IndianHunter.Character.NPC
         private bool _IsReducedEyeSightAbilityAvailable()
         {
             var hasAbility = false;
-            hasAbility = REFACTOR_LEGACY_TODO.IsUpgradeAvailable(UpgradeIdentifier.ReduceEnemySight);
+            hasAbility = REFACTOR_LEGACY_TODO.IsUpgradeAvailable(UpgradeIdentifier.UpgradeIndianEyeSightAbility);
             return hasAbility;
         }
 

@@ -147,7 +147,7 @@ namespace Evolution.IndianHunter.Character.NPC {
                 Quests.Add(questinfo).Start();
             }
 
-            _IsLevel12 = (StateManager.LevelStates.Level.LevelID == LevelID.Level12);
+            _IsLevel12 = (StateManager.LevelStates.Level.LevelID == LevelID.Level_12);
         }
 
 

@@ -173,7 +173,7 @@ namespace Evolution.IndianHunter.Character.Player
 			}
 			// The trail needs either the upgrade or at least one trail item. With the upgrade and
 			// no item, it still works and costs nothing.
-			if (!REFACTOR_LEGACY_TODO.IsUpgradeAvailable(UpgradeIdentifier.Upgrades_07) && (viewSlot == null || viewSlot.Count <= 0))
+			if (!REFACTOR_LEGACY_TODO.IsUpgradeAvailable(UpgradeIdentifier.UpgradeToInfiniteTrails) && (viewSlot == null || viewSlot.Count <= 0))
 			{
 				return;
 			}
@@ -629,7 +629,7 @@ namespace Evolution.IndianHunter.Character.Player
 				weaponDirection = LeanbackwardAngle;
 				// Bow range is bow plus arrow distance. The upgrade adds 10%, so 30 becomes 33.
 				weaponDistance = REFACTOR_LEGACY_TODO.GetWeaponStats(IH_ItemType.WEAPON_Bow).distance + REFACTOR_LEGACY_TODO.GetWeaponStats(IH_ItemType.WEAPON_Arrow).distance;
-				if (REFACTOR_LEGACY_TODO.IsUpgradeAvailable(UpgradeIdentifier.Upgrades_10))
+				if (REFACTOR_LEGACY_TODO.IsUpgradeAvailable(UpgradeIdentifier.UpgradeArrowFlightDistance))
 				{
 					weaponDistance *= 1.10f;
 				}

@@ -31,7 +31,7 @@ namespace Evolution.Tutorials
 		/// set in this table. Renaming a step means updating every string that refers to it.
 		/// Several steps show the same pattern: an action sets an IH_HIGHLIGHT_* player pref to
 		/// true and starts the matching highlight, and a trigger sets that pref to false and sends
-		/// ActionState.END. Keep both halves together when editing, or the button stays highlighted
+		/// ActionState.Stopped. Keep both halves together when editing, or the button stays highlighted
 		/// and the pref stays true.
 		/// </summary>
 		public static QuestInfo[] Tutorials = new[]
@@ -135,7 +135,7 @@ namespace Evolution.Tutorials
 				                            {
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_REGION_01_BUTTON", false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_REGION_01_BUTTON",
-					                                                  ActionState.END),
+					                                                  ActionState.Stopped),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -153,7 +153,7 @@ namespace Evolution.Tutorials
 				                            conditions : new ConditionInfo[]
 				                            {
 					                            new StartHarvestingConditionInfo(HarvestableType.Wood),
-					                            new ActiveLevelConditionInfo(true, LevelID.Forest_01,
+					                            new ActiveLevelConditionInfo(true, LevelID.Region_01,
 					                                                         (LevelID)IndianHunter.Level.Region_02,
 					                                                         (LevelID)IndianHunter.Level.Region_03)
 				                            },
@@ -168,7 +168,7 @@ namespace Evolution.Tutorials
 				                            {
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_REGION_01_BUTTON", false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_REGION_01_BUTTON",
-					                                                  ActionState.END),
+					                                                  ActionState.Stopped),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -176,7 +176,7 @@ namespace Evolution.Tutorials
 					                            "IH_TUTORIAL_READY_TO_COLLECT_WOOD"
 				                            })
 				              {
-					              // The level list mixes LevelID.Forest_01 with cast
+					              // The level list mixes LevelID.Region_01 with cast
 					              // Region_02/Region_03 values, unlike the list in the step above.
 					              // Both follow-up steps are listed, and each of them completes
 					              // the other, so only one of the two paths has to happen.
@@ -187,7 +187,7 @@ namespace Evolution.Tutorials
 				                            conditions : new ConditionInfo[]
 				                            {
 					                            new ReadyToCollectConditionInfo(HarvestableType.Wood,
-					                                                            LevelID.Forest_01),
+					                                                            LevelID.Region_01),
 				                            },
 				                            triggers: new TriggerInfo[]
 				                            {
@@ -209,7 +209,7 @@ namespace Evolution.Tutorials
 				                            conditions : new ConditionInfo[]
 				                            {
 					                            new UseBeaverSkinConditionInfo(),
-					                            new ActiveLevelConditionInfo(true, LevelID.Forest_01)
+					                            new ActiveLevelConditionInfo(true, LevelID.Region_01)
 				                            },
 				                            actions: new TriggerInfo[]
 				                            {
@@ -241,7 +241,7 @@ namespace Evolution.Tutorials
 				                            conditions : new ConditionInfo[]
 				                            {
 					                            new HarvestingCompletedConditionInfo(HarvestableType.Wood),
-					                            new ActiveLevelConditionInfo(true, LevelID.Forest_01)
+					                            new ActiveLevelConditionInfo(true, LevelID.Region_01)
 				                            },
 				                            actions: new TriggerInfo[]
 				                            {
@@ -256,7 +256,7 @@ namespace Evolution.Tutorials
 					                            new ActionTriggerInfo("TUTORIAL", "ENABLE_RESOURCE_PANEL"),
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_REGION_01_BUTTON", false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_REGION_01_BUTTON",
-					                                                  ActionState.END),
+					                                                  ActionState.Stopped),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -319,7 +319,7 @@ namespace Evolution.Tutorials
 				                            conditions: new ConditionInfo[]
 				                            {
 					                            new ActionConditionInfo("TUTORIAL", "TUTORIAL_CLOSED",
-					                                                    ActionState.START),
+					                                                    ActionState.Started),
 				                            },
 				                            actions: new TriggerInfo[]
 				                            {
@@ -357,7 +357,7 @@ namespace Evolution.Tutorials
 				                            {
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_AMMO_BUTTON", false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_AMMO_BUTTON",
-					                                                  ActionState.END),
+					                                                  ActionState.Stopped),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -391,7 +391,7 @@ namespace Evolution.Tutorials
 				                            {
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_UPGRADE_BUTTON", false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_UPGRADE_BUTTON",
-					                                                  ActionState.END),
+					                                                  ActionState.Stopped),
 					                            new ActionTriggerInfo("TUTORIAL", "DISPLAY_TIME_INFO"),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
@@ -440,7 +440,7 @@ namespace Evolution.Tutorials
 				                            {
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_REGION_01_BUTTON", false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_REGION_01_BUTTON",
-					                                                  ActionState.END),
+					                                                  ActionState.Stopped),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -468,7 +468,7 @@ namespace Evolution.Tutorials
 					                            new ActionTriggerInfo("TUTORIAL", "DISPLAY_TIME_INFO"),
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_REGION_01_BUTTON", false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_REGION_01_BUTTON",
-					                                                  ActionState.END),
+					                                                  ActionState.Stopped),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -539,7 +539,7 @@ namespace Evolution.Tutorials
 				                            {
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_REGION_01_BUTTON", false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_REGION_01_BUTTON",
-					                                                  ActionState.END),
+					                                                  ActionState.Stopped),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -565,7 +565,7 @@ namespace Evolution.Tutorials
 				                            {
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_REGION_01_BUTTON", false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_REGION_01_BUTTON",
-					                                                  ActionState.END),
+					                                                  ActionState.Stopped),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -601,7 +601,7 @@ namespace Evolution.Tutorials
 				              new QuestInfo(id++,
 				                            conditions : new ConditionInfo[]
 				                            {
-					                            new WaitForResourceCollectionConditionInfo(ResourceType.Meat),
+					                            new WaitForResourceCollectionConditionInfo(ResourceType.Food),
 				                            },
 				                            triggers: new TriggerInfo[]
 				                            {
@@ -621,7 +621,7 @@ namespace Evolution.Tutorials
 				              new QuestInfo(id++,
 				                            conditions : new ConditionInfo[]
 				                            {
-					                            new ResourceCollectedConditionInfo(ResourceType.Meat),
+					                            new ResourceCollectedConditionInfo(ResourceType.Food),
 				                            },
 				                            actions: new TriggerInfo[]
 				                            {
@@ -632,7 +632,7 @@ namespace Evolution.Tutorials
 				                            {
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_REGION_01_BUTTON", false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_REGION_01_BUTTON",
-					                                                  ActionState.END),
+					                                                  ActionState.Stopped),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -657,7 +657,7 @@ namespace Evolution.Tutorials
 				                            {
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_REGION_01_BUTTON", false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_REGION_01_BUTTON",
-					                                                  ActionState.END),
+					                                                  ActionState.Stopped),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -694,7 +694,7 @@ namespace Evolution.Tutorials
 				              new QuestInfo(id++,
 				                            conditions : new ConditionInfo[]
 				                            {
-					                            new WaitForResourceCollectionConditionInfo(ResourceType.Bones),
+					                            new WaitForResourceCollectionConditionInfo(ResourceType.Bone),
 				                            },
 				                            triggers: new TriggerInfo[]
 				                            {
@@ -714,7 +714,7 @@ namespace Evolution.Tutorials
 				              new QuestInfo(id++,
 				                            conditions : new ConditionInfo[]
 				                            {
-					                            new ResourceCollectedConditionInfo(ResourceType.Bones),
+					                            new ResourceCollectedConditionInfo(ResourceType.Bone),
 				                            },
 				                            actions: new TriggerInfo[]
 				                            {
@@ -725,7 +725,7 @@ namespace Evolution.Tutorials
 				                            {
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_REGION_01_BUTTON", false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_REGION_01_BUTTON",
-					                                                  ActionState.END),
+					                                                  ActionState.Stopped),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -781,7 +781,7 @@ namespace Evolution.Tutorials
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_LEVEL_01_BUTTON",
 					                                                         false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_LEVEL_01_BUTTON",
-					                                                  ActionState.END),
+					                                                  ActionState.Stopped),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -799,7 +799,7 @@ namespace Evolution.Tutorials
 				                            conditions : new ConditionInfo[]
 				                            {
 					                            new ActionConditionInfo("TUTORIAL", "OPPONENT_SELECTED",
-					                                                    ActionState.START),
+					                                                    ActionState.Started),
 				                            },
 				                            actions : new TriggerInfo[]
 				                            {
@@ -812,7 +812,7 @@ namespace Evolution.Tutorials
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_LEVEL_01_BUTTON",
 					                                                         false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_LEVEL_01_BUTTON",
-					                                                  ActionState.END),
+					                                                  ActionState.Stopped),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -871,7 +871,7 @@ namespace Evolution.Tutorials
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_LEVEL_01_BUTTON",
 					                                                         false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_LEVEL_01_BUTTON",
-					                                                  ActionState.END),
+					                                                  ActionState.Stopped),
 					                            new AddShieldTriggerInfo(3),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
@@ -895,7 +895,7 @@ namespace Evolution.Tutorials
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_LEVEL_01_BUTTON",
 					                                                         false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_LEVEL_01_BUTTON",
-					                                                  ActionState.END),
+					                                                  ActionState.Stopped),
 				                            },
 				                            triggers: new TriggerInfo[]
 				                            {
@@ -932,7 +932,7 @@ namespace Evolution.Tutorials
 				                            conditions : new ConditionInfo[]
 				                            {
 					                            new ActionConditionInfo("MISC", "MESSAGES_CLICKED",
-					                                                    ActionState.START),
+					                                                    ActionState.Started),
 				                            },
 				                            actions: new TriggerInfo[]
 				                            {

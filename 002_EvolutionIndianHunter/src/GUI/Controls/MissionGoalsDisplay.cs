@@ -300,7 +300,7 @@ namespace Evolution.IndianHunter.GUI.Controls
 
             switch (data.State)
             {
-                case ActionState.Ended:
+                case ActionState.Cancelled:
                     if (Visible)
                     {
                         _WasVisible = Visible;

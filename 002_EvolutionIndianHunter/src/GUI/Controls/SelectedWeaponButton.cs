@@ -149,7 +149,7 @@ namespace Evolution.IndianHunter.GUI.Controls
         public void HandleCharacterSheetSlotChanged(CharacterSheetSlot slot)
         {
             // Only update count if the slot is just a weapon slot (slots can have multiple usages - see CharacterSheetSlotUsage)
-            if ((slot.Info.SlotUsage & CharacterSheetSlotUsage.Weapon) == CharacterSheetSlotUsage.Weapon)
+            if ((slot.Info.SlotUsage & UsageType.Weapon) == UsageType.Weapon)
             {
                 // if the item in the character sheet is our currently selected item, then it implies that our selected item has ammo (otherwise it wouldn't have been selectable)
                 if (slot.Item == ((PlayerCharacter)EvoApplication.PlayerCharacter).SelectedWeapon)

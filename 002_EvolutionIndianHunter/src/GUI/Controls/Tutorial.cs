@@ -172,7 +172,7 @@ namespace Evolution.IndianHunter.GUI.Controls
 		{
             darkingLayer.Visible = false;
             // Tells the channel this tutorial's text finished, sent with state Inside.
-            var actionData = new ActionData(this, _Info.TutorialID, ActionState.Inside);
+            var actionData = new ActionData(this, _Info.TutorialID, ActionState.Paused);
 		    actionData.Send("TUTORIAL");
 		}
 
@@ -181,7 +181,7 @@ namespace Evolution.IndianHunter.GUI.Controls
 			if (_Info != null && data.Name == _Info.TutorialID)
 			{
                 //to kill a tutorial, send an action data with the tutorialid outside
-				if (data.State == ActionState.Outside)
+				if (data.State == ActionState.Stopped)
 				{
 					TutorialClosed();
 				}
@@ -228,12 +228,12 @@ namespace Evolution.IndianHunter.GUI.Controls
 			// Only unnamed GUIINVISIBLE actions apply; named ones are ignored.
 			if (data.Name == null)
 			{
-				if (data.State == ActionState.Inside)
+				if (data.State == ActionState.Paused)
 				{
 					Alpha = InactiveBehaviour.MinAlpha;
 					_UseMinAlpha = true;
 				}
-				else if (data.State == ActionState.Outside)
+				else if (data.State == ActionState.Stopped)
 				{
 					Alpha = _OriginalAlpha;
 					_UseMinAlpha = false;

@@ -75,7 +75,7 @@ namespace Evolution.IndianHunter.GUI.Controls
 		/// </summary>
 		private void HandleTutorialAction(ActionData data)
 		{
-			if (data.Name == TutorialID && data.State == ActionState.START && StateManager.TutorialsEnabled)
+			if (data.Name == TutorialID && data.State == ActionState.Started && StateManager.TutorialsEnabled)
 			{
 				_Target.configureTutorial(this);
 			}

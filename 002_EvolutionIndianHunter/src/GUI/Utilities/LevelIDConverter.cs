@@ -45,7 +45,7 @@ namespace Evolution.IndianHunter.GUI.Utilities
                 case "Challenge_03":
                     return LevelID.Challenge_03;
                 case "Map":
-                    return LevelID.HuntingGround;
+                    return LevelID.Map;
                 case "Region_01":
                     return LevelID.Region_01;
                 case "Region_02":
@@ -67,7 +67,7 @@ namespace Evolution.IndianHunter.GUI.Utilities
             LevelID level = (LevelID)value;
             // Mirrors ConvertTo, so "Map" round-trips to HuntingGround and every other level to
             // its enum name.
-            return level == LevelID.HuntingGround ? "Map" : level.ToString();
+            return level == LevelID.Map ? "Map" : level.ToString();
         }
     }
 }

@@ -28,7 +28,7 @@ namespace Evolution.IndianHunter.World.Items
 		{
 			foreach (ItemAttribute item in attrs.ToList())
 			{
-				if (item.Modifier == ItemAttributeModifier.NoModifier || item.Type == ItemAttributeType.NoType)
+				if (item.Modifier == ItemAttributeModifier.Undefined || item.Type == ItemAttributeType.Undefined)
 				{
 					attrs.Remove(item);
 				}

@@ -38,11 +38,11 @@ namespace Evolution.IndianHunter.World.Items
 		{
 			if (data.Name == ActionName)
 			{
-				if (data.State == ActionState.On)
+				if (data.State == ActionState.Paused)
 				{
 					SetVisualComponents(base.transform, enabled: true);
 				}
-				else if (data.State == ActionState.Off)
+				else if (data.State == ActionState.Continued)
 				{
 					SetVisualComponents(base.transform, enabled: false);
 				}

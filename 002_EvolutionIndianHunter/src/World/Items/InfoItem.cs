@@ -37,7 +37,7 @@ namespace Evolution.IndianHunter.World.Items
         private void Awake()
         {
             // The photo point upgrade doubles the award from 50 to 100.
-            if (REFACTOR_LEGACY_TODO.IsUpgradeAvailable(UpgradeIdentifier.AbilityPhotoPointFactor))
+            if (REFACTOR_LEGACY_TODO.IsUpgradeAvailable(UpgradeIdentifier.UpgradeLearningBoxScoring))
             {
                 // Ability: Double Photopoints
                 Points = 100;

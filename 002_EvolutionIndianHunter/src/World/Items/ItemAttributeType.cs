@@ -57,6 +57,9 @@ namespace Evolution.IndianHunter.World.Items
 		PoisonousPlantResourceBonus,
 		// Clan
 		Protection,
-		WorkerForce
+		WorkerForce,
+		// Spirit animal
+		/// <summary>Cooldown of the spirit-animal guide (006 SpiritAnimalViewController).</summary>
+		CatCast
 	}
 }

@@ -34,9 +34,9 @@ namespace Evolution.IndianHunter.World.Items
         {
             if (data.Name != ActionName) return;
 
-            if (data.State == ActionState.TriggeredOn)
+            if (data.State == ActionState.Started)
                 _ParticleSystem.Play();
-            else if (data.State == ActionState.TriggeredOff)
+            else if (data.State == ActionState.Stopped)
                 _ParticleSystem.Stop();
         }
     }

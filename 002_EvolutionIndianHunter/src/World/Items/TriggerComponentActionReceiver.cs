@@ -34,9 +34,9 @@ namespace Evolution.IndianHunter.World.Items
         {
             if (data.Name != ActionName) return;
 
-            if (data.State == ActionState.TriggeredOn)
+            if (data.State == ActionState.Started)
                 _Collider.enabled = true;
-            else if (data.State == ActionState.TriggeredOff)
+            else if (data.State == ActionState.Stopped)
                 _Collider.enabled = false;
         }
     }

@@ -132,7 +132,7 @@ namespace Evolution.IndianHunter.World.Resources
 				{ResourceType.Stone, 0},
 				{ResourceType.Wood, 0},
 				{ResourceType.Skin, 25},
-				{ResourceType.HarvestingTime, 1},
+				{ResourceType.Time, 1},
 			};
 
 			Capacities = new Dictionary<LevelID, LevelCapacity> { { (LevelID)Level.Region_01, new LevelCapacity { Fauna=100, Flora=100, Wood=100} } };
@@ -297,7 +297,7 @@ namespace Evolution.IndianHunter.World.Resources
 				// Collecting also removes the matching animal remains on the server.
 				Instance.RemoveAnimalCorpse(info);
 				if (_Collected != null) _Collected(info);
-				if (info.HType == HarvestableType.Fauna)
+				if (info.HType == HarvestableType.Animal)
 				{
 					// The callback receives the server's running total; outfit items unlock once
 					// the total passes 10, 100 and 1000 harvested animals.
@@ -306,11 +306,11 @@ namespace Evolution.IndianHunter.World.Resources
 						int nVal = 0;
 						if ((nVal = int.Parse(pair.Value)) > 0)
 						{
-							if (nVal > 10 && info.HType == HarvestableType.Fauna)
+							if (nVal > 10 && info.HType == HarvestableType.Animal)
 								IHWebserviceManager.Instance.Inventory.AddUnlockedItem("avatar_a_chestprotect_all_06_01");
-							if (nVal > 100 && info.HType == HarvestableType.Fauna)
+							if (nVal > 100 && info.HType == HarvestableType.Animal)
 								IHWebserviceManager.Instance.Inventory.AddUnlockedItem("avatar_a_warshirt_all_02_01");
-							if (nVal > 1000 && info.HType == HarvestableType.Fauna)
+							if (nVal > 1000 && info.HType == HarvestableType.Animal)
 								IHWebserviceManager.Instance.Inventory.AddUnlockedItem("avatar_a_pants_all_09_01");
 						}
 					});
@@ -445,7 +445,7 @@ namespace Evolution.IndianHunter.World.Resources
 		/// </summary>
 		public ResourceType GetResourceType(HarvestableType harvestableType, AnimalType animalType, HarvestStage harvestStage)
 		{
-			if (harvestableType == HarvestableType.Fauna)
+			if (harvestableType == HarvestableType.Animal)
 			{
 				switch (harvestStage)
 				{

@@ -20,7 +20,7 @@ namespace Evolution.IndianHunter.World.Triggers
 		/// </summary>
 		void Start()
 		{
-			if(this.EventContent != SingleEventContent.NONE)
+			if(this.EventContent != SingleEventContent.Misc)
 			alreadyUsed = StateManager.IsEventTriggered(this.EventContent);
 
 			if(alreadyUsed)

@@ -95,7 +95,7 @@ namespace Evolution.IndianHunter.Character.NPC.AI
 
                 // A quest that has not started is put back in the queue but stays current. It
                 // stays current until the work coroutine finishes a pass and resets it to null.
-                if (_CurrentQuest.State == QuestState.NotStarted)
+                if (_CurrentQuest.State == QuestState.Inactive)
                     _Quests.Enqueue(_CurrentQuest); // Quest not started yet, try again.   
             }
 
@@ -103,7 +103,7 @@ namespace Evolution.IndianHunter.Character.NPC.AI
             {
                 switch (_CurrentQuest.State)
                 {
-                    case QuestState.Started:
+                    case QuestState.Active:
                         // ProcessQuest queues each quest's work only once, because later calls
                         // find its storage entry.
                         ProcessQuest(_CurrentQuest);
@@ -187,7 +187,7 @@ namespace Evolution.IndianHunter.Character.NPC.AI
                         { 
                             Debug.Log("shoot");
 
-                            if (_Character.NpcType == NpcType.Akecheta)
+                            if (_Character.NpcType == Evolution.IndianHunter.NPC.Akecheta)
                             {
                                 Debug.Log("akecheta");
                                 // Only for the Akecheta NPC type: a slot is created and the item

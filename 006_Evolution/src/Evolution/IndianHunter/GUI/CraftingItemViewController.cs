@@ -194,7 +194,7 @@ namespace Evolution.IndianHunter.GUI
                 // The first attribute is the one shown; an empty array throws here.
                 var attribute = _item.Attributes[0];
                 AttributeTitle = "IH_" + attribute.Type.ToString().ToUpper() + "_KEY";
-                if (attribute.Type == ItemAttributeType.WorkerPerHour)
+                if (attribute.Type == ItemAttributeType.WorkerForce)
                 {
                     // Worker counts include the base workers, so the displayed value is the total.
                     AttributeValue = (attribute.Value + ResourceManager.Instance.BaseWorker).ToString();
@@ -204,8 +204,8 @@ namespace Evolution.IndianHunter.GUI
                     AttributeValue = attribute.Value.ToString();
                 }
                 
-				if (Type == CraftingItemType.MeleeWeaponStone || Type == CraftingItemType.MeleeWeaponWood
-					|| Type == CraftingItemType.RangeWeaponStone || Type == CraftingItemType.RangeWeaponWood)
+				if (Type == CraftingItemType.Tomahawk || Type == CraftingItemType.Spear
+					|| Type == CraftingItemType.Arrow || Type == CraftingItemType.Bow)
                 {
 					try {
                         // Weapon attributes are read by position (damage, distance, wind); fewer
@@ -243,7 +243,7 @@ namespace Evolution.IndianHunter.GUI
                     _duration = nextItem.Duration;
                     // Throws if the next item lacks the attribute type shown for the current item.
                     ItemAttribute newAttribute = nextItem.Attributes.First(x => x.Type == attribute.Type);
-                    if (newAttribute.Type == ItemAttributeType.WorkerPerHour)
+                    if (newAttribute.Type == ItemAttributeType.WorkerForce)
                     {
                         AttributeValueNextItem = (newAttribute.Value + ResourceManager.Instance.BaseWorker).ToString();
                     }
@@ -254,8 +254,8 @@ namespace Evolution.IndianHunter.GUI
 
                     TitleKeyNext = nextItem.GetNameKey();
 					
-					if (nextItem.Type == CraftingItemType.MeleeWeaponStone || nextItem.Type == CraftingItemType.MeleeWeaponWood
-						|| nextItem.Type == CraftingItemType.RangeWeaponStone || nextItem.Type == CraftingItemType.RangeWeaponWood)
+					if (nextItem.Type == CraftingItemType.Tomahawk || nextItem.Type == CraftingItemType.Spear
+						|| nextItem.Type == CraftingItemType.Arrow || nextItem.Type == CraftingItemType.Bow)
                     {
 						try {
                             var helper = GetInforForWeapon(nextItem.Attributes);

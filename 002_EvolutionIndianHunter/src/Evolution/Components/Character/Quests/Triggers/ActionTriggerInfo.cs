@@ -15,7 +15,7 @@ namespace Evolution.Components.Character.Quests.Triggers
 		/// </summary>
 		public object Arguments { get; private set; }
 
-		public ActionTriggerInfo(string channel, string name, ActionState state = ActionState.START, object arguments = null)
+		public ActionTriggerInfo(string channel, string name, ActionState state = ActionState.Started, object arguments = null)
 		{
 			Channel = channel;
 			Name = name;
