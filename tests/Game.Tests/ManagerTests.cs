@@ -97,7 +97,7 @@ namespace Game.Tests
 
 		// IAPManager.cs:336/:351 call the Detailed delegate without a null check; 002 StateManager.cs:265
 		// subscribes only ProductSuccessfullyPurchased.
-		[Fact(Skip = "Fault IAPManager.cs:336 — NullReferenceException when only ProductSuccessfullyPurchased has a subscriber")]
+		[Fact]
 		public void PaidPurchaseWithOnlyTheSimpleSubscriber()
 		{
 			Booted.Ensure();

@@ -333,7 +333,7 @@ namespace Evolution.IAP
                 {
                     _productSuccessfullyPurchased(iapIdentifier, transaction.quantity);
                     
-                    _productSuccessfullyPurchasedDetailed(iapIdentifier, transaction.quantity, transaction.ToString());
+                    if (_productSuccessfullyPurchasedDetailed != null) _productSuccessfullyPurchasedDetailed(iapIdentifier, transaction.quantity, transaction.ToString());
                 }
             }
         }
@@ -348,7 +348,7 @@ namespace Evolution.IAP
                 {
                     _productSuccessfullyPurchased(iapIdentifier, 1);
 
-                    _productSuccessfullyPurchasedDetailed(iapIdentifier, 1, transaction.ToString());
+                    if (_productSuccessfullyPurchasedDetailed != null) _productSuccessfullyPurchasedDetailed(iapIdentifier, 1, transaction.ToString());
                 }
             }
         }
