@@ -1,4 +1,3 @@
-using Evolution.IndianHunter.Cache;
 using Evolution.IndianHunter.Character.Player;
 using Evolution.IndianHunter.Web;
 using UnityEngine;

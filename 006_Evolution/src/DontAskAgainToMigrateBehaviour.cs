@@ -1,6 +1,5 @@
 using UnityEngine;
 using Evolution.IndianHunter.Web;
-using Evolution.IndianHunter.Cache;
 
 /// <summary>
 /// Click handler with no behaviour yet.

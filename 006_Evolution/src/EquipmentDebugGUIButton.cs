@@ -1,4 +1,4 @@
-using Evolution.IndianHunter.StateManager;
+using Evolution.IndianHunter;
 using UnityEngine;
 
 #pragma warning disable 0168 // variable declared but not used.

@@ -5,8 +5,6 @@ using Evolution.Equipment;
 using Evolution.IndianHunter.Web;
 using Evolution.IndianHunter.Character;
 using Evolution.IndianHunter.Character.Player;
-using Evolution.IndianHunter.Web.Model;
-using Evolution.IndianHunter.Web.Model.Rest;
 using JsonFx.Json;
 using Evolution.IndianHunter.Types;
 

@@ -6,7 +6,6 @@ using Evolution.Equipment;
 using Evolution.IndianHunter.Character.Player;
 using Evolution.IndianHunter.Web;
 using System.Linq;
-using Evolution.IndianHunter.Data;
 using Evolution;
 using Evolution.IndianHunter;
 

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using Evolution.IndianHunter.GUI;
-using Assets.Evolution.IndianHunter.Types;
-using Evolution.IndianHunter.GUI.Popups;
 using Evolution.Equipment;
 using Evolution.IndianHunter;
 using Evolution.IndianHunter.Character.Player;

@@ -2,7 +2,6 @@ using UnityEngine;
 using Evolution;
 using Evolution.Common;
 using Evolution.IndianHunter;
-using Evolution.IndianHunter.Cache;
 using Evolution.IndianHunter.Types;
 
 /// <summary>

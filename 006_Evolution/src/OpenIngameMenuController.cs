@@ -1,6 +1,5 @@
 using Evolution;
 using Evolution.IndianHunter;
-using Evolution.IndianHunter.Core;
 using Evolution.IndianHunter.GUI;
 using Evolution.IndianHunter.World;
 using UnityEngine;

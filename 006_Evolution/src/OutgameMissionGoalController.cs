@@ -1,10 +1,7 @@
-using Assets.Scripts.Meta;
-using Assets.Scripts.Meta.Helper;
 using Evolution;
 using Evolution.Components;
 using Evolution.IndianHunter;
 using Evolution.IndianHunter.GUI;
-using Evolution.IndianHunter.StateManager;
 using Evolution.IndianHunter.Types;
 using Evolution.Quests;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Evolution.IndianHunter.Web;
-using Evolution.IndianHunter.Web.WebMessages;
 using UnityEngine;
 using Evolution.IndianHunter;
 using Evolution.IndianHunter.Types;

@@ -3,7 +3,6 @@ using Evolution;
 using Evolution.IndianHunter;
 using Evolution.IndianHunter.GUI;
 using UnityEngine;
-using Evolution.IndianHunter.Core;
 using Evolution.IndianHunter.Types;
 using Object = UnityEngine.Object;
 

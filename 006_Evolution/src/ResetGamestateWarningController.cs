@@ -1,6 +1,5 @@
 using System;
 using Assets.Scripts.Meta.Communication;
-using Assets.Scripts.Meta.Sound;
 using UnityEngine;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Evolution;
 using Evolution.IndianHunter.GUI;
-using Evolution.IndianHunter.StateManager;
 using Evolution.IndianHunter.Types;
 using Evolution.IndianHunter.World.Resources;
 using UnityEngine;

@@ -6,7 +6,6 @@ using Evolution.IndianHunter.Character;
 using Evolution.Components.Character;
 using Evolution.IndianHunter.World;
 using Evolution.IndianHunter;
-using Evolution.IndianHunter.Data.Item;
 using Evolution.IndianHunter.Types;
 
 public class SelectWeaponButton : MonoBehaviour {

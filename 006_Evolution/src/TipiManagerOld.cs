@@ -1,9 +1,7 @@
 using UnityEngine;
 using Evolution.IndianHunter;
-using Evolution.IndianHunter.Web.Model;
 using Evolution.IndianHunter.Web;
 using Evolution;
-using Evolution.IndianHunter.Web.Model.Rest;
 using JsonFx.Json;
 
 using Evolution.IndianHunter.GUI;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Evolution.IndianHunter.Character.Interaction.Attackables;
 using Evolution.IndianHunter.Character.Player;
 
 public class TriggerMount : MonoBehaviour {

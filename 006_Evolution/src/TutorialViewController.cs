@@ -1,7 +1,6 @@
 using System;
 using Evolution;
 using Evolution.IndianHunter.GUI;
-using Evolution.IndianHunter.REFACTOR_LEGACY_TODO;
 using Evolution.Quests;
 using UnityEngine;
 

@@ -1,9 +1,7 @@
 using Assets.Scripts.Meta.Communication;
-using Assets.Scripts.Meta.Sound;
 using Evolution;
 using Evolution.IndianHunter;
 using Evolution.IndianHunter.GUI;
-using Evolution.IndianHunter.StateManager;
 using Evolution.IndianHunter.Types;
 using Evolution.IndianHunter.Web;
 using Evolution.IndianHunter.World.Resources;

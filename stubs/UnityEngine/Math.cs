@@ -250,10 +250,12 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Degrees in 0..360; rounding noise around 0 counts as 0.</summary>
         static float Norm(double rad)
         {
-            float d = (float)(rad * Mathf.Rad2Deg) % 360f;
-            return d < 0 ? d + 360f : d;
+            double d = rad * 180.0 / Math.PI % 360.0;
+            if (Math.Abs(d) < 1e-4) return 0f;
+            return (float)(d < 0 ? d + 360.0 : d);
         }
 
         public static Quaternion operator *(Quaternion a, Quaternion b)

@@ -88,12 +88,47 @@ namespace UnityEngine
             return copy;
         }
 
+        /// <summary>Copies of the objects and components of the source, for references between them.</summary>
+        [ThreadStatic] static Dictionary<Object, Object> _Copies;
+
         static Object Instantiate(Object original, Transform parent)
+        {
+            bool outer = _Copies == null;
+            if (outer) _Copies = new Dictionary<Object, Object>();
+            try
+            {
+                Object copy = Copy(original, parent);
+                // A field that points into the source points into the copy, as in Unity.
+                if (outer)
+                {
+                    foreach (Object o in _Copies.Values.ToArray())
+                    {
+                        if (!(o is Component) || o is Transform) continue;
+                        for (System.Type t = o.GetType(); t != typeof(Component); t = t.BaseType)
+                        {
+                            foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                            {
+                                Object v = f.GetValue(o) as Object;
+                                Object mapped;
+                                if (!ReferenceEquals(v, null) && _Copies.TryGetValue(v, out mapped)) f.SetValue(o, mapped);
+                            }
+                        }
+                    }
+                }
+                return copy;
+            }
+            finally
+            {
+                if (outer) _Copies = null;
+            }
+        }
+
+        static Object Copy(Object original, Transform parent)
         {
             Component comp = original as Component;
             if (comp != null)
             {
-                GameObject goCopy = (GameObject)Instantiate(comp.gameObject, parent);
+                GameObject goCopy = (GameObject)Copy(comp.gameObject, parent);
                 return goCopy.GetComponent(comp.GetType());
             }
             GameObject source = original as GameObject;
@@ -104,6 +139,8 @@ namespace UnityEngine
                 return o;
             }
             GameObject go = new GameObject(parent == null ? source.name + "(Clone)" : source.name);
+            _Copies[source] = go;
+            _Copies[source.transform] = go.transform;
             go._ActiveSelf = false;
             go.layer = source.layer;
             go.tag = source.tag;
@@ -115,6 +152,7 @@ namespace UnityEngine
             {
                 if (c is Transform) continue;
                 Component copy = go.AddComponent(c.GetType());
+                _Copies[c] = copy;
                 for (System.Type t = c.GetType(); t != typeof(Component); t = t.BaseType)
                 {
                     foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
@@ -123,7 +161,7 @@ namespace UnityEngine
                     }
                 }
             }
-            foreach (Transform child in source.transform) Instantiate(child.gameObject, go.transform);
+            foreach (Transform child in source.transform) Copy(child.gameObject, go.transform);
             if (source._ActiveSelf || source._IsAsset) go.SetActive(true);
             return go;
         }

@@ -9,9 +9,21 @@ namespace UnityEngine
         Transform _Parent;
         readonly List<Transform> _Children = new List<Transform>();
 
+        Quaternion _LocalRotation = Quaternion.identity;
+
         public Vector3 localPosition = Vector3.zero;
-        public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
+
+        /// <summary>Normalised when set, as Unity does.</summary>
+        public Quaternion localRotation
+        {
+            get { return _LocalRotation; }
+            set
+            {
+                float n = (float)System.Math.Sqrt(Quaternion.Dot(value, value));
+                _LocalRotation = n > 1e-6f ? new Quaternion(value.x / n, value.y / n, value.z / n, value.w / n) : Quaternion.identity;
+            }
+        }
 
         public Transform parent
         {

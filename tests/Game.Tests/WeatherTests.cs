@@ -184,7 +184,7 @@ namespace Game.Tests
 			Assert.Equal(0.6f, weather.Current.CloudCover);
 		}
 
-		[Fact(Skip = "fault: SetWeatherStateTo(Wet) never sets nextState.ParticleSystem, so ChangeToNewState instantiates null (WeatherManager.cs:469-472, :496); the transition then stays on for good")]
+		[Fact]
 		public void ForcedWetStateStartsTheRain()
 		{
 			var rain = Rain();

@@ -469,6 +469,7 @@ namespace Evolution.Weather
             if (precip == WeatherState.Precip.Wet)
             {
                 this.nextState.PrecipitationAmount = precipAmount;
+                this.nextState.ParticleSystem = this.GetParticleSystem(temperature, precipAmount);
             }
 
             this.nextState.CloudCover = cloudCover;

@@ -99,19 +99,20 @@ namespace Evolution.Web
 
         /// <summary>
         /// Polls every TimeOutUpdateTime seconds, so with 0.1 and a Timeout of 3 a request is given
-        /// up after about 30 polls. Setting TimedOut first makes Consume skip its own decrement and
-        /// callback when the disposed download resumes.
+        /// up after about 30 polls. The attempt counted here makes Consume skip its own decrement and
+        /// callback when the disposed download resumes; a timer of an earlier attempt stops.
         /// </summary>
         public IEnumerator TimeoutRequest(EvoHttpRequest request, WWW www)
         {
             float t0 = 0f;
-            while (t0 < Timeout && request.State == EvoHttpRequest.RequestState.Processing)
+            int attempt = request.Attempts;
+            while (t0 < Timeout && request.State == EvoHttpRequest.RequestState.Processing && request.Attempts == attempt)
             {
                 t0 += TimeOutUpdateTime;
                 yield return new WaitForSeconds(TimeOutUpdateTime);
             }
 
-            if (request.State == EvoHttpRequest.RequestState.Processing)
+            if (request.State == EvoHttpRequest.RequestState.Processing && request.Attempts == attempt)
             {
                 request.State = EvoHttpRequest.RequestState.TimedOut;
                 www.Dispose();

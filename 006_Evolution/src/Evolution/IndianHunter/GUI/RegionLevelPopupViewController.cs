@@ -1,5 +1,4 @@
 using Assets.Scripts.Meta.GUITest;
-using Evolution.IndianHunter.StateManager;
 using Evolution.IndianHunter.Types;
 using Evolution.IndianHunter.World.Resources;
 using UnityEngine;

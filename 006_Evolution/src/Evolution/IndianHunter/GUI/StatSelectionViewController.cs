@@ -9,7 +9,6 @@ using Evolution.IndianHunter;
 using Evolution.IndianHunter.Character;
 using Evolution.IndianHunter.Character.Player;
 using Evolution.IndianHunter.GUI;
-using Evolution.IndianHunter.StateManager;
 using Evolution.IndianHunter.Web;
 using Evolution.IndianHunter.Web.ChallengeHelper;
 
