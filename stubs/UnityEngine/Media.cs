@@ -16,7 +16,23 @@ namespace UnityEngine
         public float depth;
         public int cullingMask = -1;
 
+        public float orthographicSize = 5f;
+
+        /// <summary>The part of the screen it draws to, 0..1.</summary>
+        public Rect rect = new Rect(0, 0, 1, 1);
+
         public float aspect { get { return (float)Screen.width / Screen.height; } }
+
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            Vector3 s = WorldToScreenPoint(position);
+            return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
+        }
+
+        public Vector3 ViewportToWorldPoint(Vector3 position)
+        {
+            return ScreenToWorldPoint(new Vector3(position.x * Screen.width, position.y * Screen.height, position.z));
+        }
 
         /// <summary>Unity 3's name for main.</summary>
         public static Camera mainCamera { get { return main; } }

@@ -157,6 +157,8 @@ namespace UnityEngine
                 {
                     foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
                     {
+                        // The copy wakes and starts on its own.
+                        if (f.Name == "_Awoken" || f.Name == "_Started") continue;
                         f.SetValue(copy, f.GetValue(c));
                     }
                 }

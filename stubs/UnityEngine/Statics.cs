@@ -165,6 +165,7 @@ namespace UnityEngine
             {
                 return new TextAsset { name = Path.GetFileName(path), _Bytes = File.ReadAllBytes(file) };
             }
+            if (type == typeof(TextAsset)) return null;
             if (type == null || type == typeof(Object)) type = ArtType(path);
             if (type == typeof(GameObject)) return EngineHost.Prefab(path);
             if (!typeof(Object).IsAssignableFrom(type) || type.IsAbstract || typeof(Component).IsAssignableFrom(type)) return null;
