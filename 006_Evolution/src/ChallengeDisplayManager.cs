@@ -5,11 +5,8 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using Evolution.IndianHunter.Character.Player;
-using Evolution.IndianHunter.World.Locations;
 using Evolution.IndianHunter.World.Resources;
 using Evolution.IndianHunter.Types;
-using JsonFx.Json;
-using Evolution.Localization;
 
 /// <summary>
 /// Popup that shows the two duelists in their gear, reveals each skill once per second, then plays

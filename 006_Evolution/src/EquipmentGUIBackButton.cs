@@ -5,7 +5,6 @@ using Evolution.Equipment;
 using Evolution.IndianHunter.Web;
 using Evolution.IndianHunter.Character;
 using Evolution.IndianHunter.Character.Player;
-using JsonFx.Json;
 using Evolution.IndianHunter.Types;
 
 class EquipmentGUIBackButton : MonoBehaviour

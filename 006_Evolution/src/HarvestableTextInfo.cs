@@ -1,6 +1,7 @@
 using UnityEngine;
 using Evolution.IndianHunter.World.Resources;
 using Evolution;
+using Evolution.Common;
 using System;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using Assets.Scripts.Meta.Communication;
 using Evolution.IndianHunter.Types;
 using Evolution.IndianHunter.World.Resources;
 

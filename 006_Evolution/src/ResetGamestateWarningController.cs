@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.Meta.Communication;
 using UnityEngine;
 
 /// <summary>

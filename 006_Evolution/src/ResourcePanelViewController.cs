@@ -1,4 +1,3 @@
-using Assets.Scripts.Meta.Communication;
 using System.Collections.Generic;
 using System.Linq;
 using Evolution;

@@ -5,7 +5,6 @@ using Evolution.IndianHunter;
 using Evolution.IndianHunter.World;
 using Evolution.IndianHunter.World.Items;
 using System;
-using JsonFx.Json;
 using Pathfinding.Serialization.JsonFx;
 
 using Evolution.IndianHunter.Types;

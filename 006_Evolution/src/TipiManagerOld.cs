@@ -2,7 +2,6 @@ using UnityEngine;
 using Evolution.IndianHunter;
 using Evolution.IndianHunter.Web;
 using Evolution;
-using JsonFx.Json;
 
 using Evolution.IndianHunter.GUI;
 

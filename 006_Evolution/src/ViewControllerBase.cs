@@ -1,4 +1,3 @@
-using Assets.Scripts.Meta.Communication;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Assets.Scripts.Meta.Communication;
 using Evolution;
 using Evolution.IndianHunter;
 using Evolution.IndianHunter.GUI;

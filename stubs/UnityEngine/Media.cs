@@ -142,14 +142,34 @@ namespace UnityEngine
         public Material material = new Material();
     }
 
+    /// <summary>The state a layer of an Animator is in: a placeholder state of 1 s.</summary>
+    public struct AnimatorStateInfo
+    {
+        public float length { get { return 1f; } }
+    }
+
     /// <summary>The Mecanim animator: bookkeeping of its parameters.</summary>
     public class Animator : Behaviour
     {
         readonly System.Collections.Generic.HashSet<string> _Triggers = new System.Collections.Generic.HashSet<string>();
+        readonly System.Collections.Generic.Dictionary<int, object> _Parameters = new System.Collections.Generic.Dictionary<int, object>();
 
         public void SetTrigger(string name) { _Triggers.Add(name); }
 
         public void ResetTrigger(string name) { _Triggers.Remove(name); }
+
+        public void SetFloat(int id, float value) { _Parameters[id] = value; }
+
+        public void SetBool(int id, bool value) { _Parameters[id] = value; }
+
+        public float GetFloat(int id) { object v; return _Parameters.TryGetValue(id, out v) && v is float ? (float)v : 0f; }
+
+        public bool GetBool(int id) { object v; return _Parameters.TryGetValue(id, out v) && v is bool && (bool)v; }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
+
+        /// <summary>The id of a parameter or state name.</summary>
+        public static int StringToHash(string name) { return name.GetHashCode(); }
     }
 
     public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }

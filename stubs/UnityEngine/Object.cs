@@ -168,6 +168,21 @@ namespace UnityEngine
             return go;
         }
 
+        public static T FindObjectOfType<T>() where T : Object
+        {
+            return (T)FindObjectsOfType(typeof(T)).FirstOrDefault();
+        }
+
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            return FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
+        }
+
+        public static Object FindObjectOfType(Type type)
+        {
+            return FindObjectsOfType(type).FirstOrDefault();
+        }
+
         /// <summary>The active GameObjects, or the enabled components, of the type.</summary>
         public static Object[] FindObjectsOfType(Type type)
         {
@@ -491,6 +506,17 @@ namespace UnityEngine
         public T GetComponentInChildren<T>()
         {
             return _GameObject.GetComponentInChildren<T>();
+        }
+
+        /// <summary>On this object or the nearest of its parents that has one.</summary>
+        public T GetComponentInParent<T>()
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                T c = t.gameObject.GetComponent<T>();
+                if (c != null) return c;
+            }
+            return default(T);
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)

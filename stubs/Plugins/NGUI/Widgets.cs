@@ -155,6 +155,9 @@ public class UIPanel : UIRect
 {
     float mAlpha = 1f;
 
+    /// <summary>Panels of a higher depth lie over lower ones.</summary>
+    public int depth;
+
     public float alpha
     {
         get { return mAlpha; }

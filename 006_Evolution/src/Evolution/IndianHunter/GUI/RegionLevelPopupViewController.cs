@@ -1,4 +1,3 @@
-using Assets.Scripts.Meta.GUITest;
 using Evolution.IndianHunter.Types;
 using Evolution.IndianHunter.World.Resources;
 using UnityEngine;

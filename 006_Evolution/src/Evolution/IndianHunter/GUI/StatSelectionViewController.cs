@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Meta.Communication;
 
 using Evolution;
 using Evolution.IndianHunter;
@@ -10,7 +9,7 @@ using Evolution.IndianHunter.Character;
 using Evolution.IndianHunter.Character.Player;
 using Evolution.IndianHunter.GUI;
 using Evolution.IndianHunter.Web;
-using Evolution.IndianHunter.Web.ChallengeHelper;
+using static Evolution.IndianHunter.Web.ChallengeHelper;
 
 namespace Evolution.IndianHunter.GUI
 {
