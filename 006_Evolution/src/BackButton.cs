@@ -89,9 +89,9 @@ public class BackButton : MonoBehaviour
 				StateManager.ActiveUI = UIState.HuntingTipiSelection;
 				break;
 				// Tipi
-			case UIState.Options:
+			case UIState.OptionMenu:
 			case UIState.Achievements:
-			case UIState.TipiMenu:
+			case UIState.TipiMainMenu:
 			case UIState.Challenge :
 			case UIState.Compete :
 				StateManager.ActiveUI = UIState.Tipi;
@@ -143,7 +143,7 @@ public class BackButton : MonoBehaviour
 				break;
 
 			case UIState.HuntingTipiSelection:
-				StateManager.ActiveUI = UIState.TipiMenu;
+				StateManager.ActiveUI = UIState.TipiMainMenu;
 				break;
 				
 			case UIState.Preload:
@@ -168,7 +168,7 @@ public class BackButton : MonoBehaviour
 			case UIState.Support:
 			case UIState.Quartermaster:
 			case UIState.OptionSound:
-				StateManager.ActiveUI = UIState.Options;
+				StateManager.ActiveUI = UIState.OptionMenu;
 				break;
 
 			case UIState.NewQuestCongrats:
@@ -182,7 +182,7 @@ public class BackButton : MonoBehaviour
 				break;
 				
 			case UIState.Garage:
-				StateManager.ActiveUI = UIState.TipiMenu;
+				StateManager.ActiveUI = UIState.TipiMainMenu;
 				break;
 			}
 			
@@ -210,8 +210,8 @@ public class BackButton : MonoBehaviour
 		
 		switch (newState)
 		{
-		case UIState.UNDEFINED :
-		case UIState.Splashscreen :
+		case UIState.Undefined :
+		case UIState.SplashScreen :
 		case UIState.Preload:
 		case UIState.ModelreviewStart:
         case UIState.Introduction:
@@ -246,7 +246,7 @@ public class BackButton : MonoBehaviour
 			break;
 		
         case UIState.Tipi:
-        case UIState.Options:
+        case UIState.OptionMenu:
         case UIState.Achievements:
         case UIState.AchievementDetail:
         case UIState.NavigationMenu:
@@ -292,7 +292,7 @@ public class BackButton : MonoBehaviour
 
 		// These two states show the option icon. Every other visible state shows the back icon.
 		case UIState.QuestBook:
-		case UIState.TipiMenu:
+		case UIState.TipiMainMenu:
 			_uiTexture.mainTexture = OptionTexture;
 			EnableButton(true);
 			break;

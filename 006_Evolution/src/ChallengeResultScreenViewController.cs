@@ -101,7 +101,7 @@ public class ChallengeResultScreenViewController : MonoBehaviour
 
     public void ReturnToMap()
     {
-        StateManager.ActiveUI = Evolution.IndianHunter.GUI.UIState.World;
+        StateManager.ActiveUI = Evolution.IndianHunter.GUI.UIState.Map;
         CloseThis();
     }
 

@@ -36,6 +36,6 @@ class EquipmentGUIBackButton : MonoBehaviour
 	{
 		// Always goes to TipiMenu and never saves equipment, unlike BackButton leaving the
 		// CharacterEditor.
-		StateManager.ActiveUI = UIState.TipiMenu;
+		StateManager.ActiveUI = UIState.TipiMainMenu;
 	}
 }

@@ -40,7 +40,7 @@ class EquipmentGUICategoryButton : MonoBehaviour
                                                                   {EquipmentSlot.UpperShoes,"avatar_a_warshirt_lak_01_01"},
                                                                   {EquipmentSlot.LowerShoes,"avatar_a_warshirt_lak_01_01"},
                                                                   {EquipmentSlot.Accessore,"avatar_a_hair_lak_01_01"},
-                                                                  {EquipmentSlot.Covering,"avatar_a_chestprotect_lak_01_01"}
+                                                                  {EquipmentSlot.Amulet,"avatar_a_chestprotect_lak_01_01"}
                                                               };
 
     /// <summary>

@@ -58,7 +58,7 @@ class EquipmentGUIItemButton : MonoBehaviour
                 IsAttached = false;
                 IsNotUnlocked = false;
                 break;
-            case ItemState.Attached:
+            case ItemState.Equipped:
                 IsAttached = true;
                 IsUnlocked = false;
                 IsAvailable = false;
@@ -83,7 +83,7 @@ class EquipmentGUIItemButton : MonoBehaviour
             _item = value;
             _item.StateChanged += ItemStateChanged;
             // Being worn takes priority over whatever the inventory reports.
-            _item.State = _slots.IsItemAttached(_item) ? ItemState.Attached : IHWebserviceManager.Instance.Inventory.GetItemState(_item);
+            _item.State = _slots.IsItemAttached(_item) ? ItemState.Equipped : IHWebserviceManager.Instance.Inventory.GetItemState(_item);
             ItemStateChanged(_item.State);
             ImagePath = _item.GetImagePath();
             TitleKey = _item.GetNameTextKey();
@@ -126,7 +126,7 @@ class EquipmentGUIItemButton : MonoBehaviour
         switch (_item.State) {
             case ItemState.Available:
                 _slots.ToggleItem(Item, true, IgnorWearableMask);
-                _item.State = ItemState.Attached;
+                _item.State = ItemState.Equipped;
 
                 //Send Event
                 Action<string> handler = _equippedItem;
@@ -140,7 +140,7 @@ class EquipmentGUIItemButton : MonoBehaviour
                 popup.GetComponent<EquipmentButtonController>().item = _item;
                 break;
 
-            case ItemState.Attached:
+            case ItemState.Equipped:
                 Debug.Log("Item Equipped Toggling ");
                 _slots.ToggleItem(Item, true, IgnorWearableMask);
                 _item.State = ItemState.Available;

@@ -310,7 +310,7 @@ public class HighscoreViewController : MonoBehaviour
     /// </summary>
     public void OnContinue()
     {
-        StateManager.ActiveUI = Evolution.IndianHunter.GUI.UIState.NONE;
+        StateManager.ActiveUI = Evolution.IndianHunter.GUI.UIState.Undefined;
         StateManager.LoadLevel(Level.Map, true);
         MusicPlayer.Instance.playTitle("IH:Sound:Map", 0);
     }

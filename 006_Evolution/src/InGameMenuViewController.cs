@@ -31,7 +31,7 @@ public class InGameMenuViewController : PopUpBase
 
     public void OnOptionsClick()
     {
-        StateManager.ActiveUI = UIState.OPTIONS;
+        StateManager.ActiveUI = UIState.OptionMenu;
     }
 
     public void OnRepeatLevelClick()
@@ -58,7 +58,7 @@ public class InGameMenuViewController : PopUpBase
     public override void Dismiss()
     {
         Destroy(gameObject);
-        StateManager.ActiveUI = Evolution.IndianHunter.GUI.UIState.INGAME;
+        StateManager.ActiveUI = Evolution.IndianHunter.GUI.UIState.IngameHUD;
     }
 
     private void Close()

@@ -83,13 +83,13 @@ public class LevelStatsViewController : PopUpBase
 
     private void OnLevelStatsReceived()
     {
-        HuntPoints = ChallengeHelper.GetStatValue(ChallengeHelper.IHStat.HUNT_POINTS).ToString();
-        MiscPoints = ChallengeHelper.GetStatValue(ChallengeHelper.IHStat.MISC_POINTS).ToString();
-        TrackPoints = ChallengeHelper.GetStatValue(ChallengeHelper.IHStat.TRACK_POINTS).ToString();
-        Overall = ChallengeHelper.GetStatValue(ChallengeHelper.IHStat.POINTS).ToString();
-        FeatherPoints = ChallengeHelper.GetStatValue(ChallengeHelper.IHStat.FEATHER_POINTS).ToString();
-        TimePoints = ChallengeHelper.GetStatValue(ChallengeHelper.IHStat.TIMER_POINTS).ToString();
-        BestRunPoints = ChallengeHelper.GetStatValue(ChallengeHelper.IHStat.BESTRUN_POINTS).ToString();
+        HuntPoints = ChallengeHelper.GetStatValue(ChallengeHelper.IHStat.LevelHuntPoints).ToString();
+        MiscPoints = ChallengeHelper.GetStatValue(ChallengeHelper.IHStat.LevelMiscPoints).ToString();
+        TrackPoints = ChallengeHelper.GetStatValue(ChallengeHelper.IHStat.LevelTrackPoints).ToString();
+        Overall = ChallengeHelper.GetStatValue(ChallengeHelper.IHStat.LevelOverallPoints).ToString();
+        FeatherPoints = ChallengeHelper.GetStatValue(ChallengeHelper.IHStat.LevelFeatherPoints).ToString();
+        TimePoints = ChallengeHelper.GetStatValue(ChallengeHelper.IHStat.LevelTimerPoints).ToString();
+        BestRunPoints = ChallengeHelper.GetStatValue(ChallengeHelper.IHStat.LevelBestRunPoints).ToString();
 
         IHWebserviceManager.Instance.GetValue("IH_" + _level.ToString().ToUpper() + "_FEATHERS", "LEVELSTATES", OnFeatherPointsReceived);
     }

@@ -25,7 +25,7 @@ public class OutgameMissionGoalController : MonoBehaviour
     private void Awake()
     {
         GetFirstActiveTutorial();
-        TutorialManager.TutorialStateChanged += OnTutorialStateChanged;
+        StateManager.TutorialManager.TutorialStateChanged += OnTutorialStateChanged;
         EvoApplication.Language.LanguageChanged += OnLanguageChanged;
         EvoApplication.ActionChannels["MISC"].Add(OnViewDidAppear);
     }
@@ -36,7 +36,7 @@ public class OutgameMissionGoalController : MonoBehaviour
         // are ignored.
         if(data.Sender.GetType() != typeof(StateContainer)) return;
         
-        if(data.Name != UIState.Mainmenu.ToString())
+        if(data.Name != UIState.MainMenu.ToString())
         {
             gameObject.SetActive(true);
             return;
@@ -58,14 +58,14 @@ public class OutgameMissionGoalController : MonoBehaviour
 
     private void OnDestroy()
     {
-        TutorialManager.TutorialStateChanged -= OnTutorialStateChanged;
+        StateManager.TutorialManager.TutorialStateChanged -= OnTutorialStateChanged;
         EvoApplication.Language.LanguageChanged -= OnLanguageChanged;
         EvoApplication.ActionChannels["MISC"].Remove(OnViewDidAppear);
     }
 
     private void GetFirstActiveTutorial()
     {
-        var quest = TutorialManager.GetFirstActiveVisibleQuest();
+        var quest = StateManager.TutorialManager.GetFirstActiveVisibleQuest();
 
         if (quest == null)
         {
@@ -92,7 +92,7 @@ public class OutgameMissionGoalController : MonoBehaviour
 
     private bool IsLevelOrChallengeMap()
     {
-        var level = LevelStates.Level;
+        var level = StateManager.LevelStates.Level;
         if(level == null) return false;
         // Matches on the enum name's prefix, so renaming LevelID values changes this check.
         return level.LevelID.ToString().StartsWith("Level") ||

@@ -1139,7 +1139,7 @@ public class PlayerCharacterExtensions : PlayerCharacter
         if (obj == TimeOfDay.Night)
         {
             // Attach torch
-            if (EquipmentSlots.GetItemAtSlot(EquipmentSlot.RightHand) == null)
+            if (EquipmentSlots.GetItemAtSlot(EquipmentSlot.Torch) == null)
             {
                 EquipmentSlots.AttachItem(torch, false);
             }
@@ -1147,7 +1147,7 @@ public class PlayerCharacterExtensions : PlayerCharacter
         else
         {
             // Remove torch
-            if (EquipmentSlots.GetItemAtSlot(EquipmentSlot.RightHand) != null)
+            if (EquipmentSlots.GetItemAtSlot(EquipmentSlot.Torch) != null)
             {
                 EquipmentSlots.DetachItem(torch, true);
             }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Evolution;
+using Evolution.IndianHunter;
 using Evolution.IndianHunter.GUI;
 using Evolution.IndianHunter.Types;
 using Evolution.IndianHunter.World.Resources;
@@ -67,7 +68,7 @@ public class ResourcePanelViewController : MonoBehaviour
         //filter out UIState views but not StateController
         if (!(data.Sender is StateContainer)) return;
         Debug.Log("Data name: " + data.Name);
-        if (data.Name == UIState.Mainmenu.ToString())
+        if (data.Name == UIState.MainMenu.ToString())
         {
             DoRegionOrMainMenuCheck();
         }
@@ -206,8 +207,8 @@ public class ResourcePanelViewController : MonoBehaviour
 
     private void DoRegionOrMainMenuCheck()
     {
-        if (StateManager.ActiveUI != UIState.Mainmenu) return;
+        if (StateManager.ActiveUI != UIState.MainMenu) return;
         // In the main menu the panel is shown only on a region.
-        gameObject.SetActive(StateManager.IsRegion());
+        gameObject.SetActive(REFACTOR_LEGACY_TODO.IsRegion());
     }
 }

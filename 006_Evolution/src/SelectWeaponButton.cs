@@ -7,6 +7,7 @@ using Evolution.Components.Character;
 using Evolution.IndianHunter.World;
 using Evolution.IndianHunter;
 using Evolution.IndianHunter.Types;
+using Player = Evolution.IndianHunter.Character.Player;
 
 public class SelectWeaponButton : MonoBehaviour {
     public string Text = "0";

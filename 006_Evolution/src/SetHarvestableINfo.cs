@@ -37,7 +37,7 @@ public class SetHarvestableINfo : MonoBehaviour
         {
             switch (OutPut)
             {
-                case HarvestableInfoPicOutPut.Normal:
+                case HarvestableInfoPicOutPut.ResourcePicture:
             if(info != null)
                         {
                             // A texture takes precedence over a sprite. Both use the lower-cased

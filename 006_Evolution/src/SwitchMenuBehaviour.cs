@@ -35,7 +35,7 @@ public class SwitchMenuBehaviour : MonoBehaviour
 	            StateManager.ActiveUI = UIState.EquipmentShopSlotBoots;
 	            break;
 	        case UIState.HuntingTipiSelection:
-	            StateManager.ActiveUI = UIState.TipiMenu;
+	            StateManager.ActiveUI = UIState.TipiMainMenu;
 	            break;
 	        }
 		}

@@ -70,7 +70,7 @@ public class UseConsumbaleDialogueBehaviour : PopUpBase
     /// </summary>
     private void ShowChallengeUI()
     {
-        StateManager.ActiveUI = UIState.CHALLENGE_RESULT;             
+        StateManager.ActiveUI = UIState.ChallengeResultScreen;             
     }
 
     #endregion
@@ -108,7 +108,7 @@ public class UseConsumbaleDialogueBehaviour : PopUpBase
           // Hidden rather than destroyed, so the popup stays subscribed to ChallengeDone and the
           // MISC channel until the result arrives.
           HideThis(); 
-        StateManager.ActiveUI = UIState.NONE;
+        StateManager.ActiveUI = UIState.Undefined;
         StartChallenge();
     }
 
@@ -126,7 +126,7 @@ public class UseConsumbaleDialogueBehaviour : PopUpBase
                 NreRolls.Count = AmountOfRerollPotions;
                 HideThis();
 
-                StateManager.ActiveUI = UIState.NONE;
+                StateManager.ActiveUI = UIState.Undefined;
                 ChallengeHelper.GetUpdatedLevelStats(
                     ChallengeHelper.LevelChallengedOn, new ChallengeHelper.Callback(OnUpdatedStatsReceived)
                 );
@@ -206,7 +206,7 @@ public class UseConsumbaleDialogueBehaviour : PopUpBase
     #region Action functions
     public void ViewDidAppear(ActionData actionData)
     {
-        if (actionData.Name == UIState.CHALLENGE_RESULT.ToString())
+        if (actionData.Name == UIState.ChallengeResultScreen.ToString())
         {
             GameObject ihChallengeScreen = GameObject.FindGameObjectWithTag("ChallengeResultScreen");
             // The handler stays registered here, so a later CHALLENGE_RESULT notification can

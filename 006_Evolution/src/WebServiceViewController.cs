@@ -31,7 +31,7 @@ public class WebServiceViewController : MonoBehaviour
 	private void WrongLogin()
 	{
 		IHWebserviceManager.Instance.Logout();
-		StateManager.ActiveUI = Evolution.IndianHunter.GUI.UIState.LoginManager;
+		StateManager.ActiveUI = Evolution.IndianHunter.GUI.UIState.LoginMenu;
 	}
 
 	private void ConnectionOnResumed()
@@ -49,7 +49,7 @@ public class WebServiceViewController : MonoBehaviour
 		Debug.LogWarning("Connectino Timed Out");
 		// Leaves the login and loading screens in place rather than replacing them with the
 		// timeout screen.
-		if (StateManager.ActiveUI != Evolution.IndianHunter.GUI.UIState.LoginManager && StateManager.ActiveUI != Evolution.IndianHunter.GUI.UIState.Loading)
+		if (StateManager.ActiveUI != Evolution.IndianHunter.GUI.UIState.LoginMenu && StateManager.ActiveUI != Evolution.IndianHunter.GUI.UIState.Loading)
 			StateManager.ActiveUI = Evolution.IndianHunter.GUI.UIState.Timeout;
 
 	}

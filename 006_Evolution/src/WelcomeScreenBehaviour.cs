@@ -18,6 +18,6 @@ public class WelcomeScreenBehaviour : MonoBehaviour
 {
     public void OnConfirm()
     {
-        StateManager.ActiveUI = UIState.WorldMap;
+        StateManager.ActiveUI = UIState.Map;
     }
 }

@@ -21,6 +21,7 @@ namespace UnityEngine
         static readonly Queue<Action> _InputFrames = new Queue<Action>();
         static readonly Dictionary<string, MethodInfo> _Methods = new Dictionary<string, MethodInfo>();
         static float _FixedAccumulator;
+        static int _FixedSteps;
         static bool _InFrame;
 
         internal static IEnumerable<GameObject> Objects { get { return _Objects.Where(g => !g._Destroyed).ToArray(); } }
@@ -141,6 +142,7 @@ namespace UnityEngine
                 Time.deltaTime = Time.fixedDeltaTime;
                 foreach (Behaviour b in Live()) Invoke(b, "FixedUpdate");
                 Physics.Step(Time.fixedDeltaTime);
+                _FixedSteps++;
             }
             Time.deltaTime = frameDelta;
 
@@ -337,6 +339,11 @@ namespace UnityEngine
             if (c != null) return () => c.isDone;
             WWW www = y as WWW;
             if (www != null) return () => www.isDone;
+            if (y is WaitForFixedUpdate)
+            {
+                int step = _FixedSteps;
+                return () => _FixedSteps > step;
+            }
             AsyncOperation op = y as AsyncOperation;
             if (op != null) return () => op.isDone;
             return null;
@@ -512,6 +519,9 @@ namespace UnityEngine
     }
 
     public class YieldInstruction { }
+
+    /// <summary>Goes on after the next fixed step.</summary>
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public sealed class WaitForSeconds : YieldInstruction
     {

@@ -146,6 +146,7 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         public float length { get { return 1f; } }
+        public int nameHash { get { return 0; } }
     }
 
     /// <summary>The Mecanim animator: bookkeeping of its parameters.</summary>
@@ -154,13 +155,33 @@ namespace UnityEngine
         readonly System.Collections.Generic.HashSet<string> _Triggers = new System.Collections.Generic.HashSet<string>();
         readonly System.Collections.Generic.Dictionary<int, object> _Parameters = new System.Collections.Generic.Dictionary<int, object>();
 
+        public bool applyRootMotion;
+
         public void SetTrigger(string name) { _Triggers.Add(name); }
+
+        public void SetTrigger(int id) { _Parameters[id] = true; }
 
         public void ResetTrigger(string name) { _Triggers.Remove(name); }
 
         public void SetFloat(int id, float value) { _Parameters[id] = value; }
 
+        public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
+
         public void SetBool(int id, bool value) { _Parameters[id] = value; }
+
+        public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
+
+        public void SetInteger(int id, int value) { _Parameters[id] = value; }
+
+        public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
+
+        /// <summary>States change at once here.</summary>
+        public bool IsInTransition(int layerIndex) { return false; }
+
+        /// <summary>Inverse kinematics: not simulated.</summary>
+        public void SetLookAtPosition(Vector3 lookAtPosition) { }
+
+        public void SetLookAtWeight(float weight) { }
 
         public float GetFloat(int id) { object v; return _Parameters.TryGetValue(id, out v) && v is float ? (float)v : 0f; }
 
@@ -170,6 +191,17 @@ namespace UnityEngine
 
         /// <summary>The id of a parameter or state name.</summary>
         public static int StringToHash(string name) { return name.GetHashCode(); }
+    }
+
+    public static class QualitySettings
+    {
+        public static string[] names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
+
+        static int _Level = 3;
+
+        public static int GetQualityLevel() { return _Level; }
+
+        public static void SetQualityLevel(int index) { _Level = index; }
     }
 
     public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }

@@ -174,6 +174,14 @@ namespace UnityEngine
             else rotation = q * rotation;
         }
 
+        /// <summary>Turns about an axis through a world point, position and rotation both.</summary>
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+
         public void Rotate(Vector3 axis, float angle)
         {
             localRotation = localRotation * Quaternion.AngleAxis(angle, axis);

@@ -82,7 +82,7 @@ namespace Evolution.IndianHunter.Character.Player
 	[AddComponentMenu("")]
 	public class MobileInputController : InputController
 	{
-		Joystick _Joystick;
+		Evolution.IndianHunter.GUI.Controls.Joystick _Joystick;
 		
 		/// <summary>
 		/// Cached at Awake and refreshed on purchase, so the per-update movement scaling never
@@ -92,7 +92,7 @@ namespace Evolution.IndianHunter.Character.Player
 		
 		protected override void Awake()
 		{
-		    _Joystick = UIContext.Instance.GetComponent<Joystick>("MobileJoystick", true);
+		    _Joystick = UIContext.Instance.GetComponent<Evolution.IndianHunter.GUI.Controls.Joystick>("MobileJoystick", true);
 		    
 			_Joystick.UpdateInput += HandleMovementUpdate;
             UIContext.Instance.GetComponent<CameraTouchZone>("CameraTouchZone", true).CameraUpdate += HandleCameraUpdate;

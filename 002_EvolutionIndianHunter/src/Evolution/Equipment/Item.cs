@@ -51,6 +51,11 @@ namespace Evolution.Equipment
         Pants = 1 << 11,
         Shoes = 1 << 12,
         Torch = 1 << 13,
+        // Categories of 006's equipment GUI that no catalogue item uses yet.
+        Gloves = 1 << 14,
+        UpperShoes = 1 << 15,
+        LowerShoes = 1 << 16,
+        Accessore = 1 << 17,
     }
 
     #endregion

@@ -176,7 +176,7 @@ namespace Evolution.IndianHunter.GUI
 
         private void ShowChallengeUI()
         {
-            StateManager.ActiveUI = UIState.ChallengeUI;
+            StateManager.ActiveUI = UIState.ChallengeResultScreen;
         }
 
         private void OnItemSelection(int senderID)
@@ -283,7 +283,7 @@ namespace Evolution.IndianHunter.GUI
             else
             {
                 Debug.LogError("STATSELECTIONVIEWCONTROLLER: OnChallengeDataDone did not receive any data from IHWebserviceManager");
-                StateManager.ActiveUI = UIState.ShowConnectionError;
+                StateManager.ActiveUI = UIState.ConnectionError;
             }
         }
 
@@ -303,7 +303,7 @@ namespace Evolution.IndianHunter.GUI
         public void OnViewDidAppear(ActionData actionData)
         {
 
-            if(actionData.Name == UIState.ChallengeUI.ToString())
+            if(actionData.Name == UIState.ChallengeResultScreen.ToString())
             {
                 GameObject challengeResultScreen = GameObject.FindGameObjectWithTag("ChallengeResultScreen");
                 if (challengeResultScreen == null)
