@@ -1,8 +1,13 @@
 using System.IO;
+using System.Reflection;
 using Evolution;
 using Evolution.Achievements;
 using Evolution.IAP;
+using Evolution.IndianHunter;
 using Evolution.IndianHunter.Preloader;
+using Evolution.IndianHunter.Web;
+using Evolution.IndianHunter.World.Resources;
+using GameService;
 using UnityEngine;
 
 namespace Host
@@ -13,7 +18,13 @@ namespace Host
 	/// </summary>
 	public static class Scenes
 	{
-		/// <summary>The engine settings of a start: screen, data folder and saved preferences.</summary>
+		/// <summary>The game-server stand-in, started by Setup; its state is in the data folder.</summary>
+		public static GameServer Server;
+
+		/// <summary>
+		/// The engine settings of a start: screen, data folder, saved preferences, and the web
+		/// service and debug-log URLs the code names, mapped to the game-server stand-in.
+		/// </summary>
 		public static void Setup(string dataFolder)
 		{
 			Directory.CreateDirectory(dataFolder);
@@ -21,6 +32,12 @@ namespace Host
 			Screen.height = 768;
 			Application.persistentDataPath = dataFolder + "/";
 			PlayerPrefs.FilePath = Path.Combine(dataFolder, "prefs.json");
+			Server = new GameServer(Path.Combine(dataFolder, "server.json"));
+			Server.Start();
+			string serviceUrl = (string)typeof(IHWebserviceManager).GetField("ServiceUrl", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			EngineHost.UrlMap[serviceUrl] = Server.BaseUrl;
+			EngineHost.UrlMap["http://logserver.example/"] = Server.BaseUrl;
+			EngineHost.UrlMap["https://logserver.example/"] = Server.BaseUrl;
 			EngineHost.RegisterScene("IN_Main", BuildMain);
 		}
 
@@ -41,9 +58,30 @@ namespace Host
 		/// <summary>IN_Main: the managers that live for the whole game.</summary>
 		public static void BuildMain()
 		{
-			new GameObject("IHDebug", typeof(IHDebug));
+			// The debug logger stays across scene loads (isDisabled off), so its log upload still runs on the map.
+			var debug = new GameObject("IHDebug");
+			debug.SetActive(false);
+			debug.AddComponent<IHDebug>().isDisabled = false;
+			debug.SetActive(true);
 			new GameObject("AchievementManager", typeof(AchievementManager));
 			new GameObject("IAPManager", typeof(IAPManager));
+			// What a scene file holds for IHData: its styles (default fonts), materials and textures.
+			var data = new GameObject("IHData");
+			data.SetActive(false);
+			var assets = data.AddComponent<IHData>();
+			foreach (FieldInfo f in typeof(IHData).GetFields())
+			{
+				if (f.FieldType == typeof(GUIStyle)) f.SetValue(assets, new GUIStyle { name = f.Name });
+				else if (f.FieldType == typeof(Material)) f.SetValue(assets, new Material { name = f.Name });
+				else if (f.FieldType == typeof(Texture)) f.SetValue(assets, Resources.Load(f.Name, typeof(Texture)));
+			}
+			data.SetActive(true);
+			new GameObject("ResourceManager", typeof(ResourceManager));
+			new GameObject("IHMessageManager", typeof(IHMessageManager));
+			// Its Awake adds the EvoHttpConnection and logs in with the stored user at once.
+			new GameObject("IHWebserviceManager", typeof(IHWebserviceManager));
+			// StateManager's first use needs IHData and IHWebserviceManager in place.
+			StateManager.ActiveUIChanged += (from, to) => Debug.Log("UI state: " + from + " -> " + to);
 		}
 	}
 }

@@ -81,7 +81,9 @@ namespace Evolution.IndianHunter
         }
         
         public void StartPolling() {
-            // Started by name so that StopPolling can stop it by the same string.
+            // Started by name so that StopPolling can stop it by the same string. Each login
+            // starts polling, so a poll still running is stopped first.
+            StopCoroutine("PollMessages");
             StartCoroutine("PollMessages");
         }
         

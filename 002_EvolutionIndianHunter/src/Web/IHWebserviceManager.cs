@@ -99,6 +99,8 @@ namespace Evolution.IndianHunter.Web
 
 		void ProcessCapacity(string json)
 		{
+			CapacityData data = ProcessJsonRespsonse<CapacityData>(json);
+			if (data != null && data.Capacity != null && _capacityLoaded != null) _capacityLoaded(data.Level, data.Capacity);
 		}
 
 
@@ -1997,7 +1999,7 @@ namespace Evolution.IndianHunter.Web
 
 		public void RequestNewPassword(string mail, System.Action<string> callBack)
 		{
-			string url = string.Format("{0}?method={1}&PlayerId={2}&jsonstring={3}", ServiceUrl, "SendNewPaswdLink", mail, "");
+			string url = string.Format("{0}?method={1}&PlayerId={2}&jsonstring={3}", ServiceUrl, "SendNewPaswdLink", Uri.EscapeDataString(mail), "");
 			
 			calls ++;
 			
@@ -2331,9 +2333,9 @@ namespace Evolution.IndianHunter.Web
 		
 		private  void ConsumeWebService(string MethodName, string Data, System.Action<string> callBack = null)
 		{
-			Data = Uri.EscapeUriString(Data);
+			Data = Uri.EscapeDataString(Data);
 			
-			string url = string.Format("{4}?SessionId={0}&PlayerId={1}&method={2}&jsonstring={3}", _sessionID, _mail, MethodName, Data, ServiceUrl);
+			string url = string.Format("{4}?SessionId={0}&PlayerId={1}&method={2}&jsonstring={3}", _sessionID, Uri.EscapeDataString(_mail ?? ""), MethodName, Data, ServiceUrl);
 
 			calls ++;
 
@@ -2344,9 +2346,9 @@ namespace Evolution.IndianHunter.Web
 
 		private  void ConsumeWebServiceWithPass(string MethodName, string Data, System.Action<string> callBack = null, string password = "", string mail = "")
 		{
-			Data = Uri.EscapeUriString(Data);
+			Data = Uri.EscapeDataString(Data);
 			
-			string url = string.Format("{4}?SessionId={0}&PlayerId={1}&method={2}&jsonstring={3}&Password={5}", _sessionID, mail, MethodName, Data, ServiceUrl, password);
+			string url = string.Format("{4}?SessionId={0}&PlayerId={1}&method={2}&jsonstring={3}&Password={5}", _sessionID, Uri.EscapeDataString(mail), MethodName, Data, ServiceUrl, Uri.EscapeDataString(password));
 			
 			calls ++;
 			

@@ -150,8 +150,8 @@ namespace Evolution.IndianHunter.Character.Player
                 }
 
                 bool areActive = false;
-                // An unparsable value reads as false.
-                bool.TryParse(pair.Value, out areActive);
+                // Stored as "1" or "0" through SetKey; "true" counts too, anything else reads as false.
+                areActive = pair.Value == "1" || pair.Value.ToLowerInvariant() == "true";
                 Debug.Log("Value: " + areActive);
                 StateManager.AreSensesActive = areActive;
                 Debug.Log("Senses active: " + areActive);
