@@ -48,6 +48,12 @@ namespace Host
 				case "tap": Tap(new Vector2(Num(w[1]), Num(w[2]))); break;
 				case "click": Click(rest); break;
 				case "type": EngineHost.Type(rest); EngineHost.Step(); break;
+				case "key": EngineHost.Key(KeyOf(w[1])); EngineHost.Step(2); break;
+				case "hold":
+					int frames = Math.Max(1, (int)(Num(w[2]) / EngineHost.FrameTime));
+					EngineHost.Key(KeyOf(w[1]), frames);
+					EngineHost.Step(frames + 1);
+					break;
 				case "ui": PrintUI(); break;
 				case "objects":
 					foreach (var go in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>())
@@ -73,6 +79,8 @@ namespace Host
 		}
 
 		static float Num(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+		static KeyCode KeyOf(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name, true); }
 
 		static void Tap(Vector2 point)
 		{

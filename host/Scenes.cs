@@ -7,7 +7,9 @@ using Evolution.IndianHunter;
 using Evolution.IndianHunter.Preloader;
 using Evolution.IndianHunter.Web;
 using Evolution.IndianHunter.World.Resources;
+using Evolution.IndianHunter.GUI;
 using GameService;
+using Lanvovio.Mobile.UI;
 using UnityEngine;
 
 namespace Host
@@ -39,12 +41,14 @@ namespace Host
 			EngineHost.UrlMap["http://logserver.example/"] = Server.BaseUrl;
 			EngineHost.UrlMap["https://logserver.example/"] = Server.BaseUrl;
 			EngineHost.RegisterScene("IN_Main", BuildMain);
+			CampScenes.Register();
+			LevelScenes.Register();
 		}
 
 		/// <summary>The first scene: the preloader with its UI and sound, and the camera it keeps.</summary>
 		public static Preloader BuildFirstScene()
 		{
-			var camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+			var camera = new GameObject("Main Camera", typeof(Camera), typeof(AudioListener)) { tag = "MainCamera" };
 			var preloader = new GameObject("Preloader");
 			preloader.SetActive(false);
 			var component = preloader.AddComponent<Preloader>();
@@ -75,11 +79,16 @@ namespace Host
 				else if (f.FieldType == typeof(Material)) f.SetValue(assets, new Material { name = f.Name });
 				else if (f.FieldType == typeof(Texture)) f.SetValue(assets, Resources.Load(f.Name, typeof(Texture)));
 			}
+			// The music the layout's sound settings name.
+			assets.AudioNames = new[] { "IH:Music:Map", "IH:Music:Level" };
+			assets.AudioClips = new[] { (AudioClip)Resources.Load("Music/Map", typeof(AudioClip)), (AudioClip)Resources.Load("Music/Level", typeof(AudioClip)) };
 			data.SetActive(true);
 			new GameObject("ResourceManager", typeof(ResourceManager));
 			new GameObject("IHMessageManager", typeof(IHMessageManager));
 			// Its Awake adds the EvoHttpConnection and logs in with the stored user at once.
 			new GameObject("IHWebserviceManager", typeof(IHWebserviceManager));
+			// The layout UI: GameHUD loads it once the preloader has finished.
+			new GameObject("UI", typeof(UIContainer), typeof(GameHUD));
 			// StateManager's first use needs IHData and IHWebserviceManager in place.
 			StateManager.ActiveUIChanged += (from, to) => Debug.Log("UI state: " + from + " -> " + to);
 		}

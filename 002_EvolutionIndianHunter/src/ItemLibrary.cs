@@ -137,8 +137,15 @@ namespace Evolution.IndianHunter
         /// </summary>
         private static readonly Dictionary<IH_ItemType, int>[] LevelInventory = new Dictionary<IH_ItemType, int>[System.Enum.GetValues(typeof(LevelID)).Length];
 
+        private static readonly LevelID[] StoryLevelAreas = { LevelID.Bonfire, LevelID.PrairieStone, LevelID.BisonTrack, LevelID.HorseHerd, LevelID.BisonHide, LevelID.BisonHide, LevelID.Bow, LevelID.WarArea, LevelID.WarArea, LevelID.WarArea, LevelID.WarArea, LevelID.WarArea };
+
         public static Dictionary<IH_ItemType, int> GetLevelInventory(LevelID level)
         {
+            // Story levels have no list of their own: each takes its first sub-area's list (the
+            // sub-areas are named by the levels' info items, IH_LEVEL_01_BONFIRE …), and a level
+            // without a sub-area the list of the last earlier level that has one.
+            if (level >= LevelID.Level_01 && level <= LevelID.Level_12)
+                level = StoryLevelAreas[(int)level - (int)LevelID.Level_01];
             return LevelInventory[(int)level];
         }
 

@@ -27,7 +27,7 @@ public class ShieldCellViewController : MonoBehaviour {
 		// This is only a pre-check; skins are taken after the server has added the shield.
 		if (ResourceManager.Instance.HasResources (new Dictionary<ResourceType, int> () { { ResourceType.BeaverSkin, Cost } }) == false)
 		{
-			PopupManager.Instance.Alert("IH_NOT_ENOUGH_BEAVERSKINS_TITLE","IH_NOT_ENOUGH_BEAVERSKINS_DESC");
+			PopupManager.Instance.Alert("IH_NOT_ENOUGH_BEAVERSKINS_DESC","IH_NOT_ENOUGH_BEAVERSKINS_TITLE");
 			IsBuying = false;
 			return;
 		}
@@ -43,7 +43,7 @@ public class ShieldCellViewController : MonoBehaviour {
 					// On failure an alert is shown and the confirmation popup stays open.
 					if (ResourceManager.Instance.RemoveResources (new Dictionary<ResourceType, int> () { { ResourceType.BeaverSkin, Cost } }, false) == false)
 					{
-						PopupManager.Instance.Alert("IH_NOT_ENOUGH_BEAVERSKINS_TITLE","IH_NOT_ENOUGH_BEAVERSKINS_DESC");
+						PopupManager.Instance.Alert("IH_NOT_ENOUGH_BEAVERSKINS_DESC","IH_NOT_ENOUGH_BEAVERSKINS_TITLE");
 					}
 					else
 					{

@@ -31,7 +31,7 @@ public class StartHarvestButton : MonoBehaviour {
             Destroy(transform.parent.gameObject);
         }
         else{
-            PopupManager.Instance.Alert("IH_CANTHARVEST_TITLE", "IH_NOTENOUGHWORKER_DESC");
+            PopupManager.Instance.Alert("IH_NOTENOUGHWORKER_DESC", "IH_CANTHARVEST_TITLE");
             Debug.Log("Somethings wrong cant harvest");
         }
         

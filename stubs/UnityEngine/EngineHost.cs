@@ -103,11 +103,10 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) Frame();
         }
 
-        /// <summary>Runs frames until the given game time has passed.</summary>
+        /// <summary>Runs the frames of the given time (30 a second).</summary>
         public static void Wait(float seconds)
         {
-            float end = Time.time + seconds;
-            while (Time.time < end - 1e-4f) Frame();
+            Step((int)Math.Round(seconds / FrameTime));
         }
 
         static Behaviour[] Live()
@@ -128,10 +127,7 @@ namespace UnityEngine
             Input.BeginFrame();
             if (_InputFrames.Count > 0) _InputFrames.Dequeue()();
             Time.frameCount++;
-            Time.deltaTime = FrameTime * Time.timeScale;
-            Time.time += Time.deltaTime;
-            Time.realtimeSinceStartup += FrameTime;
-            Time.timeSinceLevelLoad += Time.deltaTime;
+            Time.Advance(FrameTime * Time.timeScale, FrameTime);
 
             StartPending();
             _FixedAccumulator += Time.deltaTime;
@@ -175,6 +171,7 @@ namespace UnityEngine
             foreach (Event e in events)
             {
                 Event.current = e;
+                GUIUtility._NextID = 0;
                 foreach (Behaviour b in guis)
                 {
                     if (!b.isActiveAndEnabled) continue;
@@ -382,7 +379,7 @@ namespace UnityEngine
             foreach (GameObject go in Objects.Where(g => g.transform.parent == null && !g._KeepOnLoad).ToArray()) DestroyNow(go);
             Application.loadedLevelName = name;
             Application.loadedLevel = _SceneOrder.IndexOf(name);
-            Time.timeSinceLevelLoad = 0;
+            Time.LevelLoaded();
             Action builder;
             if (_SceneBuilders.TryGetValue(name, out builder)) builder();
             foreach (Behaviour b in Live()) Invoke(b, "OnLevelWasLoaded", Application.loadedLevel);
@@ -425,7 +422,7 @@ namespace UnityEngine
         #region Network
 
         /// <summary>How long a frame waits for the requests in flight.</summary>
-        public static int SettleMilliseconds = 100;
+        public static int SettleMilliseconds = 5000;
 
         /// <summary>Base URLs the game names, mapped to the servers that answer here (a host or test setting).</summary>
         public static readonly Dictionary<string, string> UrlMap = new Dictionary<string, string>();
@@ -473,6 +470,12 @@ namespace UnityEngine
             QueueFrame(() => Input.Key(key, true));
             for (int i = 1; i < frames; i++) QueueFrame(() => { });
             QueueFrame(() => Input.Key(key, false));
+        }
+
+        /// <summary>A key goes down (or up) in the coming frame and stays so, to hold keys together.</summary>
+        public static void KeyState(KeyCode key, bool down)
+        {
+            QueueFrame(() => Input.Key(key, down));
         }
 
         /// <summary>Text typed into the focused text field.</summary>

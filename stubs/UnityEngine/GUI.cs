@@ -161,7 +161,7 @@ namespace UnityEngine
 
         public static int keyboardControl;
 
-        /// <summary>Numbered in call order, so a control has the same ID in every pass.</summary>
+        /// <summary>Numbered in call order through all OnGUI calls of an event, so a control has the same ID in every pass.</summary>
         public static int GetControlID(FocusType focus) { return ++_NextID; }
     }
 
@@ -176,7 +176,6 @@ namespace UnityEngine
         {
             matrix = Matrix4x4.identity;
             color = Color.white;
-            GUIUtility._NextID = 0;
         }
 
         static Event E { get { return Event.current ?? new Event(EventType.Used); } }

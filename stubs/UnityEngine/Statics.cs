@@ -11,13 +11,25 @@ namespace UnityEngine
     /// <summary>One frame is 1/30 s of game time; nothing reads the wall clock.</summary>
     public static class Time
     {
-        public static float time { get; internal set; }
+        // Kept in double, so a long run does not lose frames to rounding.
+        static double _Time, _Real, _LevelLoaded;
+
+        public static float time { get { return (float)_Time; } }
         public static float deltaTime { get; internal set; }
         public static float fixedDeltaTime = 0.02f;
         public static float timeScale = 1f;
-        public static float realtimeSinceStartup { get; internal set; }
-        public static float timeSinceLevelLoad { get; internal set; }
+        public static float realtimeSinceStartup { get { return (float)_Real; } }
+        public static float timeSinceLevelLoad { get { return (float)(_Time - _LevelLoaded); } }
         public static int frameCount { get; internal set; }
+
+        internal static void Advance(float delta, float real)
+        {
+            deltaTime = delta;
+            _Time += delta;
+            _Real += real;
+        }
+
+        internal static void LevelLoaded() { _LevelLoaded = _Time; }
     }
 
     public static class Screen

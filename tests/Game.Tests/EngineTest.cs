@@ -12,6 +12,9 @@ namespace Game.Tests
 		protected EngineTest()
 		{
 			Application.platform = RuntimePlatform.IPhonePlayer;
+			// The booted game's layout UI lives on across scenes; a test builds the UI it needs.
+			var ui = GameObject.Find("UI");
+			if (ui != null) Object.Destroy(ui);
 			EngineHost.Reset();
 			UIContext.Instance.Clear();
 		}

@@ -90,7 +90,7 @@ namespace Evolution.IndianHunter.GUI {
                                         parser.RegisterType<MenuSoundBehaviour>("MenuSoundBehaviour");
                                         parser.RegisterType<QuitHighscoreBehaviour>("QuitHighscoreBehaviour");
                                         parser.RegisterType<LanguageSelectionBehaviour>("LanguageSelectionBehaviour");
-                                        parser.RegisterType<WeaponContextBehaviour>("WeaponContextBehaviour");
+                                        parser.RegisterType<Behaviours.WeaponContextBehaviour>("WeaponContextBehaviour"); // not 006's global MonoBehaviour of that name
                                         parser.RegisterType<TimerBehaviour>("TimerBehaviour");
                                         parser.RegisterType<ChallengeTimerBehaviour>("ChallengeTimerBehaviour");
                                         parser.RegisterType<PurchaseGameUpgradeBehavior>("PurchaseGameUpgradeBehavior");
@@ -166,6 +166,18 @@ namespace Evolution.IndianHunter.GUI {
                                         parser.RegisterType<SoundSetting>("SoundSetting");
                                         parser.RegisterType<LevelSettings>("LevelSettings");
                                         parser.RegisterType<TutorialInfo>("TutorialInfo");
+                                        // Types the code expects in the layout (by name or behaviour) that were never registered.
+                                        parser.RegisterType<ToggleIngameMenuBehaviour>("ToggleIngameMenuBehaviour");
+                                        parser.RegisterType<IngameMenuBehaviour>("IngameMenuBehaviour");
+                                        parser.RegisterType<Image>("Image");
+                                        parser.RegisterType<Controls.Joystick>("Joystick");
+                                        parser.RegisterType<SneakBar>("SneakBar");
+                                        parser.RegisterType<WeaponTrailButton>("WeaponTrailButton");
+                                        parser.RegisterType<HighscoreInfoBox>("HighscoreInfoBox");
+                                        parser.RegisterType<ChangeVolumeBehaviour>("ChangeVolumeBehaviour");
+                                        parser.RegisterType<LeaveLevelBehaviour>("LeaveLevelBehaviour");
+                                        parser.RegisterType<ShowAchievementBehaviour>("ShowAchievementBehaviour");
+                                        parser.RegisterType<CombatModeToggleBehaviour>("CombatModeToggleBehaviour");
                                     }, _Container);
             }
         }

@@ -32,12 +32,12 @@ namespace Lanvovio.Mobile.UI
 		
 		protected internal override void OnTouchesBegan(TouchEvent args)
 		{
-			// Every child hit by the touch receives it, not only the topmost, and each gets its
-			// own clone with no control set. Children with InputIgnoreSize receive every touch
+			// Every visible child hit by the touch receives it, not only the topmost, and each gets
+			// its own clone with no control set. Children with InputIgnoreSize receive every touch
 			// regardless of position. The container itself handles the touch after its children.
 			foreach(Control c in _Children)
 			{
-				if (c == null || c.IgnoreInput) {
+				if (c == null || c.IgnoreInput || !c.Visible) {
 					continue;					
 				}
 				if(!c.InputIgnoreSize){
@@ -53,7 +53,7 @@ namespace Lanvovio.Mobile.UI
 		{
 			foreach(Control c in _Children)
 			{
-				if (c == null || c.IgnoreInput) {
+				if (c == null || c.IgnoreInput || !c.Visible) {
 					continue;					
 				}
 				if(!c.InputIgnoreSize){
@@ -69,7 +69,7 @@ namespace Lanvovio.Mobile.UI
 		{
 			foreach(Control c in _Children)
 			{
-				if (c == null || c.IgnoreInput) {
+				if (c == null || c.IgnoreInput || !c.Visible) {
 					continue;					
 				}
 				if(!c.InputIgnoreSize){

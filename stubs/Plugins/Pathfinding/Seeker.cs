@@ -34,10 +34,13 @@ public class LocalAvoidance : MonoBehaviour
         GetComponent<CharacterController>().SimpleMove(velocity);
     }
 
-    /// <summary>Moves by the velocity over this frame, upward parts included.</summary>
-    public void JumpMove(Vector3 velocity)
+    /// <summary>
+    /// The project's own addition: moves by this frame's motion, upward parts included (its only
+    /// caller, PlayerCharacter_LEGACY.Move, has already scaled it by the frame time).
+    /// </summary>
+    public void JumpMove(Vector3 motion)
     {
-        GetComponent<CharacterController>().Move(velocity * Time.deltaTime);
+        GetComponent<CharacterController>().Move(motion);
     }
 }
 

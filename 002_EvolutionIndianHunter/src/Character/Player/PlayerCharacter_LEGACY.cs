@@ -364,7 +364,6 @@ namespace Evolution.IndianHunter.Character.Player
 			InitEquipment();
 			_Level1ShootEnabled = false;
 			SelectedWeapon = ItemLibrary.GetItem(IH_ItemType.WEAPON_Spear_0) as WeaponInfo;
-			base.Awake();
 			EvoApplication.ActionChannels["GUIINVISIBLE"].Add(HandleGUIInvisibleAction);
 			Instantiate(UnityEngine.Resources.Load("Prefabs/SpiritAnimal"), new UnityEngine.Vector3(-1000f, -1000f, -1000f), UnityEngine.Quaternion.identity);
 			// Region levels share the global inventory. Other levels get fresh slots filled from

@@ -82,6 +82,9 @@ namespace Evolution.IndianHunter.GUI.Controls
 		
 		public event Action Closed;
 		
+		/// <summary>The constructor the layout parser uses (it looks for ctor(string)).</summary>
+		public MultiTextBlock(string name) : this(name, 0.3f) { }
+
 		public MultiTextBlock(string name = null, float blendTime = 0.3f, bool pauseWhenDisplayed = true, float maxAlpha = 1.0f,
                                             int visibleTime = 9) : base(name)
 		{    

@@ -108,6 +108,8 @@ namespace Evolution.IndianHunter.GUI.Controls
 			_TextBlock.Closed += HandleTextBlockClosed;
 			Visible = false;   
 			_TextBlock.Visible = false;
+			// The layers it puts beside itself stay hidden too until a tutorial is configured.
+			darkingLayer.Visible = TutorialPicture.Visible = DescriptionPicture.Visible = false;
 			EvoApplication.ActionChannels["TUTORIAL"].Add(HandleTutorialAction);
 			EvoApplication.ActionChannels["GUIINVISIBLE"].Add(HandleGUIInvisibleAction);
             LanguageDictionary.GetInstance().LanguageChanged += HandleLanguageChanged;

@@ -70,10 +70,11 @@ namespace Evolution.IndianHunter.GUI.Controls
 
 	    protected override void UpdateInternal()
 	    {
-            // Calls base.Update rather than UpdateInternal, so updates run only while visible.
+            // Updates children and behaviours only while visible (base.Update() would return at
+            // once: Component.Update's re-entry guard is already set here).
             if (Visible)
             {
-                base.Update();
+                base.UpdateInternal();
             }
 	    }
 

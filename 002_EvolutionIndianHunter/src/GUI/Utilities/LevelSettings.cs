@@ -159,9 +159,9 @@ namespace Evolution.IndianHunter.GUI.Utilities
             MaximumDelay = 2f;
             IntroVolume = 1f;
 
-            // Each instance registers under its name. A later one with the same name replaces the
-            // earlier entry, and a null name throws from the dictionary.
-            _SoundSettings[name] = this;
+            // Each instance registers under its component name (Name: the given name or, without
+            // one, the automatic ID). A later one with the same name replaces the earlier entry.
+            _SoundSettings[Name] = this;
         }
 
         /// <summary>

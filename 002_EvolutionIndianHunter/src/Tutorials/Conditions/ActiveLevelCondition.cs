@@ -21,18 +21,18 @@ namespace Evolution.IndianHunter.Tutorials.Conditions {
 
         protected override void Start() {
             base.Start();
-            // Only OR mode checks the current level or seeds _completed here. In AND mode
-            // _completed stays empty, so OnLevelLoaded's indexer adds each level as it loads.
+            // OR mode checks the current level. AND mode seeds _completed with every listed
+            // level, the current one counting as loaded.
             if (_info.UseOrOperator) {
                 if (StateManager.LevelStates.Level != null) {
                     Completed = _info.LevelID.Contains(StateManager.LevelStates.Level.LevelID);
-                } else {
-                    foreach (LevelID level in _info.LevelID) {
-                        _completed.Add(level, false);
-                    }
-                    if (StateManager.LevelStates.Level != null && _completed.ContainsKey(StateManager.LevelStates.Level.LevelID)) {
-                        _completed[StateManager.LevelStates.Level.LevelID] = true;
-                    }
+                }
+            } else {
+                foreach (LevelID level in _info.LevelID) {
+                    _completed[level] = false;
+                }
+                if (StateManager.LevelStates.Level != null && _completed.ContainsKey(StateManager.LevelStates.Level.LevelID)) {
+                    _completed[StateManager.LevelStates.Level.LevelID] = true;
                 }
             }
             StateManager.LevelLoaded += OnLevelLoaded;
@@ -52,11 +52,8 @@ namespace Evolution.IndianHunter.Tutorials.Conditions {
                 return;
 
             _completed[level.LevelID] = true;
-            foreach (KeyValuePair<LevelID, bool> pair in _completed) {
-                // The result is ANDed with the current Completed value, so a false value never
-                // becomes true through this loop.
-                Completed &= pair.Value;
-            }
+            // Complete once every listed level has been loaded.
+            Completed = _completed.Values.All(loaded => loaded);
         }
 
         protected override void Stop() {

@@ -17,7 +17,8 @@ namespace Evolution.IndianHunter.Tutorials.Conditions {
 			IHWebserviceManager.Instance.GetValue("IH_HAS_SEEN_JUMP_TUTORIAL", "MISC", (pair) => { 
 				if (pair.Value != null) {
 					bool hasSeen = false;
-					bool.TryParse(pair.Value, out hasSeen);
+					// Stored as "1" by the step's StoreValueToWebserviceTriggerInfo; "true" counts too.
+					hasSeen = pair.Value == "1" || (bool.TryParse(pair.Value, out hasSeen) && hasSeen);
 					if (hasSeen)
 						return;
 				}

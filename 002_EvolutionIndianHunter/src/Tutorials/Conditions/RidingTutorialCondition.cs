@@ -31,7 +31,8 @@ namespace Evolution.IndianHunter.Tutorials.Conditions
                 if( pair.Value != null )
                 {
                     bool hasSeen = false;
-                    bool.TryParse( pair.Value, out hasSeen );
+                    // Stored as "1" by the step's StoreValueToWebserviceTriggerInfo; "true" counts too.
+                    hasSeen = pair.Value == "1" || ( bool.TryParse( pair.Value, out hasSeen ) && hasSeen );
 
                     // A player who has already seen the riding tutorial gets no subscription and
                     // the condition never completes.

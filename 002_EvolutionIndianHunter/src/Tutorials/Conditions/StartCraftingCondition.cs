@@ -53,12 +53,13 @@ namespace Evolution.IndianHunter.Tutorials.Conditions
 
 				_completed[ craftingItem.Type ] = true;
 				
+				// Complete once every listed type has started crafting.
+				bool all = true;
 				foreach( KeyValuePair<CraftingItemType, bool> pair in _completed )
 				{
-					// Completed is only ever ANDed here, so it becomes true only if it was already
-					// true before this loop; each entry must also be true.
-					Completed &= pair.Value;
+					all &= pair.Value;
 				}
+				Completed = all;
 			}
 		}
 

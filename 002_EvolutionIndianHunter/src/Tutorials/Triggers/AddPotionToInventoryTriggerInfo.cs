@@ -34,9 +34,8 @@ namespace Evolution.IndianHunter.Tutorials.Triggers
         {
             if (keyStorePair.Value != null)
             {
-                // TryParse accepts only "true" or "false" text, so the stored "1" parses as false;
-                // on failure the field is set to false.
-                Boolean.TryParse(keyStorePair.Value, out _userHasReceivedPotion);
+                // The flag is stored as "1" (see AddPotionToInventoryTrigger); "true" counts too.
+                _userHasReceivedPotion = keyStorePair.Value == "1" || (Boolean.TryParse(keyStorePair.Value, out _userHasReceivedPotion) && _userHasReceivedPotion);
             }
         }
     }

@@ -400,6 +400,8 @@ namespace Evolution.IndianHunter.World.Resources
 				Resources.Add(ResourceType.Wood, 0);
 			if (!Resources.ContainsKey(ResourceType.Skin))
 				Resources.Add(ResourceType.Skin, 0);
+			if (!Resources.ContainsKey(ResourceType.BeaverSkin))
+				Resources.Add(ResourceType.BeaverSkin, 0);
 			if (!Resources.ContainsKey(ResourceType.Silex))
 				Resources.Add(ResourceType.Silex, 999);
 			if (!Resources.ContainsKey(ResourceType.Obsidian))
@@ -496,7 +498,7 @@ namespace Evolution.IndianHunter.World.Resources
 		public void SetResourceCount(ResourceType type, int count)
 		{
 			if (count < 0) count = 0;
-			if (_ResourceCountChanged != null) _ResourceCountChanged(type, Resources[type], count);
+			if (_ResourceCountChanged != null) _ResourceCountChanged(type, GetResourceCount(type), count);
 			Resources[type] = count;
 			IHWebserviceManager.Instance.SetRessource(type, count);
 			if (type == ResourceType.Skin)

@@ -95,7 +95,7 @@ namespace Evolution.IndianHunter.GUI
             }
             else if (_item.Count + 1 > _item.MaxStock)
             {
-                PopupManager.Instance.Alert("IH_MAX_STOCK_TITLE", "IH_MAX_STOCK_DESC");
+                PopupManager.Instance.Alert("IH_MAX_STOCK_DESC", "IH_MAX_STOCK_TITLE");
             }            
             else
             {

@@ -1,0 +1,297 @@
+using System;
+using System.Collections.Generic;
+using Evolution.IndianHunter;
+using Evolution.IndianHunter.GUI;
+using Evolution.IndianHunter.Types;
+using Evolution.IndianHunter.World.Items;
+using Evolution.IndianHunter.World.Resources;
+using UnityEngine;
+
+namespace Host
+{
+	/// <summary>
+	/// The region levels (IH_Region_01..03) and the prefabs of the camp screens as their files would
+	/// hold them: the game's 006 controllers with the NGUI widgets they bind, the harvest markers and
+	/// trees of 002's harvesting, and the popups the controllers instantiate. A button's method is
+	/// what its onClick binding calls (the host's `call`/`send`).
+	/// </summary>
+	public static class CampScenes
+	{
+		/// <summary>The camp screens: the UI state that shows each and its prefab under Prefabs/UI/States/.</summary>
+		static readonly UIState[] CampStates =
+		{
+			UIState.TipiMainMenu, UIState.TipiWeapons, UIState.TipiItems, UIState.TipiPotions,
+			UIState.TipiBeaverSkin, UIState.ShieldShop,
+		};
+
+		static readonly ResourceType[] PanelResources =
+		{
+			ResourceType.Wood, ResourceType.Food, ResourceType.Skin, ResourceType.Stone, ResourceType.Bone, ResourceType.BeaverSkin,
+		};
+
+		public static void Register()
+		{
+			foreach (LevelID level in new[] { LevelID.Region_01, LevelID.Region_02, LevelID.Region_03 })
+			{
+				LevelID l = level;
+				EngineHost.RegisterScene("IH_" + level, () => BuildRegion(l));
+			}
+			foreach (string size in new[] { "SMALL", "NORMAL", "BIG" })
+				EngineHost.RegisterPrefab("Prefabs/Animals/Wood_" + size, Tree);
+			EngineHost.RegisterPrefab("Prefabs/InteractiveObjects/ReadyToHarvest_Interactive", () => Marker("ReadyToHarvest_Interactive", "Prefabs/UI/HarvestablePopup", typeof(HarvestIconController)));
+			EngineHost.RegisterPrefab("Prefabs/InteractiveObjects/HarvestingInProgress_Interactive", () => Marker("HarvestingInProgress_Interactive", "Prefabs/UI/HarvestInProgress"));
+			EngineHost.RegisterPrefab("Prefabs/InteractiveObjects/ReadyToCollect_Interactive", () => Marker("ReadyToCollect_Interactive", null, typeof(CollectHarvestableButtonController)));
+			EngineHost.RegisterPrefab("Prefabs/UI/HarvestablePopup", () => Popup("HarvestablePopup", typeof(HarvestablePopupController), "StartHarvestButton", typeof(StartHarvestButton)));
+			EngineHost.RegisterPrefab("Prefabs/UI/HarvestInProgress", () => Popup("HarvestInProgress", typeof(HarvestInProgressController)));
+			EngineHost.RegisterPrefab("Prefabs/UI/Notification", () => Popup("Notification", typeof(NotificationViewController)));
+			EngineHost.RegisterPrefab("Prefabs/UI/ItemUnlocked", () => Popup("ItemUnlocked", typeof(UnlockViewController)));
+			EngineHost.RegisterPrefab("Prefabs/UI/ConfirmPurchase", () => Popup("ConfirmPurchase", typeof(PopUpBase)));
+			EngineHost.RegisterPrefab("Prefabs/UI/CraftingInProgress", () => Popup("CraftingInProgress", typeof(CraftingInProgressViewController)));
+			EngineHost.RegisterPrefab("Prefabs/UI/CraftingDetail", () => CraftingDetail());
+			EngineHost.RegisterPrefab("Prefabs/UI/MissingResources", () => MissingResources());
+			EngineHost.RegisterPrefab("Prefabs/UI/ResourceCell", ResourceCell);
+			EngineHost.RegisterPrefab("Prefabs/UI/States/TipiMainMenu", TipiMainMenu);
+			EngineHost.RegisterPrefab("Prefabs/UI/States/TipiWeapons", () => Crafting("TipiWeapons", CraftingItemType.Spear, CraftingItemType.Tomahawk, CraftingItemType.Bow, CraftingItemType.Arrow));
+			EngineHost.RegisterPrefab("Prefabs/UI/States/TipiItems", () => Crafting("TipiItems", CraftingItemType.Worker, CraftingItemType.WoodCutterAxe, CraftingItemType.BowQuiver, CraftingItemType.TomahawkQuiver, CraftingItemType.SpearQuiver, CraftingItemType.HealingPotionQuiver, CraftingItemType.PoisonPotionQuiver, CraftingItemType.MultiplayerPotionQuiver, CraftingItemType.WindInHisHair, CraftingItemType.VigiliantLynx));
+			EngineHost.RegisterPrefab("Prefabs/UI/States/TipiPotions", Potions);
+			EngineHost.RegisterPrefab("Prefabs/UI/States/TipiBeaverSkin", BeaverSkinShop);
+			EngineHost.RegisterPrefab("Prefabs/UI/States/ShieldShop", ShieldShop);
+		}
+
+		/// <summary>A prefab root: inactive while it is built, so nothing wakes in the asset.</summary>
+		static GameObject Root(string name)
+		{
+			var go = new GameObject(name);
+			go.SetActive(false);
+			return go;
+		}
+
+		static GameObject Child(GameObject parent, string name, params Type[] components)
+		{
+			var go = new GameObject(name);
+			go.transform.parent = parent.transform;
+			foreach (Type t in components) go.AddComponent(t);
+			return go;
+		}
+
+		static UILabel Label(GameObject parent, string name, string text = "")
+		{
+			var label = Child(parent, name, typeof(UILabel)).GetComponent<UILabel>();
+			label.text = text;
+			return label;
+		}
+
+		static GameObject Load(string path)
+		{
+			return (GameObject)Resources.Load(path, typeof(GameObject));
+		}
+
+		/// <summary>
+		/// The NGUI root a map or region scene holds for the camp: the popup panel with the
+		/// PopupManager, the resource panel, the camp's state containers and the buttons that switch
+		/// to them (SwitchMenuBehaviour, sent OnClick by a tap).
+		/// </summary>
+		public static GameObject AddCampUI()
+		{
+			var root = new GameObject("UI Root (2D)") { tag = "2D-UI-Root" };
+			root.AddComponent<UIPanel>();
+			var popups = Child(root, "PopupPanel");
+			popups.tag = "PopupPanel";
+			popups.SetActive(false);
+			var manager = popups.AddComponent<PopupManager>();
+			manager.NotEnoughWorkerPopup = Load("Prefabs/UI/Notification");
+			manager.ItemUnlockedPopup = Load("Prefabs/UI/ItemUnlocked");
+			popups.SetActive(true);
+
+			var panel = Child(root, "ResourcePanel");
+			panel.SetActive(false);
+			var counters = panel.AddComponent<ResourcePanelViewController>();
+			counters.view = new List<ResourceView>();
+			foreach (ResourceType type in PanelResources)
+			{
+				var view = Child(panel, type + "Counter", typeof(ResourceView)).GetComponent<ResourceView>();
+				view.type = type;
+				view.Label = Label(view.gameObject, "Amount", "0");
+				counters.view.Add(view);
+			}
+			panel.SetActive(true);
+
+			foreach (UIState state in CampStates)
+			{
+				var container = Child(root, "IH:" + state).AddComponent<StateContainer>();
+				container.State = state;
+				container.StatePrefabPath = state.ToString();
+			}
+			var buttons = Child(root, "CampButtons");
+			foreach (UIState state in new[] { UIState.TipiMainMenu, UIState.Map })
+				Child(buttons, state + "Button", typeof(BoxCollider), typeof(SwitchMenuBehaviour)).GetComponent<SwitchMenuBehaviour>().StateToSwitchTo = state;
+			// The map's way into the first region (its OnClick loads the level and removes the buttons).
+			var regions = Child(root, "RegionButtons");
+			Child(regions, "Region_01Button", typeof(BoxCollider), typeof(ButtonLoadSceneBehaviour)).GetComponent<ButtonLoadSceneBehaviour>().Scene = LevelID.Region_01;
+			return root;
+		}
+
+		/// <summary>
+		/// A region level: its camera, the camp UI and the wood spawn points the SpawnManager fills
+		/// (the SpawnManager wakes last, as it finds the points by tag).
+		/// </summary>
+		public static void BuildRegion(LevelID level)
+		{
+			// The preloader's camera is kept across loads and tagged MainCamera, so it is the one
+			// Camera.main (and so the tap raycasts) finds: the region places it over the clearing.
+			Camera main = Camera.main;
+			GameObject camera = main != null ? main.gameObject : new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+			camera.transform.position = new Vector3(0, 12, -12);
+			camera.transform.LookAt(Vector3.zero);
+			AddCampUI();
+			for (int i = 0; i < 3; i++)
+			{
+				var point = new GameObject("WoodSpawnPoint" + (i + 1)) { tag = "WoodSpawnPoint" };
+				point.transform.position = new Vector3(i * 6 - 6, 0, 0);
+				var spawn = point.AddComponent<ResourceSpawnPoint>();
+				spawn.harvestableType = HarvestableType.Wood;
+				spawn.PrefabToSpawn = Load("Prefabs/Animals/Wood_SMALL");
+				spawn.InfoToApply = new HarvestableInfo { Level = level, HType = HarvestableType.Wood, Resource = ResourceType.Wood, Position = point.transform.position, Rotation = Quaternion.identity };
+			}
+			new GameObject("SpawnManager", typeof(SpawnManager));
+		}
+
+		/// <summary>A tree: the Harvestable shows its marker above it.</summary>
+		static GameObject Tree()
+		{
+			var tree = Root("Tree");
+			tree.AddComponent<Harvestable>();
+			return tree;
+		}
+
+		/// <summary>The marker over a harvestable: tapped (a raycast), it opens its popup.</summary>
+		static GameObject Marker(string name, string popup, params Type[] components)
+		{
+			var marker = Root(name);
+			marker.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
+			foreach (Type t in components) marker.AddComponent(t);
+			if (popup != null) marker.AddComponent<OpenPopUp3DRaycastable>().myPrefab = Load(popup);
+			return marker;
+		}
+
+		static GameObject Popup(string name, Type controller, string button = null, Type buttonType = null)
+		{
+			var popup = Root(name);
+			popup.AddComponent<UIPanel>();
+			popup.AddComponent(controller);
+			if (button != null) Child(popup, button, typeof(BoxCollider), typeof(UIButton), buttonType);
+			return popup;
+		}
+
+		static GameObject ResourceGrid(GameObject parent)
+		{
+			var grid = Child(parent, "ResourceGrid", typeof(UIGrid), typeof(ResourceGridPopulator));
+			grid.GetComponent<ResourceGridPopulator>().ResourceCellPrefab = Load("Prefabs/UI/ResourceCell");
+			return grid;
+		}
+
+		static GameObject ResourceCell()
+		{
+			var cell = Root("ResourceCell");
+			var view = cell.AddComponent<ResourceViewController>();
+			view.Icon = Child(cell, "Icon", typeof(UITexture)).GetComponent<UITexture>();
+			view.AmountLabel = Label(cell, "Amount");
+			return cell;
+		}
+
+		static GameObject MissingResources()
+		{
+			var popup = Popup("MissingResources", typeof(MissingResourcesPopupViewController));
+			ResourceGrid(popup);
+			return popup;
+		}
+
+		static void SetCraftingPrefabs(CraftingItemViewController view)
+		{
+			view.MissingResourcePopupPrefab = Load("Prefabs/UI/MissingResources");
+			view.FinishCraftingPrefab = Load("Prefabs/UI/CraftingInProgress");
+		}
+
+		static GameObject CraftingDetail()
+		{
+			var popup = Popup("CraftingDetail", typeof(CraftingItemViewController));
+			SetCraftingPrefabs(popup.GetComponent<CraftingItemViewController>());
+			ResourceGrid(popup);
+			return popup;
+		}
+
+		/// <summary>A crafting screen: one cell per item, each loading its current item on Start.</summary>
+		static GameObject Crafting(string name, params CraftingItemType[] types)
+		{
+			var screen = Root(name);
+			screen.AddComponent<UIPanel>();
+			foreach (CraftingItemType type in types)
+			{
+				var cell = Child(screen, type.ToString());
+				var view = cell.AddComponent<CraftingItemViewController>();
+				view.Type = type;
+				view.LoadItemOnStartEnable = true;
+				SetCraftingPrefabs(view);
+				view.DetailPopupPrefab = Load("Prefabs/UI/CraftingDetail");
+				ResourceGrid(cell);
+			}
+			return screen;
+		}
+
+		static GameObject TipiMainMenu()
+		{
+			var screen = Root("TipiMainMenu");
+			screen.AddComponent<UIPanel>();
+			foreach (UIState state in CampStates)
+				if (state != UIState.TipiMainMenu)
+					Child(screen, state + "Button", typeof(BoxCollider), typeof(SwitchMenuBehaviour)).GetComponent<SwitchMenuBehaviour>().StateToSwitchTo = state;
+			return screen;
+		}
+
+		static GameObject Potions()
+		{
+			var screen = Root("TipiPotions");
+			screen.AddComponent<UIPanel>();
+			foreach (ConsumableItem item in ConsumableItem.GetItems())
+			{
+				var view = Child(screen, item.Type.ToString()).AddComponent<ConsumableViewController>();
+				view.Type = item.Type;
+				view.LoadItemOnStartEnable = true;
+				view.MissingResourcePopupPrefab = Load("Prefabs/UI/MissingResources");
+			}
+			return screen;
+		}
+
+		static GameObject BeaverSkinShop()
+		{
+			var screen = Root("TipiBeaverSkin");
+			screen.AddComponent<UIPanel>();
+			screen.AddComponent<BeaverSkinShopController>();
+			int[] amounts = { 10, 25, 60, 130, 300 };
+			for (int i = 0; i < amounts.Length; i++)
+			{
+				var product = Child(screen, "BeaverSkin_" + i).AddComponent<IAPViewController>();
+				product.Identifier = IAPIdentifier.BeaverSkin_0 + i;
+				product.Amount = amounts[i];
+				product.ReadyToBuy = true;
+			}
+			return screen;
+		}
+
+		static GameObject ShieldShop()
+		{
+			var screen = Root("ShieldShop");
+			screen.AddComponent<UIPanel>();
+			Child(screen, "ShieldIcon", typeof(ShieldIconViewController));
+			int[,] offers = { { 1, 100 }, { 3, 250 }, { 7, 500 } };
+			for (int i = 0; i < offers.GetLength(0); i++)
+			{
+				var cell = Child(screen, "Shield" + offers[i, 0] + "Days").AddComponent<ShieldCellViewController>();
+				cell.Days = offers[i, 0];
+				cell.Cost = offers[i, 1];
+				cell.ConfirmPuchasePopup = Load("Prefabs/UI/ConfirmPurchase");
+			}
+			return screen;
+		}
+	}
+}

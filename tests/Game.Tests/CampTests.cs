@@ -1,0 +1,285 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Evolution;
+using Evolution.IndianHunter;
+using Evolution.IndianHunter.GUI;
+using Evolution.IndianHunter.Types;
+using Evolution.IndianHunter.Character;
+using Evolution.IndianHunter.Web;
+using Evolution.IndianHunter.World;
+using Evolution.IndianHunter.World.Items;
+using Evolution.IndianHunter.World.Resources;
+using Evolution.Web;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The region levels and the camp screens (host/CampScenes.cs) over 002's resource, harvest,
+	/// crafting and consumable managers, against the game-server stand-in. Each test signs up a
+	/// player of its own; a button's method is called as its onClick binding would call it.
+	/// </summary>
+	public class CampTests : EngineTest
+	{
+		static IHWebserviceManager Web { get { Booted.Ensure(); return IHWebserviceManager.Instance; } }
+
+		static EvoHttpConnection Connection { get { return Web.GetComponent<EvoHttpConnection>(); } }
+
+		static ResourceManager Stock { get { return ResourceManager.Instance; } }
+
+		static bool Until(Func<bool> done, float seconds = 30)
+		{
+			for (int i = 0; i < seconds * 30 && !done(); i++) EngineHost.Step();
+			return done();
+		}
+
+		static void Settle()
+		{
+			Assert.True(Until(() => Connection.PendingRequestCount == 0 && Connection.openConnections == 0));
+			EngineHost.Step(2);
+		}
+
+		/// <summary>Signs up a player (the client then loads its data and the map) with these resources.</summary>
+		static void SignUp(string name, params (ResourceType type, int amount)[] resources)
+		{
+			Web.SelectClan(Clan.Lakota);
+			Web.Register(name, "pw", name.Replace(" ", ".") + "@camp.test");
+			Assert.True(Until(() => StateManager.ActiveUI == UIState.Map));
+			Settle();
+			foreach (var r in resources) Stock.SetResourceCount(r.type, r.amount);
+			Settle();
+		}
+
+		/// <summary>The camp UI as the map scene holds it, on the camp state given.</summary>
+		static GameObject Camp(UIState state)
+		{
+			GameObject ui = Host.CampScenes.AddCampUI();
+			// A resource panel that starts again reloads the counters from the service.
+			EngineHost.Step(2);
+			Settle();
+			StateManager.ActiveUI = state;
+			EngineHost.Step(2);
+			return ui;
+		}
+
+		static T Find<T>(string name = null) where T : Component
+		{
+			return Object.FindObjectsOfType<T>().Single(c => name == null || c.name == name);
+		}
+
+		static void Click(Component button)
+		{
+			button.SendMessage("OnClick");
+			EngineHost.Step();
+		}
+
+		static T Reply<T>(Action<Action<T>> call) where T : class
+		{
+			T got = null;
+			call(r => got = r);
+			Assert.True(Until(() => got != null));
+			return got;
+		}
+
+		[Fact]
+		public void ResourceCountersComeFromTheServiceCountGainsAndCostsAndShowOnceUnlocked()
+		{
+			SignUp("Counter Keeper", (ResourceType.Wood, 40), (ResourceType.Food, 10));
+			Stock.Invalidate();
+			Settle();
+			Assert.Equal(40, Stock.GetResourceCount(ResourceType.Wood));
+
+			Camp(UIState.Map);
+			var panel = Object.FindObjectsOfType<ResourcePanelViewController>();
+			Assert.Empty(panel);
+			new ActionData(this, "ENABLE_RESOURCE_PANEL").Send("TUTORIAL");
+			EngineHost.Step();
+			Assert.Equal("40", Find<ResourceView>("WoodCounter").Label.text);
+
+			Stock.AddResource(ResourceType.Wood, 20);
+			Assert.False(Stock.RemoveResources(new Dictionary<ResourceType, int> { { ResourceType.Wood, 100 } }));
+			Assert.True(Stock.RemoveResources(new Dictionary<ResourceType, int> { { ResourceType.Wood, 15 }, { ResourceType.Food, 4 } }));
+			Stock.SetResourceCount(ResourceType.Food, -5);
+			EngineHost.Wait(1.5f);
+			Assert.Equal("45", Find<ResourceView>("WoodCounter").Label.text);
+			Assert.Equal("0", Find<ResourceView>("FoodCounter").Label.text);
+			Settle();
+			Stock.Invalidate();
+			Settle();
+			Assert.Equal(45, Stock.GetResourceCount(ResourceType.Wood));
+			Assert.Equal(0, Stock.GetResourceCount(ResourceType.Food));
+
+			// Once unlocked, the next panel shows at once.
+			PlayerPrefs.SetInt("IH_RESOURCE_PANEL_UNLOCKED", 1);
+			Application.LoadLevel("IH_Region_02");
+			EngineHost.Step(3);
+			Assert.Equal("45", Find<ResourceView>("WoodCounter").Label.text);
+			PlayerPrefs.DeleteKey("IH_RESOURCE_PANEL_UNLOCKED");
+		}
+
+		[Fact]
+		public void CraftingInTheCampCostsTakesTimeFinishesAndRaisesTheAttribute()
+		{
+			SignUp("Tipi Crafter", (ResourceType.Stone, 7), (ResourceType.Wood, 12), (ResourceType.Skin, 0), (ResourceType.BeaverSkin, 10));
+			Camp(UIState.TipiWeapons);
+			var spear = Find<CraftingItemViewController>("Spear");
+			Assert.Equal("1", spear.CurrentLevelText);
+			Assert.Equal("IH_ITEM_SPEAR_0", spear.TitelKey);
+			Assert.Equal(new Dictionary<ResourceType, int> { { ResourceType.Stone, 5 }, { ResourceType.Wood, 10 } }, spear.UpgradeResourceCost);
+			Assert.Equal(2, spear.GetComponentsInChildren<ResourceViewController>().Length);
+			Assert.Equal(10, AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.SpearDamage));
+
+			spear.StartCrafting();
+			Settle();
+			Assert.Equal(2, Stock.GetResourceCount(ResourceType.Stone));
+			Assert.Equal(2, Stock.GetResourceCount(ResourceType.Wood));
+			Assert.True(spear.IsCrafting);
+			Assert.InRange(spear.RemainingTime, 55, 60);
+			Assert.Equal(0, CraftingManager.Instance.GetItemLevel(CraftingItemType.Spear));
+			Assert.Equal(1, Stock.UsedWorker);
+
+			// Too few resources for the bow: the missing-resources popup lists the shortfall.
+			Find<CraftingItemViewController>("Bow").StartCrafting();
+			EngineHost.Step();
+			var missing = Find<MissingResourcesPopupViewController>();
+			Assert.Equal(new[] { "Skin 2", "Wood 8" }, missing.GetComponentsInChildren<ResourceViewController>().Select(c => c.TexturePath + " " + c.AmountLabel.text));
+			Assert.True(missing.PayWithBeaverskins);
+			Assert.Equal(2, Stock.GetResourceCount(ResourceType.Wood));
+
+			// Finished early with beaver skins: level 1, and the spear hits harder.
+			spear.UseBeaverSkinButtonClicked();
+			EngineHost.Step(2);
+			var skip = Find<CraftingInProgressViewController>();
+			Assert.Equal(1, skip.BeaverskinCount);
+			skip.UseBeaverskins();
+			Settle();
+			Assert.Equal(1, CraftingManager.Instance.GetItemLevel(CraftingItemType.Spear));
+			Assert.Equal("2", spear.CurrentLevelText);
+			Assert.False(spear.IsCrafting);
+			Assert.Equal(9, Stock.GetResourceCount(ResourceType.BeaverSkin));
+			Assert.Equal(11, AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.SpearDamage));
+			Assert.Equal(0, Stock.UsedWorker);
+		}
+
+		[Fact]
+		public void PotionsAreBoughtWithinTheMaxStockConsumedAndCountedForUnlocks()
+		{
+			SignUp("Potion Brewer", (ResourceType.Wood, 45));
+			Reply<IHWebserviceManager.KeyStorePair>(cb => Web.AddValue("MultiplayerPotion_CONSUMED", "10", "USERDATA", cb));
+			Camp(UIState.TipiPotions);
+			var potion = Find<ConsumableViewController>("HealingPotion");
+			Assert.Equal("0", potion.Count);
+			Assert.Equal("1", potion.MaxString);
+			Assert.Equal(ResourceType.Wood, potion.CostType);
+			Assert.Equal("10", potion.CostCount);
+
+			potion.Buy();
+			EngineHost.Step();
+			Assert.Equal("1", potion.Count);
+			Assert.Equal(35, Stock.GetResourceCount(ResourceType.Wood));
+			potion.Buy();
+			EngineHost.Step();
+			Assert.Equal("1", potion.Count);
+			Assert.Equal(35, Stock.GetResourceCount(ResourceType.Wood));
+			var alert = Find<NotificationViewController>();
+			Assert.Equal("IH_MAX_STOCK_TITLE", alert.TitleKey);
+			Assert.Equal("IH_MAX_STOCK_DESC", alert.AbstractKey);
+			ConsumableItem.GetItemByType(CraftingItemType.HealingPotion).Consume();
+			EngineHost.Step();
+			Assert.Equal("0", potion.Count);
+
+			// The eleventh reroll potion bought unlocks an avatar item.
+			Find<ConsumableViewController>("MultiplayerPotion").Buy();
+			Settle();
+			Assert.Equal(15, Stock.GetResourceCount(ResourceType.Wood));
+			Assert.Contains("avatar_a_pinny_all_08_01", Web.Inventory.Unlocked);
+			Assert.Equal("1", Reply<IHWebserviceManager.KeyStorePair>(cb => Web.GetValue("IH_REROLL_POTION", "GlobalInventory", cb)).Value);
+		}
+
+		[Fact]
+		public void ShieldIsBoughtForDaysWithBeaverSkinsAndTheIconShowsTheTimeLeft()
+		{
+			SignUp("Shield Bearer", (ResourceType.BeaverSkin, 120));
+			Camp(UIState.ShieldShop);
+			var icon = Find<ShieldIconViewController>();
+			Settle();
+			EngineHost.Wait(1.1f);
+			Assert.False(icon.IsActive);
+
+			Find<ShieldCellViewController>("Shield3Days").BuyShield();
+			EngineHost.Step();
+			var alert = Find<NotificationViewController>();
+			Assert.Equal("IH_NOT_ENOUGH_BEAVERSKINS_TITLE", alert.TitleKey);
+			Assert.Equal("IH_NOT_ENOUGH_BEAVERSKINS_DESC", alert.AbstractKey);
+
+			Find<ShieldCellViewController>("Shield1Days").BuyShield();
+			EngineHost.Step();
+			Find<PopUpBase>("ConfirmPurchase(Clone)").Confirm();
+			Settle();
+			Assert.Equal(20, Stock.GetResourceCount(ResourceType.BeaverSkin));
+			Assert.Empty(Object.FindObjectsOfType<PopUpBase>().Where(p => p.name.StartsWith("ConfirmPurchase")));
+			EngineHost.Wait(1.1f);
+			Assert.True(icon.IsActive);
+			Assert.Contains(icon.RemainingTimeString, new[] { "00d 23h", "01d 00h" });
+		}
+
+		[Fact]
+		public void BeaverSkinShopListsTheProductsAndAnUnpaidPurchaseChangesNothing()
+		{
+			SignUp("Skin Buyer", (ResourceType.BeaverSkin, 3));
+			Camp(UIState.TipiBeaverSkin);
+			Settle();
+			var products = Object.FindObjectsOfType<IAPViewController>().OrderBy(p => p.Identifier).ToArray();
+			Assert.Equal(5, products.Length);
+			Assert.All(products, p => Assert.False(string.IsNullOrEmpty(p.Name)));
+
+			products[1].Buy();
+			Settle();
+			Assert.False(products[1].BuyingInProgress);
+			Assert.True(products[1].ReadyToBuy);
+			Assert.Equal(3, Stock.GetResourceCount(ResourceType.BeaverSkin));
+			Assert.DoesNotContain("avatar_a_headdress_all_07_01", Web.Inventory.Unlocked);
+		}
+
+		[Fact]
+		public void HarvestingInARegionSpawnsStartsWaitsAndCollects()
+		{
+			SignUp("Wood Cutter", (ResourceType.Wood, 5));
+			Assert.Equal(100, Stock.Capacities[LevelID.Region_01].Wood);
+			StateManager.LoadLevel(Level.Region_01);
+			Assert.True(Until(() => Application.loadedLevelName == "IH_Region_01" && Object.FindObjectsOfType<Harvestable>().Length == 3));
+			Settle();
+			Harvestable tree = Object.FindObjectsOfType<Harvestable>().OrderBy(t => t.transform.position.x).First();
+			// Level-0 wood cutter's axe: 20 × WoodResourceBonus 1.
+			Assert.Equal(20, tree.Info.Amount);
+
+			// A tap on the marker over the tree opens the harvest popup.
+			Vector3 point = Camera.main.WorldToScreenPoint(tree.InteractivePosition);
+			EngineHost.Tap(new Vector2(point.x, point.y));
+			EngineHost.Step(3);
+			var popup = Find<HarvestablePopupController>();
+			Assert.True(popup.CanHarvest);
+			Assert.Same(tree.Info, Stock.actualInfo);
+			Click(Find<StartHarvestButton>());
+			Settle();
+			HarvestableInfo harvest = Assert.Single(Stock.HarvestingItems);
+			Assert.Equal(1, Stock.UsedWorker);
+			Assert.Equal(2, Stock.MaxHarvestableItems);
+			Assert.InRange(Stock.GetRemainingTime(harvest), 170, 180);
+			Assert.NotNull(GameObject.Find("HarvestingInProgress_Interactive(Clone)"));
+
+			// The server's clock three minutes on: ready to collect.
+			Web.TimeDif += 181;
+			EngineHost.Step(2);
+			var collect = Find<CollectHarvestableButtonController>();
+			Click(collect);
+			Settle();
+			Assert.Equal(25, Stock.GetResourceCount(ResourceType.Wood));
+			Assert.Empty(Stock.HarvestingItems);
+			Assert.Equal(2, Object.FindObjectsOfType<Harvestable>().Length);
+		}
+	}
+}
