@@ -168,9 +168,9 @@ namespace Evolution.IndianHunter.GUI.Controls
                 Init();
  
             
-            string levelId = "IH_" + StateManager.LevelStates.Level.LevelID.ToString().ToUpper();
             if (data.Sender is Quest && ((Quest)data.Sender).Manager.Character is PlayerCharacter && !((Quest)data.Sender).Info.InvisibleToPlayer)
             {
+                string levelId = "IH_" + StateManager.LevelStates.Level.LevelID.ToString().ToUpper();
                 if (data.Tag is QuestState && data.Name == "STATE_CHANGE")
                 {
                     if (((Quest)data.Sender).Info.Name.StartsWith(levelId))
