@@ -189,8 +189,16 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
 
-        /// <summary>The id of a parameter or state name.</summary>
-        public static int StringToHash(string name) { return name.GetHashCode(); }
+        /// <summary>The id of a parameter or state name, the same in every run.</summary>
+        public static int StringToHash(string name)
+        {
+            unchecked
+            {
+                int h = (int)2166136261;
+                foreach (char c in name) h = (h ^ c) * 16777619;
+                return h;
+            }
+        }
     }
 
     public static class QualitySettings

@@ -304,7 +304,8 @@ namespace UnityEngine
 
         public const int DefaultRaycastLayers = ~(1 << 2);
 
-        static readonly HashSet<Tuple<Collider, Collider>> _Touching = new HashSet<Tuple<Collider, Collider>>();
+        // A list, so the messages go out in the same order every run.
+        static readonly List<Tuple<Collider, Collider>> _Touching = new List<Tuple<Collider, Collider>>();
         static readonly HashSet<Tuple<Collider, Collider>> _Ignored = new HashSet<Tuple<Collider, Collider>>();
 
         internal static IEnumerable<Collider> All()
@@ -385,7 +386,7 @@ namespace UnityEngine
                 rb.transform.position += rb.velocity * dt;
             }
             Collider[] all = All().ToArray();
-            var now = new HashSet<Tuple<Collider, Collider>>();
+            var now = new List<Tuple<Collider, Collider>>();
             for (int i = 0; i < all.Length; i++)
             {
                 for (int j = i + 1; j < all.Length; j++)
@@ -426,7 +427,7 @@ namespace UnityEngine
                 }
             }
             _Touching.Clear();
-            _Touching.UnionWith(now);
+            _Touching.AddRange(now);
         }
     }
 }

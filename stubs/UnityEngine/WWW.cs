@@ -46,6 +46,10 @@ namespace UnityEngine
 
         readonly Task _Task;
         volatile bool _Done;
+        // Seen by the game only from the frame after the reply came, so runs repeat.
+        bool _Seen;
+        byte[] _ReplyBytes = new byte[0];
+        string _ReplyError;
         byte[] _Bytes = new byte[0];
         string _Error;
 
@@ -61,12 +65,12 @@ namespace UnityEngine
                 try
                 {
                     HttpResponseMessage reply = form == null ? await _Client.GetAsync(target) : await _Client.PostAsync(target, form.Content());
-                    _Bytes = await reply.Content.ReadAsByteArrayAsync();
-                    if (!reply.IsSuccessStatusCode) _Error = (int)reply.StatusCode + " " + reply.ReasonPhrase;
+                    _ReplyBytes = await reply.Content.ReadAsByteArrayAsync();
+                    if (!reply.IsSuccessStatusCode) _ReplyError = (int)reply.StatusCode + " " + reply.ReasonPhrase;
                 }
                 catch (Exception e)
                 {
-                    _Error = e.Message;
+                    _ReplyError = e.Message;
                 }
                 _Done = true;
             });
@@ -74,11 +78,11 @@ namespace UnityEngine
 
         public string url { get; private set; }
 
-        public bool isDone { get { return _Done; } }
+        public bool isDone { get { return _Seen; } }
 
-        public float uploadProgress { get { return _Done ? 1f : 0f; } }
+        public float uploadProgress { get { return _Seen ? 1f : 0f; } }
 
-        public string error { get { return _Done ? _Error : null; } }
+        public string error { get { return _Seen ? _Error : null; } }
 
         public byte[] bytes { get { return _Bytes; } }
 
@@ -87,22 +91,27 @@ namespace UnityEngine
         /// <summary>Stops waiting for the reply: the download ends without one.</summary>
         public void Dispose()
         {
-            if (_Done) return;
+            if (_Seen) return;
             _Error = "disposed";
-            _Bytes = new byte[0];
-            _Done = true;
+            _Seen = true;
         }
 
-        /// <summary>Waits up to the given time for the requests in flight.</summary>
+        /// <summary>Waits up to the given time for the requests in flight; the replies come are seen from now on.</summary>
         internal static void Settle(int milliseconds)
         {
             WWW[] pending;
+            lock (_InFlight) pending = _InFlight.ToArray();
+            if (pending.Length > 0) Task.WaitAll(pending.Select(w => w._Task).ToArray(), milliseconds);
             lock (_InFlight)
             {
-                _InFlight.RemoveAll(w => w._Done);
-                pending = _InFlight.ToArray();
+                foreach (WWW w in _InFlight.Where(x => x._Done && !x._Seen))
+                {
+                    w._Bytes = w._ReplyBytes;
+                    w._Error = w._ReplyError;
+                    w._Seen = true;
+                }
+                _InFlight.RemoveAll(w => w._Seen);
             }
-            if (pending.Length > 0) Task.WaitAll(pending.Select(w => w._Task).ToArray(), milliseconds);
         }
     }
 }

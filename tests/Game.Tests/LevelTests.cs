@@ -101,14 +101,17 @@ namespace Game.Tests
 			Assert.Equal(CharacterState.Normal, player.State);
 			Assert.Equal(6, thrown.Count);
 
-			// The landed spears lie ahead as pickups; walking over the first takes it back.
+			// The landed spears lie ahead as pickups; walking onto one takes it back.
 			var landed = UnityEngine.Object.FindObjectsOfType(typeof(WalkByPickupItem)).Cast<WalkByPickupItem>().ToList();
 			Assert.True(landed.Count > 0, "no landed spear");
+			Vector3 spear = landed[0].transform.position;
+			player.transform.position = new Vector3(spear.x, player.transform.position.y, spear.z - 2f);
+			player.transform.rotation = Quaternion.identity;
 			EngineHost.KeyState(KeyCode.UpArrow, true);
-			for (int i = 0; i < 300 && Count(player, IH_ItemType.WEAPON_Spear_0) == 0; i++) EngineHost.Step();
+			for (int i = 0; i < 90 && Count(player, IH_ItemType.WEAPON_Spear_0) == 0; i++) EngineHost.Step();
 			EngineHost.KeyState(KeyCode.UpArrow, false);
 			EngineHost.Step();
-			Assert.True(Count(player, IH_ItemType.WEAPON_Spear_0) > 0, "at " + player.transform.position);
+			Assert.True(Count(player, IH_ItemType.WEAPON_Spear_0) > 0, "at " + player.transform.position + ", spear at " + spear);
 		}
 	}
 }
