@@ -50,6 +50,7 @@ namespace Host
 			EngineHost.RegisterPrefab("Prefabs/UI/CraftingDetail", () => CraftingDetail());
 			EngineHost.RegisterPrefab("Prefabs/UI/MissingResources", () => MissingResources());
 			EngineHost.RegisterPrefab("Prefabs/UI/ResourceCell", ResourceCell);
+			EngineHost.RegisterPrefab("Prefabs/UI/EquipmentBuy", EquipmentBuy);
 			EngineHost.RegisterPrefab("Prefabs/UI/States/TipiMainMenu", TipiMainMenu);
 			EngineHost.RegisterPrefab("Prefabs/UI/States/TipiWeapons", () => Crafting("TipiWeapons", CraftingItemType.Spear, CraftingItemType.Tomahawk, CraftingItemType.Bow, CraftingItemType.Arrow));
 			EngineHost.RegisterPrefab("Prefabs/UI/States/TipiItems", () => Crafting("TipiItems", CraftingItemType.Worker, CraftingItemType.WoodCutterAxe, CraftingItemType.BowQuiver, CraftingItemType.TomahawkQuiver, CraftingItemType.SpearQuiver, CraftingItemType.HealingPotionQuiver, CraftingItemType.PoisonPotionQuiver, CraftingItemType.MultiplayerPotionQuiver, CraftingItemType.WindInHisHair, CraftingItemType.VigiliantLynx));
@@ -202,6 +203,15 @@ namespace Host
 		static GameObject MissingResources()
 		{
 			var popup = Popup("MissingResources", typeof(MissingResourcesPopupViewController));
+			ResourceGrid(popup);
+			return popup;
+		}
+
+		/// <summary>The buy popup an unlocked avatar item's button opens (EquipmentGUIItemButton.BuyPrefab).</summary>
+		static GameObject EquipmentBuy()
+		{
+			var popup = Popup("EquipmentBuy", typeof(EquipmentButtonController));
+			popup.GetComponent<EquipmentButtonController>().MissingResourcePopup = Load("Prefabs/UI/MissingResources");
 			ResourceGrid(popup);
 			return popup;
 		}

@@ -1,11 +1,14 @@
 using System;
 using Evolution.IndianHunter;
+using Evolution.IndianHunter.Character.NPC;
 using Evolution.IndianHunter.Character.Player;
+using Evolution.IndianHunter.World.Triggers;
 using Evolution.IndianHunter.GUI;
 using Evolution.IndianHunter.Preloader;
 using Evolution.IndianHunter.Types;
 using Evolution.IndianHunter.World;
 using Evolution.IndianHunter.World.Weapons;
+using Evolution.Weather;
 using Lanvovio.Mobile.UI;
 using UnityEngine;
 
@@ -70,12 +73,13 @@ namespace Host
 			w.WindDirection = 90;
 			wind.SetActive(true);
 
+			BuildSkydome();
+
+			// Level 12 starts on Chayton's horse; the other levels keep a mustang with its mount trigger aside.
 			if (level == Level.Level_12)
-			{
-				var horse = new GameObject("anml_mustang@readyForRidingChayton", typeof(Animation)) { tag = "Horses" };
-				new GameObject("Bone_Ce_Hip_Jnt").transform.parent = horse.transform;
-				horse.transform.position = new Vector3(0f, 0f, 0f);
-			}
+				BuildHorse("anml_mustang@readyForRidingChayton", Vector3.zero);
+			else
+				BuildHorse("anml_mustang", new Vector3(-30f, 0f, 0f));
 
 			BuildPlayer();
 
@@ -117,6 +121,10 @@ namespace Host
 			var particles = new GameObject("EvaporateParticles", typeof(ParticleSystem));
 			particles.transform.parent = player.transform;
 			var rider = player.AddComponent<PlayerRideCharacter>();
+			// The mount and unmount clips the player's scene object names (the mount buttons pass none).
+			rider.ObjectMountAnimation = Clip(new GameObject("MountAnimation"), "mount_horse");
+			rider.ObjectUnmountAnimation = Clip(new GameObject("UnmountAnimation"), "unmount_horse");
+			rider.ObjectMountAnimation.transform.parent = rider.ObjectUnmountAnimation.transform.parent = player.transform;
 			rider.Items = new IH_ItemType[0];
 			rider.Prefabs = new GameObject[0];
 			rider.ShootPreviewObject = Marker("ShootPreviewObject");
@@ -127,6 +135,88 @@ namespace Host
 			rider.ShootTrailGroundHitAreaObject = Marker("ShootTrailGroundHitArea");
 			player.SetActive(true);
 			return player;
+		}
+
+		/// <summary>
+		/// The sky dome with its day-night cycle (the player's torch follows its sun): the prairie,
+		/// one game day per 24 minutes, starting at noon.
+		/// </summary>
+		static void BuildSkydome()
+		{
+			var dome = new GameObject("Skydome");
+			dome.SetActive(false);
+			dome.AddComponent<MeshRenderer>();
+			var dcm = dome.AddComponent<DomeComponentManager>();
+			var cycle = dcm.dayNightCycleManager = dome.AddComponent<DayNightCycleManager>();
+			var weather = dcm.weatherManager = dome.AddComponent<WeatherManager>();
+			dcm.sun = DomePart<Sun>(dome, "Sun");
+			dcm.moon = DomePart<Moon>(dome, "Moon");
+			dcm.clouds = DomePart<Clouds>(dome, "Clouds");
+			dcm.moon.domeComponentManager = cycle.DCM = weather.DCM = dcm;
+			dcm.clouds.Textures = new[] { new Texture2D(), new Texture2D(), new Texture2D() };
+			cycle.Location = new Location { Latitude = 41f, Longitude = -100f, UTC = -6, DayNumberOfYear = 172 };
+			cycle.DayNightCycleInMinutes = 24f;
+			cycle.CurrentTimeFloat = 12f;
+			var tone = new DayNightCycleColor { Night = Color.black, DawnDusk = new Color(0.5f, 0.4f, 0.3f), Day = Color.white };
+			cycle.SkyColor = cycle.HorizonColor = cycle.AmbientColor = cycle.AmbientColorPrecip = cycle.FogColor = cycle.FogColorPrecip = tone;
+			dome.SetActive(true);
+		}
+
+		static T DomePart<T>(GameObject dome, string name) where T : Component
+		{
+			var go = new GameObject(name, typeof(MeshRenderer), typeof(Light));
+			go.transform.parent = dome.transform;
+			return go.AddComponent<T>();
+		}
+
+		/// <summary>
+		/// A mustang as the level's horses are: NPC (quest AI, no behaviour tree), avoidance, horse
+		/// escape behaviour and animation; its hip bone, the mount point on its left and the
+		/// mount trigger (mount offered, not automatic) with the mount and unmount clips.
+		/// </summary>
+		static GameObject BuildHorse(string name, Vector3 position)
+		{
+			var horse = new GameObject(name) { tag = "Horses" };
+			horse.SetActive(false);
+			horse.transform.position = position;
+			var cc = horse.AddComponent<CharacterController>();
+			cc.height = 1.8f;
+			cc.radius = 0.6f;
+			cc.center = new Vector3(0f, 0.9f, 0f);
+			horse.AddComponent<Animation>();
+			var npc = horse.AddComponent<NpcCharacter>();
+			npc.NpcType = Evolution.IndianHunter.NPC.Animal;
+			npc.BehaviourTreeIdentifier = "";
+			npc.Items = new IH_ItemType[0];
+			npc.Prefabs = new GameObject[0];
+			horse.AddComponent<LocalAvoidance>();
+			horse.AddComponent<HorseExtension>();
+			horse.AddComponent<NPCAnimationController>();
+			new GameObject("Bone_Ce_Hip_Jnt").transform.parent = horse.transform;
+			var mountPoint = new GameObject("MountPoint").transform;
+			mountPoint.parent = horse.transform;
+			mountPoint.localPosition = new Vector3(-1f, 0f, 0f);
+			var trigger = new GameObject("PlayerMountTrigger", typeof(SphereCollider), typeof(Animation));
+			trigger.SetActive(false);
+			trigger.transform.parent = horse.transform;
+			trigger.transform.localPosition = Vector3.zero;
+			var sphere = trigger.GetComponent<SphereCollider>();
+			sphere.isTrigger = true;
+			sphere.radius = 3f;
+			var mount = trigger.AddComponent<PlayerMountTrigger>();
+			mount.AutomaticMount = false;
+			mount.ObjectToMountOnMountPoint = mountPoint.gameObject;
+			trigger.SetActive(true);
+			horse.SetActive(true);
+			return horse;
+		}
+
+		static Animation Clip(GameObject holder, string clip)
+		{
+			var anim = holder.GetComponent<Animation>() ?? holder.AddComponent<Animation>();
+			anim.clip = new AnimationClip { name = clip, length = 1f };
+			anim.AddClip(anim.clip, clip);
+			return anim;
 		}
 
 		/// <summary>A preview marker as the scene references it: an asset (art only).</summary>
@@ -150,6 +240,9 @@ namespace Host
 			go.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.1f, 1.2f);
 			go.AddComponent<TrailRenderer>().enabled = false;
 			go.AddComponent<ItemTypeInfo>().ItemType = type;
+			// The bow prefab is also the bow in the left hand, whose "Intro" clip draws it.
+			if (type == IH_ItemType.WEAPON_Arrow)
+				go.AddComponent<Animation>().AddClip(new AnimationClip { name = "Intro" }, "Intro");
 			var hit = new GameObject("NPCHitCollider", typeof(SphereCollider), typeof(WeaponNPCColliderOnOffSwitcher));
 			hit.GetComponent<SphereCollider>().isTrigger = true;
 			hit.transform.parent = go.transform;

@@ -43,6 +43,7 @@ namespace Host
 			EngineHost.RegisterScene("IN_Main", BuildMain);
 			CampScenes.Register();
 			LevelScenes.Register();
+			NguiScenes.Register();
 		}
 
 		/// <summary>The first scene: the preloader with its UI and sound, and the camera it keeps.</summary>

@@ -338,14 +338,18 @@ namespace Evolution.IndianHunter {
 					distance = AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.TomahawkRange);
 					name = CraftingItemType.Tomahawk.ToString() + CraftingManager.Instance.GetCurrentItem(CraftingItemType.Tomahawk).Level;
 					break;
+				// Bow and arrow each give their own stats (ArrowWeapon, CharacterBase and the aim
+				// preview add the two). The name always comes from the bow.
 				case IH_ItemType.WEAPON_Bow:
-				// Bow and Arrow share one result: each stat is the bow value plus the arrow value,
-				// e.g. bow damage 10 and arrow damage 5 give 15. The name always comes from the
-				// bow.
+					damage = AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.BowDamage);
+					wind = AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.BowWindEffect);
+					distance = AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.BowRange);
+					name = CraftingItemType.Bow.ToString() + CraftingManager.Instance.GetCurrentItem(CraftingItemType.Bow).Level;
+					break;
 				case IH_ItemType.WEAPON_Arrow:
-					damage = AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.ArrowDamage) + AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.BowDamage);
-					wind = AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.BowWindEffect) + AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.ArrowWindEffect);
-					distance = AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.BowRange) + AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.ArrowRange);
+					damage = AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.ArrowDamage);
+					wind = AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.ArrowWindEffect);
+					distance = AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.ArrowRange);
 					name = CraftingItemType.Bow.ToString() + CraftingManager.Instance.GetCurrentItem(CraftingItemType.Bow).Level;
 					break;
 					// Any other type, including null, falls back to the tomahawk values.

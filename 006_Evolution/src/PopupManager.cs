@@ -28,17 +28,27 @@ public class PopupManager : MonoBehaviour
 			throw new Exception("Singleton cant be instantiated twice");
 		}
 		// Any change of active UI destroys every popup parented under this object.
-		StateManager.ActiveUIChanged +=
-			(value, newValue) =>
-			{
-				for (int i = 0; i < transform.childCount; i++)
-				{
-					Destroy(transform.GetChild(i).gameObject);
-				}
-			};
+		StateManager.ActiveUIChanged += HandleActiveUIChanged;
 
 		// Each EQUIPMENT action opens an unlock popup named after the action.
 		EvoApplication.ActionChannels["EQUIPMENT"].Add(HandleEquipmentUnlockAction);
+	}
+
+	private void HandleActiveUIChanged(UIState value, UIState newValue)
+	{
+		for (int i = 0; i < transform.childCount; i++)
+		{
+			Destroy(transform.GetChild(i).gameObject);
+		}
+	}
+
+	// The manager lives in a scene: a destroyed one stops opening popups (each scene load would
+	// otherwise add one more unlock popup per action).
+	void OnDestroy()
+	{
+		if (Instance == this) Instance = null;
+		StateManager.ActiveUIChanged -= HandleActiveUIChanged;
+		EvoApplication.ActionChannels["EQUIPMENT"].Remove(HandleEquipmentUnlockAction);
 	}
 
 	private void HandleEquipmentUnlockAction(ActionData data)

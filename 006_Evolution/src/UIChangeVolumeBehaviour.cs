@@ -65,7 +65,10 @@ public class UIChangeVolumeBehaviour : MonoBehaviour
 
 		// Multiplies rather than assigns, so every slider move scales the particle volume again,
 		// and a Music slider change applies the effects volume too.
-		GetComponent<Evolution.Weather.WeatherParticleSystem>().maxAudioVolume *= StateManager.EffectsVolume;
+		// A slider without weather effects on its object only stores the volume (the lookup is null).
+		var weather = GetComponent<Evolution.Weather.WeatherParticleSystem>();
+		if (weather != null)
+			weather.maxAudioVolume *= StateManager.EffectsVolume;
     }
 
     void OnDestroy()

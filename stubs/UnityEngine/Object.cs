@@ -89,38 +89,42 @@ namespace UnityEngine
         }
 
         /// <summary>Copies of the objects and components of the source, for references between them.</summary>
-        [ThreadStatic] static Dictionary<Object, Object> _Copies;
+        static Dictionary<Object, Object> _Copies;
 
         static Object Instantiate(Object original, Transform parent)
         {
-            bool outer = _Copies == null;
-            if (outer) _Copies = new Dictionary<Object, Object>();
+            // Each instantiation has its own map; one made by an Awake of the copy has its own too.
+            var outerCopies = _Copies;
+            _Copies = new Dictionary<Object, Object>();
+            Object copy;
+            GameObject root, source;
             try
             {
-                Object copy = Copy(original, parent);
-                // A field that points into the source points into the copy, as in Unity.
-                if (outer)
+                copy = Copy(original, parent);
+                // A field that points into the source points into the copy, as in Unity, before
+                // the copy wakes.
+                foreach (Object o in _Copies.Values.ToArray())
                 {
-                    foreach (Object o in _Copies.Values.ToArray())
+                    if (!(o is Component) || o is Transform) continue;
+                    for (System.Type t = o.GetType(); t != typeof(Component); t = t.BaseType)
                     {
-                        if (!(o is Component) || o is Transform) continue;
-                        for (System.Type t = o.GetType(); t != typeof(Component); t = t.BaseType)
+                        foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
                         {
-                            foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
-                            {
-                                Object v = f.GetValue(o) as Object;
-                                Object mapped;
-                                if (!ReferenceEquals(v, null) && _Copies.TryGetValue(v, out mapped)) f.SetValue(o, mapped);
-                            }
+                            Object v = f.GetValue(o) as Object;
+                            Object mapped;
+                            if (!ReferenceEquals(v, null) && _Copies.TryGetValue(v, out mapped)) f.SetValue(o, mapped);
                         }
                     }
                 }
-                return copy;
+                root = copy as GameObject ?? (copy is Component ? ((Component)copy).gameObject : null);
+                source = original as GameObject ?? (original is Component ? ((Component)original).gameObject : null);
             }
             finally
             {
-                if (outer) _Copies = null;
+                _Copies = outerCopies;
             }
+            if (root != null && source != null && (source._ActiveSelf || source._IsAsset)) root.SetActive(true);
+            return copy;
         }
 
         static Object Copy(Object original, Transform parent)
@@ -164,7 +168,8 @@ namespace UnityEngine
                 }
             }
             foreach (Transform child in source.transform) Copy(child.gameObject, go.transform);
-            if (source._ActiveSelf || source._IsAsset) go.SetActive(true);
+            // A child keeps its own flag; the copy's root wakes the whole copy once it is mapped.
+            if (parent != null) go._ActiveSelf = source._ActiveSelf;
             return go;
         }
 

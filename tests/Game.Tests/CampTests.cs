@@ -5,6 +5,7 @@ using Evolution;
 using Evolution.IndianHunter;
 using Evolution.IndianHunter.GUI;
 using Evolution.IndianHunter.Types;
+using Evolution.Equipment;
 using Evolution.IndianHunter.Character;
 using Evolution.IndianHunter.Web;
 using Evolution.IndianHunter.World;
@@ -244,27 +245,113 @@ namespace Game.Tests
 			Assert.DoesNotContain("avatar_a_headdress_all_07_01", Web.Inventory.Unlocked);
 		}
 
+		static void TapAt(Vector3 world)
+		{
+			Vector3 point = Camera.main.WorldToScreenPoint(world);
+			EngineHost.Tap(new Vector2(point.x, point.y));
+			EngineHost.Step(3);
+		}
+
+		/// <summary>Region 1: a tap on the marker over the leftmost tree opens its popup, whose button starts the harvest.</summary>
+		static Harvestable HarvestATree()
+		{
+			StateManager.LoadLevel(Level.Region_01);
+			Assert.True(Until(() => Application.loadedLevelName == "IH_Region_01" && Object.FindObjectsOfType<Harvestable>().Length == 3));
+			Settle();
+			Harvestable tree = Object.FindObjectsOfType<Harvestable>().OrderBy(t => t.transform.position.x).First();
+			TapAt(tree.InteractivePosition);
+			Assert.True(Find<HarvestablePopupController>().CanHarvest);
+			Assert.Same(tree.Info, Stock.actualInfo);
+			Click(Find<StartHarvestButton>());
+			Settle();
+			return tree;
+		}
+
+		[Fact]
+		public void AHarvestIsSkippedAndMissingResourcesArePaidWithBeaverSkins()
+		{
+			SignUp("Skin Spender", (ResourceType.Wood, 2), (ResourceType.Skin, 0), (ResourceType.BeaverSkin, 10));
+			Harvestable tree = HarvestATree();
+			HarvestableInfo harvest = Assert.Single(Stock.HarvestingItems);
+			// Two and a half minutes left: one beaver skin skips the wait.
+			Web.TimeDif += 30;
+			TapAt(tree.InteractivePosition);
+			var skip = Find<HarvestInProgressController>();
+			Assert.Equal(1, skip.BeaverskinCount);
+			Assert.True(skip.EnoughBeaverskins);
+			skip.UseBeaverSkinsToFinishCrafting();
+			Settle();
+			Assert.Equal(22, Stock.GetResourceCount(ResourceType.Wood));
+			Assert.Equal(9, Stock.GetResourceCount(ResourceType.BeaverSkin));
+			Assert.Empty(Stock.HarvestingItems);
+			Assert.Equal("1", Reply<IHWebserviceManager.KeyStorePair>(cb => Web.GetValue("BEAVERSKINSUSED_SKIPTIME_HARVESTING", "TRANSACTIONS", cb)).Value);
+
+			// The bow's missing skins and wood, paid with beaver skins from the missing-resources popup.
+			Stock.SetResourceCount(ResourceType.Wood, 2);
+			StateManager.ActiveUI = UIState.TipiWeapons;
+			EngineHost.Step(2);
+			Find<CraftingItemViewController>("Bow").StartCrafting();
+			EngineHost.Step();
+			var missing = Find<MissingResourcesPopupViewController>();
+			Assert.Equal(2, missing.MissingBeaverSkins);
+			Assert.True(missing.PayWithBeaverskins);
+			missing.PayWithBeaverSkinsButtonClick();
+			Settle();
+			Assert.True(Find<CraftingItemViewController>("Bow").IsCrafting);
+			Assert.Equal(7, Stock.GetResourceCount(ResourceType.BeaverSkin));
+			Assert.Equal(0, Stock.GetResourceCount(ResourceType.Wood));
+			Assert.Equal(new Dictionary<ResourceType, int> { { ResourceType.Skin, 2 }, { ResourceType.Wood, 10 } }, CraftingManager.Instance.GetNextItem(CraftingItemType.Bow).ResourcesCost);
+		}
+
+		[Fact]
+		public void AnUnlockedAvatarItemIsBoughtWithSkinsOrItsMissingPartWithBeaverSkins()
+		{
+			SignUp("Outfitter", (ResourceType.Skin, 12), (ResourceType.Bone, 4), (ResourceType.BeaverSkin, 30));
+			Camp(UIState.Map);
+			// Unlocked as a finished level unlocks avatar items.
+			var head = new EquipmentItem("avatar_a_head_all_02_01");
+			var headdress = new EquipmentItem("avatar_a_headdress_all_05_01");
+			Web.Inventory.AddUnlockedItem(head.ID);
+			Web.Inventory.AddUnlockedItem(headdress.ID);
+			Assert.Equal(ItemState.Unlocked, Web.Inventory.GetItemState(head));
+
+			// The item button of an unlocked item opens the buy popup with the item's cost.
+			Func<EquipmentItem, EquipmentButtonController> open = item =>
+			{
+				var popup = EvoUIHelper.AddPopup((GameObject)Resources.Load("Prefabs/UI/EquipmentBuy")).GetComponent<EquipmentButtonController>();
+				popup.item = item;
+				EngineHost.Step();
+				return popup;
+			};
+			var buy = open(head);
+			Assert.Equal("IH_EQUIP_AVATAR_A_HEAD_ALL_02_01", buy.TitleKey);
+			Assert.Equal(new[] { "Skin 10", "Bone 4" }, buy.GetComponentsInChildren<ResourceViewController>().Select(c => c.TexturePath + " " + c.AmountLabel.text));
+			buy.BuyItem();
+			Settle();
+			Assert.Equal(ItemState.Available, Web.Inventory.GetItemState(head));
+			Assert.Equal(2, Stock.GetResourceCount(ResourceType.Skin));
+			Assert.Equal(0, Stock.GetResourceCount(ResourceType.Bone));
+
+			// Too few skins and bones for the headdress: paid with 25 beaver skins instead.
+			open(headdress).BuyItem();
+			EngineHost.Step();
+			var missing = Find<MissingResourcesPopupViewController>();
+			Assert.Equal(25, missing.MissingBeaverSkins);
+			missing.PayWithBeaverSkinsButtonClick();
+			Settle();
+			Assert.Equal(ItemState.Available, Web.Inventory.GetItemState(headdress));
+			Assert.Equal(5, Stock.GetResourceCount(ResourceType.BeaverSkin));
+			Assert.Equal(2, Stock.GetResourceCount(ResourceType.Skin));
+		}
+
 		[Fact]
 		public void HarvestingInARegionSpawnsStartsWaitsAndCollects()
 		{
 			SignUp("Wood Cutter", (ResourceType.Wood, 5));
 			Assert.Equal(100, Stock.Capacities[LevelID.Region_01].Wood);
-			StateManager.LoadLevel(Level.Region_01);
-			Assert.True(Until(() => Application.loadedLevelName == "IH_Region_01" && Object.FindObjectsOfType<Harvestable>().Length == 3));
-			Settle();
-			Harvestable tree = Object.FindObjectsOfType<Harvestable>().OrderBy(t => t.transform.position.x).First();
+			Harvestable tree = HarvestATree();
 			// Level-0 wood cutter's axe: 20 × WoodResourceBonus 1.
 			Assert.Equal(20, tree.Info.Amount);
-
-			// A tap on the marker over the tree opens the harvest popup.
-			Vector3 point = Camera.main.WorldToScreenPoint(tree.InteractivePosition);
-			EngineHost.Tap(new Vector2(point.x, point.y));
-			EngineHost.Step(3);
-			var popup = Find<HarvestablePopupController>();
-			Assert.True(popup.CanHarvest);
-			Assert.Same(tree.Info, Stock.actualInfo);
-			Click(Find<StartHarvestButton>());
-			Settle();
 			HarvestableInfo harvest = Assert.Single(Stock.HarvestingItems);
 			Assert.Equal(1, Stock.UsedWorker);
 			Assert.Equal(2, Stock.MaxHarvestableItems);

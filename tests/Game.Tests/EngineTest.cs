@@ -1,3 +1,4 @@
+using System.Linq;
 using Lanvovio.Mobile;
 using UnityEngine;
 
@@ -16,7 +17,14 @@ namespace Game.Tests
 			var ui = GameObject.Find("UI");
 			if (ui != null) Object.Destroy(ui);
 			EngineHost.Reset();
+			// Disposing the controls of earlier tests unhooks them from the game's static events.
+			foreach (var component in UIContext.Instance.ToArray())
+			{
+				try { component.Dispose(); } catch (System.Exception) { }
+			}
 			UIContext.Instance.Clear();
+			// Tests load dictionaries of their own; each starts with the English texts.
+			Evolution.EvoApplication.LoadLanguage(SystemLanguage.English);
 		}
 	}
 }

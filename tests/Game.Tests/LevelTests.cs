@@ -3,12 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using Evolution;
 using Evolution.Components;
+using Evolution.Components.Character.Items;
 using Evolution.IndianHunter;
 using Evolution.IndianHunter.Character;
 using Evolution.IndianHunter.Character.Player;
 using Evolution.IndianHunter.Types;
 using Evolution.IndianHunter.World;
 using Evolution.IndianHunter.World.Weapons;
+using Evolution.Equipment;
+using Evolution.IndianHunter.Web;
+using Evolution.Weather;
 using UnityEngine;
 using Xunit;
 
@@ -23,6 +27,8 @@ namespace Game.Tests
 			Booted.Ensure();
 			Application.platform = platform;
 			REFACTOR_LEGACY_TODO.CombatMode = false;
+			// The level's random draws (wind, throw spread) do not depend on the tests run before.
+			UnityEngine.Random.seed = 1;
 			StateManager.LoadLevel(level);
 			EngineHost.Step(3);
 			var player = UnityEngine.Object.FindObjectOfType(typeof(PlayerRideCharacter)) as PlayerRideCharacter;
@@ -105,6 +111,8 @@ namespace Game.Tests
 			var landed = UnityEngine.Object.FindObjectsOfType(typeof(WalkByPickupItem)).Cast<WalkByPickupItem>().ToList();
 			Assert.True(landed.Count > 0, "no landed spear");
 			Vector3 spear = landed[0].transform.position;
+			// The stand-in's physics may leave a spear sunk a little into the ground; it lies on it.
+			landed[0].transform.position = new Vector3(spear.x, Mathf.Max(spear.y, 0f), spear.z);
 			player.transform.position = new Vector3(spear.x, player.transform.position.y, spear.z - 2f);
 			player.transform.rotation = Quaternion.identity;
 			EngineHost.KeyState(KeyCode.UpArrow, true);
@@ -112,6 +120,201 @@ namespace Game.Tests
 			EngineHost.KeyState(KeyCode.UpArrow, false);
 			EngineHost.Step();
 			Assert.True(Count(player, IH_ItemType.WEAPON_Spear_0) > 0, "at " + player.transform.position + ", spear at " + spear);
+		}
+
+		[Fact]
+		public void Job2_TheCameraFollowsIsPulledInFrontOfAWallPlaysCutscenesAndFades()
+		{
+			var player = Load(Level.Level_01);
+			var cam = (CameraController)UnityEngine.Object.FindObjectOfType(typeof(CameraController));
+			EngineHost.Step(30);
+			Vector3 offset = cam.transform.position - player.transform.position;
+			Assert.True(offset.magnitude > 2f, "offset " + offset);
+
+			// Follows: the child runs ahead and the camera keeps its distance.
+			EngineHost.KeyState(KeyCode.UpArrow, true);
+			EngineHost.Step(30);
+			EngineHost.KeyState(KeyCode.UpArrow, false);
+			EngineHost.Step(30);
+			Assert.True(player.transform.position.z > 2f);
+			Assert.True(Vector3.Distance(cam.transform.position - player.transform.position, offset) < 0.5f, "moved " + (cam.transform.position - player.transform.position));
+
+			// A wall between them pulls the camera in front of it.
+			float free = Vector3.Distance(cam.transform.position, player.transform.position);
+			Vector3 behind = Vector3.Lerp(cam.transform.position, player.transform.position + Vector3.up * 1.7f, 0.5f);
+			var wall = new GameObject("Wall", typeof(BoxCollider));
+			wall.GetComponent<BoxCollider>().size = new Vector3(6f, 6f, 0.2f);
+			wall.transform.position = behind;
+			EngineHost.Step(3);
+			float blocked = Vector3.Distance(cam.transform.position, player.transform.position);
+			Assert.True(blocked < free - 0.5f, blocked + " < " + free);
+			UnityEngine.Object.Destroy(wall);
+
+			// A cutscene shot: the camera stands at the position and looks at the target, UI hidden.
+			var shotPos = new GameObject("ShotPos").transform;
+			shotPos.position = new Vector3(10f, 2f, 0f);
+			var shotTarget = new GameObject("ShotTarget").transform;
+			shotTarget.position = new Vector3(10f, 2f, 10f);
+			cam.SetNewCutSceneTarget(shotPos, shotTarget);
+			EngineHost.Step(3);
+			Assert.Equal(shotPos.position, cam.transform.position);
+			Assert.True(Vector3.Angle(cam.transform.forward, Vector3.forward) < 1f);
+			Assert.False(GameObject.Find("UI").GetComponent<Lanvovio.Mobile.UI.UIContainer>().enabled);
+			cam.SetNewCutSceneTarget(null, null);
+			EngineHost.Step(3);
+			Assert.True(GameObject.Find("UI").GetComponent<Lanvovio.Mobile.UI.UIContainer>().enabled);
+
+			// Fade to black over 1 s, then back.
+			var plane = cam.FadeOutPlane;
+			cam.StartFadeOut(1f);
+			EngineHost.Wait(0.5f);
+			Assert.True(plane.activeSelf);
+			float half = plane.renderer.material.color.a;
+			Assert.InRange(half, 0.3f, 0.7f);
+			EngineHost.Wait(0.7f);
+			Assert.False(plane.activeSelf);
+			cam.StartFadeIn(1f);
+			EngineHost.Wait(0.5f);
+			Assert.True(plane.activeSelf);
+			Assert.InRange(plane.renderer.material.color.a, 0.3f, 0.7f);
+			EngineHost.Wait(0.7f);
+			Assert.False(plane.activeSelf);
+		}
+
+		[Fact]
+		public void Job5_TheTriggerOffersTheHorseTheChildMountsRidesAndDismountsAndLevel12StartsMounted()
+		{
+			var player = Load(Level.Level_01);
+			var horse = GameObject.Find("anml_mustang");
+			var offered = new List<bool>();
+			Action<bool> listener = offered.Add;
+			REFACTOR_LEGACY_TODO.MountAvailable += listener;
+			player.transform.position = horse.transform.position + new Vector3(0f, 0.05f, -2f);
+			EngineHost.Step(3);
+			Assert.Equal(new[] { true }, offered);
+
+			// The HUD's mount button: the mount clip plays, then the horse rides under the child.
+			player.HorseMountButtonPressed();
+			EngineHost.Wait(1.5f);
+			Assert.True(player.IsRiding);
+			Assert.False(REFACTOR_LEGACY_TODO.WalkMode);
+			Assert.Equal(player.transform, horse.transform.parent);
+			Vector3 start = player.transform.position;
+			EngineHost.KeyState(KeyCode.UpArrow, true);
+			EngineHost.Step(30);
+			EngineHost.KeyState(KeyCode.UpArrow, false);
+			EngineHost.Step(10);
+			Assert.True(player.transform.position.z - start.z > 2f, "rode " + (player.transform.position - start));
+			Assert.True(Vector3.Distance(horse.transform.position, player.transform.position) < 1f);
+
+			// Dismount: the horse stays behind and the child walks again.
+			player.HorseMountButtonPressed();
+			EngineHost.Wait(1.5f);
+			Assert.False(player.IsRiding);
+			Assert.True(REFACTOR_LEGACY_TODO.WalkMode);
+			Assert.Null(horse.transform.parent);
+			REFACTOR_LEGACY_TODO.MountAvailable -= listener;
+
+			player = Load(Level.Level_12);
+			Assert.True(player.IsRiding);
+			Assert.Equal(player.transform, GameObject.Find("anml_mustang@readyForRidingChayton").transform.parent);
+		}
+
+		/// <summary>Shoots the selected weapon and follows it until it lies on the ground.</summary>
+		static GameObject ShootAndLand<T>(PlayerRideCharacter player) where T : WeaponBase
+		{
+			EngineHost.Wait(2.1f);
+			REFACTOR_LEGACY_TODO.Shoot();
+			GameObject shot = null;
+			for (int i = 0; i < 150 && (shot == null || shot.GetComponent<WalkByPickupItem>() == null); i++)
+			{
+				EngineHost.Step();
+				var flying = UnityEngine.Object.FindObjectOfType(typeof(T)) as T;
+				if (shot == null && flying != null) shot = flying.gameObject;
+			}
+			Assert.NotNull(shot);
+			return shot;
+		}
+
+		[Fact]
+		public void Job3_TheBowShootsAlongItsAimArcTheWindDriftsArrowsTheTrailCostsATrailAndTheTomahawkFlies()
+		{
+			var player = Load(Level.Level_04);
+			var wind = GameObject.Find("WindObject").GetComponent<WindObject>();
+			wind.WindStrength = 1f;
+			wind.WindDirection = 0;
+			wind.UpdateWind();
+			int distance = -1;
+			Action<int> listener = d => distance = d;
+			REFACTOR_LEGACY_TODO.ThrowDistance += listener;
+
+			// The bow (the weapon button sets the selected weapon): it goes into the left hand.
+			player.SelectedWeapon = (WeaponInfo)ItemLibrary.GetItem(IH_ItemType.WEAPON_Arrow);
+			REFACTOR_LEGACY_TODO.CombatMode = true;
+			EngineHost.Step(3);
+			Assert.Equal(CharacterState.Combat, player.State);
+			Assert.NotNull(player.BowItemLeftHand);
+			Assert.Equal(5, Count(player, IH_ItemType.WEAPON_Arrow));
+			// Level aim from the hand (~1.4 m) at bow 15 + arrow 9 = 24 m/s: 24 * sqrt(2 * 1.4 / 9.81) ≈ 12 m.
+			Assert.InRange(distance, 11, 13);
+
+			// The trail preview (not in the level's first 3 s) takes one TRAIL item.
+			Assert.Equal(10, Count(player, IH_ItemType.TRAIL));
+			EngineHost.Wait(3f);
+			REFACTOR_LEGACY_TODO.RaiseShootTrail();
+			EngineHost.Step(2);
+			Assert.Equal(9, Count(player, IH_ItemType.TRAIL));
+			Assert.True(player.transform.Find("ShootTrailPreview").gameObject.activeSelf);
+
+			// Head wind: the arrow lands straight ahead where the arc ended.
+			Vector3 from = player.transform.position;
+			var arrow = ShootAndLand<ArrowWeapon>(player);
+			Vector3 straight = arrow.transform.position - from;
+			Assert.InRange(straight.z, distance - 1.5f, distance + 1.5f);
+			Assert.InRange(straight.x, -0.1f, 0.6f);
+
+			// Wind from the side blows the next arrow off the line.
+			wind.WindDirection = 90;
+			wind.UpdateWind();
+			var drifted = ShootAndLand<ArrowWeapon>(player).transform.position - from;
+			Assert.True(Mathf.Abs(drifted.x) > 1f, "drift " + drifted);
+			EngineHost.Wait(1f);
+			Assert.Equal(3, Count(player, IH_ItemType.WEAPON_Arrow));
+
+			// The tomahawk.
+			player.SelectedWeapon = (WeaponInfo)ItemLibrary.GetItem(IH_ItemType.WEAPON_Tomahawk);
+			EngineHost.Step(2);
+			Assert.Equal(5, Count(player, IH_ItemType.WEAPON_Tomahawk));
+			var tomahawk = ShootAndLand<TomahawkWeapon>(player);
+			Assert.True((tomahawk.transform.position - from).z > 3f, "tomahawk at " + tomahawk.transform.position);
+			REFACTOR_LEGACY_TODO.ThrowDistance -= listener;
+		}
+
+		[Fact]
+		public void Job6_ThePlayerWearsTheClansClothingAndCarriesATorchAtNight()
+		{
+			// A Pawnee player, as the login reports it, wearing a bought head.
+			var web = Evolution.IndianHunter.Web.IHWebserviceManager.Instance;
+			Clan clan = web.Clan;
+			web.Clan = Clan.Pawnee;
+			web.AttachedEquipmentItems = new List<string> { "avatar_a_head_all_02_01" };
+			var player = Load(Level.Level_04);
+			Assert.Equal(EquipmentWearable.Pawnee, player.EquipmentSlots.Wearable);
+			Assert.Equal("avatar_a_head_all_02_01", player.EquipmentSlots.GetItemAtSlot(EquipmentSlot.Head).ID);
+			Assert.Equal("avatar_a_body_all_01_01", player.EquipmentSlots.GetItemAtSlot(EquipmentSlot.Body).ID);
+			Assert.NotNull(player.transform.Find("avatar_a_head_all_02_01(Clone)"));
+			Assert.Null(player.EquipmentSlots.GetItemAtSlot(EquipmentSlot.Torch));
+
+			// Night falls: the torch is lit; morning: it goes out.
+			var cycle = GameObject.Find("Skydome").GetComponent<DayNightCycleManager>();
+			cycle.CurrentTimeFloat = 23f;
+			EngineHost.Wait(1.5f);
+			Assert.Equal("avatar_a_torch_all_01_01", player.EquipmentSlots.GetItemAtSlot(EquipmentSlot.Torch).ID);
+			cycle.CurrentTimeFloat = 10f;
+			EngineHost.Wait(1.5f);
+			Assert.Null(player.EquipmentSlots.GetItemAtSlot(EquipmentSlot.Torch));
+			web.AttachedEquipmentItems = new List<string>();
+			web.Clan = clan;
 		}
 	}
 }

@@ -630,9 +630,10 @@ namespace Evolution.IndianHunter.World.Resources
 		}
 
 		/// <summary>
-		/// With compensation there is no stock check: the passed dictionary is changed in place so
-		/// its Skin entry becomes the rounded skin price, and the other costs are still subtracted
-		/// and clamp at 0.
+		/// With compensation there is no stock check: the Skin cost (counted in full in the price)
+		/// is replaced by the rounded price in beaver skins, the currency the missing-resources
+		/// popup checks, and the other costs are still subtracted and clamp at 0. The caller's
+		/// dictionary (often an item's catalogue cost) is left as it was.
 		/// </summary>
 		public bool RemoveResources(Dictionary<ResourceType, int> resources, bool useBeaverSkinToCompensate = false)
 		{
@@ -647,9 +648,9 @@ namespace Evolution.IndianHunter.World.Resources
 				// Midpoint rounding away from zero: 2.5 skins becomes 3.
 				var beaverSkins = (int)Math.Round(GetMissingBeaverSkins(resources), MidpointRounding.AwayFromZero);
 
-				if (resources.ContainsKey(ResourceType.Skin))
-					resources.Remove(ResourceType.Skin);
-				resources.Add(ResourceType.Skin, beaverSkins);
+				resources = new Dictionary<ResourceType, int>(resources);
+				resources.Remove(ResourceType.Skin);
+				resources[ResourceType.BeaverSkin] = beaverSkins;
 			}
 
 			if (LogDebug) Debug.Log("RemoveResource: resource available removing them");

@@ -1,0 +1,550 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Evolution.IndianHunter;
+using Evolution.IndianHunter.GUI;
+using Evolution.IndianHunter.GUI.Controls;
+using Evolution.IndianHunter.Types;
+using Evolution.IndianHunter.Web;
+using Evolution.Web;
+using Lanvovio;
+using Lanvovio.Mobile;
+using Lanvovio.Mobile.UI;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The account, options, level and result menus of the layout "UI" (Resources/UI.xml), clicked
+	/// as a player clicks them, in the booted game with IN_Main's web-service manager.
+	/// </summary>
+	public class MenuTests
+	{
+		static IHWebserviceManager Web { get { return IHWebserviceManager.Instance; } }
+
+		/// <summary>
+		/// The booted game with a freshly loaded layout on IN_Main's "UI" object (GameHUD loads it
+		/// at once after the boot), so the behaviours read the prefs as they are now.
+		/// </summary>
+		static void LoadUI()
+		{
+			Booted.Ensure();
+			if (Booted.Camera.GetComponent<AudioListener>() == null) Booted.Camera.AddComponent<AudioListener>();
+			if (Text("IH_MENU_BACK") == null) Evolution.EvoApplication.LoadLanguage(StateManager.Language);
+			var old = GameObject.Find("UI");
+			if (old != null) UnityEngine.Object.Destroy(old);
+			UIContext.Instance.Clear();
+			foreach (var image in Booted.BackgroundImages)
+			{
+				if (image.Parent != null) image.Parent.RemoveChild(image);
+				UIContext.Instance.AddComponent(image);
+			}
+			EngineHost.Step();
+			new GameObject("UI", typeof(UIContainer), typeof(GameHUD));
+			EngineHost.Step();
+			DropEarlierLayouts();
+		}
+
+		/// <summary>
+		/// The game loads its layout once. Controls of earlier loads in this test run (dropped from
+		/// the registry here or by another test's reset) stay subscribed to StateManager's static
+		/// events, and some throw there (ItemBuildInterface disposing unregistered children on
+		/// LevelLoading); their handlers are taken off.
+		/// </summary>
+		static void DropEarlierLayouts()
+		{
+			foreach (var field in typeof(StateManager).GetFields(BindingFlags.NonPublic | BindingFlags.Static).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
+			{
+				var handlers = (Delegate)field.GetValue(null);
+				if (handlers == null) continue;
+				foreach (Delegate handler in handlers.GetInvocationList())
+				{
+					var behaviour = handler.Target as BehaviourBase;
+					var component = (behaviour != null ? behaviour.Parent : handler.Target) as Lanvovio.Mobile.Component;
+					if (component != null && !(UIContext.Instance.Contains(component.Name) && UIContext.Instance[component.Name] == component))
+						handlers = Delegate.Remove(handlers, handler);
+				}
+				field.SetValue(null, handlers);
+			}
+		}
+
+		/// <summary>Runs a menu job with the mouse (the platform the IMGUI menus read clicks from).</summary>
+		static void WithMouse(Action job)
+		{
+			LoadUI();
+			Application.platform = RuntimePlatform.WindowsPlayer;
+			try { job(); }
+			finally { Application.platform = RuntimePlatform.IPhonePlayer; }
+		}
+
+		static string Text(string key)
+		{
+			return LanguageDictionary.GetInstance().GetText(key);
+		}
+
+		static T Get<T>(string name) where T : class, IComponent
+		{
+			return Assert.IsAssignableFrom<T>(UIContext.Instance[name]);
+		}
+
+		static bool Shown(Control c)
+		{
+			return c.Visible && (!(c.Parent is Control) || Shown((Control)c.Parent));
+		}
+
+		static string[] Screens()
+		{
+			return UIContext.Instance.OfType<UIStateContainer>().Where(Shown).Select(c => c.Name).ToArray();
+		}
+
+		static void ClickAt(Vector2 point)
+		{
+			EngineHost.Tap(point);
+			EngineHost.Step(2);
+		}
+
+		/// <summary>A click on the centre of a shown control, as the host's "click NAME".</summary>
+		static void Click(string name)
+		{
+			var control = Get<Control>(name);
+			Assert.True(Shown(control), name + " is not shown");
+			ClickAt(control.GlobalPosition + control.Size / 2);
+		}
+
+		/// <summary>Clicks a text field and types into it, as the host's "click NAME" and "type TEXT".</summary>
+		static void TypeInto(string field, string text)
+		{
+			Click(field);
+			EngineHost.Type(text);
+			EngineHost.Step(2);
+			Assert.Equal(text, Get<TextControl>(field).Text);
+		}
+
+		static bool Until(Func<bool> done, float seconds = 30)
+		{
+			for (int i = 0; i < seconds * 30 && !done(); i++) EngineHost.Step();
+			return done();
+		}
+
+		/// <summary>Frames until every request to the web service has been answered.</summary>
+		static void Settle()
+		{
+			var connection = Web.GetComponent<EvoHttpConnection>();
+			Assert.True(Until(() => connection.PendingRequestCount == 0 && connection.openConnections == 0));
+			EngineHost.Step(2);
+		}
+
+		[Fact]
+		public void Job3_TryConnectingRegisterWithAClanLogInGuestTheNameAndLogOut()
+		{
+			WithMouse(() =>
+			{
+				// Try connecting without a stored account: the service knows no one, the login screen shows.
+				Web.Logout();
+				StateManager.ActiveUI = UIState.ConnectionError;
+				EngineHost.Step();
+				Assert.Equal(new[] { "IH:ConnectionError" }, Screens());
+				Click("tryConnectButton");
+				Assert.True(Until(() => StateManager.ActiveUI == UIState.LoginMenu));
+				Assert.Equal(new[] { "IH:Login" }, Screens());
+
+				// Register: the clan first, then the form.
+				Click("registerMenuButton");
+				Assert.Equal(new[] { "IH:Clan" }, Screens());
+				Click("clanPawnee");
+				Assert.Equal(Clan.Pawnee, Web.Clan);
+				Assert.Equal(new[] { "IH:Registration" }, Screens());
+				TypeInto("RegisterUsername", "Menu Heron");
+				TypeInto("RegisterMail", "heron@menu.org");
+				TypeInto("RegisterPassword", "h3ron");
+				// IHRegisterButtonBehaviour's click handler is empty as written: the button sends nothing.
+				Click("registerButton");
+				Assert.Equal(0, Web.GetComponent<EvoHttpConnection>().PendingRequestCount);
+				Assert.Equal(UIState.RegistrationMenu, StateManager.ActiveUI);
+				// The service call a scene binding makes with the form's texts: registered, logged in, the map.
+				Web.Register(Get<TextField>("RegisterUsername").Text, Get<TextField>("RegisterPassword").Text, Get<TextField>("RegisterMail").Text);
+				Assert.True(Until(() => StateManager.ActiveUI == UIState.Map));
+				Settle();
+				Assert.Equal(new[] { "IH:Map" }, Screens());
+				Assert.True(Web.LoggedIn);
+				Assert.Equal("Menu Heron", Web.UserName);
+				Assert.Equal(Clan.Pawnee, Web.Clan);
+
+				// Log out: the button hides itself and the connection screen shows; the account stays stored.
+				Click("logOutButton");
+				Assert.Equal(new[] { "IH:ConnectionError" }, Screens());
+				Assert.False(Get<Control>("logOutButton").Visible);
+				Assert.Equal("heron@menu.org", PlayerPrefs.GetString("Username"));
+				// Trying again logs the stored account in.
+				Click("tryConnectButton");
+				Assert.True(Until(() => StateManager.ActiveUI == UIState.Map));
+				Settle();
+				Assert.Equal("Menu Heron", Web.UserName);
+
+				// Log in from the login screen: a wrong password leads back there, the right one to the map.
+				Web.Logout();
+				Assert.Equal(new[] { "IH:Login" }, Screens());
+				TypeInto("LoginUsername", "heron@menu.org");
+				TypeInto("LoginPassword", "wrong");
+				Click("loginButton");	// IHLoginButtonBehaviour's click handler is empty as written
+				Assert.Equal(0, Web.GetComponent<EvoHttpConnection>().PendingRequestCount);
+				Web.Login(Get<TextField>("LoginUsername").Text, Get<TextField>("LoginPassword").Text);
+				Settle();
+				Assert.Equal(new[] { "IH:Login" }, Screens());
+				Assert.False(Web.LoggedIn);
+				Web.Login("heron@menu.org", "h3ron");
+				Assert.True(Until(() => StateManager.ActiveUI == UIState.Map));
+				Settle();
+				Assert.True(Web.LoggedIn);
+
+				// The logged-in name: the name button shows the stored "IH_USERNAME" when the layout loads.
+				PlayerPrefs.SetString("IH_USERNAME", Web.UserName);
+				LoadUI();
+				StateManager.ActiveUI = UIState.MainMenu;
+				EngineHost.Step();
+				Assert.Equal("Menu Heron", Get<IHButton>("MainMenuNameButton").Text);
+				// Its click leads to the login screen; playing as guest there makes a guest hash,
+				// and the name button says "Log in" again.
+				Click("MainMenuNameButton");
+				Assert.Equal(new[] { "IH:Login" }, Screens());
+				PlayerPrefs.DeleteKey("Hash");
+				Click("guestLoginButton");
+				Assert.Equal(new[] { "IH:MainMenu" }, Screens());
+				Assert.Equal(24, PlayerPrefs.GetString("Hash").Length);
+				Assert.Equal(Text("IH_MENU_SERVER_LOG_IN"), Get<IHButton>("MainMenuNameButton").Text);
+				PlayerPrefs.DeleteKey("IH_USERNAME");
+			});
+		}
+
+		[Fact]
+		public void Job4_VolumesLanguageTutorialsDifficultyAndCodes()
+		{
+			WithMouse(() =>
+			{
+				float musicBefore = StateManager.MusicVolume, effectsBefore = StateManager.EffectsVolume;
+				bool fogBefore = RenderSettings.fog;
+				StateManager.MusicVolume = 0.5f;
+				StateManager.EffectsVolume = 0.5f;
+				LoadUI();
+				StateManager.ActiveUI = UIState.OptionMenu;
+				EngineHost.Step();
+				Assert.Equal(new[] { "IH:Options" }, Screens());
+
+				// Volumes: the sliders start at the stored volumes; a click at three quarters sets them.
+				var music = Get<Slider>("musicVolumeSlider");
+				Assert.Equal(0.5f, music.Value);
+				ClickAt(music.GlobalPosition + new Vector2(music.Size.x * 0.75f, music.Size.y / 2));
+				Assert.Equal(0.75f, StateManager.MusicVolume, 3);
+				Assert.Equal(0.75f, PlayerPrefs.GetFloat("KEY_MUSIC_VOLUME"), 3);
+				var effects = Get<Slider>("effectsVolumeSlider");
+				ClickAt(effects.GlobalPosition + new Vector2(effects.Size.x * 0.25f, effects.Size.y / 2));
+				Assert.Equal(0.25f, StateManager.EffectsVolume, 3);
+				Assert.Equal(0.25f, PlayerPrefs.GetFloat("KEY_EFFECT_VOLUME"), 3);
+				Assert.Equal(0.75f, StateManager.MusicVolume, 3);
+
+				// Language: the box opens, the German flag ("Deutsch") is chosen, the texts are German and the choice is stored.
+				Assert.Equal(SystemLanguage.English, StateManager.Language);
+				try
+				{
+					var box = Get<LanguageComboBox>("languageComboBox");
+					ClickAt(box.GlobalPosition + new Vector2(100, 20));
+					EngineHost.Step();
+					var deutsch = EngineHost.Drawn.Last(d => d.Kind == "SelectionGrid" && d.Texture == "Languages/de-flag");
+					ClickAt(new Vector2(deutsch.Rect.x + deutsch.Rect.width / 2, deutsch.Rect.y + deutsch.Rect.height / 2));
+					Assert.Equal(SystemLanguage.German, StateManager.Language);
+					Assert.Equal((int)SystemLanguage.German, PlayerPrefs.GetInt("LANGUAGE"));
+					Assert.Equal("Optionen", Get<TextBlock>("optionsTitle").Text);
+					Assert.Equal("Optionen", Text("IH_MENU_OPTIONS"));
+					Assert.Equal("10,Englisch;15,Deutsch", box.Values);
+					Assert.Equal(SystemLanguage.English, box.GetLanguageFromName("Englisch"));
+				}
+				finally
+				{
+					StateManager.Language = SystemLanguage.English;
+				}
+				Assert.Equal("Options", Get<TextBlock>("optionsTitle").Text);
+
+				// Tutorials on/off: the toggle switches the stored setting.
+				bool before = StateManager.TutorialsEnabled;
+				Click("tutorialToggle");
+				Assert.Equal(!before, StateManager.TutorialsEnabled);
+				Click("tutorialToggle");
+				Assert.Equal(before, StateManager.TutorialsEnabled);
+
+				// Difficulty: next and previous step through the stages; the label and the pref follow.
+				PlayerPrefs.DeleteKey("DIFFICULTY");
+				Assert.Equal(DifficultyStages.IH_DIFF_NORMAL, Difficulty.Chosen.Stage);
+				Click("nextDifficultyButton");
+				DifficultyStages next = Difficulty.Stats[DifficultyStages.IH_DIFF_NORMAL].Next;
+				Assert.Equal(next, Difficulty.Chosen.Stage);
+				Assert.Equal((int)next, PlayerPrefs.GetInt("DIFFICULTY"));
+				Assert.Equal(Text(next.ToString()), Get<TextBlock>("difficultyTextBlock").Text);
+				Click("previousDifficultyButton");
+				Assert.Equal(DifficultyStages.IH_DIFF_NORMAL, Difficulty.Chosen.Stage);
+				Assert.Equal(Text("IH_DIFF_NORMAL"), Get<TextBlock>("difficultyTextBlock").Text);
+				PlayerPrefs.DeleteKey("DIFFICULTY");
+
+				// Promo codes, typed into the code field and validated.
+				var output = Get<TextBlock>("validationOutput");
+				Func<string, string> validate = code =>
+				{
+					Get<TextField>("PromotionCode").Text = "";
+					output.Text = "";
+					TypeInto("PromotionCode", code);
+					Click("validateCodeButton");
+					return output.Text;
+				};
+				var level = Get<LevelButton>("levelButton05");
+				level.IsDisabled = true;
+				Assert.Equal("Tritt ein!", validate("sesamoeffnedich"));
+				Assert.False(level.IsDisabled);
+				bool debug = Evolution.IHDebug.Instance.isActive;
+				Assert.Equal(debug ? "OFF!" : "ON!", validate("ToggleDebug"));
+				Assert.Equal(!debug, Evolution.IHDebug.Instance.isActive);
+				Assert.Equal(debug ? "ON!" : "OFF!", validate("ToggleDebug"));
+				Assert.Equal(debug, Evolution.IHDebug.Instance.isActive);
+				Assert.Equal("Set Low!", validate("SetLowQuality"));
+				Assert.False(RenderSettings.fog);
+				Assert.Equal("Set High!", validate("SetHighQuality"));
+				Assert.True(RenderSettings.fog);
+				Assert.Equal("Doin it!", validate("SendDebugLogs"));
+				Assert.Equal("", validate("opensesame"));
+				string[] keep = { "Username", "Password" };
+				var stored = keep.Where(PlayerPrefs.HasKey).ToDictionary(k => k, k => PlayerPrefs.GetString(k));
+				PlayerPrefs.SetString("menuTestMark", "x");
+				Assert.Equal("Deleted", validate("Reset"));
+				Assert.False(PlayerPrefs.HasKey("menuTestMark"));
+				foreach (var pair in stored) PlayerPrefs.SetString(pair.Key, pair.Value);
+				StateManager.MusicVolume = musicBefore;
+				StateManager.EffectsVolume = effectsBefore;
+				RenderSettings.fog = fogBefore;
+			});
+		}
+			/// <summary>Chooses the clan and registers a player of this test, as the account screens do.</summary>
+		static void SignUp(string name, string mail)
+		{
+			Web.SelectClan(Clan.Lakota);
+			Web.Register(name, "pw", mail);
+			Assert.True(Until(() => StateManager.ActiveUI == UIState.Map));
+			Settle();
+		}
+
+		/// <summary>The texture a level button's rating draws under it.</summary>
+		static string Rating(string button)
+		{
+			var control = Get<Control>(button);
+			return EngineHost.Drawn.Last(d => d.Kind == "Label" && d.Rect.x == control.GlobalPosition.x
+				&& d.Rect.y == control.GlobalPosition.y + control.Size.y - 20).Texture;
+		}
+
+		[Fact]
+		public void Job5_LevelButtonsLockRatePayLoadRestartAndLeave()
+		{
+			WithMouse(() =>
+			{
+				SignUp("Level Lynx", "lynx@menu.org");
+				StateManager.ActiveUI = UIState.MainMenu;
+				EngineHost.Step();
+				Click("mainPlayButton");
+				Assert.Equal(new[] { "IH:LevelMenu" }, Screens());
+
+				// As the game starts, every level is free to play: no button is locked.
+				Assert.True(StateManager.AllLevelsFreeToPlay);
+				StateManager.HandleLevelSucceededStateChanged();
+				Assert.DoesNotContain(UIContext.Instance.OfType<LevelButton>(), b => b.IsDisabled);
+				// With the free play off, a button is open only when its level has succeeded.
+				StateManager.AllLevelsFreeToPlay = false;
+				try
+				{
+					StateManager.LevelSucceededStates["IH_LEVEL_02"] = true;
+					Settle();
+					Assert.False(Get<LevelButton>("levelButton02").IsDisabled);
+					Assert.True(Get<LevelButton>("levelButton03").IsDisabled);
+					Assert.Equal(StateManager.LevelSucceededStates["IH_LEVEL_01"], !Get<LevelButton>("levelButton01").IsDisabled);
+					// A locked button loads nothing.
+					Click("levelButton03");
+					EngineHost.Wait(1);
+					Assert.Equal("IH_Map", Application.loadedLevelName);
+					Assert.Equal(new[] { "IH:LevelMenu" }, Screens());
+				}
+				finally
+				{
+					StateManager.AllLevelsFreeToPlay = true;
+					REFACTOR_LEGACY_TODO.FreeAllLevels();
+				}
+
+				// Ratings: the highscore against the level's feather limits (100 … 500).
+				StateManager.Highscores[Level.Level_06] = 600;
+				StateManager.Highscores[Level.Level_07] = 350;
+				StateManager.Highscores[Level.Level_08] = 150;
+				EngineHost.Step();
+				Assert.Equal("UI/lr_5", Rating("levelButton06"));
+				Assert.Equal("UI/lr_3", Rating("levelButton07"));
+				Assert.Equal("UI/lr_1", Rating("levelButton08"));
+				Assert.Equal(350, PlayerPrefs.GetInt("IH_SCORE_IH_Level_07"));
+
+				// The paid levels stay blocked: no upgrade bought, the click loads nothing.
+				var paid = Get<PaidLevelButton>("levelButton09");
+				Assert.False(REFACTOR_LEGACY_TODO.IsUpgradeAvailable(UpgradeIdentifier.IH_UPGRADEACC));
+				Assert.True(paid.Children.OfType<Image>().Single().Visible);
+				Click("levelButton09");
+				EngineHost.Wait(1);
+				Assert.Equal("IH_Map", Application.loadedLevelName);
+				Assert.True(paid.Children.OfType<Image>().Single().Visible);
+
+				// A level button loads its level scene, with the level HUD.
+				int loads = 0;
+				Action<Level> loaded = l => loads++;
+				StateManager.LevelLoaded += loaded;
+				try
+				{
+					Click("levelButton01");
+					EngineHost.Wait(1);
+					Assert.Equal("IH_Level_01", Application.loadedLevelName);
+					Assert.Equal(1, loads);
+					Assert.Equal(new[] { "IH:Ingame" }, Screens());
+					Assert.Equal(UIType.Game, StateManager.UIType);
+
+					// Restart from the in-game menu: the same level loads again.
+					Click("ingameMenuButton");
+					Click("restartLevelButton");
+					EngineHost.Wait(1);
+					Assert.Equal(2, loads);
+					Assert.Equal("IH_Level_01", Application.loadedLevelName);
+					Assert.Equal(Level.Level_01, StateManager.LevelStates.Level);
+					Assert.Equal(1f, Time.timeScale);
+
+					// Leave from the in-game menu: back to the map.
+					Click("ingameMenuButton");
+					Click("leaveLevelButton");
+					EngineHost.Wait(1);
+					Assert.Equal("IH_Map", Application.loadedLevelName);
+				}
+				finally
+				{
+					StateManager.LevelLoaded -= loaded;
+					Time.timeScale = 1;
+				}
+			});
+		}
+			static string SceneOf(string button)
+		{
+			return Get<IHButton>(button).Behaviours.OfType<Evolution.IndianHunter.GUI.Behaviours.SceneChangeBehaviour>().Single().Scene;
+		}
+
+		/// <summary>Plays a level to its end with the given points, as the level's end calls StateManager.</summary>
+		static void FinishLevel(int hunt, int track, int time, int misc)
+		{
+			StateManager.LevelStates.HuntPoints = hunt;
+			StateManager.LevelStates.TrackPoints = track;
+			StateManager.LevelStates.TimerPoints = time;
+			StateManager.LevelStates.MiscPoints = misc;
+			StateManager.LeaveLevel(true, false);
+			Assert.True(Until(() => StateManager.ActiveUI == UIState.Highscores));
+			EngineHost.Step();
+		}
+
+		[Fact]
+		public void Job6_ResultScreensPointsRatingNextRepeatPagerChallengeAndRanking()
+		{
+			WithMouse(() =>
+			{
+				SignUp("Result Robin", "robin@menu.org");
+				int loads = 0;
+				Action<Level> loaded = l => loads++;
+				StateManager.LevelLoaded += loaded;
+				try
+				{
+					StateManager.LoadLevel(Level.Level_02);
+					EngineHost.Wait(1);
+					Assert.Equal(1, loads);
+					FinishLevel(150, 60, 40, 20);
+					Assert.Equal(new[] { "IH:Highscores" }, Screens());
+
+					// Points by category, the level's sum, the overall score; no rank is known.
+					Assert.Equal(new[] { "150", "60", "40", "0", "20", "270" },
+						new[] { "huntScore", "trackScore", "timerScore", "featherScore", "miscScore", "levelScore" }.Select(n => Get<TextBlock>(n).Text));
+					Assert.Equal(StateManager.Highscores.OverallScore.ToString(), Get<TextBlock>("overallScore").Text);
+					Assert.True(StateManager.Highscores[Level.Level_02] >= 270);
+					Assert.Equal("", Get<TextBlock>("rank").Text);
+					// The rating: 270 points are two feathers (limits 100, 200, …).
+					Assert.Equal(2, StateManager.LevelStates.Feathers);
+					Assert.Equal("UI/lr_2", Get<Image>("FeatherImage").Texture.name);
+					Assert.Equal("UI/Akecheta-2-Federn", Get<Image>("AkechetaImage").Texture.name);
+					// Next leads to level 3, repeat to level 2; the game-over button is for level 12.
+					Assert.True(Shown(Get<Control>("nextLevel")));
+					Assert.Equal("IH_Level_03", SceneOf("nextLevel"));
+					Assert.Equal("IH_Level_02", SceneOf("levelRepeat"));
+					Assert.False(Get<Control>("gameOver").Visible);
+
+					// The detail pager: one page per category with points, in a fixed order.
+					var pager = Get<Container>("highscoreInfoBox").Children.OfType<HighscoreDetailTextBlock>().Last();
+					Assert.Equal(new[] { "TEXT_DETAIL_HUNT", "TEXT_DETAIL_TRACK", "TEXT_DETAIL_TIME", "TEXT_DETAIL_EQUIP" }, pager.TextKeys);
+					Func<string[]> page = () => new[] { pager.Children.OfType<IHTextBlock>().First().Text, pager.Children.OfType<IHTextBlock>().Last().Text,
+						pager.Children.OfType<Image>().Single().Texture.name };
+					Assert.Equal(new[] { Text("TEXT_DETAIL_HUNT"), "150", "UI/hunting-points" }, page());
+					// A click turns the page; after 9 s it turns by itself.
+					ClickAt(pager.GlobalPosition + pager.Size / 2);
+					Assert.Equal(new[] { Text("TEXT_DETAIL_TRACK"), "60", "UI/track-points" }, page());
+					EngineHost.Wait(9.5f);
+					Assert.Equal(new[] { Text("TEXT_DETAIL_TIME"), "40", "UI/time-points" }, page());
+
+					// Repeat: level 2 loads again; its second result, five feathers, leads on to level 3.
+					Click("levelRepeat");
+					EngineHost.Wait(1);
+					Assert.Equal("IH_Level_02", Application.loadedLevelName);
+					Assert.Equal(2, loads);
+					Assert.Equal(new[] { "IH:Ingame" }, Screens());
+					Assert.False(pager.Visible);
+					FinishLevel(600, 0, 0, 0);
+					Assert.Equal("600", Get<TextBlock>("levelScore").Text);
+					Assert.Equal("UI/lr_5", Get<Image>("FeatherImage").Texture.name);
+					Assert.Equal("UI/Chayton-5-Federn", Get<Image>("AkechetaImage").Texture.name);
+					Assert.Equal(new[] { "TEXT_DETAIL_HUNT" }, Get<Container>("highscoreInfoBox").Children.OfType<HighscoreDetailTextBlock>().Last().TextKeys);
+					Click("nextLevel");
+					EngineHost.Wait(1);
+					Assert.Equal(3, loads);
+					Assert.Equal("IH_Level_03", Application.loadedLevelName);
+					Assert.Equal(Level.Level_03, StateManager.LevelStates.Level);
+					// Level 3's end: one feather, next is level 4, and the elk hunter's window over
+					// the result the first time.
+					bool elk = Evolution.Achievements.AchievementManager.Instance.IsAchievementComplete(Evolution.Achievements.AchievementIdentifier.HuntElch);
+					FinishLevel(120, 0, 0, 0);
+					Assert.Equal(new[] { "IH:Highscores" }, Screens());
+					Assert.Equal("UI/lr_1", Get<Image>("FeatherImage").Texture.name);
+					Assert.Equal("IH_Level_04", SceneOf("nextLevel"));
+					var windows = Get<UIStateContainer>("IH:Highscores").Children.OfType<AchievementWindow>().Where(w => w.Name == "ctrl_HuntElch").ToArray();
+					Assert.Equal(elk ? 0 : 1, windows.Length);
+					if (!elk) Assert.Equal("Elk hunter", windows[0].Children.OfType<IHTextBlock>().Single().Text);
+
+					// The challenge result (no code of the game switches to it): hunt, time and
+					// challenge points of the level, and its repeat button.
+					StateManager.LevelStates.HuntPoints = 70;
+					StateManager.LevelStates.TimerPoints = 30;
+					StateManager.ActiveUI = UIState.ChallengeHighscores;
+					EngineHost.Step();
+					Assert.Equal(new[] { "IH:ChallengeHighscores" }, Screens());
+					Assert.Equal(new[] { "70", "30", "100" },
+						new[] { "huntScore-challenge", "timerScore-challenge", "levelScore-challenge" }.Select(n => Get<TextBlock>(n).Text));
+					Assert.Equal("IH_Level_03", SceneOf("levelRepeatChallenge"));
+					Assert.Equal("UI/hunting-points", Get<Image>("hunting-image-challenge").Texture.name);
+				}
+				finally
+				{
+					StateManager.LevelLoaded -= loaded;
+					Time.timeScale = 1;
+				}
+
+				// The ranking header: rank, name, points; the no-connection line stays hidden.
+				StateManager.ActiveUI = UIState.Ranking_Main;
+				EngineHost.Step();
+				Assert.Equal(new[] { "IH:Ranking" }, Screens());
+				var heads = Get<Control>("rankingBox").Children.OfType<IHTextBlock>().ToArray();
+				Assert.Equal(new[] { "Rank", "Name", "Points" }, heads.Where(h => h.Visible).Select(h => h.Text));
+				Assert.Equal(Text("IH_MENU_SERVER_NO_CONNECTION"), heads.Single(h => !h.Visible).Text);
+				Assert.Contains(EngineHost.Drawn, d => d.Text == "Rank");
+			});
+		}
+	}
+}

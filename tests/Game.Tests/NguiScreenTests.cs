@@ -1,0 +1,371 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Evolution;
+using Evolution.IndianHunter;
+using Evolution.IndianHunter.GUI;
+using Evolution.IndianHunter.Types;
+using Evolution.IndianHunter.Web;
+using Evolution.IndianHunter.World.Items;
+using Evolution.IndianHunter.World.Resources;
+using Evolution.Messages;
+using Evolution.Web;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// 006's NGUI screens (issue 11) with the prefabs of host/NguiScenes.cs, over the booted game
+	/// and the game-server stand-in. A button's method is called as its onClick binding would.
+	/// </summary>
+	public class NguiScreenTests : EngineTest
+	{
+		static IHWebserviceManager Web { get { Booted.Ensure(); return IHWebserviceManager.Instance; } }
+
+		static bool Until(Func<bool> done, float seconds = 30)
+		{
+			for (int i = 0; i < seconds * 30 && !done(); i++) EngineHost.Step();
+			return done();
+		}
+
+		static void Settle()
+		{
+			var connection = Web.GetComponent<EvoHttpConnection>();
+			Assert.True(Until(() => connection.PendingRequestCount == 0 && connection.openConnections == 0));
+			EngineHost.Step(2);
+		}
+
+		static void SignUp(string name)
+		{
+			Web.SelectClan(Clan.Lakota);
+			Web.Register(name, "pw", name.Replace(" ", ".") + "@ngui.test");
+			Assert.True(Until(() => StateManager.ActiveUI == UIState.Map));
+			Settle();
+		}
+
+		static GameObject MenuUI()
+		{
+			GameObject root = Host.NguiScenes.AddMenuUI(Host.CampScenes.AddCampUI());
+			EngineHost.Step(2);
+			Settle();
+			return root;
+		}
+
+		static T Find<T>(string name = null) where T : Component
+		{
+			return Object.FindObjectsOfType<T>().Single(c => name == null || c.name == name);
+		}
+
+		static void Click(Component button)
+		{
+			button.SendMessage("OnClick");
+			EngineHost.Step();
+		}
+
+		[Fact]
+		public void StateMachineEntersUpdatesAndExitsOnlyAlongItsTransitions()
+		{
+			var log = new List<string>();
+			Func<string, State> state = name => new State(() => log.Add("enter " + name), () => log.Add(name), () => log.Add("exit " + name));
+			State idle = state("idle"), aim = state("aim"), shoot = state("shoot");
+			Action drawn = null;
+			var transitions = new StateTransitions
+			{
+				new StateTransition(idle, aim),
+				new StateTransition(aim, shoot, done => drawn = done),
+				new StateTransition(shoot, idle),
+			};
+			var machine = new FiniteStateMachine(idle, transitions);
+			machine.StateChanged += s => log.Add("now " + (s == aim ? "aim" : s == shoot ? "shoot" : "idle"));
+
+			machine.Update();
+			machine.ChangeState(shoot);
+			Assert.Same(idle, machine.ActiveState);
+			machine.ChangeState(aim);
+			machine.Update();
+			Assert.Equal(new[] { "idle", "exit idle", "enter aim", "now aim", "aim" }, log);
+
+			// An animated transition: the old state stops updating until the transition calls back.
+			log.Clear();
+			machine.ChangeState(shoot);
+			machine.Update();
+			Assert.Same(aim, machine.ActiveState);
+			Assert.Empty(log);
+			drawn();
+			machine.Update();
+			machine.ChangeState(idle);
+			Assert.Equal(new[] { "exit aim", "enter shoot", "now shoot", "shoot", "exit shoot", "enter idle", "now idle" }, log);
+			Assert.Throws<ArgumentException>(() => transitions.Add(new StateTransition(idle, aim)));
+		}
+
+		[Fact]
+		public void ContainersBackButtonPopupsAndTheLevelPopupMoveBetweenScreens()
+		{
+			SignUp("Screen Walker");
+			GameObject root = MenuUI();
+			var back = Find<BackButton>();
+
+			// A state container instantiates its screen; a button of the screen switches to another.
+			StateManager.ActiveUI = UIState.TipiMainMenu;
+			EngineHost.Step();
+			Assert.NotNull(GameObject.Find("TipiMainMenu(Clone)"));
+			Assert.Equal("UI/Buttons/options", back.GetComponent<UITexture>().mainTexture.name);
+			Assert.True(back.GetComponent<BoxCollider>().enabled);
+			Click(Find<SwitchMenuBehaviour>("ShieldShopButton"));
+			Assert.Equal(UIState.ShieldShop, StateManager.ActiveUI);
+			Assert.Null(GameObject.Find("TipiMainMenu(Clone)"));
+			Assert.NotNull(GameObject.Find("ShieldShop(Clone)"));
+
+			// Back from an options page to the options; a second click within half a second is ignored.
+			StateManager.ActiveUI = UIState.OptionSound;
+			EngineHost.Step();
+			Assert.Equal("UI/Buttons/back", back.GetComponent<UITexture>().mainTexture.name);
+			back.OnClick();
+			Assert.Equal(UIState.OptionMenu, StateManager.ActiveUI);
+			back.OnClick();
+			Assert.Equal(UIState.OptionMenu, StateManager.ActiveUI);
+			EngineHost.Wait(0.6f);
+			back.OnClick();
+			Assert.Equal(UIState.Tipi, StateManager.ActiveUI);
+
+			// Alerts and unlock popups open in the popup panel and close on the next screen.
+			PopupManager.Instance.Alert("IH_NOT_ENOUGH_WORKER_DESC", "IH_NOT_ENOUGH_WORKER_TITLE");
+			new ActionData(this, "avatar_a_pinny_all_08_01", ActionState.Started).Send("EQUIPMENT");
+			EngineHost.Step();
+			var alert = Find<NotificationViewController>();
+			Assert.Equal("IH_NOT_ENOUGH_WORKER_TITLE", alert.TitleKey);
+			Assert.Equal("IH_NOT_ENOUGH_WORKER_DESC", alert.AbstractKey);
+			Assert.Equal("PopupPanel", alert.transform.parent.name);
+			var unlocked = Find<UnlockViewController>();
+			Assert.Equal("IH_EQUIP_AVATAR_A_PINNY_ALL_08_01", unlocked.TitleKey);
+			Assert.Equal("EquipmentItems/avatar_a_pinny_all_08_01", unlocked.ImagePath);
+			StateManager.ActiveUI = UIState.Map;
+			EngineHost.Step();
+			Assert.Empty(Object.FindObjectsOfType<NotificationViewController>());
+			Assert.Empty(Object.FindObjectsOfType<UnlockViewController>());
+
+			// 001's code creates a prefab through its NGUI connection.
+			INGUIConnection creator = new GameObject("NGUI").AddComponent<NGUICreator>();
+			GameObject created = creator.Instantiate("Prefabs/UI/ItemUnlocked", root);
+			Assert.Same(root.transform, created.transform.parent);
+			Assert.NotNull(created.GetComponent<UnlockViewController>());
+
+			// The level popup hands its level to the play button, which loads it.
+			ChallengeHelper.LevelChallengedOn = LevelID.Region_03;
+			Click(Find<OpenPopup>("Region_01LevelButton"));
+			var play = Find<ButtonLoadSceneBehaviour>("PlayButton");
+			Assert.Equal("LevelPopup(Clone)", play.transform.parent.name);
+			Assert.Equal(LevelID.Region_01, play.Scene);
+			Assert.Equal(LevelID.Region_01, ChallengeHelper.LevelChallengedOn);
+			Click(play);
+			Assert.True(Until(() => Application.loadedLevelName == "IH_Region_01"));
+			Assert.Empty(Object.FindObjectsOfType<LevelPopupViewController>());
+			Settle();
+		}
+
+		static Message Combat(int time, string opponent, int delta, string wood)
+		{
+			var p = new Dictionary<string, string>
+			{
+				{ "OpponentName", opponent }, { "OpponentClan", "Comanche" }, { "OpponentFeathers", "40" }, { "Feathers", "12" },
+				{ "FeathersDelta", delta.ToString() }, { "HasChallenged", "false" }, { "Wood", wood },
+			};
+			return new Message { TextKey = delta > 0 ? "IH_CHALLENGE_WON" : "IH_CHALLENGE_LOST", Params = p, Type = MessageType.CombatText, TimeStamp = time };
+		}
+
+		[Fact]
+		public void InboxListsMessagesNewestFirstAndACombatMessageOpensMarkedRead()
+		{
+			SignUp("Inbox Reader");
+			Web.InsertMessage(Combat(1000100, "Grey Wolf", 3, "5"));
+			Web.InsertMessage(Combat(1000300, "Red Hawk", -2, "-4"));
+			Web.InsertMessage(Combat(1000200, "Tall Elk", 1, "2"));
+			Settle();
+			IHMessageManager inbox = IHMessageManager.Instance;
+			inbox.Clear();
+			inbox.GetMessages();
+			Settle();
+			Assert.Equal(3, inbox.NewMessageCount);
+
+			MenuUI();
+			Click(Find<OpenPopup>("InboxButton"));
+			var list = Find<MessagesViewController>();
+			Assert.Equal("3", list.NewMessageCount);
+			Func<MessageViewController[]> cells = () => list.grid.GetComponentsInChildren<MessageViewController>()
+				.OrderBy(c => -c.transform.localPosition.y).ToArray();
+			Assert.Equal(new[] { 1000300, 1000200, 1000100 }, cells().Select(c => c.TimeStamp));
+			Assert.All(cells(), c => Assert.True(c.IsNew));
+
+			// A tap on a message shows it in the detail view and marks it read, here and on the service.
+			Click(cells()[1]);
+			var detail = Find<CombatMessageViewController>();
+			Assert.Equal("MessageView", detail.transform.parent.name);
+			Assert.Equal("IH_CHALLENGE_WON_TITLE", detail.TitleKey);
+			Assert.Equal("IH_WAS_CHALLENGED", detail.AbstractKey);
+			Assert.Equal("Tall Elk", detail.OpponentName);
+			Assert.Equal("1", detail.FeathersDelta);
+			var loot = detail.ResourceGrid.GetComponentInChildren<ResourceViewController>();
+			Assert.Equal("Wood 2", loot.TexturePath + " " + loot.AmountLabel.text);
+			Assert.False(cells()[1].IsNew);
+			Assert.Equal("2", list.NewMessageCount);
+
+			Click(cells()[0]);
+			Assert.Equal("Red Hawk", Find<CombatMessageViewController>().OpponentName);
+			Settle();
+			inbox.Clear();
+			inbox.GetMessages();
+			Settle();
+			Assert.Equal(new[] { 1000100 }, inbox.NewMessages.Select(m => m.TimeStamp));
+		}
+
+		[Fact]
+		public void LevelStatsPopupShowsTheBestRunAndItsFeathersOverTheHiddenLevelPopup()
+		{
+			SignUp("Stats Keeper");
+			var run = new IHWebserviceManager.LevelStateData
+			{
+				LevelID = LevelID.Level_02, missionState = MissionState.Won, HuntPoints = 120, MiscPoints = 30, TrackPoints = 40,
+				FeatherPoints = 50, TimerPoints = 10, BestLevelPoints = 250,
+			};
+			Web.InsertMissionData(LevelID.Level_02, MissionState.Won, run);
+			Web.StoreValue("IH_LEVEL_02_FEATHERS", "3", "LEVELSTATES", true);
+			Settle();
+
+			GameObject root = MenuUI();
+			// As a map level button opens it: the popup of level 2.
+			var popup = NGUITools.AddChild(root, Resources.Load<GameObject>("Prefabs/UI/LevelPopup")).GetComponent<LevelPopupViewController>();
+			popup.Initialize(LevelID.Level_02, "IH_LEVEL_02_DESC");
+			EngineHost.Step();
+			popup.ShowLevelStats();
+			var stats = root.GetComponentsInChildren<LevelStatsViewController>(true).Single();
+			Assert.False(popup.gameObject.activeSelf);
+			Assert.False(stats.gameObject.activeSelf);
+			Settle();
+			Assert.True(stats.gameObject.activeSelf);
+			Assert.Equal("IH_LEVEL_02", stats.LevelKeyName);
+			Assert.Equal(new[] { "120", "30", "40", "250", "50", "10", "250" },
+				new[] { stats.HuntPoints, stats.MiscPoints, stats.TrackPoints, stats.Overall, stats.FeatherPoints, stats.TimePoints, stats.BestRunPoints });
+			Assert.Equal(3, stats.Feathers.transform.childCount);
+			Assert.All(stats.Feathers.GetComponentsInChildren<UITexture>(), f => Assert.Equal("UI/Feather", f.mainTexture.name));
+
+			stats.OnConfirm();
+			EngineHost.Step();
+			Assert.True(popup.gameObject.activeSelf);
+			Assert.Empty(Object.FindObjectsOfType<LevelStatsViewController>());
+		}
+
+		[Fact]
+		public void StatSelectionDealsFiveStatsOfThePlayerAndOneTappedIsTheChoice()
+		{
+			SignUp("Stat Picker");
+			foreach (ResourceType type in new[] { ResourceType.Feather, ResourceType.Skin, ResourceType.Food, ResourceType.Bone, ResourceType.BeaverSkin })
+				ResourceManager.Instance.SetResourceCount(type, 2);
+			ResourceManager.Instance.SetResourceCount(ResourceType.Wood, 40);
+			// As the opponent list before it: the player's stats of the level challenged on.
+			ChallengeHelper.LevelChallengedOn = LevelID.Level_02;
+			ChallengeHelper.GetUpdatedLevelStats(LevelID.Level_02, () => { });
+			Settle();
+			var potion = ConsumableItem.GetItemByType(CraftingItemType.MultiplayerPotion);
+			int potions = potion.Count;
+			potion.Buy(1);
+			Settle();
+			GameObject root = MenuUI();
+			ChallengeHelper.Opponent = new IHWebserviceManager.ChallengeUserData { name = "Sleeps long", clan = Clan.Comanche, attachedEquipment = new string[0], feathers = 40 };
+
+			var view = NGUITools.AddChild(root, Resources.Load<GameObject>("Prefabs/UI/StatSelection")).GetComponentInChildren<StatSelectionViewController>();
+			EngineHost.Step(2);
+			Func<StatItemBehaviour[]> items = () => view.GetComponentsInChildren<StatItemBehaviour>();
+			Assert.Equal((potions + 1).ToString(), view.AmountCount);
+			Assert.Equal(5, items().Select(i => i.StatKey).Distinct().Count());
+			Assert.All(items(), i => Assert.StartsWith("IH_STAT_", i.StatKey));
+			Assert.Single(Object.FindObjectsOfType<Evolution.IndianHunter.Character.Player.ChallengePlayerController>(), c => c.transform.parent.name == "RightChar");
+
+			// A stat tapped is selected, another replaces it, the same again clears the choice.
+			Click(items()[1]);
+			Click(items()[3]);
+			Assert.Equal(new[] { false, false, false, true, false }, items().Select(i => i.IsSelected));
+			Assert.True(view.ConfirmButton.collider.enabled);
+			Click(items()[3]);
+			Assert.All(items(), i => Assert.False(i.IsSelected));
+			Assert.False(view.ConfirmButton.collider.enabled);
+		}
+
+		[Fact]
+		public void OptionsShowLocalizedLabelsSwitchLanguageAndStoreVolumesAndQuality()
+		{
+			Booted.Ensure();
+			SystemLanguage language = StateManager.Language;
+			StateManager.Language = SystemLanguage.English;
+			float music = StateManager.MusicVolume, effects = StateManager.EffectsVolume;
+			GameObject root = MenuUI();
+			try
+			{
+				StateManager.ActiveUI = UIState.OptionMenu;
+				EngineHost.Step(2);
+				Func<string, UILabel> label = name => Find<UILabel>(name);
+				Assert.Equal("Music", label("MusicLabel").text);
+				Assert.True(Find<ChangeLanguageBehaviour>("EnglishButton").outline.activeSelf);
+				Assert.False(Find<ChangeLanguageBehaviour>("GermanButton").outline.activeSelf);
+				Assert.Equal(music, Find<UISlider>("MusicSlider").value);
+
+				Click(Find<ChangeLanguageBehaviour>("GermanButton"));
+				Assert.Equal(SystemLanguage.German, StateManager.Language);
+				Assert.Equal((int)SystemLanguage.German, PlayerPrefs.GetInt("LANGUAGE"));
+				Assert.Equal("Musik", label("MusicLabel").text);
+				Assert.Equal("Grafikqualität", label("QualityLabel").text);
+				Assert.False(Find<ChangeLanguageBehaviour>("EnglishButton").outline.activeSelf);
+				Assert.True(Find<ChangeLanguageBehaviour>("GermanButton").outline.activeSelf);
+
+				Find<UISlider>("MusicSlider").value = 0.25f;
+				Find<UISlider>("EffectsSlider").value = 0.8f;
+				Assert.Equal(0.25f, StateManager.MusicVolume);
+				Assert.Equal(0.25f, PlayerPrefs.GetFloat("KEY_MUSIC_VOLUME"));
+				Assert.Equal(0.8f, PlayerPrefs.GetFloat("KEY_EFFECT_VOLUME"));
+				Assert.Equal("0.25", Find<UIChangeVolumeBehaviour>("MusicSlider").Value);
+
+				Find<UIPopupList>("Quality").value = "IH_QUALITY_HIGH";
+				Assert.Equal("Fantastic", QualitySettings.names[QualitySettings.GetQualityLevel()]);
+				Assert.Equal(5, PlayerPrefs.GetInt("UnityGraphicsQuality"));
+
+				StateManager.ActiveUI = UIState.Map;
+				EngineHost.Step();
+				Assert.Empty(Object.FindObjectsOfType<UISlider>());
+			}
+			finally
+			{
+				StateManager.Language = language;
+				StateManager.MusicVolume = music;
+				StateManager.EffectsVolume = effects;
+				PlayerPrefs.DeleteKey("UnityGraphicsQuality");
+			}
+		}
+
+		[Fact]
+		public void OpponentListShowsThePlayersWhoRanTheLevelChallengedOn()
+		{
+			var won = new IHWebserviceManager.LevelStateData { LevelID = LevelID.Level_12, missionState = MissionState.Won, HuntPoints = 80, BestLevelPoints = 90 };
+			SignUp("Rival Runner");
+			Web.InsertMissionData(LevelID.Level_12, MissionState.Won, won);
+			Settle();
+			SignUp("Duel Seeker");
+			Web.InsertMissionData(LevelID.Level_12, MissionState.Won, won);
+			Settle();
+
+			GameObject root = MenuUI();
+			new GameObject("RadarCamera", typeof(Camera), typeof(UICamera)) { tag = "RadarCamera" };
+			ChallengeHelper.LevelChallengedOn = LevelID.Level_12;
+			EvoUIHelper.AddPopup(Resources.Load<GameObject>("Prefabs/UI/ChallengeMode"));
+			Settle();
+			EngineHost.Wait(1f);
+			// Players of other tests may have run the level too; the rival is among the windows.
+			var windows = root.GetComponentsInChildren<EnemyWindowBehaviour>();
+			Assert.DoesNotContain(windows, w => w.PlayerName.text == "Duel Seeker");
+			var window = Assert.Single(windows, w => w.PlayerName.text == "Rival Runner");
+			Assert.Equal("1000", window.FeatherOds.text);
+			Assert.Equal("UI/Ranking/Lakota_portrait", window.Portrait.mainTexture.name);
+			Assert.True(window.GetComponent<TweenPosition>().enabled);
+		}
+	}
+}
