@@ -420,11 +420,19 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>An active object by name, or by a path of names from a root ("Root/Child").</summary>
         public static GameObject Find(string name)
         {
+            string[] path = name.Split(new[] { '/' }, 2);
             foreach (GameObject g in EngineHost.Objects)
             {
-                if (g.activeInHierarchy && g.name == name) return g;
+                if (!g.activeInHierarchy) continue;
+                if (path.Length == 1 && g.name == name) return g;
+                if (path.Length == 2 && g.name == path[0] && g.transform.parent == null)
+                {
+                    Transform t = g.transform.Find(path[1]);
+                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                }
             }
             return null;
         }
