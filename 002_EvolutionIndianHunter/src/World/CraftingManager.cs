@@ -108,7 +108,7 @@ namespace Evolution.IndianHunter.World
                             (
                                 (ItemAttributeType)Enum.Parse(typeof(ItemAttributeType), line[col++].Trim(), true),
                                 (ItemAttributeModifier)Enum.Parse(typeof(ItemAttributeModifier), line[col++].Trim(), true),
-                                double.Parse(line[col++], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.CurrentCulture)
+                                double.Parse(line[col++], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture)
                             ));
                         }
                         catch (ArgumentException e)
