@@ -60,14 +60,14 @@ namespace Host
 		}
 
 		/// <summary>A prefab root: inactive while it is built, so nothing wakes in the asset.</summary>
-		static GameObject Root(string name)
+		internal static GameObject Root(string name)
 		{
 			var go = new GameObject(name);
 			go.SetActive(false);
 			return go;
 		}
 
-		static GameObject Child(GameObject parent, string name, params Type[] components)
+		internal static GameObject Child(GameObject parent, string name, params Type[] components)
 		{
 			var go = new GameObject(name);
 			go.transform.parent = parent.transform;
@@ -75,14 +75,14 @@ namespace Host
 			return go;
 		}
 
-		static UILabel Label(GameObject parent, string name, string text = "")
+		internal static UILabel Label(GameObject parent, string name, string text = "")
 		{
 			var label = Child(parent, name, typeof(UILabel)).GetComponent<UILabel>();
 			label.text = text;
 			return label;
 		}
 
-		static GameObject Load(string path)
+		internal static GameObject Load(string path)
 		{
 			return (GameObject)Resources.Load(path, typeof(GameObject));
 		}

@@ -31,7 +31,7 @@ namespace Host
 				Level level = (Level)id;
 				EngineHost.RegisterScene(level.LevelFileName, () => BuildStoryLevel(level));
 			}
-			EngineHost.RegisterPrefab("Prefabs/SpiritAnimal", () => Inactive("SpiritAnimal"));
+			EngineHost.RegisterPrefab("Prefabs/SpiritAnimal", () => CampScenes.Root("SpiritAnimal"));
 			foreach (string kind in new[] { "Spear", "Tomahawk", "Bow" })
 			{
 				IH_ItemType type = kind == "Spear" ? IH_ItemType.WEAPON_Spear_0 : kind == "Tomahawk" ? IH_ItemType.WEAPON_Tomahawk : IH_ItemType.WEAPON_Arrow;
@@ -73,7 +73,7 @@ namespace Host
 			w.WindDirection = 90;
 			wind.SetActive(true);
 
-			BuildSkydome();
+			BuildSkydome(new Location { Latitude = 41f, Longitude = -100f, UTC = -6, DayNumberOfYear = 172 }, 24f, 12f);
 
 			// Level 12 starts on Chayton's horse; the other levels keep a mustang with its mount trigger aside.
 			if (level == Level.Level_12)
@@ -138,10 +138,11 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The sky dome with its day-night cycle (the player's torch follows its sun): the prairie,
-		/// one game day per 24 minutes, starting at noon.
+		/// The sky dome with its day-night cycle (the player's torch follows its sun) at a place, a
+		/// game day per cycle, starting at the hour; what else the inspector sets comes in setup,
+		/// before the dome wakes.
 		/// </summary>
-		static void BuildSkydome()
+		public static DomeComponentManager BuildSkydome(Location place, float cycleMinutes, float hour, Action<DomeComponentManager> setup = null)
 		{
 			var dome = new GameObject("Skydome");
 			dome.SetActive(false);
@@ -154,12 +155,14 @@ namespace Host
 			dcm.clouds = DomePart<Clouds>(dome, "Clouds");
 			dcm.moon.domeComponentManager = cycle.DCM = weather.DCM = dcm;
 			dcm.clouds.Textures = new[] { new Texture2D(), new Texture2D(), new Texture2D() };
-			cycle.Location = new Location { Latitude = 41f, Longitude = -100f, UTC = -6, DayNumberOfYear = 172 };
-			cycle.DayNightCycleInMinutes = 24f;
-			cycle.CurrentTimeFloat = 12f;
+			cycle.Location = place;
+			cycle.DayNightCycleInMinutes = cycleMinutes;
+			cycle.CurrentTimeFloat = hour;
 			var tone = new DayNightCycleColor { Night = Color.black, DawnDusk = new Color(0.5f, 0.4f, 0.3f), Day = Color.white };
 			cycle.SkyColor = cycle.HorizonColor = cycle.AmbientColor = cycle.AmbientColorPrecip = cycle.FogColor = cycle.FogColorPrecip = tone;
+			if (setup != null) setup(dcm);
 			dome.SetActive(true);
+			return dcm;
 		}
 
 		static T DomePart<T>(GameObject dome, string name) where T : Component
@@ -225,17 +228,10 @@ namespace Host
 			return (GameObject)Resources.Load("Prefabs/Preview/" + name, typeof(GameObject));
 		}
 
-		static GameObject Inactive(string name)
-		{
-			var go = new GameObject(name);
-			go.SetActive(false);
-			return go;
-		}
-
 		/// <summary>A throwable weapon: body, collider, trail, its item type and the NPC hit switch.</summary>
 		static GameObject Weapon(string name, IH_ItemType type)
 		{
-			var go = Inactive(name);
+			var go = CampScenes.Root(name);
 			go.AddComponent<Rigidbody>();
 			go.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.1f, 1.2f);
 			go.AddComponent<TrailRenderer>().enabled = false;

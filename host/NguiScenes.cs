@@ -5,6 +5,8 @@ using Evolution.IndianHunter.GUI;
 using Evolution.Messages;
 using UnityEngine;
 
+using static Host.CampScenes;
+
 namespace Host
 {
 	/// <summary>
@@ -27,26 +29,6 @@ namespace Host
 			EngineHost.RegisterPrefab("Prefabs/UI/MessageCell", () => MessageCell("MessageCell", typeof(MessageViewController)));
 			EngineHost.RegisterPrefab("Prefabs/UI/CombatMessage", CombatMessage);
 			EngineHost.RegisterPrefab("Prefabs/UI/NewMessagePopup", NewMessagePopup);
-		}
-
-		static GameObject Root(string name)
-		{
-			var go = new GameObject(name);
-			go.SetActive(false);
-			return go;
-		}
-
-		static GameObject Child(GameObject parent, string name, params Type[] components)
-		{
-			var go = new GameObject(name);
-			go.transform.parent = parent.transform;
-			foreach (Type t in components) go.AddComponent(t);
-			return go;
-		}
-
-		static GameObject Load(string path)
-		{
-			return (GameObject)Resources.Load(path, typeof(GameObject));
 		}
 
 		/// <summary>
@@ -144,9 +126,9 @@ namespace Host
 			var window = Root("EnemyWindow");
 			window.AddComponent<TweenPosition>().enabled = false;
 			var view = window.AddComponent<EnemyWindowBehaviour>();
-			view.FeatherOds = Child(window, "Feathers", typeof(UILabel)).GetComponent<UILabel>();
-			view.PlayerName = Child(window, "Name", typeof(UILabel)).GetComponent<UILabel>();
-			view.OverAllPoints = Child(window, "Rank", typeof(UILabel)).GetComponent<UILabel>();
+			view.FeatherOds = Label(window, "Feathers");
+			view.PlayerName = Label(window, "Name");
+			view.OverAllPoints = Label(window, "Rank");
 			view.Portrait = Child(window, "Portrait", typeof(UITexture)).GetComponent<UITexture>();
 			return window;
 		}
@@ -189,8 +171,8 @@ namespace Host
 			stats.ItemPrefab = Load("Prefabs/UI/StatItem");
 			stats.scenePrefab = Load("Prefabs/UI/ChallengeScene");
 			stats.ConfirmButton = Child(popup, "ConfirmButton", typeof(BoxCollider), typeof(UIButton)).GetComponent<UIButton>();
-			stats.PlayerLabel = Child(popup, "PlayerName", typeof(UILabel)).GetComponent<UILabel>();
-			stats.OpponentLabel = Child(popup, "OpponentName", typeof(UILabel)).GetComponent<UILabel>();
+			stats.PlayerLabel = Label(popup, "PlayerName");
+			stats.OpponentLabel = Label(popup, "OpponentName");
 			return popup;
 		}
 

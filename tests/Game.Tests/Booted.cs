@@ -43,5 +43,26 @@ namespace Game.Tests
 		{
 			Events.ToString();
 		}
+
+		/// <summary>IN_Main's web-service manager.</summary>
+		public static Evolution.IndianHunter.Web.IHWebserviceManager Web
+		{
+			get { Ensure(); return Evolution.IndianHunter.Web.IHWebserviceManager.Instance; }
+		}
+
+		/// <summary>Runs frames until the condition holds, for at most the given game time.</summary>
+		public static bool Until(Func<bool> done, float seconds = 30)
+		{
+			for (int i = 0; i < seconds * 30 && !done(); i++) EngineHost.Step();
+			return done();
+		}
+
+		/// <summary>Runs frames until every request to the web service has been answered.</summary>
+		public static void Settle()
+		{
+			var connection = Web.GetComponent<Evolution.Web.EvoHttpConnection>();
+			Xunit.Assert.True(Until(() => connection.PendingRequestCount == 0 && connection.openConnections == 0));
+			EngineHost.Step(2);
+		}
 	}
 }

@@ -16,6 +16,8 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
+using static Game.Tests.Booted;
+
 namespace Game.Tests
 {
 	/// <summary>
@@ -25,23 +27,9 @@ namespace Game.Tests
 	/// </summary>
 	public class CampTests : EngineTest
 	{
-		static IHWebserviceManager Web { get { Booted.Ensure(); return IHWebserviceManager.Instance; } }
-
 		static EvoHttpConnection Connection { get { return Web.GetComponent<EvoHttpConnection>(); } }
 
 		static ResourceManager Stock { get { return ResourceManager.Instance; } }
-
-		static bool Until(Func<bool> done, float seconds = 30)
-		{
-			for (int i = 0; i < seconds * 30 && !done(); i++) EngineHost.Step();
-			return done();
-		}
-
-		static void Settle()
-		{
-			Assert.True(Until(() => Connection.PendingRequestCount == 0 && Connection.openConnections == 0));
-			EngineHost.Step(2);
-		}
 
 		/// <summary>Signs up a player (the client then loads its data and the map) with these resources.</summary>
 		static void SignUp(string name, params (ResourceType type, int amount)[] resources)
@@ -247,7 +235,7 @@ namespace Game.Tests
 
 		static void TapAt(Vector3 world)
 		{
-			Vector3 point = Camera.main.WorldToScreenPoint(world);
+			Vector3 point = UnityEngine.Camera.main.WorldToScreenPoint(world);
 			EngineHost.Tap(new Vector2(point.x, point.y));
 			EngineHost.Step(3);
 		}

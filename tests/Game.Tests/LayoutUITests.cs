@@ -21,70 +21,17 @@ using Lanvovio.Mobile.UI;
 using UnityEngine;
 using Xunit;
 
+using static Game.Tests.LayoutUI;
+
 namespace Game.Tests
 {
 	/// <summary>The menus and HUD of the layout "UI" (Resources/UI.xml) as GameHUD loads them.</summary>
 	public class LayoutUITests
 	{
-		/// <summary>
-		/// The booted game with IN_Main's "UI" object (UIContainer + GameHUD). Built after the boot, so
-		/// Preloader.Invoke runs GameHUD's layout load at once; built again, with the preloader's
-		/// background registered, when another test has emptied the UI registry.
-		/// </summary>
-		static void StartUI()
-		{
-			Booted.Ensure();
-			// A scene camera has its AudioListener (GameHUD.Update switches it).
-			if (Booted.Camera.GetComponent<AudioListener>() == null) Booted.Camera.AddComponent<AudioListener>();
-			// Other tests load dictionaries of their own.
-			if (Text("IH_MENU_BACK") == null) Evolution.EvoApplication.LoadLanguage(StateManager.Language);
-			if (UIContext.Instance["IH:Ingame"] != null && Booted.BackgroundImages.All(i => UIContext.Instance.Contains(i.Name))) return;
-			var old = GameObject.Find("UI");
-			if (old != null) UnityEngine.Object.Destroy(old);
-			UIContext.Instance.Clear();
-			foreach (var image in Booted.BackgroundImages)
-			{
-				if (image.Parent != null) image.Parent.RemoveChild(image);
-				UIContext.Instance.AddComponent(image);
-			}
-			EngineHost.Step();
-			new GameObject("UI", typeof(UIContainer), typeof(GameHUD));
-			EngineHost.Step();
-		}
-
-		static string Text(string key)
-		{
-			return LanguageDictionary.GetInstance().GetText(key);
-		}
-
-		static T Get<T>(string name) where T : class, IComponent
-		{
-			return Assert.IsAssignableFrom<T>(UIContext.Instance[name]);
-		}
-
-		static bool Shown(Control c)
-		{
-			return c.Visible && (!(c.Parent is Control) || Shown((Control)c.Parent));
-		}
-
-		static string[] Screens()
-		{
-			return UIContext.Instance.OfType<UIStateContainer>().Where(Shown).Select(c => c.Name).ToArray();
-		}
-
-		/// <summary>A mouse click on the centre of a shown control, as the host's "click NAME".</summary>
-		static void Click(string name)
-		{
-			var control = Get<Control>(name);
-			Assert.True(Shown(control), name + " is not shown");
-			EngineHost.Tap(control.GlobalPosition + control.Size / 2);
-			EngineHost.Step(2);
-		}
-
 		[Fact]
 		public void Job1_AfterThePreloaderTheLayoutsScreensAreRegisteredAndTheFirstScreenIsShown()
 		{
-			StartUI();
+			Load(true);
 			var screens = UIContext.Instance.OfType<UIStateContainer>().ToDictionary(c => c.Name, c => c.State);
 			Assert.Equal(UIState.Undefined, screens["IH:Ingame"]);
 			Assert.Equal(UIState.LoginMenu, screens["IH:Login"]);
@@ -126,7 +73,7 @@ namespace Game.Tests
 		[Fact]
 		public void Job2_MenuButtonsBackButtonsTheIngameMenuAndSwitchedContent()
 		{
-			StartUI();
+			Load(true);
 			Application.platform = RuntimePlatform.WindowsPlayer;
 			try
 			{
@@ -189,7 +136,7 @@ namespace Game.Tests
 		[Fact]
 		public void AStateContainerUpdatesItsBehavioursAndChildrenOnlyWhileShown()
 		{
-			StartUI();
+			Load(true);
 			var screen = new UIStateContainer { State = UIState.Credits_Awards };
 			var child = new Panel();
 			screen.AddChild(child);
@@ -209,7 +156,7 @@ namespace Game.Tests
 		[Fact]
 		public void NamelessSoundSettingsAndMultiTextBlocksComeFromTheParser()
 		{
-			StartUI();
+			Load(true);
 			var parser = new UIXmlParser();
 			parser.RegisterType<SoundSetting>("SoundSetting");
 			parser.RegisterType<MultiTextBlock>("MultiTextBlock");
@@ -226,7 +173,7 @@ namespace Game.Tests
 		[Fact]
 		public void AndModeConditionsCompleteWhenEveryListedItemHasHappened()
 		{
-			StartUI();
+			Load(true);
 			var context = new QuestContext(new QuestManager(null));
 			var levels = new ActiveLevelConditionInfo(false, LevelID.Level_10, LevelID.Level_11).CreateConditionObject(context);
 			var crafts = new StartCraftingConditionInfo(false, CraftingItemType.Riding, CraftingItemType.Jumping).CreateConditionObject(context);
@@ -249,7 +196,7 @@ namespace Game.Tests
 		[Fact]
 		public void AStoredOneMeansTheFreePotionWasGiven()
 		{
-			StartUI();
+			Load(true);
 			var info = new AddPotionToInventoryTriggerInfo();
 			typeof(AddPotionToInventoryTriggerInfo).GetMethod("CallBack", BindingFlags.NonPublic | BindingFlags.Instance)
 				.Invoke(info, new object[] { new IHWebserviceManager.KeyStorePair { Group = "MISC", Key = "IH_USER_HAS_RECEIVED_FREE_POTION", Value = "1" } });

@@ -13,6 +13,9 @@ using Lanvovio.Mobile.UI;
 using UnityEngine;
 using Xunit;
 
+using static Game.Tests.Booted;
+using static Game.Tests.LayoutUI;
+
 namespace Game.Tests
 {
 	/// <summary>
@@ -21,95 +24,13 @@ namespace Game.Tests
 	/// </summary>
 	public class MenuTests
 	{
-		static IHWebserviceManager Web { get { return IHWebserviceManager.Instance; } }
-
-		/// <summary>
-		/// The booted game with a freshly loaded layout on IN_Main's "UI" object (GameHUD loads it
-		/// at once after the boot), so the behaviours read the prefs as they are now.
-		/// </summary>
-		static void LoadUI()
-		{
-			Booted.Ensure();
-			if (Booted.Camera.GetComponent<AudioListener>() == null) Booted.Camera.AddComponent<AudioListener>();
-			if (Text("IH_MENU_BACK") == null) Evolution.EvoApplication.LoadLanguage(StateManager.Language);
-			var old = GameObject.Find("UI");
-			if (old != null) UnityEngine.Object.Destroy(old);
-			UIContext.Instance.Clear();
-			foreach (var image in Booted.BackgroundImages)
-			{
-				if (image.Parent != null) image.Parent.RemoveChild(image);
-				UIContext.Instance.AddComponent(image);
-			}
-			EngineHost.Step();
-			new GameObject("UI", typeof(UIContainer), typeof(GameHUD));
-			EngineHost.Step();
-			DropEarlierLayouts();
-		}
-
-		/// <summary>
-		/// The game loads its layout once. Controls of earlier loads in this test run (dropped from
-		/// the registry here or by another test's reset) stay subscribed to StateManager's static
-		/// events, and some throw there (ItemBuildInterface disposing unregistered children on
-		/// LevelLoading); their handlers are taken off.
-		/// </summary>
-		static void DropEarlierLayouts()
-		{
-			foreach (var field in typeof(StateManager).GetFields(BindingFlags.NonPublic | BindingFlags.Static).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
-			{
-				var handlers = (Delegate)field.GetValue(null);
-				if (handlers == null) continue;
-				foreach (Delegate handler in handlers.GetInvocationList())
-				{
-					var behaviour = handler.Target as BehaviourBase;
-					var component = (behaviour != null ? behaviour.Parent : handler.Target) as Lanvovio.Mobile.Component;
-					if (component != null && !(UIContext.Instance.Contains(component.Name) && UIContext.Instance[component.Name] == component))
-						handlers = Delegate.Remove(handlers, handler);
-				}
-				field.SetValue(null, handlers);
-			}
-		}
-
 		/// <summary>Runs a menu job with the mouse (the platform the IMGUI menus read clicks from).</summary>
 		static void WithMouse(Action job)
 		{
-			LoadUI();
+			Load();
 			Application.platform = RuntimePlatform.WindowsPlayer;
 			try { job(); }
 			finally { Application.platform = RuntimePlatform.IPhonePlayer; }
-		}
-
-		static string Text(string key)
-		{
-			return LanguageDictionary.GetInstance().GetText(key);
-		}
-
-		static T Get<T>(string name) where T : class, IComponent
-		{
-			return Assert.IsAssignableFrom<T>(UIContext.Instance[name]);
-		}
-
-		static bool Shown(Control c)
-		{
-			return c.Visible && (!(c.Parent is Control) || Shown((Control)c.Parent));
-		}
-
-		static string[] Screens()
-		{
-			return UIContext.Instance.OfType<UIStateContainer>().Where(Shown).Select(c => c.Name).ToArray();
-		}
-
-		static void ClickAt(Vector2 point)
-		{
-			EngineHost.Tap(point);
-			EngineHost.Step(2);
-		}
-
-		/// <summary>A click on the centre of a shown control, as the host's "click NAME".</summary>
-		static void Click(string name)
-		{
-			var control = Get<Control>(name);
-			Assert.True(Shown(control), name + " is not shown");
-			ClickAt(control.GlobalPosition + control.Size / 2);
 		}
 
 		/// <summary>Clicks a text field and types into it, as the host's "click NAME" and "type TEXT".</summary>
@@ -119,20 +40,6 @@ namespace Game.Tests
 			EngineHost.Type(text);
 			EngineHost.Step(2);
 			Assert.Equal(text, Get<TextControl>(field).Text);
-		}
-
-		static bool Until(Func<bool> done, float seconds = 30)
-		{
-			for (int i = 0; i < seconds * 30 && !done(); i++) EngineHost.Step();
-			return done();
-		}
-
-		/// <summary>Frames until every request to the web service has been answered.</summary>
-		static void Settle()
-		{
-			var connection = Web.GetComponent<EvoHttpConnection>();
-			Assert.True(Until(() => connection.PendingRequestCount == 0 && connection.openConnections == 0));
-			EngineHost.Step(2);
 		}
 
 		[Fact]
@@ -200,7 +107,7 @@ namespace Game.Tests
 
 				// The logged-in name: the name button shows the stored "IH_USERNAME" when the layout loads.
 				PlayerPrefs.SetString("IH_USERNAME", Web.UserName);
-				LoadUI();
+				Load();
 				StateManager.ActiveUI = UIState.MainMenu;
 				EngineHost.Step();
 				Assert.Equal("Menu Heron", Get<IHButton>("MainMenuNameButton").Text);
@@ -226,7 +133,7 @@ namespace Game.Tests
 				bool fogBefore = RenderSettings.fog;
 				StateManager.MusicVolume = 0.5f;
 				StateManager.EffectsVolume = 0.5f;
-				LoadUI();
+				Load();
 				StateManager.ActiveUI = UIState.OptionMenu;
 				EngineHost.Step();
 				Assert.Equal(new[] { "IH:Options" }, Screens());

@@ -14,6 +14,8 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
+using static Game.Tests.Booted;
+
 namespace Game.Tests
 {
 	/// <summary>
@@ -22,21 +24,6 @@ namespace Game.Tests
 	/// </summary>
 	public class NguiScreenTests : EngineTest
 	{
-		static IHWebserviceManager Web { get { Booted.Ensure(); return IHWebserviceManager.Instance; } }
-
-		static bool Until(Func<bool> done, float seconds = 30)
-		{
-			for (int i = 0; i < seconds * 30 && !done(); i++) EngineHost.Step();
-			return done();
-		}
-
-		static void Settle()
-		{
-			var connection = Web.GetComponent<EvoHttpConnection>();
-			Assert.True(Until(() => connection.PendingRequestCount == 0 && connection.openConnections == 0));
-			EngineHost.Step(2);
-		}
-
 		static void SignUp(string name)
 		{
 			Web.SelectClan(Clan.Lakota);

@@ -18,42 +18,21 @@ namespace Game.Tests
 			return new DayNightCycleColor { Night = new Color(0, 0, v), DawnDusk = new Color(v, 0, 0), Day = new Color(v, v, v) };
 		}
 
-		static T Part<T>(GameObject dome, string name) where T : Component
-		{
-			var go = new GameObject(name);
-			go.transform.parent = dome.transform;
-			go.AddComponent<MeshRenderer>();
-			go.AddComponent<Light>();
-			return go.AddComponent<T>();
-		}
-
-		/// <summary>The sky dome as its scene holds it, with what the inspector sets; wakes after setup.</summary>
+		/// <summary>The sky dome as the level scenes build it, with what the inspector sets here.</summary>
 		static DomeComponentManager Dome(Location place, float cycleMinutes, float hour, Action<WeatherManager> setup = null)
 		{
-			var dome = new GameObject("Skydome");
-			dome.SetActive(false);
-			dome.AddComponent<MeshRenderer>();
-			var dcm = dome.AddComponent<DomeComponentManager>();
-			var cycle = dcm.dayNightCycleManager = dome.AddComponent<DayNightCycleManager>();
-			var weather = dcm.weatherManager = dome.AddComponent<WeatherManager>();
-			dcm.sun = Part<Sun>(dome, "Sun");
-			dcm.moon = Part<Moon>(dome, "Moon");
-			dcm.clouds = Part<Clouds>(dome, "Clouds");
-			dcm.moon.domeComponentManager = cycle.DCM = weather.DCM = dcm;
-			dcm.clouds.Textures = new[] { new Texture2D(), new Texture2D(), new Texture2D() };
-			dcm.clouds.animationDuration = 1f;
-			cycle.Location = place;
-			cycle.DayNightCycleInMinutes = cycleMinutes;
-			cycle.CurrentTimeFloat = hour;
-			cycle.SkyColor = Tones(0.1f);
-			cycle.HorizonColor = Tones(0.2f);
-			cycle.AmbientColor = Tones(0.3f);
-			cycle.AmbientColorPrecip = Tones(0.4f);
-			cycle.FogColor = Tones(0.5f);
-			cycle.FogColorPrecip = Tones(0.6f);
-			if (setup != null) setup(weather);
-			dome.SetActive(true);
-			return dcm;
+			return Host.LevelScenes.BuildSkydome(place, cycleMinutes, hour, dcm =>
+			{
+				var cycle = dcm.dayNightCycleManager;
+				dcm.clouds.animationDuration = 1f;
+				cycle.SkyColor = Tones(0.1f);
+				cycle.HorizonColor = Tones(0.2f);
+				cycle.AmbientColor = Tones(0.3f);
+				cycle.AmbientColorPrecip = Tones(0.4f);
+				cycle.FogColor = Tones(0.5f);
+				cycle.FogColorPrecip = Tones(0.6f);
+				if (setup != null) setup(dcm.weatherManager);
+			});
 		}
 
 		/// <summary>A rain prefab: inactive, with its emitter, sound and lighting settings.</summary>

@@ -23,6 +23,8 @@ using Lanvovio.Mobile.UI;
 using UnityEngine;
 using Xunit;
 
+using static Game.Tests.Booted;
+
 namespace Game.Tests
 {
 	/// <summary>
@@ -31,22 +33,7 @@ namespace Game.Tests
 	/// </summary>
 	public class WebServiceTests : EngineTest
 	{
-		static IHWebserviceManager Web { get { Booted.Ensure(); return IHWebserviceManager.Instance; } }
-
 		static EvoHttpConnection Connection { get { return Web.GetComponent<EvoHttpConnection>(); } }
-
-		static bool Until(Func<bool> done, float seconds = 30)
-		{
-			for (int i = 0; i < seconds * 30 && !done(); i++) EngineHost.Step();
-			return done();
-		}
-
-		/// <summary>Runs frames until every request has been answered.</summary>
-		static void Settle()
-		{
-			Assert.True(Until(() => Connection.PendingRequestCount == 0 && Connection.openConnections == 0));
-			EngineHost.Step(2);
-		}
 
 		/// <summary>Chooses the clan and registers, as the menus do; the client logs in and loads the map.</summary>
 		static void SignUp(string name, string mail, string password = "pw", Clan clan = Clan.Lakota)
