@@ -57,6 +57,15 @@ namespace Game.Tests
 			return done();
 		}
 
+		/// <summary>Calls a web-service method and runs frames until its callback has the reply.</summary>
+		public static T Reply<T>(Action<Action<T>> call) where T : class
+		{
+			T got = null;
+			call(r => got = r);
+			Xunit.Assert.True(Until(() => got != null));
+			return got;
+		}
+
 		/// <summary>Runs frames until every request to the web service has been answered.</summary>
 		public static void Settle()
 		{

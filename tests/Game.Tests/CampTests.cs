@@ -65,14 +65,6 @@ namespace Game.Tests
 			EngineHost.Step();
 		}
 
-		static T Reply<T>(Action<Action<T>> call) where T : class
-		{
-			T got = null;
-			call(r => got = r);
-			Assert.True(Until(() => got != null));
-			return got;
-		}
-
 		[Fact]
 		public void ResourceCountersComeFromTheServiceCountGainsAndCostsAndShowOnceUnlocked()
 		{

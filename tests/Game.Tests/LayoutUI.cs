@@ -23,8 +23,6 @@ namespace Game.Tests
 		public static void Load(bool keepLoaded = false)
 		{
 			Booted.Ensure();
-			// A scene camera has its AudioListener (GameHUD.Update switches it).
-			if (Booted.Camera.GetComponent<AudioListener>() == null) Booted.Camera.AddComponent<AudioListener>();
 			// Other tests load dictionaries of their own.
 			if (Text("IH_MENU_BACK") == null) Evolution.EvoApplication.LoadLanguage(StateManager.Language);
 			if (keepLoaded && UIContext.Instance["IH:Ingame"] != null && Booted.BackgroundImages.All(i => UIContext.Instance.Contains(i.Name))) return;

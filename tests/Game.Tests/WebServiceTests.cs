@@ -64,14 +64,6 @@ namespace Game.Tests
 			return names;
 		}
 
-		static T Reply<T>(Action<Action<T>> call) where T : class
-		{
-			T got = null;
-			call(r => got = r);
-			Assert.True(Until(() => got != null));
-			return got;
-		}
-
 		[Fact]
 		public void RegisterLogsInAndRefusesATakenNameOrMail()
 		{
