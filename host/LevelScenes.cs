@@ -24,6 +24,9 @@ namespace Host
 		/// <summary>Weapon prefab levels registered ("WeaponPrefabs/wpn_Spear0_prefab" …).</summary>
 		const int WeaponLevels = 6;
 
+		/// <summary>What other builders add to a story level (animals, quests, the world) once its player and camera stand.</summary>
+		public static event Action<Level> Built;
+
 		public static void Register()
 		{
 			for (LevelID id = LevelID.Level_01; id <= LevelID.Level_12; id++)
@@ -94,6 +97,7 @@ namespace Host
 			controller.FadeOutPlane = fade;
 			camera.transform.position = new Vector3(0f, 3f, -6f);
 			camera.SetActive(true);
+			if (Built != null) Built(level);
 		}
 
 		/// <summary>The child on its horse rig: controller capsule, legacy animation, hand bones.</summary>
