@@ -22,11 +22,9 @@ namespace Evolution.IndianHunter.GUI
             // Both counts are per level; an item is counted in whichever state flag it currently
             // has.
             var inProgress = harvestableItems.FindAll(x => x.Level == level && x.IsHarvesting).Count.ToString();
-            collectableText = global::Localization.Get(collectableKey) + ": " + inProgress;
+            harvestingText = global::Localization.Get(harvestingKey) + ": " + inProgress;
             var finished = harvestableItems.FindAll(x => x.Level == level && x.ReadyToCollect).Count.ToString();
-            // The harvesting key's label shows the ready-to-collect count and the collectable
-            // key's label the in-progress count.
-            harvestingText = global::Localization.Get(harvestingKey) + ": " + finished;  
+            collectableText = global::Localization.Get(collectableKey) + ": " + finished;  
         }
     }
 }

@@ -1,0 +1,126 @@
+using System;
+using Evolution.IndianHunter;
+using Evolution.IndianHunter.GUI;
+using Evolution.IndianHunter.Types;
+using UnityEngine;
+
+using static Host.CampScenes;
+
+namespace Host
+{
+	/// <summary>
+	/// The map scene (IH_Map) as its file would hold it for 006's map and tutorials (issue 11): the
+	/// level buttons with their highlights, the first-time-on-map sender, the mission goal and the
+	/// tutorial popups. The NGUI root with the camp and menu screens is CampScenes'/NguiScenes'.
+	/// A button's method is what its onClick binding calls (the host's `call`/`send`).
+	/// </summary>
+	public static class MapScenes
+	{
+		/// <summary>The TUTORIAL actions that open a tutorial popup on the map.</summary>
+		static readonly string[] MapInfoboxes = { "DISPLAY_MAP_INFOBOX", "DISPLAY_REGION_INFOBOX", "DISPLAY_MULTIPLAYER_INFOBOX" };
+
+		public static void Register()
+		{
+			EngineHost.RegisterScene(Level.Map.LevelFileName, BuildMap);
+			EngineHost.RegisterPrefab("Prefabs/MapHighlight", () => Root("MapHighlight"));
+			EngineHost.RegisterPrefab("Prefabs/UI/Tutorial_ButtonHighlight", ButtonHighlight);
+			EngineHost.RegisterPrefab("Prefabs/UI/Tutorials/Tutorial_Popup", TutorialPopup);
+			EngineHost.RegisterPrefab("Prefabs/UI/RegionLevelPopup", RegionLevelPopup);
+		}
+
+		/// <summary>
+		/// The map: a button per story level (each after the one before), the regions after level 2,
+		/// the first challenge after level 2 once multiplayer is unlocked; the tutorial highlights on
+		/// the first level, the first region and the multiplayer button.
+		/// </summary>
+		public static void BuildMap()
+		{
+			new GameObject("MainMenuMap", typeof(MainMenuMap));
+			var buttons = new GameObject("LevelButtons");
+			for (LevelID level = LevelID.Level_01; level <= LevelID.Level_12; level++)
+				LevelButton(buttons, level, level - 1, "Prefabs/UI/LevelPopup");
+			for (LevelID level = LevelID.Region_01; level <= LevelID.Region_03; level++)
+				LevelButton(buttons, level, LevelID.Level_02, "Prefabs/UI/RegionLevelPopup");
+			LevelButton(buttons, LevelID.Challenge_01, LevelID.Level_02, "Prefabs/UI/LevelPopup", "IH_MULTIPLAYER_UNLOCKED");
+			MapHighlight(buttons.transform.Find("Level_01MapButton").gameObject, "LEVEL_01");
+			MapHighlight(buttons.transform.Find("Region_01MapButton").gameObject, "REGION_01");
+			var multiplayer = new GameObject("MultiplayerButton", typeof(BoxCollider));
+			multiplayer.SetActive(false);
+			var highlight = multiplayer.AddComponent<HighlightButtonTrigger>();
+			highlight.actionName = "HIGHLIGHT_MULTIPLAYER_BUTTON";
+			highlight.playerPrefKey = "IH_HIGHLIGHT_MULTIPLAYER_BUTTON";
+			multiplayer.SetActive(true);
+
+			var goal = new GameObject("MissionGoal");
+			goal.SetActive(false);
+			var controller = goal.AddComponent<OutgameMissionGoalController>();
+			controller.MissionGoalObject = Child(goal, "MissionGoalBox");
+			controller.MissionGoalLabel = Label(controller.MissionGoalObject, "MissionGoalLabel");
+			goal.SetActive(true);
+
+			var tutorials = new GameObject("Tutorials");
+			tutorials.SetActive(false);
+			tutorials.AddComponent<TutorialPopupManager>();
+			foreach (string action in MapInfoboxes)
+				tutorials.AddComponent<ActivateTutorialTrigger>().ActionIdentifier = action;
+			tutorials.SetActive(true);
+		}
+
+		/// <summary>A level on the map: a tapped 3D marker (renderer and collider) that opens its popup.</summary>
+		static void LevelButton(GameObject parent, LevelID level, LevelID requires, string popup, string condition = "")
+		{
+			var button = Child(parent, level + "MapButton", typeof(MeshRenderer), typeof(BoxCollider));
+			button.SetActive(false);
+			var behaviour = button.AddComponent<LevelButtonBehaviour>();
+			behaviour.Level = level;
+			behaviour.unlockedFromStart = level == LevelID.Level_01;
+			behaviour.RequiresCompletionOfLevel = requires;
+			behaviour.RequiresConditionToUnlock = condition;
+			behaviour.UseCondition = condition != "";
+			behaviour.HighlightPrefab = "MapHighlight";
+			behaviour.PopupPrefab = Load(popup);
+			button.SetActive(true);
+		}
+
+		static void MapHighlight(GameObject button, string name)
+		{
+			button.SetActive(false);
+			var trigger = button.AddComponent<HighlightMapButtonTrigger>();
+			trigger.actionName = "HIGHLIGHT_" + name + "_BUTTON";
+			trigger.playerPrefKey = "IH_HIGHLIGHT_" + name + "_BUTTON";
+			trigger.prefabName = "MapHighlight";
+			trigger._highlightScale = Vector3.one;
+			button.SetActive(true);
+		}
+
+		static GameObject ButtonHighlight()
+		{
+			var highlight = Root("Tutorial_ButtonHighlight");
+			highlight.AddComponent<UISprite>();
+			return highlight;
+		}
+
+		/// <summary>A tutorial popup: its panel, text and the close button (bound to Dismiss).</summary>
+		static GameObject TutorialPopup()
+		{
+			var popup = Root("Tutorial_Popup");
+			popup.AddComponent<UIPanel>();
+			popup.AddComponent<TutorialViewController>();
+			Label(popup, "Text");
+			Child(popup, "CloseButton", typeof(BoxCollider), typeof(UIButton));
+			return popup;
+		}
+
+		/// <summary>The popup of a region: what grows and what is ready there, and the play button.</summary>
+		static GameObject RegionLevelPopup()
+		{
+			var popup = Root("RegionLevelPopup");
+			popup.AddComponent<UIPanel>();
+			var view = popup.AddComponent<RegionLevelPopupViewController>();
+			view.collectableKey = "IH_REGION_COLLECTABLE";
+			view.harvestingKey = "IH_REGION_HARVESTING";
+			Child(popup, "PlayButton", typeof(BoxCollider), typeof(ButtonLoadSceneBehaviour));
+			return popup;
+		}
+	}
+}

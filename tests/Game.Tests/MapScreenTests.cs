@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Evolution;
+using Evolution.IndianHunter;
+using Evolution.IndianHunter.GUI;
+using Evolution.IndianHunter.Types;
+using Evolution.IndianHunter.Web;
+using Evolution.IndianHunter.World.Resources;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+using static Game.Tests.Booted;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// 006's map and tutorials (issue 11, jobs 7 and 8) in the map scene of host/MapScenes.cs, as a
+	/// signed-up player reaches it, under the camp UI's NGUI root.
+	/// </summary>
+	public class MapScreenTests : EngineTest
+	{
+		/// <summary>Signs up (the client then loads the map) and adds the map's NGUI root.</summary>
+		static void SignUp(string name)
+		{
+			Web.SelectClan(Clan.Lakota);
+			Web.Register(name, "pw", name.Replace(" ", ".") + "@map.test");
+			Assert.True(Until(() => StateManager.ActiveUI == UIState.Map));
+			Assert.Equal("IH_Map", Application.loadedLevelName);
+			Host.CampScenes.AddCampUI();
+			EngineHost.Step(2);
+			Settle();
+		}
+
+		/// <summary>The player's succeeded levels on the service, loaded as the login loads them.</summary>
+		static void Succeeded(params string[] levels)
+		{
+			foreach (string level in levels)
+				Web.StoreValue(SavedLevelSucceededStates.SAVED_LEVEL_STATES_KEY + level, "1", "LEVELSTATES", true);
+			Settle();
+			StateManager.LevelSucceededStates.ResetLevelStates(null);
+			StateManager.LevelSucceededStates.LoadSavedStatesFromWebservice();
+			Settle();
+		}
+
+		static LevelButtonBehaviour Button(LevelID level)
+		{
+			return GameObject.Find("LevelButtons/" + level + "MapButton").GetComponent<LevelButtonBehaviour>();
+		}
+
+		static bool Shown(LevelID level)
+		{
+			var button = Button(level);
+			Assert.Equal(button.renderer.enabled, button.collider.enabled);
+			return button.collider.enabled;
+		}
+
+		static bool Highlighted(LevelID level)
+		{
+			return Button(level).transform.Find("MapHighlight(Clone)") != null;
+		}
+
+		static HarvestableInfo Harvest(LevelID level, int secondsLeft)
+		{
+			int now = Web.NormalizedTime;
+			return new HarvestableInfo { Level = level, HType = HarvestableType.Wood, Resource = ResourceType.Wood, StartTime = now, HarvestingTime = secondsLeft };
+		}
+
+		[Fact]
+		public void Job7_MapButtonsOpenAfterTheirLevelsWithTheLastOneHighlightedAndRegionsCountTheirHarvests()
+		{
+			var tutorial = new List<string>();
+			Action<ActionData> listen = a => tutorial.Add(a.Name + " " + a.State);
+			Booted.Ensure();
+			EvoApplication.ActionChannels["TUTORIAL"].Add(listen);
+			PlayerPrefs.DeleteKey("IH_MULTIPLAYER_UNLOCKED");
+			try
+			{
+				SignUp("Map Walker");
+				// The map tells the tutorials that the player is on it.
+				Assert.Contains("FirstTimeOnMap Started", tutorial);
+
+				Succeeded("IH_LEVEL_01");
+				EngineHost.Wait(2.1f);
+				Assert.True(Shown(LevelID.Level_01));
+				Assert.True(Shown(LevelID.Level_02));
+				Assert.False(Shown(LevelID.Level_03));
+				Assert.False(Shown(LevelID.Region_01));
+				Assert.True(Highlighted(LevelID.Level_02));
+				Assert.False(Highlighted(LevelID.Level_01));
+
+				// Level 2 won: the next level and the regions open, the highlight moves on; the
+				// challenge waits for its condition too.
+				Succeeded("IH_LEVEL_02");
+				EngineHost.Wait(2.1f);
+				Assert.True(Shown(LevelID.Level_03));
+				Assert.True(Shown(LevelID.Region_01));
+				Assert.False(Shown(LevelID.Challenge_01));
+				Assert.True(Highlighted(LevelID.Level_03));
+				Assert.False(Highlighted(LevelID.Level_02));
+				PlayerPrefs.SetInt("IH_MULTIPLAYER_UNLOCKED", 1);
+				EngineHost.Wait(2.1f);
+				Assert.True(Shown(LevelID.Challenge_01));
+
+				// A level button opens the level popup and tells the tutorials which level it is.
+				Button(LevelID.Level_03).OnLevelSelection();
+				EngineHost.Step();
+				var popup = Object.FindObjectsOfType<LevelPopupViewController>().Single();
+				Assert.Equal("UI Root (2D)", popup.transform.parent.name);
+				Assert.Equal("IH_LEVEL_03", popup.LevelNameKey);
+				Assert.Equal("IH_Level_03_DescKey", popup.LevelDescKey);
+				Assert.Equal(LevelID.Level_03, popup.GetComponentInChildren<ButtonLoadSceneBehaviour>().Scene);
+				Assert.Contains("Level_03 Started", tutorial);
+				Object.Destroy(popup.gameObject);
+
+				// Two harvests growing and one ready in the first region, one growing in the second.
+				ResourceManager.Instance.HarvestableDataLoadedHandle(new List<HarvestableInfo>
+				{
+					Harvest(LevelID.Region_01, 600), Harvest(LevelID.Region_01, 900), Harvest(LevelID.Region_01, -5), Harvest(LevelID.Region_02, 600),
+				});
+				EngineHost.Wait(2.1f);
+				Assert.Equal(2, Button(LevelID.Region_01).HarvestingItemCount);
+				Assert.Equal(1, Button(LevelID.Region_01).CollectableItemsCount);
+				Assert.Equal(1, Button(LevelID.Region_02).HarvestingItemCount);
+				Button(LevelID.Region_01).OnLevelSelection();
+				EngineHost.Step();
+				var region = Object.FindObjectsOfType<RegionLevelPopupViewController>().Single();
+				Assert.Equal("Harvesting: 2", region.harvestingText);
+				Assert.Equal("Ready to collect: 1", region.collectableText);
+				Assert.Equal(LevelID.Region_01, region.GetComponentInChildren<ButtonLoadSceneBehaviour>().Scene);
+			}
+			finally
+			{
+				EvoApplication.ActionChannels["TUTORIAL"].Remove(listen);
+				PlayerPrefs.DeleteKey("IH_MULTIPLAYER_UNLOCKED");
+				StateManager.LevelSucceededStates.ResetLevelStates();
+				ResourceManager.Instance.HarvestableDataLoadedHandle(new List<HarvestableInfo>());
+			}
+		}
+	}
+}
