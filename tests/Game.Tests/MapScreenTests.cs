@@ -24,6 +24,9 @@ namespace Game.Tests
 		/// <summary>Signs up (the client then loads the map) and adds the map's NGUI root.</summary>
 		static void SignUp(string name)
 		{
+			// English texts, in NGUI's copy too (a language change refreshes it).
+			StateManager.Language = SystemLanguage.English;
+			Localization.Refresh();
 			Web.SelectClan(Clan.Lakota);
 			Web.Register(name, "pw", name.Replace(" ", ".") + "@map.test");
 			Assert.True(Until(() => StateManager.ActiveUI == UIState.Map));
@@ -136,6 +139,60 @@ namespace Game.Tests
 				PlayerPrefs.DeleteKey("IH_MULTIPLAYER_UNLOCKED");
 				StateManager.LevelSucceededStates.ResetLevelStates();
 				ResourceManager.Instance.HarvestableDataLoadedHandle(new List<HarvestableInfo>());
+			}
+		}
+
+		[Fact]
+		public void Job8_ATutorialQuestOpensItsPopupHighlightsTheRegionAndSetsTheMissionGoalUntilTheRegionIsEntered()
+		{
+			Booted.Ensure();
+			try
+			{
+				SignUp("Tutorial Taker");
+				var goal = GameObject.Find("MissionGoal").GetComponent<OutgameMissionGoalController>();
+				Assert.False(goal.MissionGoalObject.activeSelf);
+
+				// A tutorial the player has begun is resumed from the service, as after a login.
+				Web.AddValue("IH_TUTORIAL_GO_INTO_REGION", "100", "IH_TUTORIAL");
+				Settle();
+				StateManager.TutorialManager.StartTutorials();
+				Settle();
+				var popup = Object.FindObjectsOfType<TutorialViewController>().Single();
+				Assert.Equal("IH_TUTORIAL_GO_INTO_REGION", popup.TutorialIdentifier);
+				Assert.Equal("UI Root (2D)", popup.transform.parent.name);
+				Assert.True(Highlighted(LevelID.Region_01));
+				Assert.Equal(1, PlayerPrefs.GetInt("IH_HIGHLIGHT_REGION_01_BUTTON"));
+				Assert.True(goal.MissionGoalObject.activeSelf);
+				Assert.Equal("Go into a region.", goal.MissionGoalLabel.text);
+
+				// A highlighted NGUI button loses its highlight, for good, when tapped.
+				var multiplayer = GameObject.Find("MultiplayerButton");
+				new ActionData(this, "HIGHLIGHT_MULTIPLAYER_BUTTON", ActionState.Started).Send("TUTORIAL");
+				Assert.NotNull(multiplayer.transform.Find("Tutorial_ButtonHighlight(Clone)"));
+				multiplayer.SendMessage("OnClick");
+				EngineHost.Step();
+				Assert.Null(multiplayer.transform.Find("Tutorial_ButtonHighlight(Clone)"));
+				Assert.Equal(0, PlayerPrefs.GetInt("IH_HIGHLIGHT_MULTIPLAYER_BUTTON", 1));
+
+				// Entering the region completes the quest: its popup closes, the highlight goes and
+				// the next step (harvest wood) is the goal on the map.
+				Button(LevelID.Region_01).OnLevelSelection();
+				EngineHost.Step();
+				Object.FindObjectsOfType<ButtonLoadSceneBehaviour>().Single(b => b.name == "PlayButton").SendMessage("OnClick");
+				Assert.True(Until(() => Application.loadedLevelName == "IH_Region_01"));
+				Settle();
+				Assert.True(popup == null);
+				StateManager.LoadLevel(Level.Map);
+				Assert.True(Until(() => Application.loadedLevelName == "IH_Map"));
+				EngineHost.Step(2);
+				goal = GameObject.Find("MissionGoal").GetComponent<OutgameMissionGoalController>();
+				Assert.Equal("Collect wood.", goal.MissionGoalLabel.text);
+			}
+			finally
+			{
+				StateManager.TutorialManager.Clear();
+				PlayerPrefs.DeleteKey("IH_HIGHLIGHT_REGION_01_BUTTON");
+				PlayerPrefs.DeleteKey("IH_HIGHLIGHT_MULTIPLAYER_BUTTON");
 			}
 		}
 	}
