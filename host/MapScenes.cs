@@ -12,7 +12,8 @@ namespace Host
 	/// The map scene (IH_Map) as its file would hold it for 006's map and tutorials (issue 11): the
 	/// level buttons with their highlights, the first-time-on-map sender, the mission goal and the
 	/// tutorial popups. The NGUI root with the camp and menu screens is CampScenes'/NguiScenes'.
-	/// A button's method is what its onClick binding calls (the host's `call`/`send`).
+	/// A button's method is what its onClick binding calls (the host's `call`/`send`). Also the
+	/// developers' scene of 006's debug and film helpers (DebugTools), which the game never loads.
 	/// </summary>
 	public static class MapScenes
 	{
@@ -26,6 +27,8 @@ namespace Host
 			EngineHost.RegisterPrefab("Prefabs/UI/Tutorial_ButtonHighlight", ButtonHighlight);
 			EngineHost.RegisterPrefab("Prefabs/UI/Tutorials/Tutorial_Popup", TutorialPopup);
 			EngineHost.RegisterPrefab("Prefabs/UI/RegionLevelPopup", RegionLevelPopup);
+			EngineHost.RegisterScene("DebugTools", BuildDebugTools);
+			EngineHost.RegisterPrefab("Prefabs/UI/LogEntryCell", LogEntryCell);
 		}
 
 		/// <summary>
@@ -121,6 +124,83 @@ namespace Host
 			view.harvestingKey = "IH_REGION_HARVESTING";
 			Child(popup, "PlayButton", typeof(BoxCollider), typeof(ButtonLoadSceneBehaviour));
 			return popup;
+		}
+
+		/// <summary>
+		/// The debug scene: a stand-in player, the film cameras picked by keys, a camera turning
+		/// round the player, a far target culled by distance, the ballistics arc, and the debug UI
+		/// (log list, state and item view, cheat bar, attribute output, the equipment debug GUI
+		/// shown by its button's state).
+		/// </summary>
+		public static void BuildDebugTools()
+		{
+			var player = new GameObject("char_child");
+
+			var director = new GameObject("FilmDirector");
+			director.SetActive(false);
+			var film = director.AddComponent<MOVIESCRIPT>();
+			film.cam1 = FilmCamera("FilmCam1");
+			film.cam2 = FilmCamera("FilmCam2");
+			director.SetActive(true);
+
+			var turning = new GameObject("TurningCamera", typeof(Camera));
+			turning.SetActive(false);
+			turning.transform.position = new Vector3(0f, 2f, -10f);
+			var turn = turning.AddComponent<MOVIESKRIPT_drehung>();
+			turn.target = player;
+			turn.speedMod = 1f;
+			turning.SetActive(true);
+
+			var far = new GameObject("FarTarget", typeof(MeshRenderer), typeof(DummyTarget));
+			far.transform.position = new Vector3(0f, 0f, 150f);
+			Child(far, "Marker");
+			far.AddComponent<CullGameObject>();
+
+			var projectile = new GameObject("Projectile");
+			var target = new GameObject("BallisticTarget");
+			target.transform.position = new Vector3(20f, 0f, 10f);
+			var arc = new GameObject("Ballistics");
+			arc.SetActive(false);
+			var ballistics = arc.AddComponent<BallisticTest>();
+			ballistics.Projectile = projectile.transform;
+			ballistics.Target = target.transform;
+			ballistics.flightTime = 2f;
+			arc.SetActive(true);
+
+			var ui = new GameObject("DebugUI", typeof(UIPanel));
+			var log = Child(ui, "LogList");
+			log.SetActive(false);
+			var list = log.AddComponent<FillDebugList>();
+			list.ScrollView = Child(log, "ScrollView", typeof(UIScrollView)).GetComponent<UIScrollView>();
+			list.Grid = Child(list.ScrollView.gameObject, "Grid", typeof(UIGrid)).GetComponent<UIGrid>();
+			list.LogEntryCell = Load("Prefabs/UI/LogEntryCell");
+			log.SetActive(true);
+			Child(ui, "DebugView", typeof(DebugViewController));
+			Child(ui, "CheatBar", typeof(CheatBar));
+			new GameObject("AttributeOutput", typeof(AttributeOutput));
+
+			Child(ui, "EquipmentDebugButton", typeof(BoxCollider), typeof(EquipmentDebugGUIButton));
+			var container = Child(ui, "IH:EquipmentDebugGUI");
+			var editor = Child(container, "char_child_editor");
+			editor.SetActive(false);
+			editor.AddComponent<Evolution.IndianHunter.Character.Player.PlayerEquipmentEditor>();
+			editor.AddComponent<Evolution.Equipment.EquipmentDebugGUI>().DrawGui = true;
+			container.AddComponent<StateContainer>().State = UIState.EquipmentDebugGUI;
+		}
+
+		static GameObject FilmCamera(string name)
+		{
+			var camera = new GameObject(name, typeof(Camera));
+			camera.SetActive(false);
+			return camera;
+		}
+
+		static GameObject LogEntryCell()
+		{
+			var cell = Root("LogEntryCell");
+			cell.AddComponent<LogEntryCell>();
+			Label(cell, "Text");
+			return cell;
 		}
 	}
 }
