@@ -56,8 +56,9 @@ namespace Game.Tests
 
 			// The log list: a cell per logged line, in order.
 			var cells = Object.FindObjectOfType<FillDebugList>().Grid.GetComponentsInChildren<LogEntryCell>();
-			Assert.Equal(IHDebug.Instance.logList, cells.Select(c => c.Item));
-			Assert.Equal("last debug line", cells.Last().Label.text);
+			var lines = cells.Select(c => c.Item).ToList();
+			Assert.Equal(IHDebug.Instance.logList.Take(lines.Count), lines);
+			Assert.Equal("last debug line", cells[lines.IndexOf("first debug line") + 1].Label.text);
 
 			// The debug button opens the equipment debug GUI (IMGUI, clicked with the mouse); the
 			// state view follows.

@@ -21,7 +21,7 @@ namespace Game.Tests
 	/// </summary>
 	public class MapScreenTests : EngineTest
 	{
-		/// <summary>Signs up (the client then loads the map) and adds the map's NGUI root.</summary>
+		/// <summary>Signs up; the client then loads the map.</summary>
 		static void SignUp(string name)
 		{
 			// English texts, in NGUI's copy too (a language change refreshes it).
@@ -31,6 +31,11 @@ namespace Game.Tests
 			Web.Register(name, "pw", name.Replace(" ", ".") + "@map.test");
 			Assert.True(Until(() => StateManager.ActiveUI == UIState.Map));
 			Assert.Equal("IH_Map", Application.loadedLevelName);
+		}
+
+		/// <summary>The map's NGUI root with the camp screens.</summary>
+		static void MapUI()
+		{
 			Host.CampScenes.AddCampUI();
 			EngineHost.Step(2);
 			Settle();
@@ -78,9 +83,11 @@ namespace Game.Tests
 			Booted.Ensure();
 			EvoApplication.ActionChannels["TUTORIAL"].Add(listen);
 			PlayerPrefs.DeleteKey("IH_MULTIPLAYER_UNLOCKED");
+			PlayerPrefs.DeleteKey("IH_HIGHLIGHT_LEVEL_01_BUTTON");
 			try
 			{
 				SignUp("Map Walker");
+				MapUI();
 				// The map tells the tutorials that the player is on it.
 				Assert.Contains("FirstTimeOnMap Started", tutorial);
 
@@ -146,9 +153,15 @@ namespace Game.Tests
 		public void Job8_ATutorialQuestOpensItsPopupHighlightsTheRegionAndSetsTheMissionGoalUntilTheRegionIsEntered()
 		{
 			Booted.Ensure();
+			PlayerPrefs.DeleteKey("IH_HIGHLIGHT_MULTIPLAYER_BUTTON");
 			try
 			{
 				SignUp("Tutorial Taker");
+				// Back on the map as from a level (a region played before would count as entered).
+				StateManager.LoadLevel(Level.Map);
+				EngineHost.Step(3);
+				Assert.Equal(Level.Map, StateManager.LevelStates.Level);
+				MapUI();
 				var goal = GameObject.Find("MissionGoal").GetComponent<OutgameMissionGoalController>();
 				Assert.False(goal.MissionGoalObject.activeSelf);
 
