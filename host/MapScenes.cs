@@ -1,4 +1,3 @@
-using System;
 using Evolution.IndianHunter;
 using Evolution.IndianHunter.GUI;
 using Evolution.IndianHunter.Types;
