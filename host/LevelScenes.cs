@@ -35,7 +35,8 @@ namespace Host
 				EngineHost.RegisterScene(level.LevelFileName, () => BuildStoryLevel(level));
 			}
 			EngineHost.RegisterPrefab("Prefabs/SpiritAnimal", () => CampScenes.Root("SpiritAnimal"));
-			foreach (string kind in new[] { "Spear", "Tomahawk", "Bow" })
+			// 006's player loads the bow weapon as "Arrow" (ItemLibrary), 002's as "Bow".
+			foreach (string kind in new[] { "Spear", "Tomahawk", "Bow", "Arrow" })
 			{
 				IH_ItemType type = kind == "Spear" ? IH_ItemType.WEAPON_Spear_0 : kind == "Tomahawk" ? IH_ItemType.WEAPON_Tomahawk : IH_ItemType.WEAPON_Arrow;
 				for (int i = 0; i < WeaponLevels; i++)
@@ -240,6 +241,8 @@ namespace Host
 			go.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.1f, 1.2f);
 			go.AddComponent<TrailRenderer>().enabled = false;
 			go.AddComponent<ItemTypeInfo>().ItemType = type;
+			// The tip a scripted projectile (006) starts its flight from.
+			CampScenes.Child(go, "PointOfImpact").transform.localPosition = new Vector3(0f, 0f, 0.6f);
 			// The bow prefab is also the bow in the left hand, whose "Intro" clip draws it.
 			if (type == IH_ItemType.WEAPON_Arrow)
 				go.AddComponent<Animation>().AddClip(new AnimationClip { name = "Intro" }, "Intro");

@@ -44,6 +44,7 @@ namespace Host
 			CampScenes.Register();
 			LevelScenes.Register();
 			NguiScenes.Register();
+			CombatScenes.Register();
 		}
 
 		/// <summary>The first scene: the preloader with its UI and sound, and the camera it keeps.</summary>

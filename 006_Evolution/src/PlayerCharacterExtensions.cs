@@ -208,9 +208,10 @@ public class PlayerCharacterExtensions : PlayerCharacter
 
         // Order matters: the inventory must hold the weapons and the prefab table must be filled
         // before the default flint is selected, because selecting raises SelectedWeaponChanged.
+        // The flint (bow) weapon is ItemLibrary's WEAPON_Arrow entry; WEAPON_Bow is a MiscItem.
         InitInventory();
         InitItemPrefabs();
-        EquipDefaultWeapon(IH_ItemType.WEAPON_Bow);
+        EquipDefaultWeapon(IH_ItemType.WEAPON_Arrow);
 
         ListenToDayNightCycle();
 
@@ -531,8 +532,8 @@ public class PlayerCharacterExtensions : PlayerCharacter
 
         switch (weapon)
         {
-            case IH_ItemType.WEAPON_Bow:
-                EquipDefaultWeapon(IH_ItemType.WEAPON_Bow);
+            case IH_ItemType.WEAPON_Arrow:
+                EquipDefaultWeapon(IH_ItemType.WEAPON_Arrow);
                 break;
             case IH_ItemType.WEAPON_Tomahawk:
                 EquipDefaultWeapon(IH_ItemType.WEAPON_Tomahawk);
@@ -784,7 +785,7 @@ public class PlayerCharacterExtensions : PlayerCharacter
             // Any other scene gets six of each weapon.
             var itemsAndcount = new Dictionary<IH_ItemType, int>();
            
-            itemsAndcount.Add(IH_ItemType.WEAPON_Bow, 6);
+            itemsAndcount.Add(IH_ItemType.WEAPON_Arrow, 6);
             itemsAndcount.Add(IH_ItemType.WEAPON_Tomahawk, 6);
             itemsAndcount.Add(IH_ItemType.WEAPON_Spear_0, 6);
            

@@ -4,6 +4,7 @@ using System.Linq;
 using Evolution;
 using Evolution.Components;
 using Evolution.Components.Character.Items;
+using Evolution.CombatMiniGame;
 using Evolution.IndianHunter;
 using Evolution.IndianHunter.Character;
 using Evolution.IndianHunter.Character.Player;
@@ -13,6 +14,7 @@ using Evolution.IndianHunter.World.Weapons;
 using Evolution.Equipment;
 using Evolution.IndianHunter.Web;
 using Evolution.Weather;
+using Evolution.World;
 using UnityEngine;
 using Xunit;
 
@@ -218,6 +220,89 @@ namespace Game.Tests
 			player = Load(Level.Level_12);
 			Assert.True(player.IsRiding);
 			Assert.Equal(player.transform, GameObject.Find("anml_mustang@readyForRidingChayton").transform.parent);
+		}
+
+		/// <summary>
+		/// Region 1 with the 006 player and the given bows in the global inventory, and a dummy
+		/// target 8 m ahead of it, in the arrow's range (an obstacle the projectile hits).
+		/// </summary>
+		static PlayerCharacterExtensions LoadRegion(int bows, out DummyTarget target)
+		{
+			Booted.Ensure();
+			Application.platform = RuntimePlatform.WindowsPlayer;
+			UnityEngine.Random.seed = 1;
+			CharacterBase.GlobalInventory.CreateSlot(ItemLibrary.GetItem(IH_ItemType.WEAPON_Arrow)).Count = bows;
+			StateManager.LoadLevel(Level.Region_01);
+			EngineHost.Step(3);
+			var player = UnityEngine.Object.FindObjectOfType<PlayerCharacterExtensions>();
+			Assert.NotNull(player);
+			var dummy = new GameObject("Dummy", typeof(MeshRenderer), typeof(BoxCollider)) { layer = LayerMask.NameToLayer("Obstacle") };
+			dummy.transform.position = new Vector3(0f, 1f, 2f);
+			target = dummy.AddComponent<DummyTarget>();
+			target.Speed = 0f;
+			EngineHost.Step();
+			return player;
+		}
+
+		/// <summary>A tap on a widget as the NGUI root's camera sees it.</summary>
+		static void Tap(Component widget)
+		{
+			var ui = GameObject.FindGameObjectWithTag("UI-Camera").camera;
+			Vector3 s = ui.WorldToScreenPoint(widget.transform.position);
+			EngineHost.Tap(new Vector2(s.x, Screen.height - s.y));
+			EngineHost.Step(2);
+		}
+
+		/// <summary>An animation event of the player's animator controller (art): a message within a frame.</summary>
+		static void Event(Component player, string message)
+		{
+			EngineHost.QueueFrame(() => player.SendMessage(message));
+			EngineHost.Step();
+		}
+
+		[Fact]
+		public void Job4_TheLockedCrosshairOpensThePowerBarItsGreenAimsAtTheHeadAndTheProjectileFliesThere()
+		{
+			var player = LoadRegion(3, out DummyTarget target);
+			var results = new List<CombatResult>();
+			target.SendMessage("OnClick");
+			var game = CombatMiniGameController.Instance;
+			game.OnCombatComplete += results.Add;
+			Assert.Equal(CharacterState.Combat, player.State);
+			Assert.Equal(2, Count(player, IH_ItemType.WEAPON_Arrow));
+			Assert.True(target.IsMarked);
+
+			// The equip clip's event starts the game: the crosshair pulses over the target until it locks.
+			Event(player, "OnWeaponEquippedComplete");
+			Assert.True(CombatMiniGameController.IsPlaying);
+			Assert.True(game.Crosshair.gameObject.activeSelf);
+			var fingerprint = game.Crosshair.transform.GetChild(0).gameObject;
+			Assert.True(Booted.Until(() => fingerprint.activeSelf, 6));
+			Tap(game.Crosshair);
+			Assert.False(game.Crosshair.gameObject.activeSelf);
+			Assert.True(game.PowerBar.gameObject.activeSelf);
+
+			// Stopped in the green, the arrow aims at the head.
+			Func<float> angle = () => game.PowerBar.Arrow.transform.localEulerAngles.z;
+			Assert.True(Booted.Until(() => angle() < 8f || angle() > 352f, 3));
+			Tap(game.PowerBar);
+			EngineHost.Wait(0.6f);
+			Assert.Equal(Hitzone.Head, results.Single().Hitzone);
+			Assert.False(game.PowerBar.gameObject.activeSelf);
+
+			// The fire clip's event throws: the projectile flies into the target and the next round starts.
+			Event(player, "Shoot");
+			var projectile = UnityEngine.Object.FindObjectOfType<Projectile>();
+			Assert.NotNull(projectile);
+			GameObject shot = projectile.gameObject;
+			Assert.True(Booted.Until(() => shot.transform.parent == target.transform, 3));
+			Vector3 tip = shot.transform.Find("PointOfImpact").position;
+			Assert.True(Vector3.Distance(tip, target.transform.position) < 1f, "struck at " + tip);
+			EngineHost.Step();
+			Assert.Equal(CharacterState.Combat, player.State);
+			Assert.Equal(1, Count(player, IH_ItemType.WEAPON_Arrow));
+			Assert.True(game.Crosshair.gameObject.activeSelf);
+			game.OnCombatComplete -= results.Add;
 		}
 
 		/// <summary>Shoots the selected weapon and follows it until it lies on the ground.</summary>
