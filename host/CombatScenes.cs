@@ -69,7 +69,7 @@ namespace Host
 		/// <summary>
 		/// The mini-game under the NGUI root: the crosshair with its fingerprint, the power bar whose
 		/// arrow swings over green (±20°), yellow (±50°) and red, the out-of-range icon and the
-		/// background that aborts, on the UI layer, a widget 1 unit wide.
+		/// background that aborts, on the UI layer; a widget is 1 unit (some 60 pixels) wide.
 		/// </summary>
 		static GameObject MiniGame()
 		{
@@ -82,9 +82,8 @@ namespace Host
 			game.PowerBar.MaxRotation = 80f;
 			game.PowerBar.Arrow = Widget(bar.gameObject, "Arrow", 3, false);
 			game.PowerBar.Vertices = new[] { Vertex(bar, "GreenEdge", 20f), Vertex(bar, "YellowEdge", 50f) };
-			game.OutOfRangeIcon = Widget(root, "OutOfRangeIcon", 2);
+			game.OutOfRangeIcon = Widget(root, "OutOfRangeIcon", 2, false);
 			game.BackgroundCollider = Widget(root, "BackgroundCollider", 0);
-			game.BackgroundCollider.transform.localScale = Vector3.one;
 			foreach (UIWidget w in new[] { game.Crosshair, bar, game.OutOfRangeIcon, game.BackgroundCollider })
 				w.gameObject.SetActive(false);
 			return root;
@@ -94,9 +93,9 @@ namespace Host
 		{
 			var go = Child(parent, name, typeof(UISprite));
 			go.layer = LayerMask.NameToLayer("UI");
-			go.transform.localScale = Vector3.one * (parent.GetComponent<UIWidget>() == null ? 0.01f : 1f);
 			var widget = go.GetComponent<UISprite>();
 			widget.depth = depth;
+			widget.SetDimensions(1, 1);
 			if (tapped) NGUITools.AddWidgetCollider(go);
 			return widget;
 		}
@@ -105,7 +104,7 @@ namespace Host
 		static Transform Vertex(UIWidget bar, string name, float angle)
 		{
 			var vertex = Child(bar.gameObject, name).transform;
-			vertex.localPosition = Quaternion.Euler(0f, 0f, angle) * new Vector3(0f, 50f, 0f);
+			vertex.localPosition = Quaternion.Euler(0f, 0f, angle) * new Vector3(0f, 0.5f, 0f);
 			return vertex;
 		}
 	}

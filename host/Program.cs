@@ -69,7 +69,12 @@ namespace Host
 				case "set": Member(w[1], w[2], out object target, out MemberInfo m); SetValue(target, m, string.Join(" ", w.Skip(3))); break;
 				case "get": Member(w[1], w[2], out target, out m); Console.WriteLine(Show(m is FieldInfo f ? f.GetValue(target) : ((PropertyInfo)m).GetValue(target))); break;
 				case "call": Call(w); break;
-				case "send": Find(w[1]).SendMessage(w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null); break;
+				case "send":
+					// Within a frame, as the engine sends messages (a Destroy then waits for the frame's end).
+					GameObject receiver = Find(w[1]);
+					EngineHost.QueueFrame(() => receiver.SendMessage(w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null));
+					EngineHost.Step();
+					break;
 				case "scene": Application.LoadLevel(rest); EngineHost.Step(); break;
 				case "prefs": PlayerPrefs.Save(); Console.WriteLine(File.ReadAllText(PlayerPrefs.FilePath)); break;
 				case "quit": return false;

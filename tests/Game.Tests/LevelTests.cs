@@ -305,6 +305,42 @@ namespace Game.Tests
 			game.OnCombatComplete -= results.Add;
 		}
 
+		[Fact]
+		public void Job4_ATapBesideTheCrosshairAbortsAndWithoutBowsOnlyOutOfAmmoShowsUntilTheGameEnds()
+		{
+			var player = LoadRegion(1, out DummyTarget target);
+			var empty = new List<WeaponInfo.WeaponClassification>();
+			Action<WeaponInfo.WeaponClassification> listener = empty.Add;
+			player.HandleAmmoEmpty += listener;
+			target.SendMessage("OnClick");
+			Event(player, "OnWeaponEquippedComplete");
+			var game = CombatMiniGameController.Instance;
+			Assert.True(CombatMiniGameController.IsPlaying);
+			Assert.Equal(0, Count(player, IH_ItemType.WEAPON_Arrow));
+
+			// The background takes taps only after 1.5 s; one beside the crosshair then aborts.
+			EngineHost.Wait(1.6f);
+			Assert.True(game.BackgroundCollider.gameObject.activeSelf);
+			EngineHost.Tap(new Vector2(20f, 20f));
+			EngineHost.Step(2);
+			Assert.False(CombatMiniGameController.IsPlaying);
+			Assert.Equal(CharacterState.None, player.State);
+			Assert.False(target.IsMarked);
+			Assert.False(game.Crosshair.gameObject.activeSelf);
+
+			// The last bow is gone: targeting again shows the out-of-ammo icon for 3 s, no combat.
+			target.SendMessage("OnClick");
+			EngineHost.Step();
+			Transform root = GameObject.FindGameObjectWithTag("2D-UI-Root").transform;
+			Assert.NotNull(root.Find("OutOfAmmo(Clone)"));
+			Assert.Equal(CharacterState.None, player.State);
+			Assert.Equal(new[] { WeaponInfo.WeaponClassification.BowAndArrows }, empty);
+			EngineHost.Wait(3.2f);
+			Assert.Null(root.Find("OutOfAmmo(Clone)"));
+			Assert.False(CombatMiniGameController.IsPlaying);
+			player.HandleAmmoEmpty -= listener;
+		}
+
 		/// <summary>Shoots the selected weapon and follows it until it lies on the ground.</summary>
 		static GameObject ShootAndLand<T>(PlayerRideCharacter player) where T : WeaponBase
 		{
