@@ -341,6 +341,27 @@ namespace Game.Tests
 			player.HandleAmmoEmpty -= listener;
 		}
 
+		[Fact]
+		public void Job4_ATapBeforeTheLockMissesAndTheShotLandsOnTheGround()
+		{
+			var player = LoadRegion(2, out DummyTarget target);
+			var results = new List<CombatResult>();
+			target.SendMessage("OnClick");
+			var game = CombatMiniGameController.Instance;
+			game.OnCombatComplete += results.Add;
+			Event(player, "OnWeaponEquippedComplete");
+			Tap(game.Crosshair);
+			Assert.Equal(Hitzone.None, results.Single().Hitzone);
+			Assert.False(game.PowerBar.gameObject.activeSelf);
+
+			// The miss is pushed aside (a random push): it lands on the ground, not in the target, and the next round starts.
+			Event(player, "Shoot");
+			GameObject shot = UnityEngine.Object.FindObjectOfType<Projectile>().gameObject;
+			Assert.True(Booted.Until(() => shot.transform.parent != null && shot.transform.parent.name == "TERRAIN_0", 3));
+			Assert.True(game.Crosshair.gameObject.activeSelf);
+			game.OnCombatComplete -= results.Add;
+		}
+
 		/// <summary>Shoots the selected weapon and follows it until it lies on the ground.</summary>
 		static GameObject ShootAndLand<T>(PlayerRideCharacter player) where T : WeaponBase
 		{
