@@ -45,6 +45,7 @@ namespace Host
 			LevelScenes.Register();
 			NguiScenes.Register();
 			MapScenes.Register();
+			CombatScenes.Register();
 		}
 
 		/// <summary>The first scene: the preloader with its UI and sound, and the camera it keeps.</summary>
