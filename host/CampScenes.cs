@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using Evolution.Equipment;
 using Evolution.IndianHunter;
+using Evolution.IndianHunter.Character.Player;
 using Evolution.IndianHunter.GUI;
 using Evolution.IndianHunter.Types;
 using Evolution.IndianHunter.World.Items;
@@ -21,7 +23,16 @@ namespace Host
 		static readonly UIState[] CampStates =
 		{
 			UIState.TipiMainMenu, UIState.TipiWeapons, UIState.TipiItems, UIState.TipiPotions,
-			UIState.TipiBeaverSkin, UIState.ShieldShop,
+			UIState.TipiBeaverSkin, UIState.ShieldShop, UIState.CharacterEditor,
+		};
+
+		/// <summary>The character editor's category buttons: the slots each lists.</summary>
+		static readonly EquipmentSlot[][] EditorCategories =
+		{
+			new[] { EquipmentSlot.Head, EquipmentSlot.Headdress }, new[] { EquipmentSlot.Hair },
+			new[] { EquipmentSlot.Body, EquipmentSlot.Warshirt }, new[] { EquipmentSlot.Amulet, EquipmentSlot.Shoulder },
+			new[] { EquipmentSlot.Pinny }, new[] { EquipmentSlot.Pants }, new[] { EquipmentSlot.Shoes },
+			new[] { EquipmentSlot.Shield, EquipmentSlot.Quiver },
 		};
 
 		static readonly ResourceType[] PanelResources =
@@ -57,6 +68,9 @@ namespace Host
 			EngineHost.RegisterPrefab("Prefabs/UI/States/TipiPotions", Potions);
 			EngineHost.RegisterPrefab("Prefabs/UI/States/TipiBeaverSkin", BeaverSkinShop);
 			EngineHost.RegisterPrefab("Prefabs/UI/States/ShieldShop", ShieldShop);
+			EngineHost.RegisterPrefab("Prefabs/UI/States/CharacterEditor", CharacterEditor);
+			EngineHost.RegisterPrefab("Prefabs/UI/item", EquipmentItemButton);
+			EngineHost.RegisterPrefab("Prefabs/UI/EquipmentUnlock", () => Popup("EquipmentUnlock", typeof(EquipmentButtonController)));
 		}
 
 		/// <summary>A prefab root: inactive while it is built, so nothing wakes in the asset.</summary>
@@ -129,6 +143,8 @@ namespace Host
 			// The map's way into the first region (its OnClick loads the level and removes the buttons).
 			var regions = Child(root, "RegionButtons");
 			Child(regions, "Region_01Button", typeof(BoxCollider), typeof(ButtonLoadSceneBehaviour)).GetComponent<ButtonLoadSceneBehaviour>().Scene = LevelID.Region_01;
+			// The avatar the character editor dresses, found by the editor's buttons under this path.
+			Child(new GameObject("CharacterEditor"), "char_child_editor", typeof(PlayerEquipmentEditor));
 			return root;
 		}
 
@@ -286,6 +302,35 @@ namespace Host
 				product.ReadyToBuy = true;
 			}
 			return screen;
+		}
+
+		/// <summary>The character editor: category buttons over the item grid, reset, save and back.</summary>
+		static GameObject CharacterEditor()
+		{
+			var screen = Root("CharacterEditor");
+			screen.AddComponent<UIPanel>();
+			var grid = Child(screen, "ItemGrid", typeof(UIGrid));
+			foreach (EquipmentSlot[] slots in EditorCategories)
+			{
+				var category = Child(screen, slots[0] + "Category", typeof(BoxCollider)).AddComponent<EquipmentGUICategoryButton>();
+				category.Categorys = slots;
+				category.GridGameObject = grid;
+			}
+			Child(screen, "ResetButton", typeof(BoxCollider), typeof(EquipmentGUIResetButton));
+			Child(screen, "SaveButton", typeof(BoxCollider), typeof(EquipmentGUISaveButton));
+			Child(screen, "EditorBackButton", typeof(BoxCollider), typeof(EquipmentGUIBackButton));
+			return screen;
+		}
+
+		/// <summary>An item cell of the editor's grid; an unlocked item opens the buy popup, a locked one the unlock popup.</summary>
+		static GameObject EquipmentItemButton()
+		{
+			var cell = Root("item");
+			cell.AddComponent<BoxCollider>();
+			var button = cell.AddComponent<EquipmentGUIItemButton>();
+			button.BuyPrefab = Load("Prefabs/UI/EquipmentBuy");
+			button.UnlockPrefab = Load("Prefabs/UI/EquipmentUnlock");
+			return cell;
 		}
 
 		static GameObject ShieldShop()

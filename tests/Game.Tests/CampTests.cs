@@ -7,6 +7,7 @@ using Evolution.IndianHunter.GUI;
 using Evolution.IndianHunter.Types;
 using Evolution.Equipment;
 using Evolution.IndianHunter.Character;
+using Evolution.IndianHunter.Character.Player;
 using Evolution.IndianHunter.Web;
 using Evolution.IndianHunter.World;
 using Evolution.IndianHunter.World.Items;
@@ -66,7 +67,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ResourceCountersComeFromTheServiceCountGainsAndCostsAndShowOnceUnlocked()
+		public void Job1_ResourceCountersComeFromTheServiceCountGainsAndCostsAndShowOnceUnlocked()
 		{
 			SignUp("Counter Keeper", (ResourceType.Wood, 40), (ResourceType.Food, 10));
 			Stock.Invalidate();
@@ -102,7 +103,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void CraftingInTheCampCostsTakesTimeFinishesAndRaisesTheAttribute()
+		public void Job5_CraftingInTheCampCostsTakesTimeFinishesAndRaisesTheAttribute()
 		{
 			SignUp("Tipi Crafter", (ResourceType.Stone, 7), (ResourceType.Wood, 12), (ResourceType.Skin, 0), (ResourceType.BeaverSkin, 10));
 			Camp(UIState.TipiWeapons);
@@ -146,7 +147,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PotionsAreBoughtWithinTheMaxStockConsumedAndCountedForUnlocks()
+		public void Job6_PotionsAreBoughtWithinTheMaxStockConsumedAndCountedForUnlocks()
 		{
 			SignUp("Potion Brewer", (ResourceType.Wood, 45));
 			Reply<IHWebserviceManager.KeyStorePair>(cb => Web.AddValue("MultiplayerPotion_CONSUMED", "10", "USERDATA", cb));
@@ -181,7 +182,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ShieldIsBoughtForDaysWithBeaverSkinsAndTheIconShowsTheTimeLeft()
+		public void Job9_ShieldIsBoughtForDaysWithBeaverSkinsAndTheIconShowsTheTimeLeft()
 		{
 			SignUp("Shield Bearer", (ResourceType.BeaverSkin, 120));
 			Camp(UIState.ShieldShop);
@@ -208,7 +209,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void BeaverSkinShopListsTheProductsAndAnUnpaidPurchaseChangesNothing()
+		public void Job10_BeaverSkinShopListsTheProductsAndAnUnpaidPurchaseChangesNothing()
 		{
 			SignUp("Skin Buyer", (ResourceType.BeaverSkin, 3));
 			Camp(UIState.TipiBeaverSkin);
@@ -248,7 +249,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AHarvestIsSkippedAndMissingResourcesArePaidWithBeaverSkins()
+		public void Job4_AHarvestIsSkippedAndMissingResourcesArePaidWithBeaverSkins()
 		{
 			SignUp("Skin Spender", (ResourceType.Wood, 2), (ResourceType.Skin, 0), (ResourceType.BeaverSkin, 10));
 			Harvestable tree = HarvestATree();
@@ -324,8 +325,68 @@ namespace Game.Tests
 			Assert.Equal(2, Stock.GetResourceCount(ResourceType.Skin));
 		}
 
+		static EquipmentGUIItemButton[] GridItems()
+		{
+			return GameObject.Find("ItemGrid").GetComponentsInChildren<EquipmentGUIItemButton>();
+		}
+
 		[Fact]
-		public void HarvestingInARegionSpawnsStartsWaitsAndCollects()
+		public void Job8_TheCharacterEditorListsCategoriesBuysEquipsSavesAndResets()
+		{
+			SignUp("Dresser", (ResourceType.Skin, 12), (ResourceType.Bone, 4));
+			var head = new EquipmentItem("avatar_a_head_all_02_01");
+			Web.Inventory.AddUnlockedItem(head.ID);
+			Camp(UIState.TipiMainMenu);
+			Click(Find<SwitchMenuBehaviour>("CharacterEditorButton"));
+			Assert.Equal(UIState.CharacterEditor, StateManager.ActiveUI);
+			var slots = GameObject.Find("CharacterEditor/char_child_editor").GetComponent<PlayerEquipmentEditor>().EquipmentSlots;
+			Assert.Equal("avatar_a_head_all_01_01", slots.GetItemAtSlot(EquipmentSlot.Head).ID);
+
+			// Heads and headdresses: owned, then unlocked, then locked; the worn default head is attached.
+			var category = Find<EquipmentGUICategoryButton>("HeadCategory");
+			Click(category);
+			EngineHost.Step();
+			var items = GridItems();
+			Assert.Equal(new[] { "avatar_a_head_all_02_01", "avatar_a_head_all_01_01", "avatar_a_headdress_all_01_01" }, items.Take(3).Select(b => b.Item.ID));
+			Assert.True(items[0].IsUnlocked);
+			Assert.True(items[1].IsAttached);
+			Assert.True(items[2].IsNotUnlocked);
+
+			// A locked item opens the unlock popup; an unlocked one the buy popup, which buys it with skins.
+			Click(items[2]);
+			Assert.Equal("IH_EQUIP_AVATAR_A_HEADDRESS_ALL_01_01_CND", Find<EquipmentButtonController>("EquipmentUnlock(Clone)").ConditionKey);
+			Assert.False(Web.Inventory.HasUnlockItem(items[2].Item));
+			Click(items[0]);
+			Find<EquipmentButtonController>("EquipmentBuy(Clone)").BuyItem();
+			Settle();
+			Assert.Equal(2, Stock.GetResourceCount(ResourceType.Skin));
+			Click(category);
+			EngineHost.Step();
+			items = GridItems();
+			Assert.True(items[0].IsAvailable);
+
+			// Equipped, saved for the next start, then the editor's reset puts the default back.
+			string equipped = null;
+			Action<string> heard = key => equipped = key;
+			EquipmentGUIItemButton.EquippedItem += heard;
+			Click(items[0]);
+			EquipmentGUIItemButton.EquippedItem -= heard;
+			Assert.True(items[0].IsAttached);
+			Assert.Equal("IH_EQUIP_AVATAR_A_HEAD_ALL_02_01", equipped);
+			Assert.Equal(head.ID, slots.GetItemAtSlot(EquipmentSlot.Head).ID);
+			Click(Find<EquipmentGUISaveButton>());
+			Settle();
+			Assert.Equal(new[] { head.ID }, Web.AttachedEquipmentItems);
+			Click(Find<EquipmentGUIResetButton>());
+			Assert.Equal("avatar_a_head_all_01_01", slots.GetItemAtSlot(EquipmentSlot.Head).ID);
+			Application.LoadLevel("IH_Region_02");
+			EngineHost.Step(2);
+			slots = GameObject.Find("CharacterEditor/char_child_editor").GetComponent<PlayerEquipmentEditor>().EquipmentSlots;
+			Assert.Equal(head.ID, slots.GetItemAtSlot(EquipmentSlot.Head).ID);
+		}
+
+		[Fact]
+		public void Job2_HarvestingInARegionSpawnsStartsWaitsAndCollects()
 		{
 			SignUp("Wood Cutter", (ResourceType.Wood, 5));
 			Assert.Equal(100, Stock.Capacities[LevelID.Region_01].Wood);
