@@ -8,6 +8,9 @@ using Evolution.IndianHunter.Types;
 using Evolution.Equipment;
 using Evolution.IndianHunter.Character;
 using Evolution.IndianHunter.Character.Player;
+using Evolution.IndianHunter.GUI.Controls;
+using Evolution.Components.Character;
+using Evolution.Components.Character.Quests;
 using Evolution.IndianHunter.Web;
 using Evolution.IndianHunter.World;
 using Evolution.IndianHunter.World.Items;
@@ -323,6 +326,61 @@ namespace Game.Tests
 			Assert.Equal(ItemState.Available, Web.Inventory.GetItemState(headdress));
 			Assert.Equal(5, Stock.GetResourceCount(ResourceType.BeaverSkin));
 			Assert.Equal(2, Stock.GetResourceCount(ResourceType.Skin));
+		}
+
+		/// <summary>Drags a control's centre onto the centre of another, as a finger does.</summary>
+		static void DragOnto(Lanvovio.Mobile.UI.Control piece, Lanvovio.Mobile.UI.Control target)
+		{
+			EngineHost.Drag(piece.GlobalPosition + piece.Size / 2, target.GlobalPosition + target.Size / 2, 4);
+			EngineHost.Step(7);
+		}
+
+		[Fact]
+		public void Job7_AQuestStartsTheBuildAndThePiecesDroppedInOrderBuildTheItem()
+		{
+			// The level is started from the map, so its HUD screen is shown as the state changes.
+			LayoutUI.Load();
+			StateManager.ActiveUI = UIState.Map;
+			StateManager.LoadLevel(Level.Level_05);
+			EngineHost.Step(3);
+			var player = Object.FindObjectOfType<PlayerRideCharacter>();
+			var waterbag = ItemLibrary.GetItem(IH_ItemType.ITEM_WATERBAG);
+			foreach (var part in waterbag.BuildItemResources) player.Inventory.CreateSlot(part.Item).Count = 1;
+			var heard = new List<ActionState>();
+			Action<ActionData> listen = a => { if (a.Name == "BUILD_ACTION") heard.Add(a.State); };
+			EvoApplication.ActionChannels["GAMEOBJECTS"].Add(listen);
+			try
+			{
+				player.Quests.Add(new QuestInfo(9001, actions: new TriggerInfo[] { new ItemBuildInterface.BuildTriggerInfo(waterbag) }) { Name = "CAMP_BUILD_WATERBAG" }).Start();
+				var build = (ItemBuildInterface)Lanvovio.Mobile.UIContext.Instance["STATIC:BuildInterface"];
+				Assert.True(build.Visible);
+				Assert.Equal(new[] { ActionState.Started }, heard);
+				// The pieces lie shuffled: each is known by its picture.
+				var pieces = build.Children.OfType<Lanvovio.Mobile.UI.Image>().ToDictionary(i => i.Texture.name);
+				Func<int, Lanvovio.Mobile.UI.Image> piece = i => pieces[waterbag.BuildItemResources[i].Item.IconLarge];
+
+				// A piece out of order sends every piece back; then all in order build the waterbag.
+				DragOnto(piece(1), build.TargetImage);
+				Assert.True(piece(1).Enabled);
+				for (int i = 0; i < waterbag.BuildItemResources.Count; i++)
+				{
+					DragOnto(piece(i), build.TargetImage);
+					Assert.False(piece(i).Enabled);
+				}
+				Assert.Equal(1, player.Inventory.CreateSlot(waterbag).Count);
+				Assert.All(waterbag.BuildItemResources, part => Assert.Equal(0, player.Inventory.CreateSlot(part.Item).Count));
+
+				// A tap on the finished blueprint closes the interface.
+				Lanvovio.Mobile.UI.Control blueprint = build.TargetImage;
+				EngineHost.Tap(blueprint.GlobalPosition + blueprint.Size / 2);
+				EngineHost.Step(3);
+				Assert.False(build.Visible);
+				Assert.Equal(new[] { ActionState.Started, ActionState.Stopped }, heard);
+			}
+			finally
+			{
+				EvoApplication.ActionChannels["GAMEOBJECTS"].Remove(listen);
+			}
 		}
 
 		static EquipmentGUIItemButton[] GridItems()
