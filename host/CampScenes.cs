@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Evolution.Equipment;
 using Evolution.IndianHunter;
+using Evolution.IndianHunter.Character.NPC;
 using Evolution.IndianHunter.Character.Player;
 using Evolution.IndianHunter.GUI;
 using Evolution.IndianHunter.Types;
@@ -48,7 +49,12 @@ namespace Host
 				EngineHost.RegisterScene("IH_" + level, () => BuildRegion(l));
 			}
 			foreach (string size in new[] { "SMALL", "NORMAL", "BIG" })
-				EngineHost.RegisterPrefab("Prefabs/Animals/Wood_" + size, Tree);
+			{
+				EngineHost.RegisterPrefab("Prefabs/Animals/Wood_" + size, () => HarvestableObject("Tree"));
+				// An animal's remains after a disposal stage, named as the code names them: after
+				// the resource they give (ResourceManager.GetResourceType gives animals Flora).
+				EngineHost.RegisterPrefab("Prefabs/Animals/Flora_" + size, () => HarvestableObject("Remains"));
+			}
 			EngineHost.RegisterPrefab("Prefabs/InteractiveObjects/ReadyToHarvest_Interactive", () => Marker("ReadyToHarvest_Interactive", "Prefabs/UI/HarvestablePopup", typeof(HarvestIconController)));
 			EngineHost.RegisterPrefab("Prefabs/InteractiveObjects/HarvestingInProgress_Interactive", () => Marker("HarvestingInProgress_Interactive", "Prefabs/UI/HarvestInProgress"));
 			EngineHost.RegisterPrefab("Prefabs/InteractiveObjects/ReadyToCollect_Interactive", () => Marker("ReadyToCollect_Interactive", null, typeof(CollectHarvestableButtonController)));
@@ -171,14 +177,44 @@ namespace Host
 				spawn.InfoToApply = new HarvestableInfo { Level = level, HType = HarvestableType.Wood, Resource = ResourceType.Wood, Position = point.transform.position, Rotation = Quaternion.identity };
 			}
 			new GameObject("SpawnManager", typeof(SpawnManager));
+			var ground = new GameObject("RegionGround", typeof(BoxCollider)) { tag = "LevelGround" };
+			ground.layer = LayerMask.NameToLayer("Ground");
+			ground.GetComponent<BoxCollider>().size = new Vector3(100f, 1f, 100f);
+			ground.transform.position = new Vector3(0f, -0.5f, 0f);
+			// The hunter with the camera that follows him (the clearing's camera stays the main one),
+			// and a bison to hunt: killed here, it becomes a corpse to dispose of.
+			LevelScenes.BuildPlayer();
+			new GameObject("HunterCamera", typeof(Camera), typeof(CameraController));
+			Bison(new Vector3(0, 0, 8));
 		}
 
-		/// <summary>A tree: the Harvestable shows its marker above it.</summary>
-		static GameObject Tree()
+		/// <summary>A bison in the clearing: its animation, the NPC (no behaviour tree), its animal behaviour and its head as the hit zone.</summary>
+		static GameObject Bison(Vector3 position)
 		{
-			var tree = Root("Tree");
-			tree.AddComponent<Harvestable>();
-			return tree;
+			var bison = new GameObject("anml_Bison");
+			bison.SetActive(false);
+			bison.transform.position = position;
+			bison.AddComponent<Animation>();
+			var npc = bison.AddComponent<NpcCharacter>();
+			npc.NpcType = NPC.Animal;
+			npc.AnimalType = Evolution.IndianHunter.AnimalType.BisonMale;
+			npc.BehaviourTreeIdentifier = "";
+			npc.Items = new IH_ItemType[0];
+			npc.Prefabs = new GameObject[0];
+			var animal = bison.AddComponent<AnimalExtension>();
+			animal.CollisionBodyPartsHead = new List<GameObject> { Child(bison, "BisonHead", typeof(SphereCollider)) };
+			animal.CollisionBodyPartsChest = new List<GameObject>();
+			animal.CollisionBodyPartsRest = new List<GameObject>();
+			bison.SetActive(true);
+			return bison;
+		}
+
+		/// <summary>A tree or remains: the Harvestable shows its marker above it.</summary>
+		static GameObject HarvestableObject(string name)
+		{
+			var harvestable = Root(name);
+			harvestable.AddComponent<Harvestable>();
+			return harvestable;
 		}
 
 		/// <summary>The marker over a harvestable: tapped (a raycast), it opens its popup.</summary>

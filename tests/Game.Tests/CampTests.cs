@@ -122,7 +122,8 @@ namespace Game.Tests
 			Assert.Equal(2, Stock.GetResourceCount(ResourceType.Stone));
 			Assert.Equal(2, Stock.GetResourceCount(ResourceType.Wood));
 			Assert.True(spear.IsCrafting);
-			Assert.InRange(spear.RemainingTime, 55, 60);
+			// Server and client clocks are whole seconds read at different instants: one more may show.
+			Assert.InRange(spear.RemainingTime, 55, 61);
 			Assert.Equal(0, CraftingManager.Instance.GetItemLevel(CraftingItemType.Spear));
 			Assert.Equal(1, Stock.UsedWorker);
 
@@ -231,8 +232,9 @@ namespace Game.Tests
 
 		static void TapAt(Vector3 world)
 		{
+			// Screen points count from the bottom, taps (GUI points) from the top.
 			Vector3 point = UnityEngine.Camera.main.WorldToScreenPoint(world);
-			EngineHost.Tap(new Vector2(point.x, point.y));
+			EngineHost.Tap(new Vector2(point.x, Screen.height - point.y));
 			EngineHost.Step(3);
 		}
 
@@ -326,6 +328,58 @@ namespace Game.Tests
 			Assert.Equal(ItemState.Available, Web.Inventory.GetItemState(headdress));
 			Assert.Equal(5, Stock.GetResourceCount(ResourceType.BeaverSkin));
 			Assert.Equal(2, Stock.GetResourceCount(ResourceType.Skin));
+		}
+
+		/// <summary>Starts the harvest of what lies under the marker at the point, then collects it once the server's clock has passed its end.</summary>
+		static void HarvestAndCollect(Harvestable harvestable)
+		{
+			TapAt(harvestable.InteractivePosition);
+			Click(Find<StartHarvestButton>());
+			Settle();
+			HarvestableInfo harvest = Assert.Single(Stock.HarvestingItems);
+			Web.TimeDif += Stock.GetRemainingTime(harvest) + 1;
+			EngineHost.Step(2);
+			Click(Find<CollectHarvestableButtonController>());
+			Settle();
+		}
+
+		[Fact]
+		public void Job3_AnAnimalKilledInARegionIsDisposedOfInStages()
+		{
+			SignUp("Skinner", (ResourceType.Flora, 0));
+			StateManager.LoadLevel(Level.Region_01);
+			Assert.True(Until(() => Application.loadedLevelName == "IH_Region_01" && Object.FindObjectsOfType<Harvestable>().Length == 3));
+			Settle();
+			int fauna = Stock.Capacities[LevelID.Region_01].Fauna;
+
+			// The hunter's spear on the bison's head, a second between hits, until it falls.
+			var bison = Find<AnimalExtension>();
+			GameObject head = bison.CollisionBodyPartsHead[0];
+			while (!bison.IsDead)
+			{
+				bison.WeWereHit(head, head, head.transform.position, Vector3.forward);
+				EngineHost.Wait(1.1f);
+			}
+			Settle();
+			HarvestableInfo corpse = bison.GetComponent<Harvestable>().Info;
+			Assert.Equal(HarvestStage.Complete, corpse.Stage);
+			Assert.Equal(bison.OriginalLifepoints, corpse.Amount);
+			Assert.Equal(fauna - corpse.Amount, Stock.Capacities[LevelID.Region_01].Fauna);
+			Assert.Equal(corpse, Assert.Single(Stock.AnimalsToSpawn[LevelID.Region_01]));
+
+			// Disposed of: the remains that are left lie there as the next stage, with half the yield.
+			HarvestAndCollect(bison.GetComponent<Harvestable>());
+			Assert.Equal(corpse.Amount, Stock.GetResourceCount(ResourceType.Flora));
+			Harvestable remains = Find<Harvestable>("Remains(Clone)");
+			Assert.Equal(HarvestStage.Skinned, remains.Info.Stage);
+			Assert.Equal(corpse.Amount / 2, remains.Info.Amount);
+			Assert.Equal(HarvestStage.Skinned, Assert.Single(Stock.AnimalsToSpawn[LevelID.Region_01]).Stage);
+
+			// The last stage leaves nothing.
+			HarvestAndCollect(remains);
+			Assert.Equal(corpse.Amount + corpse.Amount / 2, Stock.GetResourceCount(ResourceType.Flora));
+			Assert.Empty(Object.FindObjectsOfType<Harvestable>().Where(h => h.Info.HType == HarvestableType.Animal));
+			Assert.Empty(Stock.AnimalsToSpawn[LevelID.Region_01]);
 		}
 
 		/// <summary>Drags a control's centre onto the centre of another, as a finger does.</summary>
@@ -454,7 +508,8 @@ namespace Game.Tests
 			HarvestableInfo harvest = Assert.Single(Stock.HarvestingItems);
 			Assert.Equal(1, Stock.UsedWorker);
 			Assert.Equal(2, Stock.MaxHarvestableItems);
-			Assert.InRange(Stock.GetRemainingTime(harvest), 170, 180);
+			// Server and client clocks are whole seconds read at different instants: one more may show.
+			Assert.InRange(Stock.GetRemainingTime(harvest), 170, 181);
 			Assert.NotNull(GameObject.Find("HarvestingInProgress_Interactive(Clone)"));
 
 			// The server's clock three minutes on: ready to collect.
