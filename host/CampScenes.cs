@@ -156,7 +156,8 @@ namespace Host
 
 		/// <summary>
 		/// A region level: its camera, the camp UI and the wood spawn points the SpawnManager fills
-		/// (the SpawnManager wakes last, as it finds the points by tag).
+		/// (the SpawnManager wakes after them, as it finds the points by tag), the ground, the
+		/// hunter and a bison.
 		/// </summary>
 		public static void BuildRegion(LevelID level)
 		{

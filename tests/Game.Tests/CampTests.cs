@@ -330,7 +330,7 @@ namespace Game.Tests
 			Assert.Equal(2, Stock.GetResourceCount(ResourceType.Skin));
 		}
 
-		/// <summary>Starts the harvest of what lies under the marker at the point, then collects it once the server's clock has passed its end.</summary>
+		/// <summary>Taps the harvestable's marker and starts its harvest, then collects it once the server's clock has passed its end.</summary>
 		static void HarvestAndCollect(Harvestable harvestable)
 		{
 			TapAt(harvestable.InteractivePosition);
@@ -354,21 +354,22 @@ namespace Game.Tests
 
 			// The hunter's spear on the bison's head, a second between hits, until it falls.
 			var bison = Find<AnimalExtension>();
-			GameObject head = bison.CollisionBodyPartsHead[0];
-			while (!bison.IsDead)
+			GameObject body = bison.gameObject, head = bison.CollisionBodyPartsHead[0];
+			for (int i = 0; i < 5 && !bison.IsDead; i++)
 			{
 				bison.WeWereHit(head, head, head.transform.position, Vector3.forward);
 				EngineHost.Wait(1.1f);
 			}
+			Assert.True(bison.IsDead);
 			Settle();
-			HarvestableInfo corpse = bison.GetComponent<Harvestable>().Info;
+			HarvestableInfo corpse = body.GetComponent<Harvestable>().Info;
 			Assert.Equal(HarvestStage.Complete, corpse.Stage);
 			Assert.Equal(bison.OriginalLifepoints, corpse.Amount);
 			Assert.Equal(fauna - corpse.Amount, Stock.Capacities[LevelID.Region_01].Fauna);
 			Assert.Equal(corpse, Assert.Single(Stock.AnimalsToSpawn[LevelID.Region_01]));
 
 			// Disposed of: the remains that are left lie there as the next stage, with half the yield.
-			HarvestAndCollect(bison.GetComponent<Harvestable>());
+			HarvestAndCollect(body.GetComponent<Harvestable>());
 			Assert.Equal(corpse.Amount, Stock.GetResourceCount(ResourceType.Flora));
 			Harvestable remains = Find<Harvestable>("Remains(Clone)");
 			Assert.Equal(HarvestStage.Skinned, remains.Info.Stage);
