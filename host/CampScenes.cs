@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using Evolution.Equipment;
 using Evolution.IndianHunter;
+using Evolution.IndianHunter.Character.NPC;
+using Evolution.IndianHunter.Character.Player;
 using Evolution.IndianHunter.GUI;
 using Evolution.IndianHunter.Types;
 using Evolution.IndianHunter.World.Items;
@@ -21,7 +24,16 @@ namespace Host
 		static readonly UIState[] CampStates =
 		{
 			UIState.TipiMainMenu, UIState.TipiWeapons, UIState.TipiItems, UIState.TipiPotions,
-			UIState.TipiBeaverSkin, UIState.ShieldShop,
+			UIState.TipiBeaverSkin, UIState.ShieldShop, UIState.CharacterEditor,
+		};
+
+		/// <summary>The character editor's category buttons: the slots each lists.</summary>
+		static readonly EquipmentSlot[][] EditorCategories =
+		{
+			new[] { EquipmentSlot.Head, EquipmentSlot.Headdress }, new[] { EquipmentSlot.Hair },
+			new[] { EquipmentSlot.Body, EquipmentSlot.Warshirt }, new[] { EquipmentSlot.Amulet, EquipmentSlot.Shoulder },
+			new[] { EquipmentSlot.Pinny }, new[] { EquipmentSlot.Pants }, new[] { EquipmentSlot.Shoes },
+			new[] { EquipmentSlot.Shield, EquipmentSlot.Quiver },
 		};
 
 		static readonly ResourceType[] PanelResources =
@@ -37,7 +49,12 @@ namespace Host
 				EngineHost.RegisterScene("IH_" + level, () => BuildRegion(l));
 			}
 			foreach (string size in new[] { "SMALL", "NORMAL", "BIG" })
-				EngineHost.RegisterPrefab("Prefabs/Animals/Wood_" + size, Tree);
+			{
+				EngineHost.RegisterPrefab("Prefabs/Animals/Wood_" + size, () => HarvestableObject("Tree"));
+				// An animal's remains after a disposal stage, named as the code names them: after
+				// the resource they give (ResourceManager.GetResourceType gives animals Flora).
+				EngineHost.RegisterPrefab("Prefabs/Animals/Flora_" + size, () => HarvestableObject("Remains"));
+			}
 			EngineHost.RegisterPrefab("Prefabs/InteractiveObjects/ReadyToHarvest_Interactive", () => Marker("ReadyToHarvest_Interactive", "Prefabs/UI/HarvestablePopup", typeof(HarvestIconController)));
 			EngineHost.RegisterPrefab("Prefabs/InteractiveObjects/HarvestingInProgress_Interactive", () => Marker("HarvestingInProgress_Interactive", "Prefabs/UI/HarvestInProgress"));
 			EngineHost.RegisterPrefab("Prefabs/InteractiveObjects/ReadyToCollect_Interactive", () => Marker("ReadyToCollect_Interactive", null, typeof(CollectHarvestableButtonController)));
@@ -57,6 +74,9 @@ namespace Host
 			EngineHost.RegisterPrefab("Prefabs/UI/States/TipiPotions", Potions);
 			EngineHost.RegisterPrefab("Prefabs/UI/States/TipiBeaverSkin", BeaverSkinShop);
 			EngineHost.RegisterPrefab("Prefabs/UI/States/ShieldShop", ShieldShop);
+			EngineHost.RegisterPrefab("Prefabs/UI/States/CharacterEditor", CharacterEditor);
+			EngineHost.RegisterPrefab("Prefabs/UI/item", EquipmentItemButton);
+			EngineHost.RegisterPrefab("Prefabs/UI/EquipmentUnlock", () => Popup("EquipmentUnlock", typeof(EquipmentButtonController)));
 		}
 
 		/// <summary>A prefab root: inactive while it is built, so nothing wakes in the asset.</summary>
@@ -129,12 +149,15 @@ namespace Host
 			// The map's way into the first region (its OnClick loads the level and removes the buttons).
 			var regions = Child(root, "RegionButtons");
 			Child(regions, "Region_01Button", typeof(BoxCollider), typeof(ButtonLoadSceneBehaviour)).GetComponent<ButtonLoadSceneBehaviour>().Scene = LevelID.Region_01;
+			// The avatar the character editor dresses, found by the editor's buttons under this path.
+			Child(new GameObject("CharacterEditor"), "char_child_editor", typeof(PlayerEquipmentEditor));
 			return root;
 		}
 
 		/// <summary>
 		/// A region level: its camera, the camp UI and the wood spawn points the SpawnManager fills
-		/// (the SpawnManager wakes last, as it finds the points by tag).
+		/// (the SpawnManager wakes after them, as it finds the points by tag), the ground, the
+		/// hunter and a bison.
 		/// </summary>
 		public static void BuildRegion(LevelID level)
 		{
@@ -155,14 +178,44 @@ namespace Host
 				spawn.InfoToApply = new HarvestableInfo { Level = level, HType = HarvestableType.Wood, Resource = ResourceType.Wood, Position = point.transform.position, Rotation = Quaternion.identity };
 			}
 			new GameObject("SpawnManager", typeof(SpawnManager));
+			var ground = new GameObject("RegionGround", typeof(BoxCollider)) { tag = "LevelGround" };
+			ground.layer = LayerMask.NameToLayer("Ground");
+			ground.GetComponent<BoxCollider>().size = new Vector3(100f, 1f, 100f);
+			ground.transform.position = new Vector3(0f, -0.5f, 0f);
+			// The hunter with the camera that follows him (the clearing's camera stays the main one),
+			// and a bison to hunt: killed here, it becomes a corpse to dispose of.
+			LevelScenes.BuildPlayer();
+			new GameObject("HunterCamera", typeof(Camera), typeof(CameraController));
+			Bison(new Vector3(0, 0, 8));
 		}
 
-		/// <summary>A tree: the Harvestable shows its marker above it.</summary>
-		static GameObject Tree()
+		/// <summary>A bison in the clearing: its animation, the NPC (no behaviour tree), its animal behaviour and its head as the hit zone.</summary>
+		static GameObject Bison(Vector3 position)
 		{
-			var tree = Root("Tree");
-			tree.AddComponent<Harvestable>();
-			return tree;
+			var bison = new GameObject("anml_Bison");
+			bison.SetActive(false);
+			bison.transform.position = position;
+			bison.AddComponent<Animation>();
+			var npc = bison.AddComponent<NpcCharacter>();
+			npc.NpcType = NPC.Animal;
+			npc.AnimalType = Evolution.IndianHunter.AnimalType.BisonMale;
+			npc.BehaviourTreeIdentifier = "";
+			npc.Items = new IH_ItemType[0];
+			npc.Prefabs = new GameObject[0];
+			var animal = bison.AddComponent<AnimalExtension>();
+			animal.CollisionBodyPartsHead = new List<GameObject> { Child(bison, "BisonHead", typeof(SphereCollider)) };
+			animal.CollisionBodyPartsChest = new List<GameObject>();
+			animal.CollisionBodyPartsRest = new List<GameObject>();
+			bison.SetActive(true);
+			return bison;
+		}
+
+		/// <summary>A tree or remains: the Harvestable shows its marker above it.</summary>
+		static GameObject HarvestableObject(string name)
+		{
+			var harvestable = Root(name);
+			harvestable.AddComponent<Harvestable>();
+			return harvestable;
 		}
 
 		/// <summary>The marker over a harvestable: tapped (a raycast), it opens its popup.</summary>
@@ -286,6 +339,35 @@ namespace Host
 				product.ReadyToBuy = true;
 			}
 			return screen;
+		}
+
+		/// <summary>The character editor: category buttons over the item grid, reset, save and back.</summary>
+		static GameObject CharacterEditor()
+		{
+			var screen = Root("CharacterEditor");
+			screen.AddComponent<UIPanel>();
+			var grid = Child(screen, "ItemGrid", typeof(UIGrid));
+			foreach (EquipmentSlot[] slots in EditorCategories)
+			{
+				var category = Child(screen, slots[0] + "Category", typeof(BoxCollider)).AddComponent<EquipmentGUICategoryButton>();
+				category.Categorys = slots;
+				category.GridGameObject = grid;
+			}
+			Child(screen, "ResetButton", typeof(BoxCollider), typeof(EquipmentGUIResetButton));
+			Child(screen, "SaveButton", typeof(BoxCollider), typeof(EquipmentGUISaveButton));
+			Child(screen, "EditorBackButton", typeof(BoxCollider), typeof(EquipmentGUIBackButton));
+			return screen;
+		}
+
+		/// <summary>An item cell of the editor's grid; an unlocked item opens the buy popup, a locked one the unlock popup.</summary>
+		static GameObject EquipmentItemButton()
+		{
+			var cell = Root("item");
+			cell.AddComponent<BoxCollider>();
+			var button = cell.AddComponent<EquipmentGUIItemButton>();
+			button.BuyPrefab = Load("Prefabs/UI/EquipmentBuy");
+			button.UnlockPrefab = Load("Prefabs/UI/EquipmentUnlock");
+			return cell;
 		}
 
 		static GameObject ShieldShop()

@@ -7,6 +7,10 @@ using Evolution.IndianHunter.GUI;
 using Evolution.IndianHunter.Types;
 using Evolution.Equipment;
 using Evolution.IndianHunter.Character;
+using Evolution.IndianHunter.Character.Player;
+using Evolution.IndianHunter.GUI.Controls;
+using Evolution.Components.Character;
+using Evolution.Components.Character.Quests;
 using Evolution.IndianHunter.Web;
 using Evolution.IndianHunter.World;
 using Evolution.IndianHunter.World.Items;
@@ -66,7 +70,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ResourceCountersComeFromTheServiceCountGainsAndCostsAndShowOnceUnlocked()
+		public void Job1_ResourceCountersComeFromTheServiceCountGainsAndCostsAndShowOnceUnlocked()
 		{
 			SignUp("Counter Keeper", (ResourceType.Wood, 40), (ResourceType.Food, 10));
 			Stock.Invalidate();
@@ -102,7 +106,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void CraftingInTheCampCostsTakesTimeFinishesAndRaisesTheAttribute()
+		public void Job5_CraftingInTheCampCostsTakesTimeFinishesAndRaisesTheAttribute()
 		{
 			SignUp("Tipi Crafter", (ResourceType.Stone, 7), (ResourceType.Wood, 12), (ResourceType.Skin, 0), (ResourceType.BeaverSkin, 10));
 			Camp(UIState.TipiWeapons);
@@ -118,7 +122,8 @@ namespace Game.Tests
 			Assert.Equal(2, Stock.GetResourceCount(ResourceType.Stone));
 			Assert.Equal(2, Stock.GetResourceCount(ResourceType.Wood));
 			Assert.True(spear.IsCrafting);
-			Assert.InRange(spear.RemainingTime, 55, 60);
+			// Server and client clocks are whole seconds read at different instants: one more may show.
+			Assert.InRange(spear.RemainingTime, 55, 61);
 			Assert.Equal(0, CraftingManager.Instance.GetItemLevel(CraftingItemType.Spear));
 			Assert.Equal(1, Stock.UsedWorker);
 
@@ -146,7 +151,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PotionsAreBoughtWithinTheMaxStockConsumedAndCountedForUnlocks()
+		public void Job6_PotionsAreBoughtWithinTheMaxStockConsumedAndCountedForUnlocks()
 		{
 			SignUp("Potion Brewer", (ResourceType.Wood, 45));
 			Reply<IHWebserviceManager.KeyStorePair>(cb => Web.AddValue("MultiplayerPotion_CONSUMED", "10", "USERDATA", cb));
@@ -181,7 +186,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ShieldIsBoughtForDaysWithBeaverSkinsAndTheIconShowsTheTimeLeft()
+		public void Job9_ShieldIsBoughtForDaysWithBeaverSkinsAndTheIconShowsTheTimeLeft()
 		{
 			SignUp("Shield Bearer", (ResourceType.BeaverSkin, 120));
 			Camp(UIState.ShieldShop);
@@ -208,7 +213,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void BeaverSkinShopListsTheProductsAndAnUnpaidPurchaseChangesNothing()
+		public void Job10_BeaverSkinShopListsTheProductsAndAnUnpaidPurchaseChangesNothing()
 		{
 			SignUp("Skin Buyer", (ResourceType.BeaverSkin, 3));
 			Camp(UIState.TipiBeaverSkin);
@@ -227,8 +232,9 @@ namespace Game.Tests
 
 		static void TapAt(Vector3 world)
 		{
+			// Screen points count from the bottom, taps (GUI points) from the top.
 			Vector3 point = UnityEngine.Camera.main.WorldToScreenPoint(world);
-			EngineHost.Tap(new Vector2(point.x, point.y));
+			EngineHost.Tap(new Vector2(point.x, Screen.height - point.y));
 			EngineHost.Step(3);
 		}
 
@@ -248,7 +254,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AHarvestIsSkippedAndMissingResourcesArePaidWithBeaverSkins()
+		public void Job4_AHarvestIsSkippedAndMissingResourcesArePaidWithBeaverSkins()
 		{
 			SignUp("Skin Spender", (ResourceType.Wood, 2), (ResourceType.Skin, 0), (ResourceType.BeaverSkin, 10));
 			Harvestable tree = HarvestATree();
@@ -324,8 +330,176 @@ namespace Game.Tests
 			Assert.Equal(2, Stock.GetResourceCount(ResourceType.Skin));
 		}
 
+		/// <summary>Taps the harvestable's marker and starts its harvest, then collects it once the server's clock has passed its end.</summary>
+		static void HarvestAndCollect(Harvestable harvestable)
+		{
+			TapAt(harvestable.InteractivePosition);
+			Click(Find<StartHarvestButton>());
+			Settle();
+			HarvestableInfo harvest = Assert.Single(Stock.HarvestingItems);
+			Web.TimeDif += Stock.GetRemainingTime(harvest) + 1;
+			EngineHost.Step(2);
+			Click(Find<CollectHarvestableButtonController>());
+			Settle();
+		}
+
 		[Fact]
-		public void HarvestingInARegionSpawnsStartsWaitsAndCollects()
+		public void Job3_AnAnimalKilledInARegionIsDisposedOfInStages()
+		{
+			SignUp("Skinner", (ResourceType.Flora, 0));
+			StateManager.LoadLevel(Level.Region_01);
+			Assert.True(Until(() => Application.loadedLevelName == "IH_Region_01" && Object.FindObjectsOfType<Harvestable>().Length == 3));
+			Settle();
+			int fauna = Stock.Capacities[LevelID.Region_01].Fauna;
+
+			// The hunter's spear on the bison's head, a second between hits, until it falls.
+			var bison = Find<AnimalExtension>();
+			GameObject body = bison.gameObject, head = bison.CollisionBodyPartsHead[0];
+			for (int i = 0; i < 5 && !bison.IsDead; i++)
+			{
+				bison.WeWereHit(head, head, head.transform.position, Vector3.forward);
+				EngineHost.Wait(1.1f);
+			}
+			Assert.True(bison.IsDead);
+			Settle();
+			HarvestableInfo corpse = body.GetComponent<Harvestable>().Info;
+			Assert.Equal(HarvestStage.Complete, corpse.Stage);
+			Assert.Equal(bison.OriginalLifepoints, corpse.Amount);
+			Assert.Equal(fauna - corpse.Amount, Stock.Capacities[LevelID.Region_01].Fauna);
+			Assert.Equal(corpse, Assert.Single(Stock.AnimalsToSpawn[LevelID.Region_01]));
+
+			// Disposed of: the remains that are left lie there as the next stage, with half the yield.
+			HarvestAndCollect(body.GetComponent<Harvestable>());
+			Assert.Equal(corpse.Amount, Stock.GetResourceCount(ResourceType.Flora));
+			Harvestable remains = Find<Harvestable>("Remains(Clone)");
+			Assert.Equal(HarvestStage.Skinned, remains.Info.Stage);
+			Assert.Equal(corpse.Amount / 2, remains.Info.Amount);
+			Assert.Equal(HarvestStage.Skinned, Assert.Single(Stock.AnimalsToSpawn[LevelID.Region_01]).Stage);
+
+			// The last stage leaves nothing.
+			HarvestAndCollect(remains);
+			Assert.Equal(corpse.Amount + corpse.Amount / 2, Stock.GetResourceCount(ResourceType.Flora));
+			Assert.Empty(Object.FindObjectsOfType<Harvestable>().Where(h => h.Info.HType == HarvestableType.Animal));
+			Assert.Empty(Stock.AnimalsToSpawn[LevelID.Region_01]);
+		}
+
+		/// <summary>Drags a control's centre onto the centre of another, as a finger does.</summary>
+		static void DragOnto(Lanvovio.Mobile.UI.Control piece, Lanvovio.Mobile.UI.Control target)
+		{
+			EngineHost.Drag(piece.GlobalPosition + piece.Size / 2, target.GlobalPosition + target.Size / 2, 4);
+			EngineHost.Step(7);
+		}
+
+		[Fact]
+		public void Job7_AQuestStartsTheBuildAndThePiecesDroppedInOrderBuildTheItem()
+		{
+			// The level is started from the map, so its HUD screen is shown as the state changes.
+			LayoutUI.Load();
+			StateManager.ActiveUI = UIState.Map;
+			StateManager.LoadLevel(Level.Level_05);
+			EngineHost.Step(3);
+			var player = Object.FindObjectOfType<PlayerRideCharacter>();
+			var waterbag = ItemLibrary.GetItem(IH_ItemType.ITEM_WATERBAG);
+			foreach (var part in waterbag.BuildItemResources) player.Inventory.CreateSlot(part.Item).Count = 1;
+			var heard = new List<ActionState>();
+			Action<ActionData> listen = a => { if (a.Name == "BUILD_ACTION") heard.Add(a.State); };
+			EvoApplication.ActionChannels["GAMEOBJECTS"].Add(listen);
+			try
+			{
+				player.Quests.Add(new QuestInfo(9001, actions: new TriggerInfo[] { new ItemBuildInterface.BuildTriggerInfo(waterbag) }) { Name = "CAMP_BUILD_WATERBAG" }).Start();
+				var build = (ItemBuildInterface)Lanvovio.Mobile.UIContext.Instance["STATIC:BuildInterface"];
+				Assert.True(build.Visible);
+				Assert.Equal(new[] { ActionState.Started }, heard);
+				// The pieces lie shuffled: each is known by its picture.
+				var pieces = build.Children.OfType<Lanvovio.Mobile.UI.Image>().ToDictionary(i => i.Texture.name);
+				Func<int, Lanvovio.Mobile.UI.Image> piece = i => pieces[waterbag.BuildItemResources[i].Item.IconLarge];
+
+				// A piece out of order sends every piece back; then all in order build the waterbag.
+				DragOnto(piece(1), build.TargetImage);
+				Assert.True(piece(1).Enabled);
+				for (int i = 0; i < waterbag.BuildItemResources.Count; i++)
+				{
+					DragOnto(piece(i), build.TargetImage);
+					Assert.False(piece(i).Enabled);
+				}
+				Assert.Equal(1, player.Inventory.CreateSlot(waterbag).Count);
+				Assert.All(waterbag.BuildItemResources, part => Assert.Equal(0, player.Inventory.CreateSlot(part.Item).Count));
+
+				// A tap on the finished blueprint closes the interface.
+				Lanvovio.Mobile.UI.Control blueprint = build.TargetImage;
+				EngineHost.Tap(blueprint.GlobalPosition + blueprint.Size / 2);
+				EngineHost.Step(3);
+				Assert.False(build.Visible);
+				Assert.Equal(new[] { ActionState.Started, ActionState.Stopped }, heard);
+			}
+			finally
+			{
+				EvoApplication.ActionChannels["GAMEOBJECTS"].Remove(listen);
+			}
+		}
+
+		static EquipmentGUIItemButton[] GridItems()
+		{
+			return GameObject.Find("ItemGrid").GetComponentsInChildren<EquipmentGUIItemButton>();
+		}
+
+		[Fact]
+		public void Job8_TheCharacterEditorListsCategoriesBuysEquipsSavesAndResets()
+		{
+			SignUp("Dresser", (ResourceType.Skin, 12), (ResourceType.Bone, 4));
+			var head = new EquipmentItem("avatar_a_head_all_02_01");
+			Web.Inventory.AddUnlockedItem(head.ID);
+			Camp(UIState.TipiMainMenu);
+			Click(Find<SwitchMenuBehaviour>("CharacterEditorButton"));
+			Assert.Equal(UIState.CharacterEditor, StateManager.ActiveUI);
+			var slots = GameObject.Find("CharacterEditor/char_child_editor").GetComponent<PlayerEquipmentEditor>().EquipmentSlots;
+			Assert.Equal("avatar_a_head_all_01_01", slots.GetItemAtSlot(EquipmentSlot.Head).ID);
+
+			// Heads and headdresses: owned, then unlocked, then locked; the worn default head is attached.
+			var category = Find<EquipmentGUICategoryButton>("HeadCategory");
+			Click(category);
+			EngineHost.Step();
+			var items = GridItems();
+			Assert.Equal(new[] { "avatar_a_head_all_02_01", "avatar_a_head_all_01_01", "avatar_a_headdress_all_01_01" }, items.Take(3).Select(b => b.Item.ID));
+			Assert.True(items[0].IsUnlocked);
+			Assert.True(items[1].IsAttached);
+			Assert.True(items[2].IsNotUnlocked);
+
+			// A locked item opens the unlock popup; an unlocked one the buy popup, which buys it with skins.
+			Click(items[2]);
+			Assert.Equal("IH_EQUIP_AVATAR_A_HEADDRESS_ALL_01_01_CND", Find<EquipmentButtonController>("EquipmentUnlock(Clone)").ConditionKey);
+			Assert.False(Web.Inventory.HasUnlockItem(items[2].Item));
+			Click(items[0]);
+			Find<EquipmentButtonController>("EquipmentBuy(Clone)").BuyItem();
+			Settle();
+			Assert.Equal(2, Stock.GetResourceCount(ResourceType.Skin));
+			Click(category);
+			EngineHost.Step();
+			items = GridItems();
+			Assert.True(items[0].IsAvailable);
+
+			// Equipped, saved for the next start, then the editor's reset puts the default back.
+			string equipped = null;
+			Action<string> heard = key => equipped = key;
+			EquipmentGUIItemButton.EquippedItem += heard;
+			Click(items[0]);
+			EquipmentGUIItemButton.EquippedItem -= heard;
+			Assert.True(items[0].IsAttached);
+			Assert.Equal("IH_EQUIP_AVATAR_A_HEAD_ALL_02_01", equipped);
+			Assert.Equal(head.ID, slots.GetItemAtSlot(EquipmentSlot.Head).ID);
+			Click(Find<EquipmentGUISaveButton>());
+			Settle();
+			Assert.Equal(new[] { head.ID }, Web.AttachedEquipmentItems);
+			Click(Find<EquipmentGUIResetButton>());
+			Assert.Equal("avatar_a_head_all_01_01", slots.GetItemAtSlot(EquipmentSlot.Head).ID);
+			Application.LoadLevel("IH_Region_02");
+			EngineHost.Step(2);
+			slots = GameObject.Find("CharacterEditor/char_child_editor").GetComponent<PlayerEquipmentEditor>().EquipmentSlots;
+			Assert.Equal(head.ID, slots.GetItemAtSlot(EquipmentSlot.Head).ID);
+		}
+
+		[Fact]
+		public void Job2_HarvestingInARegionSpawnsStartsWaitsAndCollects()
 		{
 			SignUp("Wood Cutter", (ResourceType.Wood, 5));
 			Assert.Equal(100, Stock.Capacities[LevelID.Region_01].Wood);
@@ -335,7 +509,8 @@ namespace Game.Tests
 			HarvestableInfo harvest = Assert.Single(Stock.HarvestingItems);
 			Assert.Equal(1, Stock.UsedWorker);
 			Assert.Equal(2, Stock.MaxHarvestableItems);
-			Assert.InRange(Stock.GetRemainingTime(harvest), 170, 180);
+			// Server and client clocks are whole seconds read at different instants: one more may show.
+			Assert.InRange(Stock.GetRemainingTime(harvest), 170, 181);
 			Assert.NotNull(GameObject.Find("HarvestingInProgress_Interactive(Clone)"));
 
 			// The server's clock three minutes on: ready to collect.
