@@ -78,6 +78,8 @@ namespace Evolution.IndianHunter.World.Triggers
 			}
 
 			alreadyUsed = true;
+			// Kept, so that Start finds the event already used on later loads.
+			StateManager.SetEventTriggered(this.EventContent);
 		}
 	}
 }

@@ -1,0 +1,189 @@
+using System.Linq;
+using Evolution;
+using Evolution.Components.Character.Quests;
+using Evolution.Components.Character.Quests.Conditions;
+using Evolution.Components.Character.Quests.Triggers;
+using Evolution.IndianHunter;
+using Evolution.IndianHunter.AI;
+using Evolution.IndianHunter.Character;
+using Evolution.IndianHunter.Character.NPC;
+using Evolution.IndianHunter.Character.Player;
+using Evolution.Quests;
+using Evolution.IndianHunter.World;
+using Evolution.IndianHunter.World.Triggers;
+using Evolution.Weather;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The world of a story level (host/WorldScenes.cs): triggers and cutscenes, sky, ambient life.</summary>
+	public class WorldTests
+	{
+		/// <summary>The level, loaded as the level buttons load it, on the keyboard platform.</summary>
+		static PlayerRideCharacter Load(Level level)
+		{
+			Booted.Ensure();
+			Application.platform = RuntimePlatform.WindowsPlayer;
+			REFACTOR_LEGACY_TODO.CombatMode = false;
+			UnityEngine.Random.seed = 1;
+			StateManager.LoadLevel(level);
+			EngineHost.Step(3);
+			var player = (PlayerRideCharacter)Object.FindObjectOfType(typeof(PlayerRideCharacter));
+			Assert.Equal(level, StateManager.LevelStates.Level);
+			return player;
+		}
+
+		/// <summary>The player stands in the named zone for the given time.</summary>
+		static void StandIn(PlayerRideCharacter player, string zone, float seconds = 0.2f)
+		{
+			Vector3 at = GameObject.Find(zone).transform.position;
+			player.transform.position = new Vector3(at.x, 0.05f, at.z);
+			EngineHost.Wait(seconds);
+		}
+
+		[Fact]
+		public void Job10_TriggersPlayMusicRaiseNoiseKeepTheSongRemoveTheTreeAndSendTheHorse()
+		{
+			PlayerPrefs.DeleteKey("IH_EVENT_" + SingleEventContent.Level_04_Song);
+			var player = Load(Level.Level_04);
+			var music = GameObject.Find("MusicController").audio;
+			var horse = GameObject.Find("anml_mustang");
+
+			StandIn(player, "MusicTrigger");
+			Assert.True(music.isPlaying);
+			Assert.Equal("Level04_Theme", music.clip.name);
+			Assert.False(music.loop);
+			EngineHost.Wait(90f);
+			Assert.Equal("Level04_Hunt", music.clip.name);
+			Assert.True(music.loop);
+
+			StandIn(player, "WaterfallNoise", 4f);
+			Assert.InRange(player.GetComponent<NoiseSystem>().Noise, 38f, 45f);
+
+			var song = GameObject.Find("SingleEventTrigger");
+			StandIn(player, "SingleEventTrigger");
+			Assert.True(song.audio.isPlaying);
+			Assert.Null(song.GetComponent<SingleEventTrigger>());
+			Assert.True(StateManager.IsEventTriggered(SingleEventContent.Level_04_Song));
+
+			StandIn(player, "RemoveObjectsTrigger");
+			Assert.Null(GameObject.Find("FallenTree"));
+
+			var npc = horse.GetComponent<NpcCharacter>();
+			Assert.False(npc.HasPath);
+			StandIn(player, "NpcActionTrigger");
+			Assert.Null(GameObject.Find("npc_scout"));
+			Assert.True(npc.HasPath, "the horse is sent to the gathering point");
+		}
+
+		[Fact]
+		public void Job10_TheLevelQuestSwitchesTheSacredFireWhenThePlayerEntersItsZone()
+		{
+			var player = Load(Level.Level_04);
+			var pit = GameObject.Find("SacredFirePit");
+			var smoke = GameObject.Find("SacredFireSmoke").GetComponent<ParticleSystem>();
+			var sparks = GameObject.Find("Sparks").GetComponent<ParticleSystem>();
+			var glow = GameObject.Find("Glow").renderer;
+			var offering = GameObject.Find("OfferingSpot").collider;
+			Assert.False(pit.renderer.enabled || pit.collider.enabled || smoke.isPlaying || sparks.isPlaying || glow.enabled || offering.enabled);
+
+			// A quest as the level's quests are written: the zone's entry lights the fire.
+			var quest = player.Quests.Add(new QuestInfo(1,
+				conditions: new ConditionInfo[] { new ActionConditionInfo("TRIGGERS", "SacredFireZone", ActionState.Started) },
+				triggers: new TriggerInfo[]
+				{
+					new ActionTriggerInfo("GAMEOBJECTS", "SacredFire"),
+					new ActionTriggerInfo("PARTICLES", "SacredFire"),
+					new ActionTriggerInfo("PARTICLES", "SacredFire", ActionState.Paused),
+					new ActionTriggerInfo("TRIGGERCOMPONENTS", "SacredFire"),
+				}) { Name = "LIGHT_SACRED_FIRE" });
+			quest.Start();
+			EngineHost.Step();
+			Assert.False(pit.renderer.enabled);
+
+			StandIn(player, "SacredFireZone");
+			Assert.Equal(QuestState.Completed, quest.State);
+			Assert.True(pit.renderer.enabled && pit.collider.enabled);
+			Assert.True(smoke.isPlaying && sparks.isPlaying && glow.enabled);
+			Assert.True(offering.enabled);
+		}
+
+		[Fact]
+		public void Job10_CutSceneFliesTheCameraAndHandsItBackWhenAborted()
+		{
+			var player = Load(Level.Level_04);
+			var camera = (CameraController)Object.FindObjectOfType(typeof(CameraController));
+			var start = GameObject.Find("CutSceneCamera");
+
+			StandIn(player, "CutSceneZone", 1f);
+			Assert.Same(start.transform, camera.CutSceneCameraPosition);
+			Assert.Equal(start.transform.position, camera.transform.position);
+			Assert.True(start.audio.isPlaying);
+			Assert.True(start.animation.IsPlaying("CamFlight"));
+			Assert.False(player.InputController.enabled);
+
+			// A tap before 3 s does not abort; one after does, and the music fades out.
+			EngineHost.Tap(new Vector2(512f, 384f));
+			EngineHost.Step(2);
+			Assert.NotNull(camera.CutSceneCameraPosition);
+			EngineHost.Wait(2.5f);
+			EngineHost.Tap(new Vector2(512f, 384f));
+			EngineHost.Step(2);
+			Assert.Null(camera.CutSceneCameraPosition);
+			EngineHost.Wait(4f);
+			Assert.False(start.audio.isPlaying);
+		}
+		[Fact]
+		public void Job11_AStormInALevelRainsAroundTheCameraAndThunderFlashes()
+		{
+			Load(Level.Level_02);
+			var weather = GameObject.Find("Skydome").GetComponent<WeatherManager>();
+			var thunder = GameObject.Find("Thunder");
+
+			weather.SetWeatherStateTo(WeatherState.Precip.Wet, WeatherState.PrecipAmount.Storm, 1f, 15f, 0.8f);
+			var storm = weather.Next.ParticleSystem;
+			Assert.Equal("Thunderstorm(Clone)", storm.name);
+			Assert.Same(Camera.main.transform, storm.transform.parent);
+			EngineHost.Wait(weather.TransitionDuration + 0.5f);
+			Assert.False(weather.IsInTransition);
+			Assert.True(storm.activeSelf);
+			Assert.Equal(800f, storm.GetComponent<WeatherParticleSystem>().Emitter.emissionRate);
+			Assert.Equal(0.02f, RenderSettings.fogDensity, 4);
+
+			Assert.True(Booted.Until(() => thunder.light.enabled, 90f), "lightning");
+			Assert.True(Booted.Until(() => thunder.audio.isPlaying, 5f), "thunder");
+		}
+
+		[Fact]
+		public void Job12_FishSwimJumpAndLeaveByTheMouthWhileBirdsAndScenesMove()
+		{
+			Load(Level.Level_01);
+			UnityEngine.Random.seed = 3;
+			var jump = GameObject.Find("FishWaypoints/FishWaypoint1").transform.position;
+			var bird = GameObject.Find("bird").transform;
+			Vector3 nest = bird.position;
+			var wheel = GameObject.Find("WindWheel").transform;
+
+			Assert.True(Booted.Until(() => GameObject.Find("Fish(Clone)") != null, 31f), "a fish comes from the emitter");
+			var fish = GameObject.Find("Fish(Clone)");
+			float highest = 0f;
+			bool jumped = false, downstream = false;
+			for (int i = 0; i < 30 * 120 && fish != null; i++)
+			{
+				EngineHost.Step();
+				if (fish == null) break;
+				highest = Mathf.Max(highest, fish.transform.position.y);
+				jumped |= fish.animation.IsPlaying("Jump");
+				downstream |= fish.transform.position.z > jump.z + 4f;
+			}
+			Assert.True(fish == null, "the fish left by the mouth");
+			Assert.True(jumped && highest > jump.y + 1f, "the fish jumped " + highest);
+			Assert.True(downstream);
+
+			Assert.True(Vector3.Distance(nest, bird.position) > 1f, "the bird flies");
+			Assert.True(Vector3.Distance(nest, bird.position) < 20f, "around its place");
+			Assert.NotEqual(0f, wheel.eulerAngles.y);
+		}
+	}
+}
