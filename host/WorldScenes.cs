@@ -1,5 +1,8 @@
 using Evolution.IndianHunter;
 using Evolution.IndianHunter.AI;
+using Evolution.IndianHunter.Character.NPC;
+using Evolution.IndianHunter.Character.Player;
+using Evolution.IndianHunter.Types;
 using Evolution.IndianHunter.World;
 using Evolution.IndianHunter.World.Items;
 using Evolution.IndianHunter.World.Triggers;
@@ -40,6 +43,8 @@ namespace Host
 			Scenery();
 			if (level == Level.Level_04)
 				Triggers(new Vector3(100f, 0f, 0f));
+			if (level == Level.Level_12)
+				EndSequence(new Vector3(0f, 0f, 30f));
 		}
 
 		#region Sky
@@ -282,6 +287,122 @@ namespace Host
 			cut.CameraPositionStart = start;
 			cut.CutSceneTarget = target;
 			cut.LookAtTarget = true;
+		}
+
+		#endregion
+
+		#region Level 12 end sequence
+
+		/// <summary>
+		/// Level 12's end: at the trigger the player gets off Chayton's horse; the child (an NPC
+		/// hidden till then) takes the player's place, walks to Akecheta, they embrace, walk to
+		/// their horses (hers has followed the player), mount and ride off. The crows that followed
+		/// are removed.
+		/// </summary>
+		static void EndSequence(Vector3 at)
+		{
+			var player = GameObject.Find("char_child_Riding").GetComponent<PlayerRideCharacter>();
+			GameObject chaytonsHorse = player.ObjectToMountOn;
+			chaytonsHorse.AddComponent<RidingAnimationController>();
+			var hersHorse = Horse("anml_mustang_Akecheta", new Vector3(-4f, 0.05f, -4f));
+			hersHorse.GetComponent<HorseExtension>().ShouldFollowPlayerInLevel12 = true;
+
+			var child = EndNpc("npc_Chayton", Evolution.IndianHunter.NPC.Hunter, new Vector3(0f, 0.05f, -60f), chaytonsHorse);
+			foreach (var mesh in child.GetComponentsInChildren<SkinnedMeshRenderer>())
+				mesh.enabled = false;
+			var akecheta = EndNpc("npc_Akecheta", Evolution.IndianHunter.NPC.Akecheta, at + new Vector3(0f, 0.05f, 16f), hersHorse);
+
+			var chayton = child.GetComponent<CutSceneExtension>();
+			chayton.AkechetaNPC = akecheta.gameObject;
+			chayton.ChaytonWaypoint_WalkTo_1 = EndPoint("ChaytonWaypoint_WalkTo_1", at + new Vector3(0f, 0f, 8f));
+			chayton.AkechetaWaypoint_WalkTo_1 = EndPoint("AkechetaWaypoint_WalkTo_1", at + new Vector3(0f, 0f, 10f));
+			chayton.ChaytonHorse_WalkTo = EndPoint("ChaytonHorse_WalkTo", at + new Vector3(4f, 0.05f, 12f));
+			chayton.AkechetaHorse_WalkTo = EndPoint("AkechetaHorse_WalkTo", at + new Vector3(-4f, 0.05f, 12f));
+			chayton.ChaytonWaypoint_WalkTo_2 = EndPoint("ChaytonWaypoint_WalkTo_2", at + new Vector3(2f, 0f, 10f));
+			chayton.AkechetaWaypoint_WalkTo_2 = EndPoint("AkechetaWaypoint_WalkTo_2", at + new Vector3(-2f, 0f, 10f));
+			chayton.ChaytonWaypoint_RideTo_1 = EndPoint("ChaytonWaypoint_RideTo_1", at + new Vector3(10f, 0f, 120f));
+			chayton.AkechetaWaypoint_RideTo = EndPoint("AkechetaWaypoint_RideTo", at + new Vector3(6f, 0f, 120f));
+			chayton.CameraPosition = Place(new GameObject("EndCameraPosition"), at + new Vector3(8f, 3f, 4f));
+
+			player.HorseToFollowInLevel12 = new[] { hersHorse };
+			player.ChildNPC = child.gameObject;
+			player.CameraPosition = Place(new GameObject("UnmountCameraPosition"), at + new Vector3(6f, 4f, -6f));
+			player.FollowHorsePosition = Place(new GameObject("FollowHorsePosition"), at + new Vector3(-4f, 0.05f, -2f));
+			player.ObjectMountPoint = chaytonsHorse.transform.Find("MountPoint").gameObject;
+			player.CrowAToHide = Place(new GameObject("CrowA"), new Vector3(-2f, 0f, -6f));
+			player.CrowBToHide = Place(new GameObject("CrowB"), new Vector3(2f, 0f, -6f));
+
+			Zone("CutSceneTrigger", at, new Vector3(12f, 4f, 2f)).AddComponent<CutSceneTrigger>();
+		}
+
+		/// <summary>
+		/// A rider of the end: NPC without a behaviour tree, its clips (walk, embrace, mount, ride),
+		/// mesh and camera target; the horse it mounts at the end.
+		/// </summary>
+		static NpcCharacter EndNpc(string name, Evolution.IndianHunter.NPC type, Vector3 position, GameObject horse)
+		{
+			var go = new GameObject(name) { tag = "Humans" };
+			go.SetActive(false);
+			go.transform.position = position;
+			var cc = go.AddComponent<CharacterController>();
+			cc.height = 1.6f;
+			cc.radius = 0.3f;
+			cc.center = new Vector3(0f, 0.8f, 0f);
+			var anim = go.AddComponent<Animation>();
+			foreach (string clip in new[] { "Idle", "Walk", "Run", "embrace", "mount_horse", "Riding", "RidingIdle" })
+				anim.AddClip(new AnimationClip { name = clip, length = 1.5f }, clip);
+			CampScenes.Child(go, "mesh", typeof(SkinnedMeshRenderer));
+			CampScenes.Child(go, "CamTarget").transform.localPosition = new Vector3(0f, 1.4f, 0f);
+			var npc = go.AddComponent<NpcCharacter>();
+			npc.NpcType = type;
+			npc.BehaviourTreeIdentifier = "";
+			npc.Items = new IH_ItemType[0];
+			npc.Prefabs = new GameObject[0];
+			var cut = go.AddComponent<CutSceneExtension>();
+			cut.AttendiveAnimations.Add(ClipHolder(go, "EmbraceAnimation", "embrace"));
+			cut.Level6MountAnimation = ClipHolder(go, "MountAnimation", "mount_horse");
+			cut.Level6Horse = horse;
+			cut.Level6HorseBody = horse.transform.Find("Bone_Ce_Hip_Jnt").gameObject;
+			cut.Level6HorseMountPoint = horse.transform.Find("MountPoint").gameObject;
+			go.SetActive(true);
+			return npc;
+		}
+
+		/// <summary>A horse of the end: NPC (no behaviour tree), escape behaviour and riding animation, hip bone and mount point.</summary>
+		static GameObject Horse(string name, Vector3 position)
+		{
+			var horse = new GameObject(name) { tag = "Horses" };
+			horse.SetActive(false);
+			horse.transform.position = position;
+			var cc = horse.AddComponent<CharacterController>();
+			cc.height = 1.8f;
+			cc.radius = 0.6f;
+			cc.center = new Vector3(0f, 0.9f, 0f);
+			horse.AddComponent<Animation>();
+			var npc = horse.AddComponent<NpcCharacter>();
+			npc.NpcType = Evolution.IndianHunter.NPC.Animal;
+			npc.BehaviourTreeIdentifier = "";
+			npc.Items = new IH_ItemType[0];
+			npc.Prefabs = new GameObject[0];
+			horse.AddComponent<HorseExtension>();
+			horse.AddComponent<RidingAnimationController>();
+			CampScenes.Child(horse, "Bone_Ce_Hip_Jnt").transform.localPosition = new Vector3(0f, 1f, 0f);
+			CampScenes.Child(horse, "MountPoint").transform.localPosition = new Vector3(-1f, 0f, 0f);
+			horse.SetActive(true);
+			return horse;
+		}
+
+		static Animation ClipHolder(GameObject parent, string name, string clip)
+		{
+			var anim = CampScenes.Child(parent, name, typeof(Animation)).GetComponent<Animation>();
+			anim.clip = new AnimationClip { name = clip, length = 1.5f };
+			anim.AddClip(anim.clip, clip);
+			return anim;
+		}
+
+		static GameObject EndPoint(string name, Vector3 position)
+		{
+			return Place(new GameObject(name, typeof(NpcLevel12BisonWaypoint)), position);
 		}
 
 		#endregion

@@ -185,5 +185,34 @@ namespace Game.Tests
 			Assert.True(Vector3.Distance(nest, bird.position) < 20f, "around its place");
 			Assert.NotEqual(0f, wheel.eulerAngles.y);
 		}
+		[Fact]
+		public void Job10_Level12EndsWithChaytonAndAkechetaRidingOff()
+		{
+			var player = Load(Level.Level_12);
+			Assert.True(player.IsRiding);
+			var fade = ((CameraController)Object.FindObjectOfType(typeof(CameraController))).FadeOutPlane;
+			var chayton = GameObject.Find("npc_Chayton").transform;
+			var akecheta = GameObject.Find("npc_Akecheta").transform;
+			var horse = GameObject.Find("anml_mustang@readyForRidingChayton").transform;
+			var hers = GameObject.Find("anml_mustang_Akecheta").transform;
+
+			StandIn(player, "CutSceneTrigger");
+			Assert.Null(GameObject.Find("CrowA"));
+			Assert.Null(GameObject.Find("CrowB"));
+			Assert.False(player.InputController.enabled);
+
+			// The child takes the player's place, meets Akecheta, and both mount their horses.
+			Assert.True(Booted.Until(() => chayton.parent != null && akecheta.parent != null, 30f), "both mounted");
+			Assert.False(player.IsRiding);
+			Assert.True(chayton.GetComponentInChildren<SkinnedMeshRenderer>().enabled);
+			Assert.Same(horse.Find("Bone_Ce_Hip_Jnt"), chayton.parent);
+			Assert.Same(hers.Find("Bone_Ce_Hip_Jnt"), akecheta.parent);
+			float mountedAt = horse.position.z;
+
+			// They ride off; the screen goes black and comes back.
+			Assert.True(Booted.Until(() => fade.activeSelf && fade.renderer.material.color.a >= 1f, 15f), "black");
+			Assert.True(horse.position.z > mountedAt + 10f, "Chayton rides off");
+			Assert.True(Booted.Until(() => !fade.activeSelf, 10f), "faded in");
+		}
 	}
 }
