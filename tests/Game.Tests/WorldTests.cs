@@ -131,6 +131,7 @@ namespace Game.Tests
 			EngineHost.Tap(new Vector2(512f, 384f));
 			EngineHost.Step(2);
 			Assert.Null(camera.CutSceneCameraPosition);
+			Assert.True(player.InputController.enabled);
 			EngineHost.Wait(4f);
 			Assert.False(start.audio.isPlaying);
 		}
@@ -165,13 +166,20 @@ namespace Game.Tests
 			Vector3 nest = bird.position;
 			var wheel = GameObject.Find("WindWheel").transform;
 
-			Assert.True(Booted.Until(() => GameObject.Find("Fish(Clone)") != null, 31f), "a fish comes from the emitter");
+			float flown = 0f;
+			System.Func<bool> fishCame = () =>
+			{
+				flown = Mathf.Max(flown, Vector3.Distance(nest, bird.position));
+				return GameObject.Find("Fish(Clone)") != null;
+			};
+			Assert.True(Booted.Until(fishCame, 31f), "a fish comes from the emitter");
 			var fish = GameObject.Find("Fish(Clone)");
 			float highest = 0f;
 			bool jumped = false, downstream = false;
 			for (int i = 0; i < 30 * 120 && fish != null; i++)
 			{
 				EngineHost.Step();
+				flown = Mathf.Max(flown, Vector3.Distance(nest, bird.position));
 				if (fish == null) break;
 				highest = Mathf.Max(highest, fish.transform.position.y);
 				jumped |= fish.animation.IsPlaying("Jump");
@@ -181,10 +189,11 @@ namespace Game.Tests
 			Assert.True(jumped && highest > jump.y + 1f, "the fish jumped " + highest);
 			Assert.True(downstream);
 
-			Assert.True(Vector3.Distance(nest, bird.position) > 1f, "the bird flies");
-			Assert.True(Vector3.Distance(nest, bird.position) < 20f, "around its place");
+			// The bird circles its place (its routes are random draws of its own).
+			Assert.InRange(flown, 2f, 20f);
 			Assert.NotEqual(0f, wheel.eulerAngles.y);
 		}
+
 		[Fact]
 		public void Job10_Level12EndsWithChaytonAndAkechetaRidingOff()
 		{

@@ -449,8 +449,10 @@ namespace Evolution.IndianHunter.World.Triggers
                         _isFadingOut = true;
                     }
 
-                    // Calling with no arguments hands the camera back from the cutscene target.
+                    // Calling with no arguments hands the camera back from the cutscene target;
+                    // the player gets back the input StartCutScene took.
                     _PlayerData.Camera.SetNewCutSceneTarget();
+                    _PlayerData.EnableCharacterInput();
                     // Clearing _PlayerData lets this method run only once per cutscene and skips
                     // the fade out in StartCutScene.
                     _PlayerData = null;
