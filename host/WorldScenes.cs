@@ -38,9 +38,13 @@ namespace Host
 		static void Build(Level level)
 		{
 			Sky();
-			Stream(new Vector3(60f, 0.3f, 0f));
-			Birds(new Vector3(20f, 12f, 40f));
-			Scenery();
+			if (level == Level.Level_07)
+			{
+				Thunder();
+				Stream(new Vector3(60f, 0.3f, 0f));
+				Birds(new Vector3(20f, 12f, 40f));
+				Scenery();
+			}
 			if (level == Level.Level_04)
 				Triggers(new Vector3(100f, 0f, 0f));
 			if (level == Level.Level_12)
@@ -49,7 +53,7 @@ namespace Host
 
 		#region Sky
 
-		/// <summary>The dome's precipitation prefabs, a shorter weather blend, and thunder with its flash.</summary>
+		/// <summary>The dome's precipitation prefabs and a shorter weather blend.</summary>
 		static void Sky()
 		{
 			var weather = GameObject.Find("Skydome").GetComponent<WeatherManager>();
@@ -61,7 +65,11 @@ namespace Host
 				LightSnow = Load("Prefabs/Weather/LightSnow"), ModerateSnow = Load("Prefabs/Weather/ModerateSnow"),
 				HeavySnow = Load("Prefabs/Weather/HeavySnow"), Blizzard = Load("Prefabs/Weather/Blizzard"),
 			};
+		}
 
+		/// <summary>Thunder far off: its sounds at random times, each after the flashes of its light.</summary>
+		static void Thunder()
+		{
 			var thunder = new GameObject("Thunder", typeof(AudioSource), typeof(Light));
 			thunder.SetActive(false);
 			thunder.transform.position = new Vector3(0f, 80f, 150f);
@@ -124,15 +132,11 @@ namespace Host
 			change.NewFishStreamTowardsTarget = mouth;
 			Zone("FishDespawner", mouth.position + new Vector3(0f, -1f, 0f), new Vector3(4f, 2f, 1f)).AddComponent<FishDespawner>();
 
-			var emitter = new GameObject("FishEmitter");
-			emitter.SetActive(false);
-			emitter.transform.position = source;
-			var e = emitter.AddComponent<FishEmitter>();
-			e.FishPrefab = Load("Prefabs/Ambient/Fish");
-			e.CooldownForNextEmit = 30f;
-			e.SetStreamFloatsTowards = mouth;
-			e.SetFishWaypointsParentObjName = upper.name;
-			emitter.SetActive(true);
+			var emitter = Place(new GameObject("FishEmitter"), source).AddComponent<FishEmitter>();
+			emitter.FishPrefab = Load("Prefabs/Ambient/Fish");
+			emitter.CooldownForNextEmit = 30f;
+			emitter.SetStreamFloatsTowards = mouth;
+			emitter.SetFishWaypointsParentObjName = upper.name;
 		}
 
 		static FishWaypoint FishPoint(GameObject parent, Vector3 position, float stay)

@@ -138,7 +138,7 @@ namespace Game.Tests
 		[Fact]
 		public void Job11_AStormInALevelRainsAroundTheCameraAndThunderFlashes()
 		{
-			Load(Level.Level_02);
+			Load(Level.Level_07);
 			var weather = GameObject.Find("Skydome").GetComponent<WeatherManager>();
 			var thunder = GameObject.Find("Thunder");
 
@@ -159,7 +159,7 @@ namespace Game.Tests
 		[Fact]
 		public void Job12_FishSwimJumpAndLeaveByTheMouthWhileBirdsAndScenesMove()
 		{
-			Load(Level.Level_01);
+			Load(Level.Level_07);
 			UnityEngine.Random.seed = 3;
 			var jump = GameObject.Find("FishWaypoints/FishWaypoint1").transform.position;
 			var bird = GameObject.Find("bird").transform;
