@@ -156,8 +156,7 @@ namespace Host
 
 		/// <summary>
 		/// A region level: its camera, the camp UI and the wood spawn points the SpawnManager fills
-		/// (the SpawnManager wakes after them, as it finds the points by tag), the ground, the
-		/// hunter and a bison.
+		/// (the SpawnManager wakes after them, as it finds the points by tag), the ground and a bison.
 		/// </summary>
 		public static void BuildRegion(LevelID level)
 		{
@@ -182,10 +181,7 @@ namespace Host
 			ground.layer = LayerMask.NameToLayer("Ground");
 			ground.GetComponent<BoxCollider>().size = new Vector3(100f, 1f, 100f);
 			ground.transform.position = new Vector3(0f, -0.5f, 0f);
-			// The hunter with the camera that follows him (the clearing's camera stays the main one),
-			// and a bison to hunt: killed here, it becomes a corpse to dispose of.
-			LevelScenes.BuildPlayer();
-			new GameObject("HunterCamera", typeof(Camera), typeof(CameraController));
+			// A bison to hunt: killed here, it becomes a corpse to dispose of (the hunter is CombatScenes' 006 player).
 			Bison(new Vector3(0, 0, 8));
 		}
 

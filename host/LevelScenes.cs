@@ -102,7 +102,7 @@ namespace Host
 		}
 
 		/// <summary>The child on its horse rig: controller capsule, legacy animation, hand bones.</summary>
-		internal static GameObject BuildPlayer()
+		static GameObject BuildPlayer()
 		{
 			var player = new GameObject("char_child_Riding") { tag = "Player" };
 			player.layer = LayerMask.NameToLayer("Player");
