@@ -262,7 +262,8 @@ namespace UnityEngine
             {
                 if (step.sqrMagnitude == 0) continue;
                 transform.position += step;
-                Collider blocker = Physics.Solids().FirstOrDefault(c => c != this && c.gameObject != gameObject && c.bounds.Intersects(bounds));
+                // A sideways step climbs what rises no more than stepOffset above the feet (the ground it stands on among them).
+                Collider blocker = Physics.Solids().FirstOrDefault(c => c != this && c.gameObject != gameObject && c.bounds.Intersects(bounds) && !(step.y == 0 && c.bounds.max.y <= bounds.min.y + stepOffset));
                 if (blocker == null) continue;
                 transform.position -= step;
                 flags |= step.y < 0 ? CollisionFlags.Below : step.y > 0 ? CollisionFlags.Above : CollisionFlags.Sides;
