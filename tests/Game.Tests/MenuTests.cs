@@ -335,6 +335,80 @@ namespace Game.Tests
 				}
 			});
 		}
+
+		/// <summary>The texts of a shop tile: its children's texts in the order the tile adds them.</summary>
+		static string[] Texts(Lanvovio.Mobile.Component tile)
+		{
+			return tile.Children.OfType<IHTextBlock>().Select(t => t.Text).ToArray();
+		}
+
+		[Fact]
+		public void Job7_ShopTilesWithPricesAnUnpaidPurchaseRestoreAndWeaponUpgrades()
+		{
+			Load();
+			var iap = Evolution.IAP.IAPManager.Instance;
+			StateManager.ActiveUI = UIState.MainMenu;
+			EngineHost.Step();
+			Click("mainShopButton");
+			Assert.Equal(new[] { "IH:Shop" }, Screens());
+
+			// The tiles show the store's products (the stand-in echoes the ids) with their prices.
+			var tile = Get<ShopButton>("shopBeaverSkin1");
+			Assert.Equal("hunter.beaverskin.1", iap.GetProductTitle(IAPIdentifier.BeaverSkin_1));
+			Assert.Equal(new[] { "5 beaver skins", Text("IH_SHOP_BEAVERSKIN_1_DESC"), iap.GetProductPrize(IAPIdentifier.BeaverSkin_1) }, Texts(tile));
+
+			// A tile's click starts nothing (its behaviour's handler is empty); the store's purchase
+			// as a binding calls it answers unpaid and the tile stays unbought.
+			string cancelled = null;
+			Evolution.IAP.ProductPurchaseCancelledEventHandler onCancel = reason => cancelled = reason;
+			iap.ProductPurchaseCancelled += onCancel;
+			try
+			{
+				Click("shopBeaverSkin1");
+				Assert.Null(cancelled);
+				iap.purchaseProduct(IAPIdentifier.BeaverSkin_1, 1);
+				Assert.Equal("payment not made", cancelled);
+			}
+			finally { iap.ProductPurchaseCancelled -= onCancel; }
+			Assert.False(iap.isProductAlreadyPurchased(IAPIdentifier.BeaverSkin_1));
+			Assert.Equal(0, PlayerPrefs.GetInt("IH_PFI_DONE_BeaverSkin_1"));
+			// Restore finds no transactions: nothing is bought, the tiles keep their prices.
+			Click("restorePurchasesButton");
+			Assert.Equal(iap.GetProductPrize(IAPIdentifier.BeaverSkin_1), Texts(tile).Last());
+			Assert.Equal(0, PlayerPrefs.GetInt("IH_PFI_DONE_BeaverSkin_1"));
+
+			// The weapon upgrades: ratings from config.xml's stats of each upgrade.
+			Click("shopWeaponsButton");
+			Assert.Equal(new[] { "IH:WeaponShop" }, Screens());
+			// Texts: headline, description, price, wind, damage, range (the weapon's formula of the
+			// distance), name, and the titles. The first spear counts as bought, the others are not.
+			Assert.Equal(new[] { "Hunting spear", Text("IH_SHOP_SPEAR_10_DESC"), "Bought", "normal", "very high", "11", "Spear" },
+				Texts(Get<WeaponShopButton>("weaponSpear10")).Take(7));
+			Assert.Equal(new[] { null, "very strong", "normal", "7" }, Texts(Get<WeaponShopButton>("weaponSpear1")).Skip(2).Take(4));
+			Assert.Equal(new[] { "none", "extreme", "37" }, Texts(Get<WeaponShopButton>("weaponBow3")).Skip(3).Take(3));
+			Assert.Equal(new[] { "normal", "legendary", "81" }, Texts(Get<WeaponShopButton>("weaponBow4")).Skip(3).Take(3));
+
+			// A click on an upgrade not owned selects nothing; the bows of the fourth and fifth
+			// stage are selectable as the code has it: one active at a time, its stats stored.
+			try
+			{
+				Click("weaponSpear1");
+				Assert.False(Get<WeaponShopButton>("weaponSpear1").IsActive);
+				Assert.False(PlayerPrefs.HasKey("WEAPON_Spear_0_NAME"));
+				Click("weaponBow4");
+				Assert.True(Get<WeaponShopButton>("weaponBow4").IsActive);
+				Assert.Equal("Bow4", PlayerPrefs.GetString("WEAPON_Bow_NAME"));
+				Assert.Equal(new[] { 5f, 1f, 30f }, new[] { "DAMAGE", "WIND", "DISTANCE" }.Select(k => PlayerPrefs.GetFloat("WEAPON_Bow_" + k)));
+				Click("weaponBow3");
+				Assert.True(Get<WeaponShopButton>("weaponBow3").IsActive);
+				Assert.False(Get<WeaponShopButton>("weaponBow4").IsActive);
+				Assert.Equal(3f, PlayerPrefs.GetFloat("WEAPON_Bow_DAMAGE"));
+			}
+			finally
+			{
+				foreach (string key in new[] { "DAMAGE", "WIND", "DISTANCE", "NAME" }) PlayerPrefs.DeleteKey("WEAPON_Bow_" + key);
+			}
+		}
 			static string SceneOf(string button)
 		{
 			return Get<IHButton>(button).Behaviours.OfType<Evolution.IndianHunter.GUI.Behaviours.SceneChangeBehaviour>().Single().Scene;

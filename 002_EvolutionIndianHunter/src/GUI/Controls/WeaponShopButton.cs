@@ -47,7 +47,6 @@ namespace Evolution.IndianHunter.GUI.Controls {
             }
         }
 
-        [XmlTypeConverter ( typeof ( IAPIdentifierConverter ) )]
         public UpgradeIdentifier Identifier {
 			get { return _iapIdentifier; }
 			// Setting the identifier refreshes the texts and the bought look, then turns the
