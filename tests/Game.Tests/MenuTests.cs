@@ -409,6 +409,99 @@ namespace Game.Tests
 				foreach (string key in new[] { "DAMAGE", "WIND", "DISTANCE", "NAME" }) PlayerPrefs.DeleteKey("WEAPON_Bow_" + key);
 			}
 		}
+
+		[Fact]
+		public void Job8_TheAchievementWindowAfterALevelAndTheLeaderboardAndAchievementButtons()
+		{
+			WithMouse(() =>
+			{
+				SignUp("Badge Bison", "bison@menu.org");
+				PlayerPrefs.DeleteKey("IH_ACHIEVEMENT_HuntRabbit");
+				var achievements = Evolution.Achievements.AchievementManager.Instance;
+				Func<AchievementWindow[]> windows = () => Get<UIStateContainer>("IH:Highscores").Children.OfType<AchievementWindow>().Where(w => w.Name == "ctrl_HuntRabbit").ToArray();
+				int before = windows().Length;
+				try
+				{
+					// The first end of level 1: the rabbit hunter's window over the result. Game
+					// Center is never signed in, so the achievement is kept in the prefs.
+					StateManager.LoadLevel(Level.Level_01);
+					EngineHost.Wait(1);
+					FinishLevel(150, 0, 0, 0);
+					Assert.True(achievements.IsAchievementComplete(Evolution.Achievements.AchievementIdentifier.HuntRabbit));
+					Assert.Equal(1, PlayerPrefs.GetInt("IH_ACHIEVEMENT_HuntRabbit"));
+					var window = windows().Last();
+					Assert.Equal(before + 1, windows().Length);
+					Assert.Equal("Rabbit hunter", window.Children.OfType<IHTextBlock>().Single().Text);
+					Assert.Equal("Achievements/HuntRabbit", window.Children.OfType<Image>().Single().Texture.name);
+					// It slides in from above the screen, stays three seconds and fades out.
+					Assert.True(window.Position.y < 0);
+					EngineHost.Wait(2.5f);
+					Assert.True(window.Position.y >= 7 && window.Visible && window.Alpha == 1);
+					EngineHost.Wait(4);
+					Assert.False(window.Visible);
+
+					// Once complete, the achievement shows no window again.
+					Click("levelRepeat");
+					EngineHost.Wait(1);
+					FinishLevel(150, 0, 0, 0);
+					Assert.Equal(before + 1, windows().Length);
+				}
+				finally
+				{
+					Time.timeScale = 1;
+					PlayerPrefs.DeleteKey("IH_ACHIEVEMENT_HuntRabbit");
+				}
+
+				// The ranking screen's buttons: Game Center's achievements and leaderboard have no
+				// platform here, so both clicks leave the screen as it is.
+				StateManager.ActiveUI = UIState.Ranking_Main;
+				EngineHost.Step();
+				Click("achievementsButton");
+				Click("leaderboardButton");
+				Assert.Equal(new[] { "IH:Ranking" }, Screens());
+				Assert.False(achievements.IsUserAuthenticated());
+			});
+		}
+
+		[Fact]
+		public void Job9_LexiconTopicsEntriesAndPagesPerLevel()
+		{
+			Load();
+			StateManager.ActiveUI = UIState.MainMenu;
+			EngineHost.Step();
+			Click("mainLexiconButton");
+			Assert.Equal(new[] { "IH:Lexicon" }, Screens());
+
+			// Level 0, a topic: level 1 shows its title and its entries' buttons (picture and border).
+			Click("lexiconLakota");
+			Assert.Equal(new[] { "IH:LexiconSubmenu" }, Screens());
+			Assert.Equal("The Lakota", Get<TextBlock>("lexiconSubmenuTitle").Text);
+			var entry = Get<LexiconButton>("lexiconTopic1-2");
+			Assert.Equal("UI/lexikon/lakota/button-1-2", entry.Texture.name);
+			Assert.True(entry._Border.Visible);
+			Assert.Equal("UI/lexikon/buttonborder", entry._Border.Texture.name);
+
+			// Level 1, an entry: level 2 shows its picture, the first line of its head and the text
+			// after the first line (the keys of the entry's learn box).
+			Click("lexiconTopic1-2");
+			Assert.Equal(new[] { "IH:LexiconDetail" }, Screens());
+			Assert.Equal("UI/lexikon/lakota/1-2/1", Get<Image>("lexiconDetailImage").Texture.name);
+			Assert.Equal("The bison hunt", Get<TextBlock>("lexiconDetailHead").Text);
+			Assert.Equal("\nThe whole camp followed the herds across the plains.", Get<TextBlock>("lexiconDetailText").Text);
+
+			// Back to the topics; the weapons' senses entry has a title key of its own and shows its whole text.
+			Click("lexiconDetailBackButton");
+			Click("lexiconSubmenuBackButton");
+			Assert.Equal(new[] { "IH:Lexicon" }, Screens());
+			Click("lexiconWeapons");
+			Assert.Equal("Weapons", Get<TextBlock>("lexiconSubmenuTitle").Text);
+			Assert.Equal("UI/lexikon/waffen/button-2-1", Get<LexiconButton>("lexiconTopic2-1").Texture.name);
+			Click("lexiconTopic2-1");
+			Assert.Equal("UI/lexikon/waffen/2-1/1", Get<Image>("lexiconDetailImage").Texture.name);
+			Assert.Equal("The senses of animals", Get<TextBlock>("lexiconDetailHead").Text);
+			Assert.Equal(Text("IH_LEXICON_SENSES_1"), Get<TextBlock>("lexiconDetailText").Text);
+			Assert.StartsWith("Animals see, hear and smell you.\n", Text("IH_LEXICON_SENSES_1"));
+		}
 			static string SceneOf(string button)
 		{
 			return Get<IHButton>(button).Behaviours.OfType<Evolution.IndianHunter.GUI.Behaviours.SceneChangeBehaviour>().Single().Scene;
