@@ -89,7 +89,11 @@ namespace Host
 			// Its Awake adds the EvoHttpConnection and logs in with the stored user at once.
 			new GameObject("IHWebserviceManager", typeof(IHWebserviceManager));
 			// The layout UI: GameHUD loads it once the preloader has finished.
-			new GameObject("UI", typeof(UIContainer), typeof(GameHUD));
+			var ui = new GameObject("UI", typeof(UIContainer), typeof(GameHUD));
+			// Kept with it, the NGUI state holder of the map: it names each new screen on MISC (the tutorials wait for "Map").
+			var mapState = new GameObject("IH:Map", typeof(StateContainer));
+			mapState.transform.parent = ui.transform;
+			mapState.GetComponent<StateContainer>().State = UIState.Map;
 			// StateManager's first use needs IHData and IHWebserviceManager in place.
 			StateManager.ActiveUIChanged += (from, to) => Debug.Log("UI state: " + from + " -> " + to);
 		}

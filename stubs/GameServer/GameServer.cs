@@ -307,7 +307,8 @@ namespace GameService
 					break;
 				case "GetAllKeyValues":
 					string group = Str(input, "Group") ?? "";
-					data = new JsonObject { ["Group"] = group, ["Pairs"] = JsonSerializer.SerializeToNode(Group(me, group)) };
+					// A group without keys has no pairs (the client reads null as "nothing stored").
+					data = new JsonObject { ["Group"] = group, ["Pairs"] = Group(me, group).Count == 0 ? null : JsonSerializer.SerializeToNode(Group(me, group)) };
 					break;
 
 				// Messages

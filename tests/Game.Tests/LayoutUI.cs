@@ -27,6 +27,11 @@ namespace Game.Tests
 			if (Text("IH_MENU_BACK") == null) Evolution.EvoApplication.LoadLanguage(StateManager.Language);
 			if (keepLoaded && UIContext.Instance["IH:Ingame"] != null && Booted.BackgroundImages.All(i => UIContext.Instance.Contains(i.Name))) return;
 			var old = GameObject.Find("UI");
+			// IN_Main's state holder of the map goes with the layout's object (made again where a
+			// test of the engine dropped that).
+			var mapState = GameObject.Find("IH:Map") ?? new GameObject("IH:Map", typeof(StateContainer));
+			mapState.GetComponent<StateContainer>().State = UIState.Map;
+			mapState.transform.parent = null;
 			if (old != null) UnityEngine.Object.Destroy(old);
 			UIContext.Instance.Clear();
 			foreach (var image in Booted.BackgroundImages)
@@ -35,7 +40,8 @@ namespace Game.Tests
 				UIContext.Instance.AddComponent(image);
 			}
 			EngineHost.Step();
-			new GameObject("UI", typeof(UIContainer), typeof(GameHUD));
+			var ui = new GameObject("UI", typeof(UIContainer), typeof(GameHUD));
+			mapState.transform.parent = ui.transform;
 			EngineHost.Step();
 			DropEarlierLayouts();
 		}

@@ -64,9 +64,11 @@ namespace Evolution.Quests
 			Stop();
 		}
 
-		// Quest reaches the protected members through these (see QuestCallExtensions).
+		// Quest reaches the protected members through these (see QuestCallExtensions). A condition
+		// its quest stops is unmet again, so a quest started anew (after a reset) does not keep an
+		// earlier run's result.
 		internal void InvokeStart() { Start(); }
-		internal void InvokeStop() { Stop(); }
+		internal void InvokeStop() { Stop(); _Completed = false; }
 		internal void InvokePause() { Pause(); }
 		internal void InvokeResume() { Resume(); }
 	}
