@@ -378,8 +378,9 @@ namespace Game.Tests
 			Assert.Equal(0, PlayerPrefs.GetInt("IH_PFI_DONE_BeaverSkin_1"));
 
 			// The weapon upgrades: ratings from config.xml's stats of each upgrade.
-			Click("shopWeaponsButton");
-			Assert.Equal(new[] { "IH:WeaponShop" }, Screens());
+			Click("shopWeaponsTab");
+			Assert.True(Shown(Get<Panel>("ShopWeapons")));
+			Assert.False(Shown(tile));
 			// Texts: headline, description, price, wind, damage, range (the weapon's formula of the
 			// distance), name, and the titles. The first spear counts as bought, the others are not.
 			Assert.Equal(new[] { "Hunting spear", Text("IH_SHOP_SPEAR_10_DESC"), "Bought", "normal", "very high", "11", "Spear" },
@@ -403,6 +404,9 @@ namespace Game.Tests
 				Assert.True(Get<WeaponShopButton>("weaponBow3").IsActive);
 				Assert.False(Get<WeaponShopButton>("weaponBow4").IsActive);
 				Assert.Equal(3f, PlayerPrefs.GetFloat("WEAPON_Bow_DAMAGE"));
+				// Both pages are one screen: back leads where the shop was opened from.
+				Click("shopBackButton");
+				Assert.Equal(new[] { "IH:MainMenu" }, Screens());
 			}
 			finally
 			{
@@ -501,6 +505,10 @@ namespace Game.Tests
 			Assert.Equal("The senses of animals", Get<TextBlock>("lexiconDetailHead").Text);
 			Assert.Equal(Text("IH_LEXICON_SENSES_1"), Get<TextBlock>("lexiconDetailText").Text);
 			Assert.StartsWith("Animals see, hear and smell you.\n", Text("IH_LEXICON_SENSES_1"));
+			Click("lexiconDetailBackButton");
+			Click("lexiconSubmenuBackButton");
+			Click("lexiconBackButton");
+			Assert.Equal(new[] { "IH:MainMenu" }, Screens());
 		}
 			static string SceneOf(string button)
 		{
