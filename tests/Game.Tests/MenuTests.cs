@@ -335,6 +335,181 @@ namespace Game.Tests
 				}
 			});
 		}
+
+		/// <summary>The texts of a shop tile: its children's texts in the order the tile adds them.</summary>
+		static string[] Texts(Lanvovio.Mobile.Component tile)
+		{
+			return tile.Children.OfType<IHTextBlock>().Select(t => t.Text).ToArray();
+		}
+
+		[Fact]
+		public void Job7_ShopTilesWithPricesAnUnpaidPurchaseRestoreAndWeaponUpgrades()
+		{
+			Load();
+			var iap = Evolution.IAP.IAPManager.Instance;
+			StateManager.ActiveUI = UIState.MainMenu;
+			EngineHost.Step();
+			Click("mainShopButton");
+			Assert.Equal(new[] { "IH:Shop" }, Screens());
+
+			// The tiles show the store's products (the stand-in echoes the ids) with their prices.
+			var tile = Get<ShopButton>("shopBeaverSkin1");
+			Assert.Equal("hunter.beaverskin.1", iap.GetProductTitle(IAPIdentifier.BeaverSkin_1));
+			Assert.Equal(new[] { "5 beaver skins", Text("IH_SHOP_BEAVERSKIN_1_DESC"), iap.GetProductPrize(IAPIdentifier.BeaverSkin_1) }, Texts(tile));
+
+			// A tile's click starts nothing (its behaviour's handler is empty); the store's purchase
+			// as a binding calls it answers unpaid and the tile stays unbought.
+			string cancelled = null;
+			Evolution.IAP.ProductPurchaseCancelledEventHandler onCancel = reason => cancelled = reason;
+			iap.ProductPurchaseCancelled += onCancel;
+			try
+			{
+				Click("shopBeaverSkin1");
+				Assert.Null(cancelled);
+				iap.purchaseProduct(IAPIdentifier.BeaverSkin_1, 1);
+				Assert.Equal("payment not made", cancelled);
+			}
+			finally { iap.ProductPurchaseCancelled -= onCancel; }
+			Assert.False(iap.isProductAlreadyPurchased(IAPIdentifier.BeaverSkin_1));
+			Assert.Equal(0, PlayerPrefs.GetInt("IH_PFI_DONE_BeaverSkin_1"));
+			// Restore finds no transactions: nothing is bought, the tiles keep their prices.
+			Click("restorePurchasesButton");
+			Assert.Equal(iap.GetProductPrize(IAPIdentifier.BeaverSkin_1), Texts(tile).Last());
+			Assert.Equal(0, PlayerPrefs.GetInt("IH_PFI_DONE_BeaverSkin_1"));
+
+			// The weapon upgrades: ratings from config.xml's stats of each upgrade.
+			Click("shopWeaponsTab");
+			Assert.True(Shown(Get<Panel>("ShopWeapons")));
+			Assert.False(Shown(tile));
+			// Texts: headline, description, price, wind, damage, range (the weapon's formula of the
+			// distance), name, and the titles. The first spear counts as bought, the others are not.
+			Assert.Equal(new[] { "Hunting spear", Text("IH_SHOP_SPEAR_10_DESC"), "Bought", "normal", "very high", "11", "Spear" },
+				Texts(Get<WeaponShopButton>("weaponSpear10")).Take(7));
+			Assert.Equal(new[] { null, "very strong", "normal", "7" }, Texts(Get<WeaponShopButton>("weaponSpear1")).Skip(2).Take(4));
+			Assert.Equal(new[] { "none", "extreme", "37" }, Texts(Get<WeaponShopButton>("weaponBow3")).Skip(3).Take(3));
+			Assert.Equal(new[] { "normal", "legendary", "81" }, Texts(Get<WeaponShopButton>("weaponBow4")).Skip(3).Take(3));
+
+			// A click on an upgrade not owned selects nothing; the bows of the fourth and fifth
+			// stage are selectable as the code has it: one active at a time, its stats stored.
+			try
+			{
+				Click("weaponSpear1");
+				Assert.False(Get<WeaponShopButton>("weaponSpear1").IsActive);
+				Assert.False(PlayerPrefs.HasKey("WEAPON_Spear_0_NAME"));
+				Click("weaponBow4");
+				Assert.True(Get<WeaponShopButton>("weaponBow4").IsActive);
+				Assert.Equal("Bow4", PlayerPrefs.GetString("WEAPON_Bow_NAME"));
+				Assert.Equal(new[] { 5f, 1f, 30f }, new[] { "DAMAGE", "WIND", "DISTANCE" }.Select(k => PlayerPrefs.GetFloat("WEAPON_Bow_" + k)));
+				Click("weaponBow3");
+				Assert.True(Get<WeaponShopButton>("weaponBow3").IsActive);
+				Assert.False(Get<WeaponShopButton>("weaponBow4").IsActive);
+				Assert.Equal(3f, PlayerPrefs.GetFloat("WEAPON_Bow_DAMAGE"));
+				// Both pages are one screen: back leads where the shop was opened from.
+				Click("shopBackButton");
+				Assert.Equal(new[] { "IH:MainMenu" }, Screens());
+			}
+			finally
+			{
+				foreach (string key in new[] { "DAMAGE", "WIND", "DISTANCE", "NAME" }) PlayerPrefs.DeleteKey("WEAPON_Bow_" + key);
+			}
+		}
+
+		[Fact]
+		public void Job8_TheAchievementWindowAfterALevelAndTheLeaderboardAndAchievementButtons()
+		{
+			WithMouse(() =>
+			{
+				SignUp("Badge Bison", "bison@menu.org");
+				PlayerPrefs.DeleteKey("IH_ACHIEVEMENT_HuntRabbit");
+				var achievements = Evolution.Achievements.AchievementManager.Instance;
+				Func<AchievementWindow[]> windows = () => Get<UIStateContainer>("IH:Highscores").Children.OfType<AchievementWindow>().Where(w => w.Name == "ctrl_HuntRabbit").ToArray();
+				int before = windows().Length;
+				try
+				{
+					// The first end of level 1: the rabbit hunter's window over the result. Game
+					// Center is never signed in, so the achievement is kept in the prefs.
+					StateManager.LoadLevel(Level.Level_01);
+					EngineHost.Wait(1);
+					FinishLevel(150, 0, 0, 0);
+					Assert.True(achievements.IsAchievementComplete(Evolution.Achievements.AchievementIdentifier.HuntRabbit));
+					Assert.Equal(1, PlayerPrefs.GetInt("IH_ACHIEVEMENT_HuntRabbit"));
+					var window = windows().Last();
+					Assert.Equal(before + 1, windows().Length);
+					Assert.Equal("Rabbit hunter", window.Children.OfType<IHTextBlock>().Single().Text);
+					Assert.Equal("Achievements/HuntRabbit", window.Children.OfType<Image>().Single().Texture.name);
+					// It slides in from above the screen, stays three seconds and fades out.
+					Assert.True(window.Position.y < 0);
+					EngineHost.Wait(2.5f);
+					Assert.True(window.Position.y >= 7 && window.Visible && window.Alpha == 1);
+					EngineHost.Wait(4);
+					Assert.False(window.Visible);
+
+					// Once complete, the achievement shows no window again.
+					Click("levelRepeat");
+					EngineHost.Wait(1);
+					FinishLevel(150, 0, 0, 0);
+					Assert.Equal(before + 1, windows().Length);
+				}
+				finally
+				{
+					Time.timeScale = 1;
+					PlayerPrefs.DeleteKey("IH_ACHIEVEMENT_HuntRabbit");
+				}
+
+				// The ranking screen's buttons: Game Center's achievements and leaderboard have no
+				// platform here, so both clicks leave the screen as it is.
+				StateManager.ActiveUI = UIState.Ranking_Main;
+				EngineHost.Step();
+				Click("achievementsButton");
+				Click("leaderboardButton");
+				Assert.Equal(new[] { "IH:Ranking" }, Screens());
+				Assert.False(achievements.IsUserAuthenticated());
+			});
+		}
+
+		[Fact]
+		public void Job9_LexiconTopicsEntriesAndPagesPerLevel()
+		{
+			Load();
+			StateManager.ActiveUI = UIState.MainMenu;
+			EngineHost.Step();
+			Click("mainLexiconButton");
+			Assert.Equal(new[] { "IH:Lexicon" }, Screens());
+
+			// Level 0, a topic: level 1 shows its title and its entries' buttons (picture and border).
+			Click("lexiconLakota");
+			Assert.Equal(new[] { "IH:LexiconSubmenu" }, Screens());
+			Assert.Equal("The Lakota", Get<TextBlock>("lexiconSubmenuTitle").Text);
+			var entry = Get<LexiconButton>("lexiconTopic1-2");
+			Assert.Equal("UI/lexikon/lakota/button-1-2", entry.Texture.name);
+			Assert.True(entry._Border.Visible);
+			Assert.Equal("UI/lexikon/buttonborder", entry._Border.Texture.name);
+
+			// Level 1, an entry: level 2 shows its picture, the first line of its head and the text
+			// after the first line (the keys of the entry's learn box).
+			Click("lexiconTopic1-2");
+			Assert.Equal(new[] { "IH:LexiconDetail" }, Screens());
+			Assert.Equal("UI/lexikon/lakota/1-2/1", Get<Image>("lexiconDetailImage").Texture.name);
+			Assert.Equal("The bison hunt", Get<TextBlock>("lexiconDetailHead").Text);
+			Assert.Equal("\nThe whole camp followed the herds across the plains.", Get<TextBlock>("lexiconDetailText").Text);
+
+			// Back to the topics; the weapons' senses entry has a title key of its own and shows its whole text.
+			Click("lexiconDetailBackButton");
+			Click("lexiconSubmenuBackButton");
+			Assert.Equal(new[] { "IH:Lexicon" }, Screens());
+			Click("lexiconWeapons");
+			Assert.Equal("Weapons", Get<TextBlock>("lexiconSubmenuTitle").Text);
+			Assert.Equal("UI/lexikon/waffen/button-2-1", Get<LexiconButton>("lexiconTopic2-1").Texture.name);
+			Click("lexiconTopic2-1");
+			Assert.Equal("UI/lexikon/waffen/2-1/1", Get<Image>("lexiconDetailImage").Texture.name);
+			Assert.Equal("The senses of animals", Get<TextBlock>("lexiconDetailHead").Text);
+			Assert.Equal(Text("IH_LEXICON_SENSES_1"), Get<TextBlock>("lexiconDetailText").Text);
+			Assert.StartsWith("Animals see, hear and smell you.\n", Text("IH_LEXICON_SENSES_1"));
+			Click("lexiconDetailBackButton");
+			Click("lexiconSubmenuBackButton");
+			Click("lexiconBackButton");
+			Assert.Equal(new[] { "IH:MainMenu" }, Screens());
+		}
 			static string SceneOf(string button)
 		{
 			return Get<IHButton>(button).Behaviours.OfType<Evolution.IndianHunter.GUI.Behaviours.SceneChangeBehaviour>().Single().Scene;
