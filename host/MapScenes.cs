@@ -37,6 +37,7 @@ namespace Host
 		/// </summary>
 		public static void BuildMap()
 		{
+			AddCampUI();
 			new GameObject("MainMenuMap", typeof(MainMenuMap));
 			var buttons = new GameObject("LevelButtons");
 			for (LevelID level = LevelID.Level_01; level <= LevelID.Level_12; level++)

@@ -49,6 +49,9 @@ namespace Game.Tests
 		/// <summary>The camp UI as the map scene holds it, on the camp state given.</summary>
 		static GameObject Camp(UIState state)
 		{
+			// In place of the one the map scene holds.
+			Object.Destroy(GameObject.FindGameObjectWithTag("2D-UI-Root"));
+			EngineHost.Step();
 			GameObject ui = Host.CampScenes.AddCampUI();
 			// A resource panel that starts again reloads the counters from the service.
 			EngineHost.Step(2);

@@ -36,7 +36,6 @@ namespace Game.Tests
 		/// <summary>The map's NGUI root with the camp screens.</summary>
 		static void MapUI()
 		{
-			Host.CampScenes.AddCampUI();
 			EngineHost.Step(2);
 			Settle();
 		}

@@ -34,7 +34,7 @@ namespace Game.Tests
 
 		static GameObject MenuUI()
 		{
-			GameObject root = Host.NguiScenes.AddMenuUI(Host.CampScenes.AddCampUI());
+			GameObject root = Host.NguiScenes.AddMenuUI(GameObject.FindGameObjectWithTag("2D-UI-Root") ?? Host.CampScenes.AddCampUI());
 			EngineHost.Step(2);
 			Settle();
 			return root;
