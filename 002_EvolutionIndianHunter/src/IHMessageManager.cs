@@ -85,6 +85,7 @@ namespace Evolution.IndianHunter
             // starts polling, so a poll still running is stopped first.
             StopCoroutine("PollMessages");
             StartCoroutine("PollMessages");
+            GetNewMessages();
         }
         
         public void StopPolling() {
@@ -111,7 +112,8 @@ namespace Evolution.IndianHunter
         public bool FIRE = false;
 
         void NewMessagesRecievedHandle ( Message[] obj ) {
-            
+            foreach ( var message in obj )
+                if ( _newMessageRecieved != null ) _newMessageRecieved ( message );
         }
 
         public void GetMessages () {

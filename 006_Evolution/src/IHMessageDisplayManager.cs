@@ -34,9 +34,12 @@ public class IHMessageDisplayManager : MonoBehaviour
     /// </summary>
     private void Start()
     {
-        // Start calls nothing but this subscription, so nothing in this class dequeues the first
-        // message.
         MessageManager.NewMessageRecieved += MessageManagerOnNewMessageRecieved;
+    }
+
+    private void OnDestroy()
+    {
+        MessageManager.NewMessageRecieved -= MessageManagerOnNewMessageRecieved;
     }
 
     /// <summary>
@@ -46,6 +49,9 @@ public class IHMessageDisplayManager : MonoBehaviour
     private void MessageManagerOnNewMessageRecieved(Message message)
     {
         NewMessageQueue.Enqueue(message);
+        // With no popup shown, the first message starts the queue.
+        if (MessageAnchor.transform.childCount == 0)
+            OnMessageShown();
     }
 
     /// <summary>
@@ -73,7 +79,7 @@ public class IHMessageDisplayManager : MonoBehaviour
     /// </summary>
     private void OnMessageShown()
     {
-        // An empty queue simply stops the chain until something else calls ShowMessage.
+        // An empty queue stops the chain until the next message arrives.
         if (NewMessageQueue.Count > 0)
         {
             ShowMessage(NewMessageQueue.Dequeue());

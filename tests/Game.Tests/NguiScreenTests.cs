@@ -52,7 +52,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void StateMachineEntersUpdatesAndExitsOnlyAlongItsTransitions()
+		public void Job10_StateMachineEntersUpdatesAndExitsOnlyAlongItsTransitions()
 		{
 			var log = new List<string>();
 			Func<string, State> state = name => new State(() => log.Add("enter " + name), () => log.Add(name), () => log.Add("exit " + name));
@@ -88,7 +88,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ContainersBackButtonPopupsAndTheLevelPopupMoveBetweenScreens()
+		public void Job1_ContainersBackButtonPopupsAndTheLevelPopupMoveBetweenScreens()
 		{
 			SignUp("Screen Walker");
 			GameObject root = MenuUI();
@@ -163,7 +163,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void InboxListsMessagesNewestFirstAndACombatMessageOpensMarkedRead()
+		public void Job4_InboxListsMessagesNewestFirstAndACombatMessageOpensMarkedRead()
 		{
 			SignUp("Inbox Reader");
 			Web.InsertMessage(Combat(1000100, "Grey Wolf", 3, "5"));
@@ -205,6 +205,28 @@ namespace Game.Tests
 			inbox.GetMessages();
 			Settle();
 			Assert.Equal(new[] { 1000100 }, inbox.NewMessages.Select(m => m.TimeStamp));
+		}
+
+		[Fact]
+		public void Job4_NewMessagePopupsOfALoginShowOneAtATime()
+		{
+			SignUp("Popup Watcher");
+			Web.InsertMessage(Combat(1000100, "Grey Wolf", 3, "5"));
+			Web.InsertMessage(Combat(1000200, "Red Hawk", -2, "-4"));
+			Settle();
+			GameObject anchor = MenuUI().transform.Find("NewMessages").gameObject;
+
+			// As a login's data loading (over the map) asks for the unread messages: the first
+			// shows, the next waits for its click.
+			IHMessageManager.Instance.StartPolling();
+			Settle();
+			Func<MessageBehaviour> popup = () => Assert.Single(anchor.GetComponentsInChildren<MessageBehaviour>());
+			Assert.Equal("Grey Wolf", popup().message.Params["OpponentName"]);
+			Assert.Equal("IH_CHALLENGE_WON_TITLE", popup().TitleKey);
+			Click(popup());
+			Assert.Equal("IH_CHALLENGE_LOST_TITLE", popup().TitleKey);
+			Click(popup());
+			Assert.Empty(anchor.GetComponentsInChildren<MessageBehaviour>());
 		}
 
 		[Fact]
@@ -280,7 +302,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void OptionsShowLocalizedLabelsSwitchLanguageAndStoreVolumesAndQuality()
+		public void Job2_OptionsShowLocalizedLabelsSwitchLanguageAndStoreVolumesAndQuality()
 		{
 			Booted.Ensure();
 			SystemLanguage language = StateManager.Language;
