@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using Evolution.IndianHunter;
 using Evolution.IndianHunter.GUI;
+using Evolution.IndianHunter.Web;
 using Evolution.Messages;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 using static Host.CampScenes;
 
@@ -29,6 +31,111 @@ namespace Host
 			EngineHost.RegisterPrefab("Prefabs/UI/MessageCell", () => MessageCell("MessageCell", typeof(MessageViewController)));
 			EngineHost.RegisterPrefab("Prefabs/UI/CombatMessage", CombatMessage);
 			EngineHost.RegisterPrefab("Prefabs/UI/NewMessagePopup", NewMessagePopup);
+			EngineHost.RegisterPrefab("Prefabs/UI/States/ForgotPasswordMenu", ForgotPassword);
+			EngineHost.RegisterPrefab("Prefabs/UI/States/ChangePassword", ChangePassword);
+			EngineHost.RegisterPrefab("Prefabs/UI/States/Profile", Profile);
+			EngineHost.RegisterPrefab("Prefabs/UI/States/Highscores", Highscores);
+			EngineHost.RegisterPrefab("Prefabs/UI/States/InGameMenu", InGameMenu);
+			LevelScenes.Built += level => AddLevelUI();
+			// IN_Main as Scenes builds it, with 006's screens that live for the whole game.
+			EngineHost.RegisterScene("IN_Main", () => { Scenes.BuildMain(); AddMainUI(); });
+		}
+
+		static void AddContainers(GameObject root, params UIState[] states)
+		{
+			foreach (UIState state in states)
+			{
+				var container = Child(root, "IH:" + state).AddComponent<StateContainer>();
+				container.State = state;
+				container.StatePrefabPath = state.ToString();
+			}
+		}
+
+		/// <summary>
+		/// IN_Main's NGUI root, kept across loads: the end-of-level summary (shown over the menu
+		/// background once a level is left) and the reconnect overlay of the connection view, which
+		/// sits on the web-service manager's object as it finds the connection there.
+		/// </summary>
+		static void AddMainUI()
+		{
+			var root = new GameObject("NGUI Root (Main)", typeof(UIPanel));
+			Object.DontDestroyOnLoad(root);
+			AddContainers(root, UIState.Highscores);
+		}
+
+		/// <summary>What a story level holds of 006's NGUI screens: the pause menu and the HUD's pause button.</summary>
+		static void AddLevelUI()
+		{
+			var root = new GameObject("NGUI Root (Level)", typeof(UIPanel));
+			AddContainers(root, UIState.InGameMenu);
+			Child(root, "PauseButton", typeof(SwitchMenuBehaviour)).GetComponent<SwitchMenuBehaviour>().StateToSwitchTo = UIState.InGameMenu;
+		}
+
+		/// <summary>The end-of-level summary: Chayton's picture, the feather row and the resources won.</summary>
+		static GameObject Highscores()
+		{
+			var screen = Root("Highscores");
+			screen.AddComponent<UIPanel>();
+			var summary = screen.AddComponent<HighscoreViewController>();
+			summary.Chayton = Child(screen, "Chayton", typeof(UITexture)).GetComponent<UITexture>();
+			summary.FeatherTex = (Texture2D)Resources.Load("UI/Feather", typeof(Texture2D));
+			summary.Feathers = Child(screen, "Feathers", typeof(UIGrid)).GetComponent<UIGrid>();
+			summary.ResourcePanel = Child(screen, "ResourcePanel");
+			return screen;
+		}
+
+		/// <summary>The pause menu: its controller and the animal-senses button it swaps.</summary>
+		static GameObject InGameMenu()
+		{
+			var menu = Root("InGameMenu");
+			menu.AddComponent<UIPanel>();
+			var view = menu.AddComponent<InGameMenuViewController>();
+			view.AnimalSensesButton = Child(menu, "AnimalSensesButton", typeof(UITexture), typeof(BoxCollider)).GetComponent<UITexture>();
+			view.AnimalSensesActiveTexture = (Texture)Resources.Load("UI/Buttons/senses_on", typeof(Texture));
+			view.AnimalSensesInActiveTexture = (Texture)Resources.Load("UI/Buttons/senses_off", typeof(Texture));
+			return menu;
+		}
+
+		static UIInput TextInput(GameObject parent, string name)
+		{
+			var input = Child(parent, name, typeof(BoxCollider), typeof(UIInput)).GetComponent<UIInput>();
+			input.label = Label(input.gameObject, "Text");
+			return input;
+		}
+
+		/// <summary>The forgotten-password screen: the mail field and the link label.</summary>
+		static GameObject ForgotPassword()
+		{
+			var screen = Root("ForgotPasswordMenu");
+			screen.AddComponent<UIPanel>();
+			var view = screen.AddComponent<ForgotPasswortController>();
+			view.MailInput = TextInput(screen, "MailInput");
+			view.LinkLabel = Label(screen, "LinkLabel");
+			return screen;
+		}
+
+		/// <summary>The change-password screen: the old password and the new one twice.</summary>
+		static GameObject ChangePassword()
+		{
+			var screen = Root("ChangePassword");
+			screen.AddComponent<UIPanel>();
+			var view = screen.AddComponent<ChangePasswordController>();
+			view.oldPass = TextInput(screen, "OldPassword");
+			view.newPass = TextInput(screen, "NewPassword");
+			view.newPassRepeat = TextInput(screen, "NewPasswordRepeat");
+			return screen;
+		}
+
+		/// <summary>The player's profile panel: name, feathers and the rank picture.</summary>
+		static GameObject Profile()
+		{
+			var panel = Root("Profile");
+			panel.AddComponent<UIPanel>();
+			var view = panel.AddComponent<PlayerInfoViewController>();
+			view.Name = Label(panel, "Name");
+			view.Feathers = Label(panel, "Feathers");
+			view.PlayerImage = Child(panel, "PlayerImage", typeof(UITexture)).GetComponent<UITexture>();
+			return panel;
 		}
 
 		/// <summary>
@@ -58,6 +165,7 @@ namespace Host
 			display.SetActive(true);
 
 			AddOptions(root);
+			AddContainers(root, UIState.ForgotPasswordMenu, UIState.ChangePassword, UIState.Profile);
 
 			var open = Child(root, "Region_01LevelButton", typeof(BoxCollider), typeof(OpenPopup)).GetComponent<OpenPopup>();
 			open.myPrefab = Load("Prefabs/UI/LevelPopup");

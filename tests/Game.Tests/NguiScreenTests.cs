@@ -230,6 +230,51 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void Job6_LevelSummaryShowsPointsAndFeathersRewardsEachNewFeatherAndContinuesToTheMap()
+		{
+			SignUp("Summary Reader");
+			// The level was won before with one feather.
+			Web.StoreValue("IH_LEVEL_03_FEATHERS", "1", "LEVELSTATES", true);
+			Settle();
+			ResourceManager resources = ResourceManager.Instance;
+			int wood = resources.GetResourceCount(ResourceType.Wood), skin = resources.GetResourceCount(ResourceType.Skin), food = resources.GetResourceCount(ResourceType.Food);
+			PlayerPrefs.SetInt("IH_RESOURCE_PANEL_UNLOCKED", 1);
+			try
+			{
+				StateManager.LoadLevel(Level.Level_03);
+				EngineHost.Wait(1);
+				StateManager.LevelStates.HuntPoints = 250;
+				StateManager.LevelStates.TrackPoints = 60;
+				StateManager.LevelStates.TimerPoints = 40;
+				StateManager.LevelStates.MiscPoints = 20;
+				StateManager.LeaveLevel(true, false);
+				Assert.True(Until(() => StateManager.ActiveUI == UIState.Highscores));
+				Settle();
+
+				var summary = Find<HighscoreViewController>();
+				Assert.Equal(new[] { "370", "250", "60", "40", "20", "0" },
+					new[] { summary.Overall, summary.HuntPoints, summary.TrackPoints, summary.TimerPoints, summary.MiscPoints, summary.FeatherPoints });
+				Assert.Equal(3, summary.Feathers.transform.childCount);
+				Assert.Equal("UI/Chayton-3-Federn", summary.Chayton.mainTexture.name);
+				// The second and third feathers are new: their rewards, and the level now counts three.
+				Assert.True(summary.ResourcePanel.activeSelf);
+				Assert.Equal(new[] { "[00FF00]+5[-]", "[00FF00]+3[-]", "0" }, new[] { summary.WoodCount, summary.SkinCount, summary.FoodCount });
+				Assert.Equal(new[] { wood + 5, skin + 3, food },
+					new[] { ResourceType.Wood, ResourceType.Skin, ResourceType.Food }.Select(resources.GetResourceCount));
+				Assert.Equal("3", Reply<IHWebserviceManager.KeyStorePair>(cb => Web.GetValue("IH_LEVEL_03_FEATHERS", "LEVELSTATES", cb)).Value);
+
+				summary.OnContinue();
+				Assert.True(Until(() => Application.loadedLevelName == "IH_Map"));
+				Assert.Equal("Music/Map", MusicPlayer.Instance.audio.clip.name);
+				Settle();
+			}
+			finally
+			{
+				PlayerPrefs.DeleteKey("IH_RESOURCE_PANEL_UNLOCKED");
+			}
+		}
+
+		[Fact]
 		public void LevelStatsPopupShowsTheBestRunAndItsFeathersOverTheHiddenLevelPopup()
 		{
 			SignUp("Stats Keeper");
