@@ -176,7 +176,7 @@ namespace Host
 		/// <summary>
 		/// The options screen as the menu scene holds it: a state container without a prefab shows
 		/// its children on OptionMenu. Localized labels, the language buttons with their outline,
-		/// the volume sliders and the graphics quality list.
+		/// the volume and camera sensitivity sliders, the social links and the graphics quality list.
 		/// </summary>
 		static void AddOptions(GameObject root)
 		{
@@ -200,6 +200,9 @@ namespace Host
 				change.language = language;
 				change.outline = Child(button, "Outline", typeof(UISprite));
 			}
+			var sensitivity = Child(options, "SensitivitySlider", typeof(BoxCollider), typeof(UISlider));
+			sensitivity.AddComponent<ChangeCameraSensitivity>().Slider = sensitivity.GetComponent<UISlider>();
+			Child(options, "SocialLinks", typeof(SocialLinks));
 			Child(options, "QualityLabel", typeof(UILabel), typeof(IHTextBehaviour)).GetComponent<IHTextBehaviour>().Key = "IH_OPTIONS_QUALITY";
 			var quality = Child(options, "Quality", typeof(BoxCollider), typeof(UIPopupList));
 			var list = quality.GetComponent<UIPopupList>();

@@ -6,6 +6,7 @@ using Evolution.IndianHunter;
 using Evolution.IndianHunter.GUI;
 using Evolution.IndianHunter.Types;
 using Evolution.IndianHunter.Web;
+using Evolution.IndianHunter.World;
 using Evolution.IndianHunter.World.Items;
 using Evolution.IndianHunter.World.Resources;
 using Evolution.Messages;
@@ -452,6 +453,7 @@ namespace Game.Tests
 			SystemLanguage language = StateManager.Language;
 			StateManager.Language = SystemLanguage.English;
 			float music = StateManager.MusicVolume, effects = StateManager.EffectsVolume;
+			PlayerPrefs.SetFloat("CAMERA_ORBIT_SENSITIVITY", 0.3f);
 			GameObject root = MenuUI();
 			try
 			{
@@ -482,17 +484,66 @@ namespace Game.Tests
 				Assert.Equal("Fantastic", QualitySettings.names[QualitySettings.GetQualityLevel()]);
 				Assert.Equal(5, PlayerPrefs.GetInt("UnityGraphicsQuality"));
 
+				var output = new System.IO.StringWriter();
+				System.IO.TextWriter console = Console.Out;
+				Console.SetOut(output);
+				try { Find<SocialLinks>().Youtube(); }
+				finally { Console.SetOut(console); }
+				Assert.Contains("OpenURL: https://www.youtube.com/", output.ToString());
+
+				// The camera sensitivity (as a login's sync stored it) is kept once the options are gone.
+				Assert.Equal(0.3f, Find<UISlider>("SensitivitySlider").value);
+				Find<UISlider>("SensitivitySlider").value = 0.8f;
 				StateManager.ActiveUI = UIState.Map;
 				EngineHost.Step();
 				Assert.Empty(Object.FindObjectsOfType<UISlider>());
+				Object.Destroy(root);
+				EngineHost.Step();
+				Assert.Equal(0.8f, PlayerPrefs.GetFloat("CAMERA_ORBIT_SENSITIVITY"));
 			}
 			finally
 			{
+				PlayerPrefs.DeleteKey("CAMERA_ORBIT_SENSITIVITY");
 				StateManager.Language = language;
 				StateManager.MusicVolume = music;
 				StateManager.EffectsVolume = effects;
 				PlayerPrefs.DeleteKey("UnityGraphicsQuality");
 			}
+		}
+
+		[Fact]
+		public void Job2_ThePauseMenuOfALevelStopsTimeTogglesSensesAndLeaves()
+		{
+			SignUp("Pause Taker");
+			bool senses = StateManager.AreSensesActive;
+			StateManager.LoadLevel(Level.Level_04);
+			EngineHost.Wait(1);
+			try
+			{
+				Click(Find<SwitchMenuBehaviour>("PauseButton"));
+				var menu = Find<InGameMenuViewController>();
+				Assert.Equal(0f, Time.timeScale);
+				Assert.False(RaycastListener.Instance.Active);
+				menu.OnAnimalSensesClick();
+				Assert.Equal(!senses, StateManager.AreSensesActive);
+				Assert.Equal(senses ? "UI/Buttons/senses_off" : "UI/Buttons/senses_on", menu.AnimalSensesButton.mainTexture.name);
+				menu.Dismiss();
+				EngineHost.Step();
+				Assert.Equal(UIState.IngameHUD, StateManager.ActiveUI);
+				Assert.Equal(1f, Time.timeScale);
+				Assert.True(RaycastListener.Instance.Active);
+
+				Click(Find<SwitchMenuBehaviour>("PauseButton"));
+				Find<InGameMenuViewController>().OnQuitLevelClick();
+				Assert.True(Until(() => Application.loadedLevelName == "IH_Map"));
+				Assert.Equal(1f, Time.timeScale);
+			}
+			finally
+			{
+				StateManager.AreSensesActive = senses;
+				Time.timeScale = 1;
+			}
+			Settle();
 		}
 
 		[Fact]
