@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Evolution.IndianHunter;
 using Evolution.IndianHunter.GUI;
+using Evolution.IndianHunter.Types;
 using Evolution.IndianHunter.Web;
 using Evolution.Messages;
 using UnityEngine;
@@ -36,6 +37,9 @@ namespace Host
 			EngineHost.RegisterPrefab("Prefabs/UI/States/Profile", Profile);
 			EngineHost.RegisterPrefab("Prefabs/UI/States/Highscores", Highscores);
 			EngineHost.RegisterPrefab("Prefabs/UI/States/InGameMenu", InGameMenu);
+			EngineHost.RegisterPrefab("Prefabs/UI/UseConsumableDialogue", UseConsumableDialogue);
+			EngineHost.RegisterPrefab("Prefabs/UI/States/ChallengeResultScreen", ChallengeResultScreen);
+			EngineHost.RegisterPrefab("Prefabs/UI/ChallengeResultScene", ChallengeResultScene);
 			LevelScenes.Built += level => AddLevelUI();
 			// IN_Main as Scenes builds it, with 006's screens that live for the whole game.
 			EngineHost.RegisterScene("IN_Main", () => { Scenes.BuildMain(); AddMainUI(); });
@@ -165,7 +169,7 @@ namespace Host
 			display.SetActive(true);
 
 			AddOptions(root);
-			AddContainers(root, UIState.ForgotPasswordMenu, UIState.ChangePassword, UIState.Profile);
+			AddContainers(root, UIState.ForgotPasswordMenu, UIState.ChangePassword, UIState.Profile, UIState.ChallengeResultScreen);
 
 			var open = Child(root, "Region_01LevelButton", typeof(BoxCollider), typeof(OpenPopup)).GetComponent<OpenPopup>();
 			open.myPrefab = Load("Prefabs/UI/LevelPopup");
@@ -249,8 +253,89 @@ namespace Host
 		{
 			var popup = Root("ChallengeMode");
 			popup.AddComponent<UIPanel>();
-			popup.AddComponent<ChallengeModeBehaviour>().EnemyWindow = Load("Prefabs/UI/EnemyWindow");
+			var list = popup.AddComponent<ChallengeModeBehaviour>();
+			list.EnemyWindow = Load("Prefabs/UI/EnemyWindow");
+			list.UseConsumbaleDialoguePrefab = Load("Prefabs/UI/UseConsumableDialogue");
 			return popup;
+		}
+
+		/// <summary>The question before a duel: a reroll potion for new stats (yes) or the duel as it stands (no).</summary>
+		static GameObject UseConsumableDialogue()
+		{
+			var popup = Root("UseConsumableDialogue");
+			popup.AddComponent<UIPanel>();
+			var dialogue = popup.AddComponent<UseConsumbaleDialogueBehaviour>();
+			dialogue.dialogueLabel = Label(popup, "Dialogue");
+			dialogue.iconDescriptionLabel = Label(popup, "IconDescription");
+			return popup;
+		}
+
+		/// <summary>
+		/// The duel's result screen (found by its tag): both names, a row per skill compared, each
+		/// side's feathers won, the contestants popup and the won/lost box, over the duel's stage.
+		/// </summary>
+		static GameObject ChallengeResultScreen()
+		{
+			var screen = Root("ChallengeResultScreen");
+			screen.tag = "ChallengeResultScreen";
+			screen.AddComponent<UIPanel>();
+			var result = screen.AddComponent<ChallengeResultScreenViewController>();
+			result.playerNameLabel = Label(screen, "PlayerName");
+			result.opponentNameLabel = Label(screen, "OpponentName");
+			result.skillDisplayBehaviours = new SkillDisplayBehaviour[5];
+			for (int i = 0; i < result.skillDisplayBehaviours.Length; i++)
+			{
+				result.skillDisplayBehaviours[i] = Child(screen, "Skill" + i, typeof(SkillDisplayBehaviour)).GetComponent<SkillDisplayBehaviour>();
+				result.skillDisplayBehaviours[i].gameObject.SetActive(false);
+			}
+			result.playerFeathers = Child(screen, "PlayerFeathers", typeof(UIGrid)).GetComponent<UIGrid>();
+			result.opponentFeathers = Child(screen, "OpponentFeathers", typeof(UIGrid)).GetComponent<UIGrid>();
+			result.featherPrefab = Child(screen, "Feather", typeof(UITexture));
+			result.featherPrefab.GetComponent<UITexture>().mainTexture = (Texture)Resources.Load("UI/Feather", typeof(Texture));
+			result.featherPrefab.SetActive(false);
+			result.contestantsPopup = Child(screen, "ContestantsPopup", typeof(UILabel));
+			result.contestantsPopup.SetActive(false);
+			result.messageBox = Child(screen, "MessageBox", typeof(Evolution.IndianHunter.GUI_Classes.MessageBoxController));
+			result.messageBox.SetActive(false);
+			result.scenePrefabName = "ChallengeResultScene";
+			return screen;
+		}
+
+		/// <summary>The duel's stage with its two fighters: player on the left, opponent on the right, each with a target.</summary>
+		static GameObject ChallengeResultScene()
+		{
+			var scene = Root("ChallengeResultScene");
+			var view = scene.AddComponent<ChallengeSceneViewController>();
+			foreach (bool left in new[] { true, false })
+			{
+				var side = Child(scene, left ? "LeftChar" : "RightChar");
+				side.transform.localPosition = new Vector3(left ? -3f : 3f, 0f, 0f);
+				var indian = Child(side, "Indian", typeof(Evolution.IndianHunter.Character.Player.ChallengePlayerController));
+				foreach (var bone in new[] { "Bone_Lf_Hand_Att", "Bone_Rt_Hand_Att" })
+					Child(indian, bone);
+				indian.AddComponent<PlayerCharacterMotor>().Settings = new CharacterMotorSettings { MoveSpeed = 4.5f, TurnSpeed = 10f, TurnSpeedBackwards = 5f, AccelerationDamping = 5f, JumpHeight = 1f };
+				var fighter = indian.AddComponent<PlayerCharacterExtensions>();
+				fighter.Items = new IH_ItemType[0];
+				fighter.Prefabs = new GameObject[0];
+				// What each fires at: a point at the other fighter.
+				var target = Child(scene, left ? "PlayerTarget" : "OpponentTarget").transform;
+				target.localPosition = new Vector3(left ? 3f : -3f, 1f, 0f);
+				if (left)
+				{
+					view.playerController = indian.GetComponent<Evolution.IndianHunter.Character.Player.ChallengePlayerController>();
+					view.playerAnimator = indian.GetComponent<Animator>();
+					view.player = fighter;
+					view.playerTarget = target;
+				}
+				else
+				{
+					view.opponentController = indian.GetComponent<Evolution.IndianHunter.Character.Player.ChallengePlayerController>();
+					view.opponentAnimator = indian.GetComponent<Animator>();
+					view.opponent = fighter;
+					view.opponentTarget = target;
+				}
+			}
+			return scene;
 		}
 
 		/// <summary>The duel's stage: the player on the left, the opponent on the right, each dressed.</summary>

@@ -114,9 +114,8 @@ public class ChallengeResultScreenViewController : MonoBehaviour
         IHWebserviceManager.Instance.AddValue(ChallengeHelper.LevelChallengedOn.ToString() + "_CHALLENGED", "1", "USERDATA_CHALLENGE", null);
 
         int challengedCount = 0;
-        // challengedCount changes only when the callback runs; the unlock checks below run at once
-        // and see 0 unless the callback has already run synchronously.
-        IHWebserviceManager.Instance.AddValue("OVERALL_CHALLENGED", "1", "USERDATA_CHALLENGE", d => { challengedCount = int.Parse(d.Value); });
+        // The unlock checks run once the callback has the new count.
+        IHWebserviceManager.Instance.AddValue("OVERALL_CHALLENGED", "1", "USERDATA_CHALLENGE", d => { challengedCount = int.Parse(d.Value);
 
         // Thresholds are inclusive: a count of exactly 20 unlocks the first item, and every lower
         // threshold is met again at higher counts.
@@ -125,7 +124,7 @@ public class ChallengeResultScreenViewController : MonoBehaviour
         CheckConditions(250, "avatar_a_pinny_all_07_01", challengedCount);
         CheckConditions(500, "avatar_a_shoulder_all_07_01", challengedCount);
         CheckConditions(750, "avatar_a_warshirt_all_07_01", challengedCount);
-        CheckConditions(1000, "avatar_a_shoulder_all_09_01", challengedCount);
+        CheckConditions(1000, "avatar_a_shoulder_all_09_01", challengedCount); });
 
 
 

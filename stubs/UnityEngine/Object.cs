@@ -110,9 +110,18 @@ namespace UnityEngine
                     {
                         foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
                         {
-                            Object v = f.GetValue(o) as Object;
+                            object value = f.GetValue(o);
+                            Object v = value as Object;
                             Object mapped;
                             if (!ReferenceEquals(v, null) && _Copies.TryGetValue(v, out mapped)) f.SetValue(o, mapped);
+                            // An array or list is the copy's own, its elements pointing into the copy too.
+                            else if (value is System.Collections.IList list && (value is System.Array || value.GetType().IsGenericType))
+                            {
+                                var own = value is System.Array array ? (System.Collections.IList)array.Clone() : (System.Collections.IList)System.Activator.CreateInstance(value.GetType(), value);
+                                for (int i = 0; i < own.Count; i++)
+                                    if (own[i] is Object e && _Copies.TryGetValue(e, out mapped)) own[i] = mapped;
+                                f.SetValue(o, own);
+                            }
                         }
                     }
                 }

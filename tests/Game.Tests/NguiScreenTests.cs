@@ -547,6 +547,64 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void Job5_ATutorialDuelWithADummyOpponentShowsEachSkillItsFeathersAndTheResult()
+		{
+			SignUp("Duel Novice");
+			GameObject root = MenuUI();
+			new GameObject("RadarCamera", typeof(Camera), typeof(UICamera)) { tag = "RadarCamera" };
+			PlayerPrefs.SetInt("IH_TUTORIALS_USE_DUMMY_OPP", 1);
+			UnityEngine.Random.seed = 5;
+			try
+			{
+				// The player's stats of the level, as the tutorial's level run before.
+				ChallengeHelper.LevelChallengedOn = LevelID.Level_02;
+				ChallengeHelper.GetUpdatedLevelStats(LevelID.Level_02, () => { });
+				Web.StoreValue("OVERALL_CHALLENGED", "19", "USERDATA_CHALLENGE", true);
+				Settle();
+				EvoUIHelper.AddPopup(Resources.Load<GameObject>("Prefabs/UI/ChallengeMode"));
+				EngineHost.Wait(1f);
+				var windows = root.GetComponentsInChildren<EnemyWindowBehaviour>();
+				Assert.Equal(new[] { "Afraid of his wife", "Sleeps long", "Hunts nothing" }, windows.Select(w => w.PlayerName.text));
+
+				// The second is attacked; no potion is used: the duel runs as it stands.
+				Find<ChallengeModeBehaviour>().SelectEnemy(windows[1].user);
+				EngineHost.Wait(2f);
+				Find<UseConsumbaleDialogueBehaviour>().OnNo();
+				EngineHost.Step(2);
+				var result = Find<ChallengeResultScreenViewController>();
+				Assert.Equal("Sleeps long", result.opponentNameLabel.text);
+				Assert.Equal("Duel Novice", result.playerNameLabel.text);
+				Assert.NotNull(Object.FindObjectOfType<ChallengeSceneViewController>());
+
+				// Greetings, the contestants, both fire; then a row per skill with a feather for its winner.
+				EngineHost.Wait(15f);
+				Assert.Equal(new[] { "IH_STAT_LEVELOVERALLPOINTS", "IH_STAT_FOODCOUNT", "IH_STAT_SKINCOUNT", "IH_STAT_WOODCOUNT", "IH_STAT_BONESCOUNT" },
+					result.skillDisplayBehaviours.Select(d => d.StatKey));
+				Assert.All(result.skillDisplayBehaviours, d => Assert.True(d.gameObject.activeSelf && d.transform.parent == result.transform));
+				Assert.Equal(result.skillDisplayBehaviours.Count(d => d.PlayerWon), result.playerFeathers.transform.childCount);
+				Assert.Equal(result.skillDisplayBehaviours.Count(d => d.OpponentWon), result.opponentFeathers.transform.childCount);
+				Assert.Equal(4, result.opponentFeathers.transform.childCount);
+				var box = result.messageBox.GetComponent<Evolution.IndianHunter.GUI_Classes.MessageBoxController>();
+				Assert.True(box.gameObject.activeSelf);
+				// The tutorial's duel is always won.
+				Assert.Equal("IH_CHALLENGE_WON 5", box.TitleKey + " " + box.Feathers);
+				// The twentieth duel unlocks the first reward.
+				Settle();
+				Assert.Contains("avatar_a_shield_all_06_01", Web.Inventory.Unlocked);
+
+				result.ReturnToMap();
+				EngineHost.Step();
+				Assert.Equal(UIState.Map, StateManager.ActiveUI);
+				Assert.Null(Object.FindObjectOfType<ChallengeResultScreenViewController>());
+				Assert.Null(Object.FindObjectOfType<ChallengeSceneViewController>());
+			}
+			finally
+			{
+				PlayerPrefs.DeleteKey("IH_TUTORIALS_USE_DUMMY_OPP");
+			}
+		}
+
+		[Fact]
 		public void OpponentListShowsThePlayersWhoRanTheLevelChallengedOn()
 		{
 			var won = new IHWebserviceManager.LevelStateData { LevelID = LevelID.Level_12, missionState = MissionState.Won, HuntPoints = 80, BestLevelPoints = 90 };
