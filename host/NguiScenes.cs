@@ -67,12 +67,24 @@ namespace Host
 			AddContainers(root, UIState.Highscores);
 		}
 
-		/// <summary>What a story level holds of 006's NGUI screens: the pause menu and the HUD's pause button.</summary>
+		/// <summary>
+		/// What a story level holds of 006's NGUI screens: the pause menu, and the HUD with its pause
+		/// button and the continue button that leaves the level once it is done.
+		/// </summary>
 		static void AddLevelUI()
 		{
 			var root = new GameObject("NGUI Root (Level)", typeof(UIPanel));
 			AddContainers(root, UIState.InGameMenu);
-			Child(root, "PauseButton", typeof(SwitchMenuBehaviour)).GetComponent<SwitchMenuBehaviour>().StateToSwitchTo = UIState.InGameMenu;
+			var hud = Child(root, "InGameHUD");
+			hud.SetActive(false);
+			var view = hud.AddComponent<InGameHUDViewController>();
+			view.SpiritAnimal = Child(hud, "SpiritAnimal", typeof(UITexture));
+			view.MissionGoal = Child(hud, "MissionGoal", typeof(UILabel));
+			view.Points = Child(hud, "Points", typeof(UILabel));
+			view.Timer = Child(hud, "Timer", typeof(UILabel));
+			view.ContinueJourney = Child(hud, "ContinueJourney", typeof(UIButton));
+			Child(hud, "PauseButton", typeof(SwitchMenuBehaviour)).GetComponent<SwitchMenuBehaviour>().StateToSwitchTo = UIState.InGameMenu;
+			hud.SetActive(true);
 		}
 
 		/// <summary>The end-of-level summary: Chayton's picture, the feather row and the resources won.</summary>

@@ -347,7 +347,8 @@ namespace Game.Tests
 				StateManager.LevelStates.TrackPoints = 60;
 				StateManager.LevelStates.TimerPoints = 40;
 				StateManager.LevelStates.MiscPoints = 20;
-				StateManager.LeaveLevel(true, false);
+				// The HUD's continue button.
+				Find<InGameHUDViewController>().OnLeaveLevel();
 				Assert.True(Until(() => StateManager.ActiveUI == UIState.Highscores));
 				Settle();
 
@@ -411,7 +412,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void StatSelectionDealsFiveStatsOfThePlayerAndOneTappedIsTheChoice()
+		public void StatSelectionDealsFiveStatsOfThePlayerOneTappedIsTheChoiceAndAPotionRerolls()
 		{
 			SignUp("Stat Picker");
 			foreach (ResourceType type in new[] { ResourceType.Feather, ResourceType.Skin, ResourceType.Food, ResourceType.Bone, ResourceType.BeaverSkin })
@@ -442,6 +443,16 @@ namespace Game.Tests
 			Assert.Equal(new[] { false, false, false, true, false }, items().Select(i => i.IsSelected));
 			Assert.True(view.ConfirmButton.collider.enabled);
 			Click(items()[3]);
+			Assert.All(items(), i => Assert.False(i.IsSelected));
+			Assert.False(view.ConfirmButton.collider.enabled);
+
+			// A reroll potion deals five stats anew.
+			Click(items()[2]);
+			view.OnReroll();
+			EngineHost.Step(2);
+			Assert.Equal(potions.ToString(), view.AmountCount);
+			Assert.Equal(potions, potion.Count);
+			Assert.Equal(5, items().Select(i => i.StatKey).Distinct().Count());
 			Assert.All(items(), i => Assert.False(i.IsSelected));
 			Assert.False(view.ConfirmButton.collider.enabled);
 		}
