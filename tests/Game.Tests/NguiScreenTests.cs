@@ -334,14 +334,14 @@ namespace Game.Tests
 		{
 			SignUp("Summary Reader");
 			// The level was won before with one feather.
-			Web.StoreValue("IH_LEVEL_03_FEATHERS", "1", "LEVELSTATES", true);
+			Web.StoreValue("IH_LEVEL_11_FEATHERS", "1", "LEVELSTATES", true);
 			Settle();
 			ResourceManager resources = ResourceManager.Instance;
 			int wood = resources.GetResourceCount(ResourceType.Wood), skin = resources.GetResourceCount(ResourceType.Skin), food = resources.GetResourceCount(ResourceType.Food);
 			PlayerPrefs.SetInt("IH_RESOURCE_PANEL_UNLOCKED", 1);
 			try
 			{
-				StateManager.LoadLevel(Level.Level_03);
+				StateManager.LoadLevel(Level.Level_11);
 				EngineHost.Wait(1);
 				StateManager.LevelStates.HuntPoints = 250;
 				StateManager.LevelStates.TrackPoints = 60;
@@ -362,7 +362,7 @@ namespace Game.Tests
 				Assert.Equal(new[] { "[00FF00]+5[-]", "[00FF00]+3[-]", "0" }, new[] { summary.WoodCount, summary.SkinCount, summary.FoodCount });
 				Assert.Equal(new[] { wood + 5, skin + 3, food },
 					new[] { ResourceType.Wood, ResourceType.Skin, ResourceType.Food }.Select(resources.GetResourceCount));
-				Assert.Equal("3", Reply<IHWebserviceManager.KeyStorePair>(cb => Web.GetValue("IH_LEVEL_03_FEATHERS", "LEVELSTATES", cb)).Value);
+				Assert.Equal("3", Reply<IHWebserviceManager.KeyStorePair>(cb => Web.GetValue("IH_LEVEL_11_FEATHERS", "LEVELSTATES", cb)).Value);
 
 				summary.OnContinue();
 				Assert.True(Until(() => Application.loadedLevelName == "IH_Map"));
