@@ -41,6 +41,8 @@ namespace Host
 			EngineHost.RegisterPrefab("Prefabs/UI/States/ChallengeResultScreen", ChallengeResultScreen);
 			EngineHost.RegisterPrefab("Prefabs/UI/ChallengeResultScene", ChallengeResultScene);
 			LevelScenes.Built += level => AddLevelUI();
+			// The host's own scene of the menu screens (the game shows them over its map).
+			EngineHost.RegisterScene("NguiMenu", () => AddMenuUI(CampScenes.AddCampUI()));
 			// IN_Main as Scenes builds it, with 006's screens that live for the whole game.
 			EngineHost.RegisterScene("IN_Main", () => { Scenes.BuildMain(); AddMainUI(); });
 		}
