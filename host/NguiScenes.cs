@@ -58,9 +58,9 @@ namespace Host
 		}
 
 		/// <summary>
-		/// IN_Main's NGUI root, kept across loads: the end-of-level summary (shown over the menu
-		/// background once a level is left) and the reconnect overlay of the connection view, which
-		/// sits on the web-service manager's object as it finds the connection there.
+		/// IN_Main's NGUI root, kept across loads: the end-of-level summary, shown over the menu
+		/// background once a level is left. (The connection view, WebServiceViewController, is not
+		/// placed: on the web-service manager it would log the layout UI's guest out.)
 		/// </summary>
 		static void AddMainUI()
 		{
@@ -158,8 +158,9 @@ namespace Host
 
 		/// <summary>
 		/// What a menu scene adds to the camp UI (CampScenes.AddCampUI): the back button on its
-		/// background, the inbox button, the new-message popups over the map and a
-		/// map button that opens the first region's level popup.
+		/// background, the inbox button, the new-message popups over the map, the options, the
+		/// containers of the account screens, the profile and the duel's result, and a map button
+		/// that opens the first region's level popup.
 		/// </summary>
 		public static GameObject AddMenuUI(GameObject root)
 		{
