@@ -115,7 +115,7 @@ namespace UnityEngine
                             Object mapped;
                             if (!ReferenceEquals(v, null) && _Copies.TryGetValue(v, out mapped)) f.SetValue(o, mapped);
                             // An array or list is the copy's own, its elements pointing into the copy too.
-                            else if (value is System.Collections.IList list && (value is System.Array || value.GetType().IsGenericType))
+                            else if (value is System.Array || (value != null && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>)))
                             {
                                 var own = value is System.Array array ? (System.Collections.IList)array.Clone() : (System.Collections.IList)System.Activator.CreateInstance(value.GetType(), value);
                                 for (int i = 0; i < own.Count; i++)
