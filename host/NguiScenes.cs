@@ -2,8 +2,11 @@ using System;
 using System.Collections.Generic;
 using Evolution.IndianHunter;
 using Evolution.IndianHunter.GUI;
+using Evolution.IndianHunter.Types;
+using Evolution.IndianHunter.Web;
 using Evolution.Messages;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 using static Host.CampScenes;
 
@@ -29,12 +32,135 @@ namespace Host
 			EngineHost.RegisterPrefab("Prefabs/UI/MessageCell", () => MessageCell("MessageCell", typeof(MessageViewController)));
 			EngineHost.RegisterPrefab("Prefabs/UI/CombatMessage", CombatMessage);
 			EngineHost.RegisterPrefab("Prefabs/UI/NewMessagePopup", NewMessagePopup);
+			EngineHost.RegisterPrefab("Prefabs/UI/States/ForgotPasswordMenu", ForgotPassword);
+			EngineHost.RegisterPrefab("Prefabs/UI/States/ChangePassword", ChangePassword);
+			EngineHost.RegisterPrefab("Prefabs/UI/States/Profile", Profile);
+			EngineHost.RegisterPrefab("Prefabs/UI/States/Highscores", Highscores);
+			EngineHost.RegisterPrefab("Prefabs/UI/States/InGameMenu", InGameMenu);
+			EngineHost.RegisterPrefab("Prefabs/UI/UseConsumableDialogue", UseConsumableDialogue);
+			EngineHost.RegisterPrefab("Prefabs/UI/States/ChallengeResultScreen", ChallengeResultScreen);
+			EngineHost.RegisterPrefab("Prefabs/UI/ChallengeResultScene", ChallengeResultScene);
+			LevelScenes.Built += level => AddLevelUI();
+			// The host's own scene of the menu screens (the game shows them over its map).
+			EngineHost.RegisterScene("NguiMenu", () => AddMenuUI(CampScenes.AddCampUI()));
+			// IN_Main as Scenes builds it, with 006's screens that live for the whole game.
+			EngineHost.RegisterScene("IN_Main", () => { Scenes.BuildMain(); AddMainUI(); });
+		}
+
+		static void AddContainers(GameObject root, params UIState[] states)
+		{
+			foreach (UIState state in states)
+			{
+				var container = Child(root, "IH:" + state).AddComponent<StateContainer>();
+				container.State = state;
+				container.StatePrefabPath = state.ToString();
+			}
+		}
+
+		/// <summary>
+		/// IN_Main's NGUI root, kept across loads: the end-of-level summary, shown over the menu
+		/// background once a level is left. (The connection view, WebServiceViewController, is not
+		/// placed: on the web-service manager it would log the layout UI's guest out.)
+		/// </summary>
+		static void AddMainUI()
+		{
+			var root = new GameObject("NGUI Root (Main)", typeof(UIPanel));
+			Object.DontDestroyOnLoad(root);
+			AddContainers(root, UIState.Highscores);
+		}
+
+		/// <summary>
+		/// What a story level holds of 006's NGUI screens: the pause menu, and the HUD with its pause
+		/// button and the continue button that leaves the level once it is done.
+		/// </summary>
+		static void AddLevelUI()
+		{
+			var root = new GameObject("NGUI Root (Level)", typeof(UIPanel));
+			AddContainers(root, UIState.InGameMenu);
+			var hud = Child(root, "InGameHUD");
+			hud.SetActive(false);
+			var view = hud.AddComponent<InGameHUDViewController>();
+			view.SpiritAnimal = Child(hud, "SpiritAnimal", typeof(UITexture));
+			view.MissionGoal = Child(hud, "MissionGoal", typeof(UILabel));
+			view.Points = Child(hud, "Points", typeof(UILabel));
+			view.Timer = Child(hud, "Timer", typeof(UILabel));
+			view.ContinueJourney = Child(hud, "ContinueJourney", typeof(UIButton));
+			Child(hud, "PauseButton", typeof(SwitchMenuBehaviour)).GetComponent<SwitchMenuBehaviour>().StateToSwitchTo = UIState.InGameMenu;
+			hud.SetActive(true);
+		}
+
+		/// <summary>The end-of-level summary: Chayton's picture, the feather row and the resources won.</summary>
+		static GameObject Highscores()
+		{
+			var screen = Root("Highscores");
+			screen.AddComponent<UIPanel>();
+			var summary = screen.AddComponent<HighscoreViewController>();
+			summary.Chayton = Child(screen, "Chayton", typeof(UITexture)).GetComponent<UITexture>();
+			summary.FeatherTex = (Texture2D)Resources.Load("UI/Feather", typeof(Texture2D));
+			summary.Feathers = Child(screen, "Feathers", typeof(UIGrid)).GetComponent<UIGrid>();
+			summary.ResourcePanel = Child(screen, "ResourcePanel");
+			return screen;
+		}
+
+		/// <summary>The pause menu: its controller and the animal-senses button it swaps.</summary>
+		static GameObject InGameMenu()
+		{
+			var menu = Root("InGameMenu");
+			menu.AddComponent<UIPanel>();
+			var view = menu.AddComponent<InGameMenuViewController>();
+			view.AnimalSensesButton = Child(menu, "AnimalSensesButton", typeof(UITexture), typeof(BoxCollider)).GetComponent<UITexture>();
+			view.AnimalSensesActiveTexture = (Texture)Resources.Load("UI/Buttons/senses_on", typeof(Texture));
+			view.AnimalSensesInActiveTexture = (Texture)Resources.Load("UI/Buttons/senses_off", typeof(Texture));
+			return menu;
+		}
+
+		static UIInput TextInput(GameObject parent, string name)
+		{
+			var input = Child(parent, name, typeof(BoxCollider), typeof(UIInput)).GetComponent<UIInput>();
+			input.label = Label(input.gameObject, "Text");
+			return input;
+		}
+
+		/// <summary>The forgotten-password screen: the mail field and the link label.</summary>
+		static GameObject ForgotPassword()
+		{
+			var screen = Root("ForgotPasswordMenu");
+			screen.AddComponent<UIPanel>();
+			var view = screen.AddComponent<ForgotPasswortController>();
+			view.MailInput = TextInput(screen, "MailInput");
+			view.LinkLabel = Label(screen, "LinkLabel");
+			return screen;
+		}
+
+		/// <summary>The change-password screen: the old password and the new one twice.</summary>
+		static GameObject ChangePassword()
+		{
+			var screen = Root("ChangePassword");
+			screen.AddComponent<UIPanel>();
+			var view = screen.AddComponent<ChangePasswordController>();
+			view.oldPass = TextInput(screen, "OldPassword");
+			view.newPass = TextInput(screen, "NewPassword");
+			view.newPassRepeat = TextInput(screen, "NewPasswordRepeat");
+			return screen;
+		}
+
+		/// <summary>The player's profile panel: name, feathers and the rank picture.</summary>
+		static GameObject Profile()
+		{
+			var panel = Root("Profile");
+			panel.AddComponent<UIPanel>();
+			var view = panel.AddComponent<PlayerInfoViewController>();
+			view.Name = Label(panel, "Name");
+			view.Feathers = Label(panel, "Feathers");
+			view.PlayerImage = Child(panel, "PlayerImage", typeof(UITexture)).GetComponent<UITexture>();
+			return panel;
 		}
 
 		/// <summary>
 		/// What a menu scene adds to the camp UI (CampScenes.AddCampUI): the back button on its
-		/// background, the inbox button, the new-message popups over the map and a
-		/// map button that opens the first region's level popup.
+		/// background, the inbox button, the new-message popups over the map, the options, the
+		/// containers of the account screens, the profile and the duel's result, and a map button
+		/// that opens the first region's level popup.
 		/// </summary>
 		public static GameObject AddMenuUI(GameObject root)
 		{
@@ -58,6 +184,7 @@ namespace Host
 			display.SetActive(true);
 
 			AddOptions(root);
+			AddContainers(root, UIState.ForgotPasswordMenu, UIState.ChangePassword, UIState.Profile, UIState.ChallengeResultScreen);
 
 			var open = Child(root, "Region_01LevelButton", typeof(BoxCollider), typeof(OpenPopup)).GetComponent<OpenPopup>();
 			open.myPrefab = Load("Prefabs/UI/LevelPopup");
@@ -68,7 +195,7 @@ namespace Host
 		/// <summary>
 		/// The options screen as the menu scene holds it: a state container without a prefab shows
 		/// its children on OptionMenu. Localized labels, the language buttons with their outline,
-		/// the volume sliders and the graphics quality list.
+		/// the volume and camera sensitivity sliders, the social links and the graphics quality list.
 		/// </summary>
 		static void AddOptions(GameObject root)
 		{
@@ -92,6 +219,9 @@ namespace Host
 				change.language = language;
 				change.outline = Child(button, "Outline", typeof(UISprite));
 			}
+			var sensitivity = Child(options, "SensitivitySlider", typeof(BoxCollider), typeof(UISlider));
+			sensitivity.AddComponent<ChangeCameraSensitivity>().Slider = sensitivity.GetComponent<UISlider>();
+			Child(options, "SocialLinks", typeof(SocialLinks));
 			Child(options, "QualityLabel", typeof(UILabel), typeof(IHTextBehaviour)).GetComponent<IHTextBehaviour>().Key = "IH_OPTIONS_QUALITY";
 			var quality = Child(options, "Quality", typeof(BoxCollider), typeof(UIPopupList));
 			var list = quality.GetComponent<UIPopupList>();
@@ -138,8 +268,89 @@ namespace Host
 		{
 			var popup = Root("ChallengeMode");
 			popup.AddComponent<UIPanel>();
-			popup.AddComponent<ChallengeModeBehaviour>().EnemyWindow = Load("Prefabs/UI/EnemyWindow");
+			var list = popup.AddComponent<ChallengeModeBehaviour>();
+			list.EnemyWindow = Load("Prefabs/UI/EnemyWindow");
+			list.UseConsumbaleDialoguePrefab = Load("Prefabs/UI/UseConsumableDialogue");
 			return popup;
+		}
+
+		/// <summary>The question before a duel: a reroll potion for new stats (yes) or the duel as it stands (no).</summary>
+		static GameObject UseConsumableDialogue()
+		{
+			var popup = Root("UseConsumableDialogue");
+			popup.AddComponent<UIPanel>();
+			var dialogue = popup.AddComponent<UseConsumbaleDialogueBehaviour>();
+			dialogue.dialogueLabel = Label(popup, "Dialogue");
+			dialogue.iconDescriptionLabel = Label(popup, "IconDescription");
+			return popup;
+		}
+
+		/// <summary>
+		/// The duel's result screen (found by its tag): both names, a row per skill compared, each
+		/// side's feathers won, the contestants popup and the won/lost box, over the duel's stage.
+		/// </summary>
+		static GameObject ChallengeResultScreen()
+		{
+			var screen = Root("ChallengeResultScreen");
+			screen.tag = "ChallengeResultScreen";
+			screen.AddComponent<UIPanel>();
+			var result = screen.AddComponent<ChallengeResultScreenViewController>();
+			result.playerNameLabel = Label(screen, "PlayerName");
+			result.opponentNameLabel = Label(screen, "OpponentName");
+			result.skillDisplayBehaviours = new SkillDisplayBehaviour[5];
+			for (int i = 0; i < result.skillDisplayBehaviours.Length; i++)
+			{
+				result.skillDisplayBehaviours[i] = Child(screen, "Skill" + i, typeof(SkillDisplayBehaviour)).GetComponent<SkillDisplayBehaviour>();
+				result.skillDisplayBehaviours[i].gameObject.SetActive(false);
+			}
+			result.playerFeathers = Child(screen, "PlayerFeathers", typeof(UIGrid)).GetComponent<UIGrid>();
+			result.opponentFeathers = Child(screen, "OpponentFeathers", typeof(UIGrid)).GetComponent<UIGrid>();
+			result.featherPrefab = Child(screen, "Feather", typeof(UITexture));
+			result.featherPrefab.GetComponent<UITexture>().mainTexture = (Texture)Resources.Load("UI/Feather", typeof(Texture));
+			result.featherPrefab.SetActive(false);
+			result.contestantsPopup = Child(screen, "ContestantsPopup", typeof(UILabel));
+			result.contestantsPopup.SetActive(false);
+			result.messageBox = Child(screen, "MessageBox", typeof(Evolution.IndianHunter.GUI_Classes.MessageBoxController));
+			result.messageBox.SetActive(false);
+			result.scenePrefabName = "ChallengeResultScene";
+			return screen;
+		}
+
+		/// <summary>The duel's stage with its two fighters: player on the left, opponent on the right, each with a target.</summary>
+		static GameObject ChallengeResultScene()
+		{
+			var scene = Root("ChallengeResultScene");
+			var view = scene.AddComponent<ChallengeSceneViewController>();
+			foreach (bool left in new[] { true, false })
+			{
+				var side = Child(scene, left ? "LeftChar" : "RightChar");
+				side.transform.localPosition = new Vector3(left ? -3f : 3f, 0f, 0f);
+				var indian = Child(side, "Indian", typeof(Evolution.IndianHunter.Character.Player.ChallengePlayerController));
+				foreach (var bone in new[] { "Bone_Lf_Hand_Att", "Bone_Rt_Hand_Att" })
+					Child(indian, bone);
+				indian.AddComponent<PlayerCharacterMotor>().Settings = new CharacterMotorSettings { MoveSpeed = 4.5f, TurnSpeed = 10f, TurnSpeedBackwards = 5f, AccelerationDamping = 5f, JumpHeight = 1f };
+				var fighter = indian.AddComponent<PlayerCharacterExtensions>();
+				fighter.Items = new IH_ItemType[0];
+				fighter.Prefabs = new GameObject[0];
+				// What each fires at: a point at the other fighter.
+				var target = Child(scene, left ? "PlayerTarget" : "OpponentTarget").transform;
+				target.localPosition = new Vector3(left ? 3f : -3f, 1f, 0f);
+				if (left)
+				{
+					view.playerController = indian.GetComponent<Evolution.IndianHunter.Character.Player.ChallengePlayerController>();
+					view.playerAnimator = indian.GetComponent<Animator>();
+					view.player = fighter;
+					view.playerTarget = target;
+				}
+				else
+				{
+					view.opponentController = indian.GetComponent<Evolution.IndianHunter.Character.Player.ChallengePlayerController>();
+					view.opponentAnimator = indian.GetComponent<Animator>();
+					view.opponent = fighter;
+					view.opponentTarget = target;
+				}
+			}
+			return scene;
 		}
 
 		/// <summary>The duel's stage: the player on the left, the opponent on the right, each dressed.</summary>

@@ -6,6 +6,7 @@ using Evolution.IndianHunter;
 using Evolution.IndianHunter.GUI;
 using Evolution.IndianHunter.Types;
 using Evolution.IndianHunter.Web;
+using Evolution.IndianHunter.World;
 using Evolution.IndianHunter.World.Items;
 using Evolution.IndianHunter.World.Resources;
 using Evolution.Messages;
@@ -52,7 +53,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void StateMachineEntersUpdatesAndExitsOnlyAlongItsTransitions()
+		public void Job10_StateMachineEntersUpdatesAndExitsOnlyAlongItsTransitions()
 		{
 			var log = new List<string>();
 			Func<string, State> state = name => new State(() => log.Add("enter " + name), () => log.Add(name), () => log.Add("exit " + name));
@@ -88,7 +89,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ContainersBackButtonPopupsAndTheLevelPopupMoveBetweenScreens()
+		public void Job1_ContainersBackButtonPopupsAndTheLevelPopupMoveBetweenScreens()
 		{
 			SignUp("Screen Walker");
 			GameObject root = MenuUI();
@@ -152,6 +153,105 @@ namespace Game.Tests
 			Settle();
 		}
 
+		/// <summary>A password as the change-password screen hashes it.</summary>
+		static string Hashed(string password)
+		{
+			byte[] hash = System.Security.Cryptography.MD5.HashData(System.Text.Encoding.ASCII.GetBytes(password + "PASSWORD_HASH_SALT_PLACEHOLDER"));
+			return BitConverter.ToString(hash).Replace("-", string.Empty).ToLower();
+		}
+
+		static string AlertTitle()
+		{
+			var alert = Object.FindObjectsOfType<NotificationViewController>().Single();
+			Object.Destroy(alert.gameObject);
+			return alert.TitleKey + " " + alert.AbstractKey;
+		}
+
+		[Fact]
+		public void Job3_PasswordScreensTheProfilePanelAndTheConnectionOverlay()
+		{
+			// An account whose password was changed here before: the service holds its hash.
+			Web.SelectClan(Clan.Lakota);
+			Web.Register("Key Keeper", Hashed("old"), "key.keeper@ngui.test");
+			Assert.True(Until(() => StateManager.ActiveUI == UIState.Map));
+			Settle();
+			GameObject root = MenuUI();
+
+			StateManager.ActiveUI = UIState.ForgotPasswordMenu;
+			EngineHost.Step();
+			Find<ForgotPasswortController>().MailInput.value = "key.keeper@ngui.test";
+			Find<ForgotPasswortController>().RequestNewPassword();
+			Settle();
+			Assert.Equal("IH_PASSWORD_SEND_TITLE IH_PASSWORD_SEND_DESC", AlertTitle());
+
+			StateManager.ActiveUI = UIState.ChangePassword;
+			EngineHost.Step();
+			var change = Find<ChangePasswordController>();
+			Action<string, string, string> type = (old, pass, repeat) => { change.oldPass.value = old; change.newPass.value = pass; change.newPassRepeat.value = repeat; change.ChangePassword(); Settle(); };
+			type("wrong", "new", "new");
+			Assert.Equal("IH_ERROR IH_NOT_VALID_OLD_PASS_DESC", AlertTitle());
+			type("old", "new", "neu");
+			Assert.Equal("IH_ERROR IH_PASSWORDS_MUST_MATCH", AlertTitle());
+			type("old", "new", "new");
+			Assert.Equal("IH_SUCCESS IH_PASS_SUCCESSFULLY_CHANGED", AlertTitle());
+			Assert.Equal(Hashed("new"), PlayerPrefs.GetString("Password"));
+
+			// The profile: name, feathers, the rank picture of the clan; 1000 feathers unlock nothing.
+			StateManager.ActiveUI = UIState.Profile;
+			EngineHost.Step();
+			var profile = root.GetComponentsInChildren<PlayerInfoViewController>(true).Single();
+			Assert.False(profile.gameObject.activeSelf);
+			Settle();
+			Assert.True(profile.gameObject.activeSelf);
+			Assert.Equal(new[] { "Key Keeper", "1000", "UI/Ranking/Lakota_gatherer", "IH_RANK_GATHERER", "IH_LAKOTA" },
+				new[] { profile.Name.text, profile.Feathers.text, profile.PlayerImage.mainTexture.name, profile.RankNameKey, profile.ClanNameKey });
+			Assert.Empty(Web.Inventory.Unlocked);
+
+			// The connection view on the web-service manager, as IN_Main holds it.
+			var overlay = new GameObject("TimeoutOverlay");
+			overlay.SetActive(false);
+			var view = Web.gameObject.AddComponent<WebServiceViewController>();
+			view.TimeoutOverlay = overlay.transform;
+			string service = EngineHost.UrlMap.Single(p => p.Value == Host.Scenes.Server.BaseUrl && p.Key.Contains("nativeamerican_ws")).Key;
+			var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			silent.Start();
+			int settle = EngineHost.SettleMilliseconds;
+			try
+			{
+				EngineHost.Step();
+				// No answer: the overlay shows while the client tries again, and goes when it gets through.
+				EngineHost.SettleMilliseconds = 1;
+				EngineHost.UrlMap[service] = "http://127.0.0.1:" + ((System.Net.IPEndPoint)silent.LocalEndpoint).Port + "/";
+				Web.GetShield(null);
+				Assert.True(Until(() => overlay.activeSelf, 10));
+				EngineHost.UrlMap[service] = Host.Scenes.Server.BaseUrl;
+				Assert.True(Until(() => !overlay.activeSelf, 10));
+
+				// No server at all: once the client gives up, the timeout screen.
+				silent.Stop();
+				EngineHost.UrlMap[service] = "http://127.0.0.1:" + ((System.Net.IPEndPoint)silent.LocalEndpoint).Port + "/";
+				Web.GetShield(null);
+				Assert.True(Until(() => StateManager.ActiveUI == UIState.Timeout, 60));
+				Assert.False(overlay.activeSelf);
+				EngineHost.UrlMap[service] = Host.Scenes.Server.BaseUrl;
+				EngineHost.SettleMilliseconds = settle;
+
+				// A wrong login logs out to the login menu.
+				StateManager.ActiveUI = UIState.Loading;
+				Web.Login("key.keeper@ngui.test", "old");
+				Assert.True(Until(() => StateManager.ActiveUI == UIState.LoginMenu));
+				Assert.False(Web.LoggedIn);
+			}
+			finally
+			{
+				silent.Stop();
+				EngineHost.SettleMilliseconds = settle;
+				EngineHost.UrlMap[service] = Host.Scenes.Server.BaseUrl;
+				Object.Destroy(view);
+			}
+			Settle();
+		}
+
 		static Message Combat(int time, string opponent, int delta, string wood)
 		{
 			var p = new Dictionary<string, string>
@@ -163,7 +263,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void InboxListsMessagesNewestFirstAndACombatMessageOpensMarkedRead()
+		public void Job4_InboxListsMessagesNewestFirstAndACombatMessageOpensMarkedRead()
 		{
 			SignUp("Inbox Reader");
 			Web.InsertMessage(Combat(1000100, "Grey Wolf", 3, "5"));
@@ -208,6 +308,74 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void Job4_NewMessagePopupsOfALoginShowOneAtATime()
+		{
+			SignUp("Popup Watcher");
+			Web.InsertMessage(Combat(1000100, "Grey Wolf", 3, "5"));
+			Web.InsertMessage(Combat(1000200, "Red Hawk", -2, "-4"));
+			Settle();
+			GameObject anchor = MenuUI().transform.Find("NewMessages").gameObject;
+
+			// As a login's data loading (over the map) asks for the unread messages: the first
+			// shows, the next waits for its click.
+			IHMessageManager.Instance.StartPolling();
+			Settle();
+			Func<MessageBehaviour> popup = () => Assert.Single(anchor.GetComponentsInChildren<MessageBehaviour>());
+			Assert.Equal("Grey Wolf", popup().message.Params["OpponentName"]);
+			Assert.Equal("IH_CHALLENGE_WON_TITLE", popup().TitleKey);
+			Click(popup());
+			Assert.Equal("IH_CHALLENGE_LOST_TITLE", popup().TitleKey);
+			Click(popup());
+			Assert.Empty(anchor.GetComponentsInChildren<MessageBehaviour>());
+		}
+
+		[Fact]
+		public void Job6_LevelSummaryShowsPointsAndFeathersRewardsEachNewFeatherAndContinuesToTheMap()
+		{
+			SignUp("Summary Reader");
+			// The level was won before with one feather.
+			Web.StoreValue("IH_LEVEL_11_FEATHERS", "1", "LEVELSTATES", true);
+			Settle();
+			ResourceManager resources = ResourceManager.Instance;
+			int wood = resources.GetResourceCount(ResourceType.Wood), skin = resources.GetResourceCount(ResourceType.Skin), food = resources.GetResourceCount(ResourceType.Food);
+			PlayerPrefs.SetInt("IH_RESOURCE_PANEL_UNLOCKED", 1);
+			try
+			{
+				StateManager.LoadLevel(Level.Level_11);
+				EngineHost.Wait(1);
+				StateManager.LevelStates.HuntPoints = 250;
+				StateManager.LevelStates.TrackPoints = 60;
+				StateManager.LevelStates.TimerPoints = 40;
+				StateManager.LevelStates.MiscPoints = 20;
+				// The HUD's continue button.
+				Find<InGameHUDViewController>().OnLeaveLevel();
+				Assert.True(Until(() => StateManager.ActiveUI == UIState.Highscores));
+				Settle();
+
+				var summary = Find<HighscoreViewController>();
+				Assert.Equal(new[] { "370", "250", "60", "40", "20", "0" },
+					new[] { summary.Overall, summary.HuntPoints, summary.TrackPoints, summary.TimerPoints, summary.MiscPoints, summary.FeatherPoints });
+				Assert.Equal(3, summary.Feathers.transform.childCount);
+				Assert.Equal("UI/Chayton-3-Federn", summary.Chayton.mainTexture.name);
+				// The second and third feathers are new: their rewards, and the level now counts three.
+				Assert.True(summary.ResourcePanel.activeSelf);
+				Assert.Equal(new[] { "[00FF00]+5[-]", "[00FF00]+3[-]", "0" }, new[] { summary.WoodCount, summary.SkinCount, summary.FoodCount });
+				Assert.Equal(new[] { wood + 5, skin + 3, food },
+					new[] { ResourceType.Wood, ResourceType.Skin, ResourceType.Food }.Select(resources.GetResourceCount));
+				Assert.Equal("3", Reply<IHWebserviceManager.KeyStorePair>(cb => Web.GetValue("IH_LEVEL_11_FEATHERS", "LEVELSTATES", cb)).Value);
+
+				summary.OnContinue();
+				Assert.True(Until(() => Application.loadedLevelName == "IH_Map"));
+				Assert.Equal("Music/Map", MusicPlayer.Instance.audio.clip.name);
+				Settle();
+			}
+			finally
+			{
+				PlayerPrefs.DeleteKey("IH_RESOURCE_PANEL_UNLOCKED");
+			}
+		}
+
+		[Fact]
 		public void LevelStatsPopupShowsTheBestRunAndItsFeathersOverTheHiddenLevelPopup()
 		{
 			SignUp("Stats Keeper");
@@ -244,7 +412,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void StatSelectionDealsFiveStatsOfThePlayerAndOneTappedIsTheChoice()
+		public void StatSelectionDealsFiveStatsOfThePlayerOneTappedIsTheChoiceAndAPotionRerolls()
 		{
 			SignUp("Stat Picker");
 			foreach (ResourceType type in new[] { ResourceType.Feather, ResourceType.Skin, ResourceType.Food, ResourceType.Bone, ResourceType.BeaverSkin })
@@ -277,15 +445,26 @@ namespace Game.Tests
 			Click(items()[3]);
 			Assert.All(items(), i => Assert.False(i.IsSelected));
 			Assert.False(view.ConfirmButton.collider.enabled);
+
+			// A reroll potion deals five stats anew.
+			Click(items()[2]);
+			view.OnReroll();
+			EngineHost.Step(2);
+			Assert.Equal(potions.ToString(), view.AmountCount);
+			Assert.Equal(potions, potion.Count);
+			Assert.Equal(5, items().Select(i => i.StatKey).Distinct().Count());
+			Assert.All(items(), i => Assert.False(i.IsSelected));
+			Assert.False(view.ConfirmButton.collider.enabled);
 		}
 
 		[Fact]
-		public void OptionsShowLocalizedLabelsSwitchLanguageAndStoreVolumesAndQuality()
+		public void Job2_OptionsShowLocalizedLabelsSwitchLanguageAndStoreVolumesAndQuality()
 		{
 			Booted.Ensure();
 			SystemLanguage language = StateManager.Language;
 			StateManager.Language = SystemLanguage.English;
 			float music = StateManager.MusicVolume, effects = StateManager.EffectsVolume;
+			PlayerPrefs.SetFloat("CAMERA_ORBIT_SENSITIVITY", 0.3f);
 			GameObject root = MenuUI();
 			try
 			{
@@ -316,16 +495,123 @@ namespace Game.Tests
 				Assert.Equal("Fantastic", QualitySettings.names[QualitySettings.GetQualityLevel()]);
 				Assert.Equal(5, PlayerPrefs.GetInt("UnityGraphicsQuality"));
 
+				var output = new System.IO.StringWriter();
+				System.IO.TextWriter console = Console.Out;
+				Console.SetOut(output);
+				try { Find<SocialLinks>().Youtube(); }
+				finally { Console.SetOut(console); }
+				Assert.Contains("OpenURL: https://www.youtube.com/", output.ToString());
+
+				// The camera sensitivity (as a login's sync stored it) is kept once the options are gone.
+				Assert.Equal(0.3f, Find<UISlider>("SensitivitySlider").value);
+				Find<UISlider>("SensitivitySlider").value = 0.8f;
 				StateManager.ActiveUI = UIState.Map;
 				EngineHost.Step();
 				Assert.Empty(Object.FindObjectsOfType<UISlider>());
+				Object.Destroy(root);
+				EngineHost.Step();
+				Assert.Equal(0.8f, PlayerPrefs.GetFloat("CAMERA_ORBIT_SENSITIVITY"));
 			}
 			finally
 			{
+				PlayerPrefs.DeleteKey("CAMERA_ORBIT_SENSITIVITY");
 				StateManager.Language = language;
 				StateManager.MusicVolume = music;
 				StateManager.EffectsVolume = effects;
 				PlayerPrefs.DeleteKey("UnityGraphicsQuality");
+			}
+		}
+
+		[Fact]
+		public void Job2_ThePauseMenuOfALevelStopsTimeTogglesSensesAndLeaves()
+		{
+			SignUp("Pause Taker");
+			bool senses = StateManager.AreSensesActive;
+			StateManager.LoadLevel(Level.Level_04);
+			EngineHost.Wait(1);
+			try
+			{
+				Click(Find<SwitchMenuBehaviour>("PauseButton"));
+				var menu = Find<InGameMenuViewController>();
+				Assert.Equal(0f, Time.timeScale);
+				Assert.False(RaycastListener.Instance.Active);
+				menu.OnAnimalSensesClick();
+				Assert.Equal(!senses, StateManager.AreSensesActive);
+				Assert.Equal(senses ? "UI/Buttons/senses_off" : "UI/Buttons/senses_on", menu.AnimalSensesButton.mainTexture.name);
+				menu.Dismiss();
+				EngineHost.Step();
+				Assert.Equal(UIState.IngameHUD, StateManager.ActiveUI);
+				Assert.Equal(1f, Time.timeScale);
+				Assert.True(RaycastListener.Instance.Active);
+
+				Click(Find<SwitchMenuBehaviour>("PauseButton"));
+				Find<InGameMenuViewController>().OnQuitLevelClick();
+				Assert.True(Until(() => Application.loadedLevelName == "IH_Map"));
+				Assert.Equal(1f, Time.timeScale);
+			}
+			finally
+			{
+				StateManager.AreSensesActive = senses;
+				Time.timeScale = 1;
+			}
+			Settle();
+		}
+
+		[Fact]
+		public void Job5_ATutorialDuelWithADummyOpponentShowsEachSkillItsFeathersAndTheResult()
+		{
+			SignUp("Duel Novice");
+			GameObject root = MenuUI();
+			new GameObject("RadarCamera", typeof(Camera), typeof(UICamera)) { tag = "RadarCamera" };
+			PlayerPrefs.SetInt("IH_TUTORIALS_USE_DUMMY_OPP", 1);
+			UnityEngine.Random.seed = 5;
+			try
+			{
+				// The player's stats of the level, as the tutorial's level run before.
+				ChallengeHelper.LevelChallengedOn = LevelID.Level_02;
+				ChallengeHelper.GetUpdatedLevelStats(LevelID.Level_02, () => { });
+				Web.StoreValue("OVERALL_CHALLENGED", "19", "USERDATA_CHALLENGE", true);
+				Settle();
+				EvoUIHelper.AddPopup(Resources.Load<GameObject>("Prefabs/UI/ChallengeMode"));
+				EngineHost.Wait(1f);
+				var windows = root.GetComponentsInChildren<EnemyWindowBehaviour>();
+				Assert.Equal(new[] { "Afraid of his wife", "Sleeps long", "Hunts nothing" }, windows.Select(w => w.PlayerName.text));
+
+				// The second is attacked; no potion is used: the duel runs as it stands.
+				Find<ChallengeModeBehaviour>().SelectEnemy(windows[1].user);
+				EngineHost.Wait(2f);
+				Find<UseConsumbaleDialogueBehaviour>().OnNo();
+				EngineHost.Step(2);
+				var result = Find<ChallengeResultScreenViewController>();
+				Assert.Equal("Sleeps long", result.opponentNameLabel.text);
+				Assert.Equal("Duel Novice", result.playerNameLabel.text);
+				Assert.NotNull(Object.FindObjectOfType<ChallengeSceneViewController>());
+
+				// Greetings, the contestants, both fire; then a row per skill with a feather for its winner.
+				EngineHost.Wait(15f);
+				Assert.Equal(new[] { "IH_STAT_LEVELOVERALLPOINTS", "IH_STAT_FOODCOUNT", "IH_STAT_SKINCOUNT", "IH_STAT_WOODCOUNT", "IH_STAT_BONESCOUNT" },
+					result.skillDisplayBehaviours.Select(d => d.StatKey));
+				Assert.All(result.skillDisplayBehaviours, d => Assert.True(d.gameObject.activeSelf && d.transform.parent == result.transform));
+				Assert.Equal(result.skillDisplayBehaviours.Count(d => d.PlayerWon), result.playerFeathers.transform.childCount);
+				Assert.Equal(result.skillDisplayBehaviours.Count(d => d.OpponentWon), result.opponentFeathers.transform.childCount);
+				Assert.Equal(4, result.opponentFeathers.transform.childCount);
+				var box = result.messageBox.GetComponent<Evolution.IndianHunter.GUI_Classes.MessageBoxController>();
+				Assert.True(box.gameObject.activeSelf);
+				// The tutorial's duel is always won.
+				Assert.Equal("IH_CHALLENGE_WON 5", box.TitleKey + " " + box.Feathers);
+				// The twentieth duel unlocks the first reward.
+				Settle();
+				Assert.Contains("avatar_a_shield_all_06_01", Web.Inventory.Unlocked);
+
+				result.ReturnToMap();
+				EngineHost.Step();
+				Assert.Equal(UIState.Map, StateManager.ActiveUI);
+				Assert.Null(Object.FindObjectOfType<ChallengeResultScreenViewController>());
+				Assert.Null(Object.FindObjectOfType<ChallengeSceneViewController>());
+			}
+			finally
+			{
+				PlayerPrefs.DeleteKey("IH_TUTORIALS_USE_DUMMY_OPP");
 			}
 		}
 
