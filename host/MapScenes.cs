@@ -31,13 +31,13 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The map: a button per story level (each after the one before), the regions after level 2,
+		/// The map: the camp's NGUI root with the menu screens (new-message popups, inbox, options), a button per story level (each after the one before), the regions after level 2,
 		/// the first challenge after level 2 once multiplayer is unlocked; the tutorial highlights on
 		/// the first level, the first region and the multiplayer button.
 		/// </summary>
 		public static void BuildMap()
 		{
-			AddCampUI();
+			NguiScenes.AddMenuUI(AddCampUI());
 			new GameObject("MainMenuMap", typeof(MainMenuMap));
 			var buttons = new GameObject("LevelButtons");
 			for (LevelID level = LevelID.Level_01; level <= LevelID.Level_12; level++)

@@ -162,7 +162,10 @@ namespace Game.Tests
 				Assert.Equal(Level.Map, StateManager.LevelStates.Level);
 				MapUI();
 				var goal = GameObject.Find("MissionGoal").GetComponent<OutgameMissionGoalController>();
-				Assert.False(goal.MissionGoalObject.activeSelf);
+				// The steps a new player's first visit of the map started are cleared, on the device and the service.
+				foreach (string key in Reply<IHWebserviceManager.GroupResponse>(cb => Web.GetGroupValues("IH_TUTORIAL", cb)).Pairs.Keys)
+					Web.RemoveKeyValue("IH_TUTORIAL", key);
+				StateManager.TutorialManager.Clear();
 
 				// A tutorial the player has begun is resumed from the service, as after a login.
 				Web.AddValue("IH_TUTORIAL_GO_INTO_REGION", "100", "IH_TUTORIAL");

@@ -35,7 +35,7 @@ namespace Game.Tests
 
 		static GameObject MenuUI()
 		{
-			GameObject root = Host.NguiScenes.AddMenuUI(GameObject.FindGameObjectWithTag("2D-UI-Root") ?? Host.CampScenes.AddCampUI());
+			GameObject root = GameObject.FindGameObjectWithTag("2D-UI-Root") ?? Host.NguiScenes.AddMenuUI(Host.CampScenes.AddCampUI());
 			EngineHost.Step(2);
 			Settle();
 			return root;
