@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Evolution.Components.Character.Quests;
+using Evolution.Components.Character.Quests.Conditions;
+using Evolution.Components.Character.Quests.Triggers;
+using Evolution.IndianHunter.Quests.Conditions;
+using Evolution.Quests;
 
 namespace Evolution.IndianHunter {
 
@@ -22,14 +26,111 @@ namespace Evolution.IndianHunter {
         public readonly static QuestInfo Empty;
 
         /// <summary>
-        /// The tables start empty, so every level and NPC gets Empty: a quest with nothing to do
-        /// that is not shown to the player.
+        /// A quest per story level; the other levels and the NPCs get Empty: a quest with nothing
+        /// to do that is not shown to the player.
         /// </summary>
         static QuestLibrary()
         {
             Quests = new QuestInfo[Level.Count];
             NPCQuests = new Dictionary<NPC, QuestInfo[]>();
             Empty = new QuestInfo(0) { Name = "EMPTY", InvisibleToPlayer = true };
+
+            // Level 1: to the practice range, then hit the target; the dartboard scores while
+            // LEVEL_01_TARGET is on.
+            Quests[Level.Level_01] = LevelQuest(Level.Level_01, 300, "RANGE", "TARGET",
+                new ActionConditionInfo(ActionChannels.MISC, "LEVEL_01_TARGET_HITS", ActionState.Exclusive), "Darthboard",
+                new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.MISC, "LEVEL_01_TARGET", ActionState.Started) },
+                new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.MISC, "LEVEL_01_TARGET", ActionState.Stopped) });
+            // Level 2: the bison hunt (its points and escape) is on while the hunt quest runs.
+            Quests[Level.Level_02] = HuntQuest(Level.Level_02, 600,
+                new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.QUESTS, "LEVEL02_HUNT_BISON", ActionState.Paused) },
+                new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.QUESTS, "LEVEL02_HUNT_BISON", ActionState.Stopped) });
+            foreach (Level level in new[] { Level.Level_03, Level.Level_04, Level.Level_05, Level.Level_06, Level.Level_07,
+                                            Level.Level_08, Level.Level_09, Level.Level_10, Level.Level_11, Level.Level_12 })
+            {
+                Quests[level] = HuntQuest(level, 600 + 60 * (level.ArrayIndex / 4), null, null);
+            }
+        }
+
+        /// <summary>
+        /// The hunting levels: follow the tracks, then hunt until back at the level's end.
+        /// </summary>
+        private static QuestInfo HuntQuest(Level level, int seconds, TriggerInfo[] huntStart, TriggerInfo[] huntEnd)
+        {
+            string name = "IH_" + level.LevelID.ToString().ToUpper();
+            return LevelQuest(level, seconds, "TRACKS", "HUNT", new ActionConditionInfo(ActionChannels.TRIGGERS, name + "_END", ActionState.Started),
+                name + "_END", huntStart, huntEnd);
+        }
+
+        /// <summary>
+        /// The quest "IH_LEVEL_xx" of a story level (named as the mission goals match it). Its
+        /// first step is reached at the trigger zone of the same name; then the task runs (its goal
+        /// shows the minutes of the timer) until its condition holds, which gives the timer points
+        /// and completes the level: IH_LEVEL_xx_OVER, then the level is left finished. When the
+        /// timer runs out first, the level fails and is left.
+        /// </summary>
+        private static QuestInfo LevelQuest(Level level, int seconds, string first, string task, ConditionInfo done,
+                                             string taskLocation, TriggerInfo[] taskStart, TriggerInfo[] taskEnd)
+        {
+            string name = "IH_" + level.LevelID.ToString().ToUpper();
+            var taskEndTriggers = new List<TriggerInfo>(taskEnd ?? new TriggerInfo[0]);
+            taskEndTriggers.Add(new ActionTriggerInfo(ActionChannels.TIMER, "timerpoints", ActionState.Paused, 1));
+            taskEndTriggers.Add(new QuestStateTriggerInfo(QuestStateChange.Completed, name));
+            var steps = new[]
+            {
+                new QuestInfo(1, conditions: new ConditionInfo[] { new ActionConditionInfo(ActionChannels.TRIGGERS, name + "_" + first, ActionState.Started) },
+                              requiredQuests: new QuestReferenceInfo[] { name + "_" + task })
+                    { Name = name + "_" + first, IsActiveByDefault = true, Location = new[] { name + "_" + first } },
+                new QuestInfo(2, conditions: new ConditionInfo[] { done, new DisplayedConditionInfo((seconds / 60).ToString()) },
+                              triggers: taskEndTriggers.ToArray(), actions: taskStart)
+                    { Name = name + "_" + task, Location = new[] { taskLocation } },
+                new QuestInfo(3, conditions: new ConditionInfo[] { new TimerConditionInfo(seconds) },
+                              triggers: new TriggerInfo[] { new QuestStateTriggerInfo(QuestStateChange.Stop, name), new LeaveLevelTriggerInfo(true) })
+                    { Name = name + "_TIMER", IsActiveByDefault = true, InvisibleToPlayer = true },
+            };
+            return new QuestInfo(0, steps, triggers: new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.MISC, name + "_OVER"), new LeaveLevelTriggerInfo(false) })
+                { Name = name };
+        }
+
+        /// <summary>
+        /// Leaves the level through StateManager.LeaveLevel as finished, failed or not.
+        /// </summary>
+        private sealed class LeaveLevelTriggerInfo : TriggerInfo
+        {
+            private readonly bool _Failed;
+
+            public LeaveLevelTriggerInfo(bool failed)
+            {
+                _Failed = failed;
+            }
+
+            protected override Trigger CreateConditionObject(QuestContext context)
+            {
+                return new LeaveLevelTrigger(context, _Failed);
+            }
+        }
+
+        private sealed class LeaveLevelTrigger : Trigger
+        {
+            private readonly bool _Failed;
+
+            public LeaveLevelTrigger(QuestContext context, bool failed)
+                : base(context)
+            {
+                _Failed = failed;
+            }
+
+            /// <summary>
+            /// Only the quests of the current player leave; those of a player whose level was
+            /// replaced without being left still listen, but their level is gone.
+            /// </summary>
+            protected override void Execute()
+            {
+                if (Context.Manager.Character == EvoApplication.PlayerCharacter)
+                {
+                    StateManager.LeaveLevel(true, _Failed);
+                }
+            }
         }
     }
 }
