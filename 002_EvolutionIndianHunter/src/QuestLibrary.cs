@@ -35,10 +35,12 @@ namespace Evolution.IndianHunter {
             NPCQuests = new Dictionary<NPC, QuestInfo[]>();
             Empty = new QuestInfo(0) { Name = "EMPTY", InvisibleToPlayer = true };
 
-            // Level 1: to the practice range, then hit the target; the dartboard scores while
-            // LEVEL_01_TARGET is on.
+            // Level 1: to the practice range, then three hits on the target; the dartboard scores
+            // while LEVEL_01_TARGET is on.
+            ConditionInfo hit = new ActionConditionInfo(ActionChannels.MISC, "LEVEL_01_TARGET_HITS", ActionState.Exclusive);
             Quests[Level.Level_01] = LevelQuest(Level.Level_01, 300, "RANGE", "TARGET",
-                new ActionConditionInfo(ActionChannels.MISC, "LEVEL_01_TARGET_HITS", ActionState.Exclusive), "Darthboard",
+                new[] { Step("IH_LEVEL_01_TARGET_1", hit, "IH_LEVEL_01_TARGET_2"), Step("IH_LEVEL_01_TARGET_2", hit, "IH_LEVEL_01_TARGET_3"),
+                        Step("IH_LEVEL_01_TARGET_3", hit, null) }, "Darthboard",
                 new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.MISC, "LEVEL_01_TARGET", ActionState.Started) },
                 new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.MISC, "LEVEL_01_TARGET", ActionState.Stopped) });
             // Level 2: the bison hunt (its points and escape) is on while the hunt quest runs.
@@ -58,31 +60,42 @@ namespace Evolution.IndianHunter {
         private static QuestInfo HuntQuest(Level level, int seconds, TriggerInfo[] huntStart, TriggerInfo[] huntEnd)
         {
             string name = "IH_" + level.LevelID.ToString().ToUpper();
-            return LevelQuest(level, seconds, "TRACKS", "HUNT", new ActionConditionInfo(ActionChannels.TRIGGERS, name + "_END", ActionState.Started),
+            return LevelQuest(level, seconds, "TRACKS", "HUNT",
+                new[] { Step(name + "_HUNT_END", new ActionConditionInfo(ActionChannels.TRIGGERS, name + "_END", ActionState.Started), null) },
                 name + "_END", huntStart, huntEnd);
+        }
+
+        /// <summary>
+        /// A hidden step of a task, done when its condition holds; it starts the next step.
+        /// </summary>
+        private static QuestInfo Step(string name, ConditionInfo done, string next)
+        {
+            return new QuestInfo(0, conditions: new[] { done }, requiredQuests: next == null ? null : new QuestReferenceInfo[] { next })
+                { Name = name, InvisibleToPlayer = true };
         }
 
         /// <summary>
         /// The quest "IH_LEVEL_xx" of a story level (named as the mission goals match it). Its
         /// first step is reached at the trigger zone of the same name; then the task runs (its goal
-        /// shows the minutes of the timer) until its condition holds, which gives the timer points
-        /// and completes the level: IH_LEVEL_xx_OVER, then the level is left finished. When the
-        /// timer runs out first, the level fails and is left.
+        /// shows the minutes of the timer) until its steps are done one after the other, which
+        /// gives the timer points and completes the level: IH_LEVEL_xx_OVER, then the level is
+        /// left finished. When the timer runs out first, the level fails and is left.
         /// </summary>
-        private static QuestInfo LevelQuest(Level level, int seconds, string first, string task, ConditionInfo done,
+        private static QuestInfo LevelQuest(Level level, int seconds, string first, string task, QuestInfo[] taskSteps,
                                              string taskLocation, TriggerInfo[] taskStart, TriggerInfo[] taskEnd)
         {
             string name = "IH_" + level.LevelID.ToString().ToUpper();
             var taskEndTriggers = new List<TriggerInfo>(taskEnd ?? new TriggerInfo[0]);
             taskEndTriggers.Add(new ActionTriggerInfo(ActionChannels.TIMER, "timerpoints", ActionState.Paused, 1));
             taskEndTriggers.Add(new QuestStateTriggerInfo(QuestStateChange.Completed, name));
+            taskSteps[0].IsActiveByDefault = true;
             var steps = new[]
             {
                 new QuestInfo(1, conditions: new ConditionInfo[] { new ActionConditionInfo(ActionChannels.TRIGGERS, name + "_" + first, ActionState.Started) },
                               requiredQuests: new QuestReferenceInfo[] { name + "_" + task })
                     { Name = name + "_" + first, IsActiveByDefault = true, Location = new[] { name + "_" + first } },
-                new QuestInfo(2, conditions: new ConditionInfo[] { done, new DisplayedConditionInfo((seconds / 60).ToString()) },
-                              triggers: taskEndTriggers.ToArray(), actions: taskStart)
+                new QuestInfo(2, taskSteps, new ConditionInfo[] { new DisplayedConditionInfo((seconds / 60).ToString()) },
+                              taskEndTriggers.ToArray(), actions: taskStart)
                     { Name = name + "_" + task, Location = new[] { taskLocation } },
                 new QuestInfo(3, conditions: new ConditionInfo[] { new TimerConditionInfo(seconds) },
                               triggers: new TriggerInfo[] { new QuestStateTriggerInfo(QuestStateChange.Stop, name), new LeaveLevelTriggerInfo(true) })

@@ -11,6 +11,7 @@ using Evolution.IndianHunter.GUI.Controls;
 using Evolution.IndianHunter.Web;
 using Evolution.IndianHunter.World;
 using Evolution.IndianHunter.World.Items;
+using Evolution.IndianHunter.Types;
 using Evolution.IndianHunter.World.Weapons;
 using Evolution.IndianHunter.GUI;
 using Evolution.World;
@@ -92,17 +93,22 @@ namespace Game.Tests
 				Assert.Equal(new[] { "Go to the practice range by the river." }, Goals());
 				Assert.True(Shown(Get<Control>("timerDisplay")));
 				Walk(() => Goals().Length == 2);
-				Assert.Equal(new[] { "Hit the target within 5 minutes.", "The closer to the middle, the more points." }, Goals());
+				Assert.Equal(new[] { "Hit the target three times within 5 minutes.", "The closer to the middle, the more points." }, Goals());
 				EngineHost.Wait(10f);
 				Assert.StartsWith("04:4", Get<IHButton>("timerDisplay").Text);
 
 				bool rabbit = AchievementManager.Instance.IsAchievementComplete(AchievementIdentifier.HuntRabbit);
 				Throw(Hitzone.Core);
+				EngineHost.Wait(2f);
+				Throw(Hitzone.Core);
+				EngineHost.Wait(2f);
+				Assert.False(ResultShown());
+				Throw(Hitzone.Core);
 				Assert.True(Booted.Until(ResultShown));
 				EngineHost.Step();
-				Assert.Equal(300, StateManager.LevelStates.HuntPoints);
-				// About 286 s were left: two points a second on the normal difficulty.
-				Assert.InRange(StateManager.LevelStates.TimerPoints, 560, 580);
+				Assert.Equal(900, StateManager.LevelStates.HuntPoints);
+				// About 282 s were left: two points a second on the normal difficulty.
+				Assert.InRange(StateManager.LevelStates.TimerPoints, 550, 575);
 				Assert.Contains("IH_LEVEL_01_OVER", over);
 				Assert.Equal(new[] { "IH:Highscores" }, Screens());
 				Assert.Equal(StateManager.LevelStates.Points.ToString(), Get<TextBlock>("levelScore").Text);
@@ -139,6 +145,141 @@ namespace Game.Tests
 			player.transform.position = new Vector3(0f, 0.05f, -15f);
 			Assert.True(Booted.Until(ResultShown));
 			Assert.Contains("avatar_a_pants_all_11_01", IHWebserviceManager.Instance.Inventory.Unlocked);
+		}
+
+		[Fact]
+		public void Job6_PointsAddUpOnTheDisplayAndTheResultAndTheBestRunStaysTheHighscore()
+		{
+			var player = Start(Level.Level_02);
+			Assert.Equal(Text("TEXT_POINTS") + ": 0", Get<TextBlock>("pointDisplay").Text);
+			Walk(() => StateManager.LevelStates.TrackPoints > 0);
+			Assert.Equal(Text("TEXT_POINTS") + ": 20", Get<TextBlock>("pointDisplay").Text);
+			player.transform.position = new Vector3(0f, 0.05f, 12f);
+			Assert.True(Booted.Until(() => Goals()[0].StartsWith("Hunt")));
+			player.transform.position = new Vector3(0f, 0.05f, -15f);
+			Assert.True(Booted.Until(ResultShown));
+			EngineHost.Step();
+			int best = StateManager.LevelStates.Points;
+			Assert.InRange(StateManager.LevelStates.TimerPoints, 1150, 1200);
+			Assert.Equal(20 + StateManager.LevelStates.TimerPoints, best);
+			Assert.Equal(new[] { "20", StateManager.LevelStates.TimerPoints.ToString(), best.ToString() },
+				new[] { "trackScore", "timerScore", "levelScore" }.Select(n => Get<TextBlock>(n).Text));
+			// Level 2's five feather limits lie below.
+			Assert.Equal(5, StateManager.LevelStates.Feathers);
+			best = Math.Max(best, StateManager.Highscores[Level.Level_02]);
+			Assert.Equal(best, StateManager.Highscores[Level.Level_02]);
+
+			// A slower run without the tracks scores less: the best stays.
+			player = Start(Level.Level_02);
+			Assert.Equal(0, StateManager.LevelStates.Points);
+			player.transform.position = new Vector3(0f, 0.05f, 12f);
+			EngineHost.Wait(60f);
+			player.transform.position = new Vector3(0f, 0.05f, -15f);
+			Assert.True(Booted.Until(ResultShown));
+			EngineHost.Step();
+			Assert.True(StateManager.LevelStates.Points < best - 100);
+			Assert.Equal(best, StateManager.Highscores[Level.Level_02]);
+			Assert.Equal(StateManager.Highscores.OverallScore.ToString(), Get<TextBlock>("overallScore").Text);
+		}
+
+		[Fact]
+		public void Job7_PickupsWalkByTracksAndTheLearnBoxPayOnce()
+		{
+			var player = Start(Level.Level_02);
+			var trail = GameObject.Find("Trail");
+			int trails = player.Inventory.Where(slot => slot.Item == ItemLibrary.GetItem(IH_ItemType.TRAIL)).Sum(slot => slot.Count);
+			// Tapped from afar it scores, but stays where it lies.
+			trail.SendMessage("OnClick");
+			EngineHost.Step();
+			Assert.Equal(25, StateManager.LevelStates.MiscPoints);
+			Assert.True(trail != null);
+			player.transform.position = new Vector3(-1f, 0.05f, 2f);
+			EngineHost.Step();
+			trail.SendMessage("OnClick");
+			EngineHost.Step();
+			Assert.Equal(50, StateManager.LevelStates.MiscPoints);
+			Assert.True(trail == null);
+			Assert.Equal(trails + 1, player.Inventory.Where(slot => slot.Item == ItemLibrary.GetItem(IH_ItemType.TRAIL)).Sum(slot => slot.Count));
+			// The tracks are taken by walking over them.
+			player.transform.position = new Vector3(0f, 0.05f, 2f);
+			Walk(() => GameObject.Find("Tracks") == null);
+			Assert.Equal(20, StateManager.LevelStates.TrackPoints);
+			Assert.Contains(player.Inventory, slot => slot.Item == ItemLibrary.GetItem(IH_ItemType.IH_LEVEL_03_BISON_TRACK) && slot.Count == 1);
+
+			// Level 1's info box shows near the target; a tap opens the learn box over the paused game.
+			Start(Level.Level_01);
+			Walk(() => GameObject.Find("InfoBox(Clone)") != null);
+			GameObject.Find("InfoBox(Clone)").SendMessage("OnClick");
+			EngineHost.Step();
+			var box = Get<IHButton>("itemInfoBox");
+			Assert.True(Shown(box));
+			Assert.Equal(0f, Time.timeScale);
+			Assert.Equal(Text("IH_LEVEL_01_SHOOTTARGET_1"), Get<TextBlock>("iteminfoboxtextarea").Text);
+			Click("LeanboxRight");
+			Assert.Equal(Text("IH_LEVEL_01_SHOOTTARGET_HEAD"), Get<TextBlock>("iteminfoboxtextarea").Text);
+			Assert.False(Shown(Get<Control>("LeanboxRight")));
+			// Closed after two pages: 75 feather points, times the learning-box bonus of the crafted items.
+			ClickAt(box.GlobalPosition + new Vector2(box.Size.x / 2, 20f));
+			Assert.False(Shown(box));
+			Assert.Equal(1f, Time.timeScale);
+			int points = (int)Math.Round(75 * AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.LearningBoxesMoreEXP));
+			Assert.Equal(points, StateManager.LevelStates.FeatherPoints);
+			GameObject.Find("InfoBox(Clone)").SendMessage("OnClick");
+			EngineHost.Step();
+			ClickAt(box.GlobalPosition + new Vector2(box.Size.x / 2, 20f));
+			Assert.Equal(points, StateManager.LevelStates.FeatherPoints);
+		}
+
+		[Fact]
+		public void Job8_TheSpiritAnimalGuidesToTheActiveQuestsPlace()
+		{
+			var player = Start(Level.Level_01);
+			var animal = GameObject.Find("SpiritAnimal(Clone)");
+			var place = GameObject.Find("IH_LEVEL_01_RANGE").transform.position;
+			Click("spiritGuideButton");
+			EngineHost.Step(3);
+			Assert.True(Vector3.Distance(animal.transform.position, player.transform.position) < 2f, "at " + animal.transform.position);
+			Assert.False(Get<ProgressButton>("spiritGuideButton").Active);
+			// It runs to the place and leaves there (or after its lifetime); the button waits out its cooldown.
+			float nearest = float.MaxValue;
+			Assert.True(Booted.Until(() =>
+			{
+				if (animal.transform.position.y > -1000f) nearest = Math.Min(nearest, Vector3.Distance(animal.transform.position, place));
+				return animal.transform.position.y < -1000f;
+			}, 10));
+			Assert.True(nearest < 5.5f, "came to " + nearest);
+			Assert.False(Get<ProgressButton>("spiritGuideButton").Active);
+			Assert.True(Booted.Until(() => Get<ProgressButton>("spiritGuideButton").Active, 45));
+		}
+
+		[Fact]
+		public void Job9_TheTargetScoresByHitZoneOnlyOnceTheRangeIsReachedAndTheWillowRingOnce()
+		{
+			Start(Level.Level_01);
+			Throw(Hitzone.Core);
+			EngineHost.Wait(2f);
+			Assert.Equal(0, StateManager.LevelStates.HuntPoints);
+			Walk(() => Goals().Length == 2);
+			Throw(Hitzone.Edge);
+			EngineHost.Wait(2f);
+			Assert.Equal(100, StateManager.LevelStates.HuntPoints);
+			Throw(Hitzone.Inner);
+			EngineHost.Wait(2f);
+			Assert.Equal(300, StateManager.LevelStates.HuntPoints);
+
+			// Akecheta's willow ring in flight, a spear flying through it: 150 points, once.
+			var ring = new GameObject("IH_Weidenring", typeof(Rigidbody), typeof(SphereCollider));
+			ring.GetComponent<SphereCollider>().isTrigger = true;
+			ring.transform.position = new Vector3(5f, 3f, 16f);
+			ring.AddComponent<Weidenring>().Push(Vector3.forward);
+			for (int i = 0; i < 2; i++)
+			{
+				var spear = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("WeaponPrefabs/wpn_Spear0_prefab", typeof(GameObject)),
+					ring.transform.position - new Vector3(0f, 0f, 2f), Quaternion.identity);
+				spear.rigidbody.velocity = ring.rigidbody.velocity + new Vector3(0f, 0f, 20f);
+				EngineHost.Wait(0.3f);
+			}
+			Assert.Equal(450, StateManager.LevelStates.HuntPoints);
 		}
 	}
 }

@@ -135,6 +135,8 @@ namespace Evolution.IndianHunter.GUI.Behaviours
 
 		IEnumerator StartCoolDown(float cooldown)
 		{
+			// A level load while no cooldown ran left it false, which cut this cooldown short.
+			dontBrakeMyHeart = true;
 			Active = false;
 			_targetButton.Cooldown = cooldown;
 			_startTime = Time.time;
