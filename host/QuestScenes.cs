@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Evolution;
 using Evolution.IndianHunter;
 using Evolution.IndianHunter.Character.NPC;

@@ -134,12 +134,12 @@ namespace Evolution.IndianHunter {
             }
 
             /// <summary>
-            /// Only the quests of the current player leave; those of a player whose level was
-            /// replaced without being left still listen, but their level is gone.
+            /// Only the quests of the player standing in the level now leave it; those of a level
+            /// replaced without being left still listen, but their player is gone.
             /// </summary>
             protected override void Execute()
             {
-                if (Context.Manager.Character == EvoApplication.PlayerCharacter)
+                if ((Context.Manager.Character as UnityEngine.Object) != null && Context.Manager.Character == EvoApplication.PlayerCharacter)
                 {
                     StateManager.LeaveLevel(true, _Failed);
                 }

@@ -25,8 +25,16 @@ using static Game.Tests.LayoutUI;
 namespace Game.Tests
 {
 	/// <summary>A story level's quest, its points and what the player finds on the way (QuestLibrary, host QuestScenes).</summary>
-	public class QuestTests
+	public class QuestTests : IDisposable
 	{
+		/// <summary>The level is left as the game leaves it, the booted platform and time back.</summary>
+		public void Dispose()
+		{
+			EvoApplication.TriggerLevelLeft();
+			Application.platform = RuntimePlatform.IPhonePlayer;
+			Time.timeScale = 1f;
+		}
+
 		/// <summary>
 		/// The level loaded as the level buttons load it, with the mouse; a level an earlier test
 		/// left standing is left first, as the game leaves a level, so its quests listen no more.
@@ -44,6 +52,8 @@ namespace Game.Tests
 			UnityEngine.Random.seed = 1;
 			Time.timeScale = 1f;
 			EvoApplication.TriggerLevelLeft();
+			// Levels are started from the level menu (a layout loaded later shows its HUD on the change).
+			StateManager.ActiveUI = UIState.LevelMenu;
 			StateManager.LoadLevel(level);
 			EngineHost.Step(3);
 			var player = (PlayerRideCharacter)UnityEngine.Object.FindObjectOfType(typeof(PlayerRideCharacter));
@@ -90,10 +100,10 @@ namespace Game.Tests
 			EvoApplication.ActionChannels["MISC"].Add(misc);
 			try
 			{
-				Assert.Equal(new[] { "Go to the practice range by the river." }, Goals());
+				Assert.Equal(new[] { Text("IH_LEVEL_01_RANGE_GOAL_1") }, Goals());
 				Assert.True(Shown(Get<Control>("timerDisplay")));
 				Walk(() => Goals().Length == 2);
-				Assert.Equal(new[] { "Hit the target three times within 5 minutes.", "The closer to the middle, the more points." }, Goals());
+				Assert.Equal(new[] { Text("IH_LEVEL_01_TARGET_GOAL_1").Replace("[n]", "5"), Text("IH_LEVEL_01_TARGET_GOAL_2") }, Goals());
 				EngineHost.Wait(10f);
 				Assert.StartsWith("04:4", Get<IHButton>("timerDisplay").Text);
 
@@ -139,9 +149,8 @@ namespace Game.Tests
 		public void Job5_HuntLevelsFollowTheTracksAndEndBackAtTheCamp_Level04UnlocksTheTrousers()
 		{
 			var player = Start(Level.Level_04);
-			Assert.Equal(new[] { "Follow the tracks of the animals." }, Goals());
-			Walk(() => Goals().Length == 1 && Goals()[0].StartsWith("Hunt"));
-			Assert.Equal(new[] { "Hunt and come back to the camp within 10 minutes." }, Goals());
+			Assert.Equal(new[] { Text("IH_LEVEL_04_TRACKS_GOAL_1") }, Goals());
+			Walk(() => Goals().SequenceEqual(new[] { Text("IH_LEVEL_04_HUNT_GOAL_1").Replace("[n]", "10") }));
 			player.transform.position = new Vector3(0f, 0.05f, -15f);
 			Assert.True(Booted.Until(ResultShown));
 			Assert.Contains("avatar_a_pants_all_11_01", IHWebserviceManager.Instance.Inventory.Unlocked);
@@ -155,7 +164,7 @@ namespace Game.Tests
 			Walk(() => StateManager.LevelStates.TrackPoints > 0);
 			Assert.Equal(Text("TEXT_POINTS") + ": 20", Get<TextBlock>("pointDisplay").Text);
 			player.transform.position = new Vector3(0f, 0.05f, 12f);
-			Assert.True(Booted.Until(() => Goals()[0].StartsWith("Hunt")));
+			Assert.True(Booted.Until(() => Goals().SequenceEqual(new[] { Text("IH_LEVEL_02_HUNT_GOAL_1").Replace("[n]", "10") })));
 			player.transform.position = new Vector3(0f, 0.05f, -15f);
 			Assert.True(Booted.Until(ResultShown));
 			EngineHost.Step();
