@@ -125,7 +125,7 @@ namespace Game.Tests
 				Assert.True(StateManager.Highscores[Level.Level_01] >= StateManager.LevelStates.Points);
 				Assert.True(StateManager.LevelSucceededStates["IH_LEVEL_01"]);
 				Assert.True(AchievementManager.Instance.IsAchievementComplete(AchievementIdentifier.HuntRabbit));
-				Assert.Equal(!rabbit, Get<UIStateContainer>("IH:Highscores").Children.OfType<AchievementWindow>().Any(Shown));
+				Assert.Equal(!rabbit, Get<UIStateContainer>("IH:Highscores").Children.OfType<AchievementWindow>().Any(w => w.Name == "ctrl_HuntRabbit"));
 			}
 			finally
 			{
