@@ -44,6 +44,7 @@ namespace Host
 			CampScenes.Register();
 			LevelScenes.Register();
 			WorldScenes.Register();
+			QuestScenes.Register();
 			NguiScenes.Register();
 			MapScenes.Register();
 			CombatScenes.Register();
