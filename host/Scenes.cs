@@ -43,6 +43,7 @@ namespace Host
 			EngineHost.RegisterScene("IN_Main", BuildMain);
 			CampScenes.Register();
 			LevelScenes.Register();
+			AnimalScenes.Register();
 			NguiScenes.Register();
 		}
 

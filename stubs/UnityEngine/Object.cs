@@ -113,6 +113,17 @@ namespace UnityEngine
                             Object v = f.GetValue(o) as Object;
                             Object mapped;
                             if (!ReferenceEquals(v, null) && _Copies.TryGetValue(v, out mapped)) f.SetValue(o, mapped);
+                            // A list or array of objects is the copy's own, its entries mapped too.
+                            var list = f.GetValue(o) as System.Collections.IList;
+                            System.Type element = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : null;
+                            if (list == null || element == null || !typeof(Object).IsAssignableFrom(element)) continue;
+                            list = list is System.Array ? (System.Collections.IList)((System.Array)list).Clone() : (System.Collections.IList)System.Activator.CreateInstance(list.GetType(), list);
+                            for (int i = 0; i < list.Count; i++)
+                            {
+                                Object e = list[i] as Object;
+                                if (!ReferenceEquals(e, null) && _Copies.TryGetValue(e, out mapped)) list[i] = mapped;
+                            }
+                            f.SetValue(o, list);
                         }
                     }
                 }

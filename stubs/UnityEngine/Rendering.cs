@@ -30,7 +30,9 @@ namespace UnityEngine
 
     public class MeshFilter : Component
     {
-        public Mesh mesh;
+        Mesh _Mesh;
+        /// <summary>As in Unity, the filter's own mesh, made on first use.</summary>
+        public Mesh mesh { get { return _Mesh ?? (_Mesh = new Mesh()); } set { _Mesh = value; } }
         public Mesh sharedMesh;
     }
 

@@ -48,7 +48,7 @@ namespace Game.Tests
 		{
 			var player = Load(Level.Level_01);
 			var noise = new List<float>();
-			Action<ActionData> listener = a => { if (a.Name == "CURRENT") noise.Add((float)a.Tag); };
+			Action<ActionData> listener = a => { if (a.Name == "CURRENT" && a.Sender == player) noise.Add((float)a.Tag); };
 			EvoApplication.ActionChannels["NOISE"].Add(listener);
 			Vector3 start = player.transform.position;
 

@@ -137,8 +137,7 @@ namespace Evolution.IndianHunter.Character.NPC
         {
           UnityEngine.Debug.LogError("Failed to Listen! " + exception);
         }
-        // The base value is used as the wait in seconds between checks.
-        yield return new WaitForSeconds(base.UseSenseNTimesPerSecond);
+        yield return new WaitForSeconds(1f / base.UseSenseNTimesPerSecond);
       }
     }
   }

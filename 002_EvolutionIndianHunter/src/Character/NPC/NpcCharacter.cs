@@ -125,6 +125,8 @@ namespace Evolution.IndianHunter.Character.NPC {
             parser.RegisterType<SelectNamedWanderWaypointAction>("SelectNamedWanderWaypointAction");
             parser.RegisterType<SetGroupWaypointAction>("SetGroupWaypointAction");
             parser.RegisterType<SetGroupFleeNodeAction>("SetGroupFleeNodeAction");
+            parser.RegisterType<SelectGroupWanderWaypointAction>("SelectGroupWanderWaypointAction");
+            parser.RegisterType<SelectGroupFleeNodeAction>("SelectGroupFleeNodeAction");
             parser.RegisterType<TellGroupToFleeAction>("TellGroupToFleeAction");
             parser.RegisterType<TellGroupToMoveAction>("TellGroupToMoveAction");
             parser.RegisterType<TellGroupToStopAction>("TellGroupToStopAction");

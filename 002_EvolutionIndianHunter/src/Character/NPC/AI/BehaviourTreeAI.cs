@@ -37,8 +37,8 @@ namespace Evolution.IndianHunter.Character.NPC.AI
         private UpdateSteps _UpdateSteps = UpdateSteps.Slow;
 
         /// <summary>
-        /// Static and shared across all AIs, keyed by group identifier; it is never cleared here,
-        /// so boards persist across level loads.
+        /// Static and shared across all AIs, keyed by group identifier; emptied when a level
+        /// loads, so a herd starts without what its last visit left on the board.
         /// </summary>
         public static System.Collections.Generic.Dictionary<string, GroupBlackboard> groupBoardDictionary = null;
         
@@ -57,6 +57,7 @@ namespace Evolution.IndianHunter.Character.NPC.AI
             if(groupBoardDictionary == null)
             {
                 groupBoardDictionary = new Dictionary<string, GroupBlackboard>();
+                StateManager.LevelLoading += level => groupBoardDictionary.Clear();
             }
 
             // A null identifier leaves the tree without a group board, and group conditions would

@@ -1,7 +1,7 @@
 namespace Evolution.IndianHunter.Character.NPC.AI.BehaviourTree
 {
     /// <summary>
-    /// Sets the same flag as TellGroupToMoveAction, shouldMove.
+    /// Tells the group to flee; GroupFleesCondition reads the flag.
     /// </summary>
     class TellGroupToFleeAction: ActionNode
     {
@@ -11,7 +11,7 @@ namespace Evolution.IndianHunter.Character.NPC.AI.BehaviourTree
         }
         public override NodeState Execute()
         {
-            groupBlackboard.shouldMove = true;
+            groupBlackboard.shouldFlee = true;
             return NodeState.success;
         }
     }
