@@ -39,21 +39,21 @@ namespace Host
 
 			if (level == Level.Level_01)
 				Akecheta(new Vector3(4f, 0f, 3f));
-			else if (level == Level.Level_02)
+			else if (level == Level.Level_09)
 			{
-				// A bison herd wandering between the prairie's waypoints ("Bison" tree, one group board).
-				Waypoints("BisonWaypoint", new Vector3(20f, 0f, 30f), 25f, 5);
+				// A bison herd wandering between the prairie's waypoints behind the child ("Bison" tree, one group board).
+				Waypoints("BisonWaypoint", new Vector3(0f, 0f, -70f), 20f, 5);
 				for (int i = 0; i < 4; i++)
 				{
-					var bison = Animal("anml_bison_" + (i + 1), AnimalType.BisonMale, "Bison", "Level02Bisons", "BisonWaypoint", new Vector3(18f + i * 3f, 0.05f, 28f), i == 0);
+					var bison = Animal("anml_bison_" + (i + 1), AnimalType.BisonMale, "Bison", "Level09Bisons", "BisonWaypoint", new Vector3(i * 3f - 4.5f, 0.05f, -62f), i == 0);
 					bison.GetComponent<AnimalExtension>().Lifepoints = 20;
 				}
 			}
-			else if (level == Level.Level_03)
+			else if (level == Level.Level_08)
 			{
-				// A grizzly in its valley: it follows a foe it notices and strikes ("Grizzly" tree).
-				Waypoints("GrizzlyWaypoint", new Vector3(0f, 0f, 40f), 15f, 4);
-				Animal("anml_grizzly", AnimalType.GrizzlyMale, "Grizzly", "Level03Grizzly", "GrizzlyWaypoint", new Vector3(0f, 0.05f, 35f), true);
+				// A grizzly in the valley ahead: it follows a foe it notices and strikes ("Grizzly" tree).
+				Waypoints("GrizzlyWaypoint", new Vector3(0f, 0f, 75f), 15f, 4);
+				Animal("anml_grizzly", AnimalType.GrizzlyMale, "Grizzly", "Level08Grizzly", "GrizzlyWaypoint", new Vector3(0f, 0.05f, 70f), true);
 			}
 		}
 

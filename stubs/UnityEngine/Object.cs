@@ -199,12 +199,17 @@ namespace UnityEngine
             return FindObjectsOfType(type).FirstOrDefault();
         }
 
-        /// <summary>The active GameObjects, or the enabled components, of the type.</summary>
+        /// <summary>
+        /// The active GameObjects, or the enabled components, of the type; as in Unity the array is
+        /// one of that type, so "FindObjectsOfType(typeof(T)) as T[]" holds them.
+        /// </summary>
         public static Object[] FindObjectsOfType(Type type)
         {
             var objects = EngineHost.Objects.Where(g => g.activeInHierarchy);
-            if (type == typeof(GameObject)) return objects.ToArray();
-            return objects.SelectMany(g => g._Components).Where(c => type.IsInstanceOfType(c) && !c._Destroyed).ToArray();
+            Object[] found = type == typeof(GameObject) ? objects.ToArray() : objects.SelectMany(g => g._Components).Where(c => type.IsInstanceOfType(c) && !c._Destroyed).ToArray();
+            var typed = (Object[])Array.CreateInstance(type, found.Length);
+            Array.Copy(found, typed, found.Length);
+            return typed;
         }
 
         public static void DontDestroyOnLoad(Object target)

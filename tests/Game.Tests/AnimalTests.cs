@@ -6,6 +6,8 @@ using Evolution.IndianHunter.Character;
 using Evolution.IndianHunter.Character.NPC;
 using Evolution.IndianHunter.Character.NPC.AI;
 using Evolution.IndianHunter.Character.Player;
+using Evolution.IndianHunter.GUI;
+using Evolution.IndianHunter.World;
 using UnityEngine;
 using Xunit;
 
@@ -20,6 +22,8 @@ namespace Game.Tests
 			Application.platform = RuntimePlatform.WindowsPlayer;
 			REFACTOR_LEGACY_TODO.CombatMode = false;
 			UnityEngine.Random.seed = 1;
+			// The level buttons are on the map: the level's HUD comes in as the map goes.
+			StateManager.ActiveUI = UIState.Map;
 			StateManager.LoadLevel(level);
 			EngineHost.Step(3);
 			var player = (PlayerRideCharacter)UnityEngine.Object.FindObjectOfType(typeof(PlayerRideCharacter));
@@ -44,12 +48,12 @@ namespace Game.Tests
 		[Fact]
 		public void Job1_TheHerdWandersTogetherFleesFromTheChildItSeesAndTheGrizzlyFollowsAndStrikes()
 		{
-			var player = Load(Level.Level_02);
+			var player = Load(Level.Level_09);
 			var herd = Enumerable.Range(1, 4).Select(i => GameObject.Find("anml_bison_" + i)).ToArray();
-			var board = BehaviourTreeAI.groupBoardDictionary["Level02Bisons"];
+			var board = BehaviourTreeAI.groupBoardDictionary["Level09Bisons"];
 
 			// Far off, the child goes unnoticed: one of the herd picks the next waypoint and all walk there.
-			player.transform.position = new Vector3(-80f, 0.05f, -80f);
+			player.transform.position = new Vector3(90f, 0.05f, 0f);
 			Assert.True(Booted.Until(() => board.shouldMove, 10));
 			BisonWaypoint goal = board.NextGroupBisonWaypoint;
 			Assert.True(Booted.Until(() => herd.All(b => Flat(b.transform.position, goal.transform.position) < 6f), 40),
@@ -62,12 +66,12 @@ namespace Game.Tests
 			Assert.Equal(player.gameObject, board.lastNoticedFoe);
 			BisonWaypoint refuge = board.NextGroupBisonWaypoint;
 			Assert.NotEqual(goal, refuge);
-			player.transform.position = new Vector3(-80f, 0.05f, -80f);
+			player.transform.position = new Vector3(90f, 0.05f, 0f);
 			Assert.True(Booted.Until(() => herd.All(b => Flat(b.transform.position, refuge.transform.position) < 6f), 40),
 				string.Join(" ", herd.Select(b => b.transform.position)) + " to " + refuge.transform.position);
 
-			// The grizzly of level 3 follows the child it notices and strikes him.
-			player = Load(Level.Level_03);
+			// The grizzly of level 8 follows the child it notices and strikes him.
+			player = Load(Level.Level_08);
 			var grizzly = GameObject.Find("anml_grizzly");
 			int hits = 0;
 			Action hit = () => hits++;
@@ -78,6 +82,77 @@ namespace Game.Tests
 			Assert.True(Flat(grizzly.transform.position, player.transform.position) < 3f);
 			Assert.True(Flat(from, grizzly.transform.position) > 5f);
 			player.PlayerHit -= hit;
+		}
+
+		/// <summary>Level 8's grizzly, standing (it first wanders after 3 s), and a count of what it senses.</summary>
+		static GameObject Grizzly(out PlayerRideCharacter player, List<GameObject> sensed)
+		{
+			player = Load(Level.Level_08);
+			var grizzly = GameObject.Find("anml_grizzly");
+			var body = grizzly.GetComponent<AnimalExtension>();
+			body.PlayerSensed += () => sensed.Add(body.lastNoticedFoe);
+			return grizzly;
+		}
+
+		/// <summary>Places the child, facing east (his scent, unshown, drifts where he faces).</summary>
+		static void Stand(CharacterBase player, Vector3 at)
+		{
+			player.transform.position = new Vector3(at.x, 0.05f, at.z);
+			player.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+		}
+
+		[Fact]
+		public void Job2_TheGrizzlySeesTheChildAheadHearsHimRunButNotSneakAndSmellsHimDownwindOnceTheSensesAreShown()
+		{
+			// Sight: standing still 15 m ahead, he is seen; 8 m behind, he is not.
+			var sensed = new List<GameObject>();
+			PlayerRideCharacter player;
+			var grizzly = Grizzly(out player, sensed);
+			Stand(player, grizzly.transform.position + grizzly.transform.forward * 15f);
+			Assert.True(Booted.Until(() => sensed.Count > 0, 1));
+			Assert.Equal(player.gameObject, sensed[0]);
+
+			// Hearing: behind it he sneaks unheard, then runs and is heard (his noise over its threshold).
+			sensed.Clear();
+			grizzly = Grizzly(out player, sensed);
+			Stand(player, grizzly.transform.position - grizzly.transform.forward * 8f);
+			EngineHost.KeyState(KeyCode.LeftAlt, true);
+			EngineHost.KeyState(KeyCode.UpArrow, true);
+			EngineHost.Wait(1.5f);
+			Assert.Equal(MovementState.Sneak, player.MovementState);
+			Assert.Empty(sensed);
+			EngineHost.KeyState(KeyCode.LeftAlt, false);
+			bool heard = Booted.Until(() => sensed.Count > 0, 1.5f);
+			EngineHost.KeyState(KeyCode.UpArrow, false);
+			Assert.True(heard, "noise " + player.GetComponent<NoiseSystem>().Noise);
+
+			// Smell: still, beside it and upwind, he is not smelled while the senses are hidden. The
+			// HUD's senses button shows the view cone and the hearing and smelling perimeters; then his
+			// scent drifts downwind onto its nose.
+			sensed.Clear();
+			grizzly = Grizzly(out player, sensed);
+			Vector3 downwind = Quaternion.Euler(0f, (WindObject.GetWindDirection() + 180f) % 360f, 0f) * Vector3.forward;
+			// It looks across the wind.
+			grizzly.transform.rotation = Quaternion.LookRotation(Vector3.Cross(Vector3.up, downwind));
+			Stand(player, grizzly.transform.position - downwind * 10f);
+			var see = grizzly.GetComponent<NPCSeeSense>();
+			var perimeters = new[] { see.ViewFrustumMesh.gameObject, grizzly.GetComponent<NPCHearSense>().HearSensePerimeterVisual, grizzly.GetComponent<NPCSmellSense>().SmellSensePerimeterVisual };
+			EngineHost.Wait(1f);
+			Assert.Empty(sensed);
+			Assert.False(see.VisualizeSense);
+			Assert.All(perimeters, p => Assert.False(p.activeSelf));
+			LayoutUI.Click("VisSense");
+			Assert.True(see.VisualizeSense);
+			Assert.True(Booted.Until(() => sensed.Count > 0, 1));
+			Assert.All(perimeters, p => Assert.True(p.activeSelf, p.name));
+			Assert.Equal(48, see.ViewFrustumMesh.mesh.vertexCount);
+
+			// Far off the perimeters are put away; the button hides them again.
+			player.transform.position = new Vector3(90f, 0.05f, 0f);
+			EngineHost.Wait(0.5f);
+			LayoutUI.Click("VisSense");
+			Assert.False(see.VisualizeSense);
+			Assert.All(perimeters, p => Assert.False(p.activeSelf));
 		}
 	}
 }
