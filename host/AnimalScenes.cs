@@ -38,7 +38,7 @@ namespace Host
 			vultures.transform.position = new Vector3(0f, 40f, 0f);
 
 			if (level == Level.Level_01)
-				Akecheta(new Vector3(4f, 0f, 3f));
+				Akecheta(new Vector3(4f, 0.05f, 3f));
 			else if (level == Level.Level_09)
 			{
 				// A bison herd wandering between the prairie's waypoints behind the child ("Bison" tree, one group board).

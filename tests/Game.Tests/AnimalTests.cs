@@ -6,7 +6,9 @@ using Evolution.IndianHunter.Character;
 using Evolution.IndianHunter.Character.NPC;
 using Evolution.IndianHunter.Character.NPC.AI;
 using Evolution.IndianHunter.Character.Player;
+using Evolution.Components.Character.Quests;
 using Evolution.IndianHunter.GUI;
+using Evolution.IndianHunter.World.Weapons;
 using Evolution.IndianHunter.World;
 using UnityEngine;
 using Xunit;
@@ -82,6 +84,32 @@ namespace Game.Tests
 			Assert.True(Flat(grizzly.transform.position, player.transform.position) < 3f);
 			Assert.True(Flat(from, grizzly.transform.position) > 5f);
 			player.PlayerHit -= hit;
+		}
+
+		[Fact]
+		public void Job3_AkechetasQuestSendsHimToAPlaceTurnsHimToTheTargetThrowsTheWillowRingAndPlaysHisClip()
+		{
+			Load(Level.Level_01);
+			var akecheta = GameObject.Find("Akecheta").GetComponent<NpcCharacter>();
+			var place = new GameObject("ThrowPlace").transform;
+			place.position = new Vector3(4f, 0f, 12f);
+			var target = new GameObject("RingTarget").transform;
+			target.position = new Vector3(14f, 0f, 12f);
+			var work = new AIWork[]
+			{
+				new AI_GOTO { Target = "ThrowPlace", Distance = 1f, Speed = 1f },
+				new AI_ROTATE_TO { Target = "RingTarget", Time = 0.5f },
+				new AI_SHOOT(),
+				new AI_PLAY_ANIMATION { AnimationName = "Cheer", AnimationWrapMode = WrapMode.Once },
+			};
+			akecheta.Quests.Add(new QuestInfo(901) { Name = "AKECHETA_SHOWS_THE_RING", AIInfo = new AIInfo { Work = work } }).Start();
+
+			Assert.True(Booted.Until(() => Flat(akecheta.transform.position, place.position) <= 1f, 10), "at " + akecheta.transform.position);
+			Assert.True(Booted.Until(() => Vector3.Angle(akecheta.transform.forward, Vector3.right) < 5f, 2), "facing " + akecheta.transform.forward);
+			Weidenring ring = null;
+			Assert.True(Booted.Until(() => (ring = (Weidenring)UnityEngine.Object.FindObjectOfType(typeof(Weidenring))) != null, 3));
+			Assert.True(ring.rigidbody.velocity.x > 1f, "ring " + ring.rigidbody.velocity);
+			Assert.True(Booted.Until(() => akecheta.animation.IsPlaying("Cheer"), 3));
 		}
 
 		/// <summary>Level 8's grizzly, standing (it first wanders after 3 s), and a count of what it senses.</summary>
