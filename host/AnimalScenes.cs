@@ -44,16 +44,13 @@ namespace Host
 				// A bison herd wandering between the prairie's waypoints behind the child ("Bison" tree, one group board).
 				Waypoints("BisonWaypoint", new Vector3(0f, 0f, -70f), 20f, 5);
 				for (int i = 0; i < 4; i++)
-				{
-					var bison = Animal("anml_bison_" + (i + 1), AnimalType.BisonMale, "Bison", "Level09Bisons", "BisonWaypoint", new Vector3(i * 3f - 4.5f, 0.05f, -62f), i == 0);
-					bison.GetComponent<AnimalExtension>().Lifepoints = 20;
-				}
+					Animal("anml_bison_" + (i + 1), AnimalType.BisonMale, 20, "Bison", "Level09Bisons", "BisonWaypoint", new Vector3(i * 3f - 4.5f, 0.05f, -62f), i == 0);
 			}
 			else if (level == Level.Level_08)
 			{
 				// A grizzly in the valley ahead: it follows a foe it notices and strikes ("Grizzly" tree).
 				Waypoints("GrizzlyWaypoint", new Vector3(0f, 0f, 75f), 15f, 4);
-				Animal("anml_grizzly", AnimalType.GrizzlyMale, "Grizzly", "Level08Grizzly", "GrizzlyWaypoint", new Vector3(0f, 0.05f, 70f), true);
+				Animal("anml_grizzly", AnimalType.GrizzlyMale, 30, "Grizzly", "Level08Grizzly", "GrizzlyWaypoint", new Vector3(0f, 0.05f, 70f), true);
 			}
 		}
 
@@ -74,7 +71,7 @@ namespace Host
 		/// with the herd's group and waypoint tag, the body parts a weapon hits, and its three senses
 		/// with their perimeters. One animal of a level carries the nose the smell ray looks for.
 		/// </summary>
-		static GameObject Animal(string name, AnimalType type, string tree, string group, string waypointTag, Vector3 position, bool nose)
+		static GameObject Animal(string name, AnimalType type, int life, string tree, string group, string waypointTag, Vector3 position, bool nose)
 		{
 			var go = new GameObject(name);
 			go.SetActive(false);
@@ -88,6 +85,7 @@ namespace Host
 			npc.Items = new IH_ItemType[0];
 			npc.Prefabs = new GameObject[0];
 			var body = go.AddComponent<AnimalExtension>();
+			body.Lifepoints = body.OriginalLifepoints = life;
 			body.GroupIdentifier = group;
 			body.WayPointTagName = waypointTag;
 			HitZones(go, body, 1.4f);

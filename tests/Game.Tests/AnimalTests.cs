@@ -1,15 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Evolution;
+using Evolution.Components.Character.Quests;
 using Evolution.IndianHunter;
 using Evolution.IndianHunter.Character;
 using Evolution.IndianHunter.Character.NPC;
 using Evolution.IndianHunter.Character.NPC.AI;
 using Evolution.IndianHunter.Character.Player;
-using Evolution.Components.Character.Quests;
 using Evolution.IndianHunter.GUI;
-using Evolution.IndianHunter.World.Weapons;
+using Evolution.IndianHunter.Types;
+using Evolution.IndianHunter.Web;
 using Evolution.IndianHunter.World;
+using Evolution.IndianHunter.World.Weapons;
 using UnityEngine;
 using Xunit;
 
@@ -110,6 +113,109 @@ namespace Game.Tests
 			Assert.True(Booted.Until(() => (ring = (Weidenring)UnityEngine.Object.FindObjectOfType(typeof(Weidenring))) != null, 3));
 			Assert.True(ring.rigidbody.velocity.x > 1f, "ring " + ring.rigidbody.velocity);
 			Assert.True(Booted.Until(() => akecheta.animation.IsPlaying("Cheer"), 3));
+		}
+
+		/// <summary>
+		/// Turns the NPC side-on across the child's line of throw (x = 0.3) with its head where a
+		/// spear from the start passes at head height, 11 m ahead; then throws the spear.
+		/// </summary>
+		static void ThrowAtTheHeadOf(PlayerRideCharacter player, GameObject npc)
+		{
+			player.transform.position = new Vector3(0f, 0.05f, 0f);
+			player.transform.rotation = Quaternion.identity;
+			npc.transform.rotation = Quaternion.LookRotation(Vector3.right);
+			npc.transform.position = new Vector3(0.3f - 0.9f, 0.05f, 11f);
+			new ActionData(null, "firebutton", ActionState.Started, null).Send("GUIINVISIBLE");
+			REFACTOR_LEGACY_TODO.CombatMode = true;
+			EngineHost.Wait(2.1f);
+			REFACTOR_LEGACY_TODO.Shoot();
+		}
+
+		[Fact]
+		public void Job4_ASpearInABisonsHeadTakesItsDamageScoresHuntPointsAndStartsTheHerdButOneInAkechetaIsFriendlyFire()
+		{
+			var player = Load(Level.Level_09);
+			var bison = GameObject.Find("anml_bison_2").GetComponent<AnimalExtension>();
+			var board = BehaviourTreeAI.groupBoardDictionary["Level09Bisons"];
+			Assert.Equal(20, bison.Lifepoints);
+			ThrowAtTheHeadOf(player, bison.gameObject);
+			// The spear (damage 10) in the head takes 10 life; each life point is worth 50 hunt points.
+			Assert.True(Booted.Until(() => bison.Lifepoints < 20, 2), "bison at " + bison.transform.position);
+			Assert.Equal(10, bison.Lifepoints);
+			Assert.Equal(500, StateManager.LevelStates.HuntPoints);
+			Assert.True(board.shouldFlee);
+			REFACTOR_LEGACY_TODO.CombatMode = false;
+
+			// Akecheta is no game: the spear is taken away and the friendly fire reported.
+			player = Load(Level.Level_01);
+			var akecheta = GameObject.Find("Akecheta").GetComponent<AkechetaExtension>();
+			var friendlyFire = new List<GameObject>();
+			Action<GameObject> report = friendlyFire.Add;
+			StateManager.FriendlyFire += report;
+			int life = akecheta.Lifepoints;
+			ThrowAtTheHeadOf(player, akecheta.gameObject);
+			Assert.True(Booted.Until(() => friendlyFire.Count > 0, 2));
+			StateManager.FriendlyFire -= report;
+			REFACTOR_LEGACY_TODO.CombatMode = false;
+			Assert.Equal(new[] { akecheta.gameObject }, friendlyFire);
+			Assert.Equal(life, akecheta.Lifepoints);
+			Assert.Equal(0, StateManager.LevelStates.HuntPoints);
+			EngineHost.Step(2);
+			Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(SpearWeapon)));
+		}
+
+		static string Counter(string key)
+		{
+			return Booted.Reply<IHWebserviceManager.KeyStorePair>(cb => Booted.Web.GetValue(key, "USERDATA", cb)).Value;
+		}
+
+		[Fact]
+		public void HitZonesTakeAllHalfOrAThirdOfTheDamageLifeFollowsTheDifficultyAndADeathCallsTheVulturesAndCountsTheKill()
+		{
+			// A player of its own, for the kill counters on the web service.
+			string name = "hunter " + Guid.NewGuid().ToString("N").Substring(0, 8);
+			Booted.Web.SelectClan(Clan.Lakota);
+			Booted.Web.Register(name, "pw", name.Replace(" ", ".") + "@animals.test");
+			Assert.True(Booted.Until(() => StateManager.ActiveUI == UIState.Map));
+			Booted.Settle();
+			int stage = PlayerPrefs.GetInt("DIFFICULTY", -1);
+			try
+			{
+				// Easy halves an animal's life: the bison's 20 become 10.
+				Difficulty.Chosen = Difficulty.Stats[DifficultyStages.IH_DIFF_EASY];
+				Load(Level.Level_09);
+				var bison = GameObject.Find("anml_bison_3").GetComponent<AnimalExtension>();
+				Assert.Equal(10, bison.Lifepoints);
+				var hits = new[] { bison.CollisionBodyPartsRest[0], bison.CollisionBodyPartsChest[0], bison.CollisionBodyPartsHead[0] };
+				var life = new List<int>();
+				foreach (var part in hits)
+				{
+					EngineHost.Wait(1.1f);
+					Assert.True(bison.WeWereHit(part, null, part.transform.position, Vector3.forward));
+					life.Add(bison.Lifepoints);
+				}
+				// The spear's 10: the rest takes 3, the chest 5, the head 10 (only 2 were left to score).
+				Assert.Equal(new[] { 7, 2, -8 }, life);
+				Assert.Equal((3 + 5 + 2) * 50, StateManager.LevelStates.HuntPoints);
+				Assert.Equal(CharacterState.Dead, bison.GetComponent<NpcCharacter>().State);
+				EngineHost.Step();
+				Assert.Null(bison.GetComponent<NPCSeeSense>());
+				Assert.Null(bison.GetComponent<NPCHearSense>());
+				Assert.Null(bison.GetComponent<NPCSmellSense>());
+				// A second hit at once is no hit.
+				Assert.False(bison.WeWereHit(hits[2], null, Vector3.zero, Vector3.forward));
+				var vultures = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == "Vulture(Clone)").ToArray();
+				Assert.Equal(3, vultures.Length);
+				Assert.All(vultures, v => Assert.Equal(bison.transform.position + Vector3.up * 15f, v.position));
+				Booted.Settle();
+				Assert.Equal("1", Counter("BisonMale_KILLED"));
+				Assert.Equal("1", Counter("Bison_KILLED"));
+			}
+			finally
+			{
+				if (stage < 0) PlayerPrefs.DeleteKey("DIFFICULTY");
+				else PlayerPrefs.SetInt("DIFFICULTY", stage);
+			}
 		}
 
 		/// <summary>Level 8's grizzly, standing (it first wanders after 3 s), and a count of what it senses.</summary>
