@@ -202,13 +202,17 @@ namespace Host
 			look.transform.parent = head.transform;
 			look.transform.localPosition = Vector3.zero;
 			look.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
+			// The foe lists are the inspector's (empty) lists, filled when the senses start.
 			var see = go.AddComponent<NPCSeeSense>();
+			see.Foes = new List<GameObject>();
 			see.NPCHead = look;
 			see.ViewFrustumMesh = Perimeter(go, "ViewFrustum").AddComponent<MeshFilter>();
 			var hear = go.AddComponent<NPCHearSense>();
+			hear.Foes = new List<GameObject>();
 			hear.HearingThreshold = 8f;
 			hear.HearSensePerimeterVisual = Perimeter(go, "HearPerimeter");
 			var smell = go.AddComponent<NPCSmellSense>();
+			smell.Foes = new List<GameObject>();
 			smell.SmellSensePerimeterVisual = Perimeter(go, "SmellPerimeter");
 			if (nose)
 			{

@@ -218,6 +218,35 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void InARegionAnAnimalFromASpawnPointDiesIntoAHarvestableCorpse()
+		{
+			Booted.Ensure();
+			StateManager.LoadLevel(Level.Region_01);
+			Assert.True(Booted.Until(() => Application.loadedLevelName == "IH_Region_01", 5));
+			// The hunter in the region, as a story level holds him.
+			typeof(Host.LevelScenes).GetMethod("BuildPlayer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
+			var point = new GameObject("AnimalSpawnPoint").AddComponent<Evolution.IndianHunter.World.Resources.ResourceSpawnPoint>();
+			point.transform.position = new Vector3(5f, 0.05f, 5f);
+			point.Waypoints = new List<BisonWaypoint>();
+			point.Spawn(Evolution.IndianHunter.AnimalType.BisonMale);
+			EngineHost.Step(2);
+			var animal = UnityEngine.Object.FindObjectsOfType<AnimalExtension>().Single();
+			var head = animal.CollisionBodyPartsHead[0];
+			Assert.Same(animal.transform, head.transform.parent);
+			while (!animal.IsDead)
+			{
+				EngineHost.Wait(1.1f);
+				animal.WeWereHit(head, null, head.transform.position, Vector3.forward);
+			}
+			EngineHost.Step();
+			var corpse = animal.GetComponent<Evolution.IndianHunter.World.Resources.Harvestable>();
+			Assert.NotNull(corpse);
+			Assert.Equal(HarvestableType.Animal, corpse.Info.HType);
+			Assert.Equal(LevelID.Region_01, corpse.Info.Level);
+			Assert.Null(animal.GetComponent<AnimalExtension>());
+		}
+
 		/// <summary>Level 8's grizzly, standing (it first wanders after 3 s), and a count of what it senses.</summary>
 		static GameObject Grizzly(out PlayerRideCharacter player, List<GameObject> sensed)
 		{
