@@ -7,6 +7,7 @@ using Evolution.IndianHunter;
 using Evolution.IndianHunter.Character;
 using Evolution.IndianHunter.Character.NPC;
 using Evolution.IndianHunter.Character.NPC.AI;
+using Evolution.IndianHunter.Character.NPC.AI.BehaviourTree;
 using Evolution.IndianHunter.Character.Player;
 using Evolution.IndianHunter.GUI;
 using Evolution.IndianHunter.Types;
@@ -262,6 +263,25 @@ namespace Game.Tests
 		{
 			player.transform.position = new Vector3(at.x, 0.05f, at.z);
 			player.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+		}
+
+		[Fact]
+		public void TheTreeParserTakesTheFirstTopElementSkipsUnknownOnesWithTheirSubtreeAndSetsPropertiesFromAttributesOfEitherCase()
+		{
+			Load(Level.Level_09);
+			var npc = GameObject.Find("anml_bison_1").GetComponent<NpcCharacter>();
+			var parser = new BTParser();
+			parser.RegisterType<Sequence>("Sequence");
+			parser.RegisterType<TimerDecorator>("TimerDecorator");
+			parser.RegisterType<GotoNextWaypoint>("GotoNextWaypoint");
+			string xml = "<Tree><Sequence name=\"Walk\"><Unknown><GotoNextWaypoint /></Unknown>"
+				+ "<TimerDecorator waitTime=\"3\"><Evolution.IndianHunter.Character.NPC.AI.BehaviourTree.GotoNextWaypoint Speed=\"2\" /></TimerDecorator>"
+				+ "</Sequence><Sequence name=\"Second\" /></Tree>";
+			var root = parser.ParseXml(new System.Xml.XPath.XPathDocument(new System.IO.StringReader(xml)), npc);
+			Assert.Equal("Walk", root.name);
+			var timer = Assert.IsType<TimerDecorator>(Assert.Single(root.children));
+			Assert.Equal(3f, timer.WaitTime);
+			Assert.Equal(2f, Assert.IsType<GotoNextWaypoint>(Assert.Single(timer.children)).Speed);
 		}
 
 		[Fact]
