@@ -58,12 +58,16 @@ namespace Game.Tests
 			var herd = Enumerable.Range(1, 4).Select(i => GameObject.Find("anml_bison_" + i)).ToArray();
 			var board = BehaviourTreeAI.groupBoardDictionary["Level09Bisons"];
 
-			// Far off, the child goes unnoticed: one of the herd picks the next waypoint and all walk there.
+			// Far off, the child goes unnoticed: one of the herd picks the next waypoint and all walk
+			// there (until the first there has grazed).
 			player.transform.position = new Vector3(90f, 0.05f, 0f);
 			Assert.True(Booted.Until(() => board.shouldMove, 10));
 			BisonWaypoint goal = board.NextGroupBisonWaypoint;
-			Assert.True(Booted.Until(() => herd.All(b => Flat(b.transform.position, goal.transform.position) < 6f), 40),
-				string.Join(" ", herd.Select(b => b.transform.position)) + " to " + goal.transform.position);
+			float[] before = herd.Select(b => Flat(b.transform.position, goal.transform.position)).ToArray();
+			Assert.True(Booted.Until(() => !board.shouldMove, 60));
+			float[] after = herd.Select(b => Flat(b.transform.position, goal.transform.position)).ToArray();
+			Assert.True(after.Min() < 3f && after.Select((d, i) => d < 6f || d < before[i] - 5f).All(x => x),
+				string.Join(" ", before) + " -> " + string.Join(" ", after));
 			Assert.False(board.shouldFlee);
 
 			// The child steps up in front of a bison: it sees him and the whole herd runs off to a far waypoint.
