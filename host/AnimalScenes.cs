@@ -23,7 +23,7 @@ namespace Host
 			EngineHost.RegisterPrefab("Prefabs/Animals/Vulture", () => CampScenes.Root("Vulture"));
 			EngineHost.RegisterPrefab("Prefabs/Animals/Weidenring", Ring);
 			// What ResourceSpawnPoint.Spawn(AnimalType) instantiates in the regions.
-			foreach (AnimalType type in new[] { AnimalType.BisonMale, AnimalType.WapitiMale, AnimalType.GrizzlyMale })
+			foreach (AnimalType type in Enum.GetValues(typeof(AnimalType)))
 			{
 				AnimalType t = type;
 				EngineHost.RegisterPrefab("Prefabs/SpawnManagerPrefabs/anml_" + t + "_spawnable", () => Spawnable(t));
@@ -94,7 +94,10 @@ namespace Host
 			return go;
 		}
 
-		/// <summary>The region animal as a prefab: waypoints come from the spawn point.</summary>
+		/// <summary>The animals that follow and strike a foe; the others flee in herds.</summary>
+		static readonly AnimalType[] Predators = { AnimalType.GrizzlyMale, AnimalType.GrizzlyFemale, AnimalType.Coyote, AnimalType.Cougar, AnimalType.Wolf, AnimalType.Wolverine, AnimalType.BlackBear };
+
+		/// <summary>The region animal as a prefab (a tree by its kind): waypoints come from the spawn point.</summary>
 		static GameObject Spawnable(AnimalType type)
 		{
 			var go = CampScenes.Root("anml_" + type + "_spawnable");
@@ -103,7 +106,7 @@ namespace Host
 			var npc = go.AddComponent<NpcCharacter>();
 			npc.NpcType = Evolution.IndianHunter.NPC.Animal;
 			npc.AnimalType = type;
-			npc.BehaviourTreeIdentifier = type == AnimalType.GrizzlyMale ? "Grizzly" : "Bison";
+			npc.BehaviourTreeIdentifier = Array.IndexOf(Predators, type) >= 0 ? "Grizzly" : "Bison";
 			npc.Items = new IH_ItemType[0];
 			npc.Prefabs = new GameObject[0];
 			var body = go.AddComponent<AnimalExtension>();
