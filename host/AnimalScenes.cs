@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Evolution.IndianHunter;
 using Evolution.IndianHunter.Character.NPC;
 using Evolution.IndianHunter.Types;
-using Evolution.IndianHunter.World.Items;
 using UnityEngine;
 using AnimalType = Evolution.IndianHunter.AnimalType;
 
@@ -67,29 +66,19 @@ namespace Host
 		}
 
 		/// <summary>
-		/// An animal driven by a behaviour tree: the NPC (its sheet and team from NpcType), its body
-		/// with the herd's group and waypoint tag, the body parts a weapon hits, and its three senses
-		/// with their perimeters. One animal of a level carries the nose the smell ray looks for.
+		/// An animal driven by a behaviour tree, as a scene holds it: the NPC (its sheet and team from
+		/// NpcType), its body with its life, the herd's group and waypoint tag, the body parts a weapon
+		/// hits, and its three senses with their perimeters. One animal of a level carries the nose
+		/// the smell ray looks for.
 		/// </summary>
 		static GameObject Animal(string name, AnimalType type, int life, string tree, string group, string waypointTag, Vector3 position, bool nose)
 		{
-			var go = new GameObject(name);
-			go.SetActive(false);
+			var go = CampScenes.Root(name);
 			go.transform.position = position;
-			Body(go, 1.4f, 0.7f);
-			Clips(go, "IdleA", "IdleB", "Walk", "Run", "Die", "Injured", "Attack");
-			var npc = go.AddComponent<NpcCharacter>();
-			npc.NpcType = Evolution.IndianHunter.NPC.Animal;
-			npc.AnimalType = type;
-			npc.BehaviourTreeIdentifier = tree;
-			npc.Items = new IH_ItemType[0];
-			npc.Prefabs = new GameObject[0];
-			var body = go.AddComponent<AnimalExtension>();
+			Beast(go, type, tree, group, nose);
+			var body = go.GetComponent<AnimalExtension>();
 			body.Lifepoints = body.OriginalLifepoints = life;
-			body.GroupIdentifier = group;
 			body.WayPointTagName = waypointTag;
-			HitZones(go, body, 1.4f);
-			Senses(go, body.CollisionBodyPartsHead[0], nose);
 			go.SetActive(true);
 			return go;
 		}
@@ -101,19 +90,25 @@ namespace Host
 		static GameObject Spawnable(AnimalType type)
 		{
 			var go = CampScenes.Root("anml_" + type + "_spawnable");
+			Beast(go, type, Array.IndexOf(Predators, type) >= 0 ? "Grizzly" : "Bison", "Region" + type, false);
+			return go;
+		}
+
+		/// <summary>What every tree-driven animal holds, its scene or prefab not yet awake.</summary>
+		static void Beast(GameObject go, AnimalType type, string tree, string group, bool nose)
+		{
 			Body(go, 1.4f, 0.7f);
-			Clips(go, "IdleA", "Walk", "Run", "Die", "Injured", "Attack");
+			Clips(go, "IdleA", "IdleB", "Walk", "Run", "Die", "Injured", "Attack");
 			var npc = go.AddComponent<NpcCharacter>();
 			npc.NpcType = Evolution.IndianHunter.NPC.Animal;
 			npc.AnimalType = type;
-			npc.BehaviourTreeIdentifier = Array.IndexOf(Predators, type) >= 0 ? "Grizzly" : "Bison";
+			npc.BehaviourTreeIdentifier = tree;
 			npc.Items = new IH_ItemType[0];
 			npc.Prefabs = new GameObject[0];
 			var body = go.AddComponent<AnimalExtension>();
-			body.GroupIdentifier = "Region" + type;
+			body.GroupIdentifier = group;
 			HitZones(go, body, 1.4f);
-			Senses(go, body.CollisionBodyPartsHead[0], false);
-			return go;
+			Senses(go, body.CollisionBodyPartsHead[0], nose);
 		}
 
 		/// <summary>
@@ -122,8 +117,8 @@ namespace Host
 		/// </summary>
 		static GameObject Akecheta(Vector3 position)
 		{
-			var go = new GameObject("Akecheta") { tag = "Humans" };
-			go.SetActive(false);
+			var go = CampScenes.Root("Akecheta");
+			go.tag = "Humans";
 			go.transform.position = position;
 			Body(go, 1.7f, 0.35f);
 			Clips(go, "IdleA", "Walk", "Run", "Die", "Injured", "ringthrow", "Cheer");
