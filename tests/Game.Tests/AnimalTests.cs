@@ -52,7 +52,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job1_TheHerdWandersTogetherFleesFromTheChildItSeesAndTheGrizzlyFollowsAndStrikes()
+		public void Job1_TheHerdWandersTogetherFleesFromTheChildItNoticesAndTheGrizzlyFollowsAndStrikes()
 		{
 			var player = Load(Level.Level_09);
 			var herd = Enumerable.Range(1, 4).Select(i => GameObject.Find("anml_bison_" + i)).ToArray();
@@ -70,9 +70,12 @@ namespace Game.Tests
 				string.Join(" ", before) + " -> " + string.Join(" ", after));
 			Assert.False(board.shouldFlee);
 
-			// The child steps up in front of a bison: it sees him and the whole herd runs off to a far waypoint.
-			InFrontOf(player, herd[0], 8f);
-			Assert.True(Booted.Until(() => board.shouldFlee, 3));
+			// The child runs up to a bison: it notices him and the whole herd runs off to a far waypoint.
+			InFrontOf(player, herd[0], 15f);
+			EngineHost.KeyState(KeyCode.UpArrow, true);
+			bool noticed = Booted.Until(() => board.shouldFlee, 3);
+			EngineHost.KeyState(KeyCode.UpArrow, false);
+			Assert.True(noticed);
 			Assert.Equal(player.gameObject, board.lastNoticedFoe);
 			BisonWaypoint refuge = board.NextGroupBisonWaypoint;
 			Assert.NotEqual(goal, refuge);
