@@ -45,6 +45,7 @@ namespace Host
 			LevelScenes.Register();
 			WorldScenes.Register();
 			QuestScenes.Register();
+			AnimalScenes.Register();
 			NguiScenes.Register();
 			MapScenes.Register();
 			CombatScenes.Register();
