@@ -190,6 +190,8 @@ namespace Evolution.IndianHunter.GUI.Controls
 
                                 if (goalKeys.Length > 0)
                                 {
+                                    // As in UpdateQuestData: the same quest active again (a restarted level) reloads the raw text.
+                                    textBlock.TextKey = null;
                                     textBlock.TextKey = goalKeys[0];
                                     if (textBlock.Text != null)
                                     {
