@@ -44,6 +44,9 @@ namespace Host
 				Zone(quest + "_RANGE", new Vector3(0f, 1.5f, 12f));
 				Darthboard(new Vector3(0f, 1.5f, 25f));
 				Info(IH_ItemType.IH_LEVEL_01_SHOOTTARGET, new Vector3(3f, 0f, 22f), items);
+				// Akecheta's place beside the range (outside its zone) and where he throws the ring to.
+				new GameObject("IH_LEVEL_01_RING_PLACE").transform.position = new Vector3(6f, 0f, 16f);
+				new GameObject("IH_LEVEL_01_RING_TARGET").transform.position = new Vector3(6f, 0f, 30f);
 			}
 			else
 			{

@@ -43,6 +43,26 @@ namespace Evolution.IndianHunter {
                         Step("IH_LEVEL_01_TARGET_3", hit, null) }, "Darthboard",
                 new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.MISC, "LEVEL_01_TARGET", ActionState.Started) },
                 new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.MISC, "LEVEL_01_TARGET", ActionState.Stopped) });
+            // Akecheta at the practice range: once the child has hit the target, he goes to his
+            // place beside the range, turns down it, throws the willow ring for the child to hit in
+            // flight (Weidenring) and cheers.
+            CreateNPC(NPC.Akecheta)[Level.Level_01] = new QuestInfo(0, new[]
+                {
+                    new QuestInfo(1, conditions: new[] { hit },
+                                  requiredQuests: new QuestReferenceInfo[] { "IH_LEVEL_01_AKECHETA_RING" })
+                        { Name = "IH_LEVEL_01_AKECHETA_WAIT", IsActiveByDefault = true, InvisibleToPlayer = true },
+                    new QuestInfo(2)
+                    {
+                        Name = "IH_LEVEL_01_AKECHETA_RING", InvisibleToPlayer = true,
+                        AIInfo = new AIInfo { Work = new AIWork[]
+                        {
+                            new AI_GOTO { Target = "IH_LEVEL_01_RING_PLACE", Distance = 1f, Speed = 1f },
+                            new AI_ROTATE_TO { Target = "IH_LEVEL_01_RING_TARGET", Time = 0.5f },
+                            new AI_SHOOT(),
+                            new AI_PLAY_ANIMATION { AnimationName = "Cheer", AnimationWrapMode = UnityEngine.WrapMode.Once },
+                        } }
+                    },
+                }) { Name = "IH_LEVEL_01_AKECHETA", InvisibleToPlayer = true };
             // Level 2: the bison hunt (its points and escape) is on while the hunt quest runs.
             Quests[Level.Level_02] = HuntQuest(Level.Level_02, 600,
                 new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.QUESTS, "LEVEL02_HUNT_BISON", ActionState.Paused) },

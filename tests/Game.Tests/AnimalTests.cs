@@ -100,26 +100,21 @@ namespace Game.Tests
 		[Fact]
 		public void Job3_AkechetasQuestSendsHimToAPlaceTurnsHimToTheTargetThrowsTheWillowRingAndPlaysHisClip()
 		{
-			Load(Level.Level_01);
+			var player = Load(Level.Level_01);
 			var akecheta = GameObject.Find("Akecheta").GetComponent<NpcCharacter>();
-			var place = new GameObject("ThrowPlace").transform;
-			place.position = new Vector3(4f, 0f, 12f);
-			var target = new GameObject("RingTarget").transform;
-			target.position = new Vector3(14f, 0f, 12f);
-			var work = new AIWork[]
-			{
-				new AI_GOTO { Target = "ThrowPlace", Distance = 1f, Speed = 1f },
-				new AI_ROTATE_TO { Target = "RingTarget", Time = 0.5f },
-				new AI_SHOOT(),
-				new AI_PLAY_ANIMATION { AnimationName = "Cheer", AnimationWrapMode = WrapMode.Once },
-			};
-			akecheta.Quests.Add(new QuestInfo(901) { Name = "AKECHETA_SHOWS_THE_RING", AIInfo = new AIInfo { Work = work } }).Start();
+			var place = GameObject.Find("IH_LEVEL_01_RING_PLACE").transform;
+			// His level quest waits at the practice range until the child has hit the target.
+			Vector3 start = akecheta.transform.position;
+			player.transform.position = new Vector3(0f, 0.05f, 12f);
+			EngineHost.Wait(1f);
+			Assert.True(Flat(start, akecheta.transform.position) < 0.1f);
+			QuestTests.Throw(Evolution.World.Hitzone.Edge);
 
 			Assert.True(Booted.Until(() => Flat(akecheta.transform.position, place.position) <= 1f, 10), "at " + akecheta.transform.position);
-			Assert.True(Booted.Until(() => Vector3.Angle(akecheta.transform.forward, Vector3.right) < 5f, 2), "facing " + akecheta.transform.forward);
+			Assert.True(Booted.Until(() => Vector3.Angle(akecheta.transform.forward, Vector3.forward) < 5f, 2), "facing " + akecheta.transform.forward);
 			Weidenring ring = null;
 			Assert.True(Booted.Until(() => (ring = (Weidenring)UnityEngine.Object.FindObjectOfType(typeof(Weidenring))) != null, 3));
-			Assert.True(ring.rigidbody.velocity.x > 1f, "ring " + ring.rigidbody.velocity);
+			Assert.True(ring.rigidbody.velocity.z > 1f, "ring " + ring.rigidbody.velocity);
 			Assert.True(Booted.Until(() => akecheta.animation.IsPlaying("Cheer"), 3));
 		}
 

@@ -76,7 +76,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>A spear flown at level 1's target onto a hit zone, as the combat player's Shoot flies it.</summary>
-		static void Throw(Hitzone zone)
+		internal static void Throw(Hitzone zone)
 		{
 			var board = (Darthboard)UnityEngine.Object.FindObjectOfType(typeof(Darthboard));
 			Vector3 start = board.transform.position - new Vector3(0f, 0f, 6f);
