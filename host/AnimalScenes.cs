@@ -144,7 +144,10 @@ namespace Host
 		{
 			var go = CampScenes.Root("Weidenring");
 			go.AddComponent<Rigidbody>();
-			go.AddComponent<SphereCollider>().radius = 0.3f;
+			// A trigger: a spear in flight through it scores (Weidenring.OnTriggerEnter).
+			var ring = go.AddComponent<SphereCollider>();
+			ring.radius = 0.3f;
+			ring.isTrigger = true;
 			return go;
 		}
 
