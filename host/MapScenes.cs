@@ -27,6 +27,7 @@ namespace Host
 			EngineHost.RegisterPrefab("Prefabs/UI/Tutorials/Tutorial_Popup", TutorialPopup);
 			EngineHost.RegisterPrefab("Prefabs/UI/RegionLevelPopup", RegionLevelPopup);
 			EngineHost.RegisterScene("DebugTools", BuildDebugTools);
+			LevelScenes.Built += FilmSet;
 			EngineHost.RegisterPrefab("Prefabs/UI/LogEntryCell", LogEntryCell);
 		}
 
@@ -128,7 +129,8 @@ namespace Host
 
 		/// <summary>
 		/// The debug scene: a stand-in player, the film cameras picked by keys, a camera turning
-		/// round the player, a far target culled by distance, the ballistics arc, and the debug UI
+		/// round the player, a standing actor and a rider on a horse with their looped clips, a far
+		/// target culled by distance, the ballistics arc, and the debug UI
 		/// (log list, state and item view, cheat bar, attribute output, the equipment debug GUI
 		/// shown by its button's state).
 		/// </summary>
@@ -150,6 +152,14 @@ namespace Host
 			turn.target = player;
 			turn.speedMod = 1f;
 			turning.SetActive(true);
+
+			new GameObject("StandingActor", typeof(Animation), typeof(MOVIESCRIPT_STAND));
+			var horse = new GameObject("FilmHorse");
+			horse.AddComponent<Evolution.IndianHunter.Character.Player.RidingAnimationController>().enabled = false;
+			var body = Child(horse, "Bone_Ce_Hip_Jnt");
+			var rider = Child(body, "FilmRider", typeof(Animation)).AddComponent<abd>();
+			rider.horse = rider.ObjectToMountOn = horse;
+			rider.ObjectToMountOnBody = body;
 
 			var far = new GameObject("FarTarget", typeof(MeshRenderer), typeof(DummyTarget));
 			far.transform.position = new Vector3(0f, 0f, 150f);
@@ -186,6 +196,42 @@ namespace Host
 			editor.AddComponent<Evolution.IndianHunter.Character.Player.PlayerEquipmentEditor>();
 			editor.AddComponent<Evolution.Equipment.EquipmentDebugGUI>().DrawGui = true;
 			container.AddComponent<StateContainer>().State = UIState.EquipmentDebugGUI;
+		}
+
+		/// <summary>
+		/// The film's bison in a story level (their NPCs need one; the scripts name none, level 9 is
+		/// taken): one the keys send ("x" to the waypoint, "f" to a spot), one walking to the
+		/// level's origin from its start.
+		/// </summary>
+		static void FilmSet(Level level)
+		{
+			if (level != Level.Level_09) return;
+			var waypoint = new GameObject("FilmWaypoint");
+			waypoint.transform.position = new Vector3(60f, 0f, 80f);
+			var keyed = FilmBison("FilmBison", new Vector3(50f, 0f, 60f));
+			keyed.AddComponent<MOVIESKRIPT_flee>().wp = waypoint;
+			keyed.AddComponent<abc>().gah = new Vector3(40f, 0f, 60f);
+			FilmBison("FilmBisonWalking", new Vector3(0f, 0f, 40f)).AddComponent<DoStuff>();
+		}
+
+		/// <summary>A bison as NPC (no behaviour tree) standing on the ground, with its animation.</summary>
+		static GameObject FilmBison(string name, Vector3 position)
+		{
+			var bison = new GameObject(name, typeof(Animation));
+			bison.SetActive(false);
+			bison.transform.position = position;
+			var cc = bison.AddComponent<CharacterController>();
+			cc.height = 1.8f;
+			cc.radius = 0.6f;
+			cc.center = new Vector3(0f, 0.9f, 0f);
+			var npc = bison.AddComponent<Evolution.IndianHunter.Character.NPC.NpcCharacter>();
+			npc.NpcType = NPC.Animal;
+			npc.AnimalType = Evolution.IndianHunter.AnimalType.BisonMale;
+			npc.BehaviourTreeIdentifier = "";
+			npc.Items = new IH_ItemType[0];
+			npc.Prefabs = new GameObject[0];
+			bison.SetActive(true);
+			return bison;
 		}
 
 		static GameObject FilmCamera(string name)

@@ -120,7 +120,8 @@ namespace UnityEngine
                 {
                     gameObject.SendMessage(e.functionName, e.intParameter);
                 }
-                WrapMode wrap = s.wrapMode == WrapMode.Default ? wrapMode : s.wrapMode;
+                // The state's own mode, else its clip's, else the component's (as Unity's legacy animation).
+                WrapMode wrap = s.wrapMode != WrapMode.Default ? s.wrapMode : s.clip.wrapMode != WrapMode.Default ? s.clip.wrapMode : wrapMode;
                 if (s.time < s.length || wrap == WrapMode.Loop || wrap == WrapMode.PingPong || wrap == WrapMode.ClampForever) continue;
                 s.enabled = false;
                 s.time = 0;

@@ -94,7 +94,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job9_FilmKeysPickCamerasTheTurningCameraCirclesFarObjectsAreCulledAndTheArcHitsItsTarget()
+		public void Job9_FilmKeysPickCamerasAndSendTheBisonLoopedClipsKeepPlayingFarObjectsAreCulledAndTheArcHitsItsTarget()
 		{
 			Booted.Ensure();
 			Open();
@@ -116,6 +116,14 @@ namespace Game.Tests
 			EngineHost.Wait(0.5f);
 			Assert.Equal(before, turning.position);
 
+			// The standing actor's idle and the rider's clip loop; the rider sits at the saddle and
+			// the horse's ride controller is on.
+			Assert.True(GameObject.Find("StandingActor").animation.IsPlaying("IdleB"));
+			var rider = GameObject.Find("FilmRider");
+			Assert.True(rider.animation.IsPlaying("riding"));
+			Assert.Equal(new Vector3(1.15f, 0.43f, 0f), rider.transform.localPosition);
+			Assert.True(GameObject.Find("FilmHorse").GetComponent<RidingAnimationController>().enabled);
+
 			// 150 m from the player the target sleeps; once the player comes near it wakes.
 			var far = GameObject.Find("FarTarget");
 			Assert.False(far.GetComponent<DummyTarget>().enabled);
@@ -130,6 +138,25 @@ namespace Game.Tests
 			var velocity = (Vector3)typeof(BallisticTest).GetField("initialVelocity", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(arc);
 			Vector3 end = PhysicsHelper.FindPositionAtTime(arc.flightTime, arc.Projectile.position, velocity);
 			Assert.True(Vector3.Distance(arc.Target.position, end) < 0.01f, end.ToString());
+
+			// In the story level of the film one bison walks to the origin from its start; "x" sends
+			// the other to the waypoint, "f" to its spot.
+			Application.platform = RuntimePlatform.WindowsPlayer;
+			StateManager.LoadLevel(Level.Level_09);
+			EngineHost.Step(3);
+			var walking = GameObject.Find("FilmBisonWalking").transform;
+			var bison = GameObject.Find("FilmBison").transform;
+			Vector3 waypoint = GameObject.Find("FilmWaypoint").transform.position;
+			Press(KeyCode.X);
+			float distance = walking.position.magnitude, toWaypoint = Vector3.Distance(bison.position, waypoint);
+			EngineHost.Wait(2f);
+			Assert.True(walking.position.magnitude < distance - 1f);
+			Assert.True(Vector3.Distance(bison.position, waypoint) < toWaypoint - 1f);
+			Press(KeyCode.F);
+			var spot = bison.GetComponent<abc>().gah;
+			distance = Vector3.Distance(bison.position, spot);
+			EngineHost.Wait(2f);
+			Assert.True(Vector3.Distance(bison.position, spot) < distance - 1f);
 		}
 	}
 }
