@@ -157,6 +157,8 @@ namespace Game.Tests
 			distance = Vector3.Distance(bison.position, spot);
 			EngineHost.Wait(2f);
 			Assert.True(Vector3.Distance(bison.position, spot) < distance - 1f);
+			// The level's start reaches the web service within the test.
+			Settle();
 		}
 	}
 }
