@@ -23,6 +23,8 @@ namespace Game.Tests
 		public static void Load(bool keepLoaded = false)
 		{
 			Booted.Ensure();
+			// The replies to an earlier test's requests land before the layout is made again.
+			Booted.Settle();
 			// Other tests load dictionaries of their own.
 			if (Text("IH_MENU_BACK") == null) Evolution.EvoApplication.LoadLanguage(StateManager.Language);
 			if (keepLoaded && UIContext.Instance["IH:Ingame"] != null && Booted.BackgroundImages.All(i => UIContext.Instance.Contains(i.Name))) return;
