@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Game.Tests
 {
 	/// <summary>Each test starts with an empty scene and UI registry on the touch platform.</summary>
-	public abstract class EngineTest
+	public abstract class EngineTest : System.IDisposable
 	{
 		protected EngineTest()
 		{
@@ -25,6 +25,12 @@ namespace Game.Tests
 			UIContext.Instance.Clear();
 			// Tests load dictionaries of their own; each starts with the English texts.
 			Evolution.EvoApplication.LoadLanguage(SystemLanguage.English);
+		}
+
+		/// <summary>What a test made goes with it, so its cameras take no taps of the tests after it.</summary>
+		public virtual void Dispose()
+		{
+			EngineHost.Reset();
 		}
 	}
 }

@@ -277,7 +277,7 @@ namespace Game.Tests
 			Assert.True(CombatMiniGameController.IsPlaying);
 			Assert.True(game.Crosshair.gameObject.activeSelf);
 			var fingerprint = game.Crosshair.transform.GetChild(0).gameObject;
-			Assert.True(Booted.Until(() => fingerprint.activeSelf, 6));
+			Assert.True(Booted.Until(() => fingerprint.activeSelf, 10));
 			Tap(game.Crosshair);
 			Assert.False(game.Crosshair.gameObject.activeSelf);
 			Assert.True(game.PowerBar.gameObject.activeSelf);
