@@ -66,6 +66,27 @@ namespace Game.Tests
 			return got;
 		}
 
+		/// <summary>Signs up a new Lakota player with a mail at the domain; the client then loads its data and the map.</summary>
+		public static void SignUp(string name, string domain)
+		{
+			Web.SelectClan(Evolution.IndianHunter.Web.Clan.Lakota);
+			Web.Register(name, "pw", name.Replace(" ", ".") + "@" + domain);
+			Xunit.Assert.True(Until(() => Evolution.IndianHunter.StateManager.ActiveUI == Evolution.IndianHunter.GUI.UIState.Map));
+		}
+
+		/// <summary>The one live component of the type, with the name if one is given.</summary>
+		public static T Find<T>(string name = null) where T : UnityEngine.Component
+		{
+			return UnityEngine.Object.FindObjectsOfType<T>().Single(c => name == null || c.name == name);
+		}
+
+		/// <summary>A button's method called as its onClick binding calls it, then a frame.</summary>
+		public static void Click(UnityEngine.Component button)
+		{
+			button.SendMessage("OnClick");
+			EngineHost.Step();
+		}
+
 		/// <summary>Runs frames until every request to the web service has been answered.</summary>
 		public static void Settle()
 		{

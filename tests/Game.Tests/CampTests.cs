@@ -38,9 +38,7 @@ namespace Game.Tests
 		/// <summary>Signs up a player (the client then loads its data and the map) with these resources.</summary>
 		static void SignUp(string name, params (ResourceType type, int amount)[] resources)
 		{
-			Web.SelectClan(Clan.Lakota);
-			Web.Register(name, "pw", name.Replace(" ", ".") + "@camp.test");
-			Assert.True(Until(() => StateManager.ActiveUI == UIState.Map));
+			Booted.SignUp(name, "camp.test");
 			Settle();
 			foreach (var r in resources) Stock.SetResourceCount(r.type, r.amount);
 			Settle();
@@ -59,17 +57,6 @@ namespace Game.Tests
 			StateManager.ActiveUI = state;
 			EngineHost.Step(2);
 			return ui;
-		}
-
-		static T Find<T>(string name = null) where T : Component
-		{
-			return Object.FindObjectsOfType<T>().Single(c => name == null || c.name == name);
-		}
-
-		static void Click(Component button)
-		{
-			button.SendMessage("OnClick");
-			EngineHost.Step();
 		}
 
 		[Fact]

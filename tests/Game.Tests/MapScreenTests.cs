@@ -27,9 +27,7 @@ namespace Game.Tests
 			// English texts, in NGUI's copy too (a language change refreshes it).
 			StateManager.Language = SystemLanguage.English;
 			Localization.Refresh();
-			Web.SelectClan(Clan.Lakota);
-			Web.Register(name, "pw", name.Replace(" ", ".") + "@map.test");
-			Assert.True(Until(() => StateManager.ActiveUI == UIState.Map));
+			Booted.SignUp(name, "map.test");
 			Assert.Equal("IH_Map", Application.loadedLevelName);
 		}
 

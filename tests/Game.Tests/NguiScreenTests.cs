@@ -27,9 +27,7 @@ namespace Game.Tests
 	{
 		static void SignUp(string name)
 		{
-			Web.SelectClan(Clan.Lakota);
-			Web.Register(name, "pw", name.Replace(" ", ".") + "@ngui.test");
-			Assert.True(Until(() => StateManager.ActiveUI == UIState.Map));
+			Booted.SignUp(name, "ngui.test");
 			Settle();
 		}
 
@@ -39,17 +37,6 @@ namespace Game.Tests
 			EngineHost.Step(2);
 			Settle();
 			return root;
-		}
-
-		static T Find<T>(string name = null) where T : Component
-		{
-			return Object.FindObjectsOfType<T>().Single(c => name == null || c.name == name);
-		}
-
-		static void Click(Component button)
-		{
-			button.SendMessage("OnClick");
-			EngineHost.Step();
 		}
 
 		[Fact]
