@@ -34,8 +34,9 @@ namespace Host
 
 		/// <summary>
 		/// The map: the camp's NGUI root with the menu screens (new-message popups, inbox, options), a button per story level (each after the one before), the regions after level 2,
-		/// the first challenge after level 2 once multiplayer is unlocked; the tutorial highlights on
-		/// the first level, the first region and the multiplayer button.
+		/// the first challenge after level 2 once multiplayer is unlocked; the multiplayer button that
+		/// opens the opponent list, with its radar camera; the tutorial highlights on the first level,
+		/// the first region and the multiplayer button.
 		/// </summary>
 		public static void BuildMap()
 		{
@@ -54,7 +55,12 @@ namespace Host
 			var highlight = multiplayer.AddComponent<HighlightButtonTrigger>();
 			highlight.actionName = "HIGHLIGHT_MULTIPLAYER_BUTTON";
 			highlight.playerPrefKey = "IH_HIGHLIGHT_MULTIPLAYER_BUTTON";
+			// It opens the opponent list of the level whose popup was opened last (its play button set it).
+			multiplayer.AddComponent<OpenPopup>().myPrefab = Load("Prefabs/UI/ChallengeMode");
 			multiplayer.SetActive(true);
+			// The opponent list's camera (its layer holds no collider, so it takes no taps).
+			var radar = new GameObject("RadarCamera", typeof(Camera), typeof(UICamera)) { tag = "RadarCamera" };
+			radar.camera.cullingMask = 0;
 
 			var goal = new GameObject("MissionGoal");
 			goal.SetActive(false);

@@ -27,6 +27,7 @@ namespace Host
 			EngineHost.RegisterPrefab("Prefabs/UI/ChallengeScene", ChallengeScene);
 			EngineHost.RegisterPrefab("Prefabs/UI/EnemyWindow", EnemyWindow);
 			EngineHost.RegisterPrefab("Prefabs/UI/ChallengeMode", ChallengeMode);
+			EngineHost.RegisterPrefab("Prefabs/UI/ChallengeDisplay", ChallengeDisplay);
 			EngineHost.RegisterPrefab("Prefabs/UI/StatItem", StatItem);
 			EngineHost.RegisterPrefab("Prefabs/UI/StatSelection", StatSelection);
 			EngineHost.RegisterPrefab("Prefabs/UI/MessageCell", () => MessageCell("MessageCell", typeof(MessageViewController)));
@@ -250,7 +251,7 @@ namespace Host
 			return popup;
 		}
 
-		/// <summary>An opponent's window: it slides in with its name, feathers, rank and portrait.</summary>
+		/// <summary>An opponent's window: it slides in with its name, feathers, rank, portrait and attack button.</summary>
 		static GameObject EnemyWindow()
 		{
 			var window = Root("EnemyWindow");
@@ -260,6 +261,7 @@ namespace Host
 			view.PlayerName = Label(window, "Name");
 			view.OverAllPoints = Label(window, "Rank");
 			view.Portrait = Child(window, "Portrait", typeof(UITexture)).GetComponent<UITexture>();
+			Child(window, "AttackButton", typeof(BoxCollider), typeof(AttackButtonBehaviour));
 			return window;
 		}
 
@@ -271,7 +273,33 @@ namespace Host
 			var list = popup.AddComponent<ChallengeModeBehaviour>();
 			list.EnemyWindow = Load("Prefabs/UI/EnemyWindow");
 			list.UseConsumbaleDialoguePrefab = Load("Prefabs/UI/UseConsumableDialogue");
+			list.ChallengePrefab = Load("Prefabs/UI/ChallengeDisplay");
 			return popup;
+		}
+
+		/// <summary>The duel shown over the opponent list (found by its tag): both names, both fighters with their clips, a row per skill.</summary>
+		static GameObject ChallengeDisplay()
+		{
+			var popup = Root("ChallengeDisplay");
+			popup.tag = "ChallengeDisplayManager";
+			popup.AddComponent<UIPanel>();
+			var view = popup.AddComponent<ChallengeDisplayManager>();
+			view.PlayerNameLabel = Label(popup, "PlayerName");
+			view.EnemyNameLabel = Label(popup, "EnemyName");
+			view.PlayerController = Fighter(popup, "Player");
+			view.EnemyController = Fighter(popup, "Enemy");
+			view.SkillDisplayBehaviours = new List<SkillDisplayBehaviour>();
+			for (int i = 0; i < 5; i++)
+				view.SkillDisplayBehaviours.Add(Child(popup, "Skill" + i, typeof(SkillDisplayBehaviour)).GetComponent<SkillDisplayBehaviour>());
+			return popup;
+		}
+
+		static Evolution.IndianHunter.Character.Player.ChallengePlayerController Fighter(GameObject parent, string name)
+		{
+			var fighter = Child(parent, name, typeof(Animation), typeof(Evolution.IndianHunter.Character.Player.ChallengePlayerController));
+			foreach (string clip in new[] { "IdleA", "Jump", "Spirit_call", "GestureA", "IdleB" })
+				fighter.animation.AddClip(new AnimationClip { name = clip, length = 1f }, clip);
+			return fighter.GetComponent<Evolution.IndianHunter.Character.Player.ChallengePlayerController>();
 		}
 
 		/// <summary>The question before a duel: a reroll potion for new stats (yes) or the duel as it stands (no).</summary>

@@ -154,7 +154,8 @@ public class ChallengeModeBehaviour : PopUpBase
         for (int i = 0; i < obj.Count; i++)
         {
             IHWebserviceManager.ChallengeUserData player = obj[i];
-            GameObject button = NGUITools.AddChild(GameObject.FindGameObjectWithTag("2D-UI-Root"), EnemyWindow);
+            // Under this popup, so the attack buttons find it and the windows go with it.
+            GameObject button = NGUITools.AddChild(gameObject, EnemyWindow);
             _childButtons.Add(button);
             EnemyWindowBehaviour windBeh = button.GetComponent<EnemyWindowBehaviour>();
             

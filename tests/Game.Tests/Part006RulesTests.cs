@@ -186,7 +186,6 @@ namespace Game.Tests
 		public void ChallengeWindowsSlideInOneAfterAnotherAndStopAtTheirEnd()
 		{
 			Tagged("RadarCamera").AddComponent<UICamera>();
-			var root = Tagged("2D-UI-Root");
 			GameObject window = Prefab("Tests/P006EnemyWindow", go =>
 			{
 				go.AddComponent<TweenPosition>().enabled = false;
@@ -202,7 +201,7 @@ namespace Game.Tests
 				var popup = new GameObject("ChallengeMode").AddComponent<ChallengeModeBehaviour>();
 				popup.EnemyWindow = window;
 				EngineHost.Step(1);
-				System.Func<TweenPosition[]> windows = () => root.GetComponentsInChildren<TweenPosition>(true);
+				System.Func<TweenPosition[]> windows = () => popup.GetComponentsInChildren<TweenPosition>(true);
 				Assert.Single(windows());
 				Assert.Equal(new Vector3(0, -250, 0), windows()[0].transform.localPosition);
 

@@ -318,35 +318,41 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ChallengeComparesStoredStatsAndPaysTheWinner()
+		public void AChallengeFromTheMapComparesBothPlayersStoredStatsAndTheOtherReadsItsMessage()
 		{
 			SignUp("Weak Mole", "mole@test.org");
-			Web.SetRessource(ResourceType.Food, 50);
-			Web.InsertMissionData(LevelID.Level_11, MissionState.Won, Run(LevelID.Level_11, 10, 100));
+			Web.InsertMissionData(LevelID.Level_02, MissionState.Won, Run(LevelID.Level_02, 10, 100));
 			SignUp("Strong Puma", "puma@test.org");
-			foreach (ResourceType r in new[] { ResourceType.Food, ResourceType.Skin, ResourceType.Wood, ResourceType.Feather }) Web.SetRessource(r, 500);
-			Web.InsertMissionData(LevelID.Level_11, MissionState.Won, Run(LevelID.Level_11, 90, 900));
+			Web.InsertMissionData(LevelID.Level_02, MissionState.Won, Run(LevelID.Level_02, 90, 900));
 			Settle();
 
-			List<IHWebserviceManager.ChallengeUserData> rivals = Reply<List<IHWebserviceManager.ChallengeUserData>>(cb => { Web.ChallengersLoaded += cb; Web.GetOpponents(LevelID.Level_11); });
-			IHWebserviceManager.ChallengeUserData mole = rivals.Single(r => r.name == "Weak Mole");
-			IHWebserviceManager.ChallengeData result = Reply<IHWebserviceManager.ChallengeData>(cb => { Web.ChallengeDone += cb; Web.ChallengeUser(LevelID.Level_11, mole, "FeathersFromMissions"); });
-			Assert.True(result.Won);
-			Assert.Equal(5, result.Resultcounter);
-			Assert.Equal(new[] { 900, 100 }, new[] { result.skillList[0].my, result.skillList[0].rival });
-			Assert.Equal(ChallengeHelper.IHStat.FeathersFromMissions, result.skillList[4].skill);
-			Assert.Equal(20, result.feathers);
-			Assert.Equal(5, result.recources["Food"]);
+			// Level 2's popup names the level challenged on; the multiplayer button lists its rivals.
+			Find<LevelButtonBehaviour>("Level_02MapButton").OnLevelSelection();
+			EngineHost.Step();
+			Click(Find<OpenPopup>("MultiplayerButton"));
+			Settle();
+			EngineHost.Wait(1f);
+			var mole = Find<ChallengeModeBehaviour>().GetComponentsInChildren<EnemyWindowBehaviour>().Single(w => w.PlayerName.text == "Weak Mole");
+			Click(mole.GetComponentInChildren<AttackButtonBehaviour>());
+			EngineHost.Wait(1f);
+			Find<UseConsumbaleDialogueBehaviour>().OnNo();
+			Settle();
+			var result = Find<ChallengeResultScreenViewController>();
+			Assert.Equal("Strong Puma Weak Mole", result.playerNameLabel.text + " " + result.opponentNameLabel.text);
+			EngineHost.Wait(15f);
+			Assert.Equal("IH_CHALLENGE_WON", result.messageBox.GetComponent<Evolution.IndianHunter.GUI_Classes.MessageBoxController>().TitleKey);
+			result.ReturnToMap();
 
-			Message[] messages = Reply<Message[]>(cb => { Web.MessagesRecieved += cb; Web.TryGetMessages(); });
-			Assert.Contains(messages, m => m.TextKey == "IH_CHALLENGE_WON" && m.Params["OpponentName"] == "Weak Mole" && m.Params["HasChallenged"] == "true");
-
-			// A shielded player is no rival.
+			// The other player's next start: the new-message popup, then the inbox's message, read once opened.
 			LogIn("mole@test.org", "pw");
-			Web.AddShield(1, null);
-			LogIn("puma@test.org", "pw");
-			rivals = Reply<List<IHWebserviceManager.ChallengeUserData>>(cb => { Web.ChallengersLoaded += cb; Web.GetOpponents(LevelID.Level_11); });
-			Assert.DoesNotContain(rivals, r => r.name == "Weak Mole");
+			EngineHost.Wait(1f);
+			Assert.Equal("IH_CHALLENGE_LOST_TITLE", Find<MessageBehaviour>().TitleKey);
+			Click(Find<OpenPopup>("InboxButton"));
+			var cell = Find<MessagesViewController>().GetComponentsInChildren<MessageViewController>().Single(m => m.Message.Params["OpponentName"] == "Strong Puma");
+			Click(cell);
+			Settle();
+			Assert.False(cell.IsNew);
+			Assert.DoesNotContain(Reply<Message[]>(cb => { Web.NewMessagesRecieved += cb; Web.TryGetNewMessages(); }), m => m.Id == cell.Message.Id);
 		}
 
 		[Fact]
