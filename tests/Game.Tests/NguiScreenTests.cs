@@ -549,7 +549,6 @@ namespace Game.Tests
 		{
 			SignUp("Duel Novice");
 			GameObject root = MenuUI();
-			var radar = new GameObject("RadarCamera", typeof(Camera), typeof(UICamera)) { tag = "RadarCamera" };
 			PlayerPrefs.SetInt("IH_TUTORIALS_USE_DUMMY_OPP", 1);
 			UnityEngine.Random.seed = 5;
 			try
@@ -599,8 +598,6 @@ namespace Game.Tests
 			finally
 			{
 				PlayerPrefs.DeleteKey("IH_TUTORIALS_USE_DUMMY_OPP");
-				// Its camera would take the taps of later tests on the map.
-				Object.Destroy(radar);
 			}
 		}
 
@@ -616,12 +613,10 @@ namespace Game.Tests
 			Settle();
 
 			GameObject root = MenuUI();
-			var radar = new GameObject("RadarCamera", typeof(Camera), typeof(UICamera)) { tag = "RadarCamera" };
 			ChallengeHelper.LevelChallengedOn = LevelID.Level_12;
 			EvoUIHelper.AddPopup(Resources.Load<GameObject>("Prefabs/UI/ChallengeMode"));
 			Settle();
 			EngineHost.Wait(1f);
-			Object.Destroy(radar);
 			// Players of other tests may have run the level too; the rival is among the windows.
 			var windows = root.GetComponentsInChildren<EnemyWindowBehaviour>();
 			Assert.DoesNotContain(windows, w => w.PlayerName.text == "Duel Seeker");
