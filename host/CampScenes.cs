@@ -51,15 +51,16 @@ namespace Host
 			foreach (string size in new[] { "SMALL", "NORMAL", "BIG" })
 			{
 				EngineHost.RegisterPrefab("Prefabs/Animals/Wood_" + size, () => HarvestableObject("Tree"));
-				// An animal's remains after a disposal stage, named as the code names them: after
-				// the resource they give (ResourceManager.GetResourceType gives animals Flora).
-				EngineHost.RegisterPrefab("Prefabs/Animals/Flora_" + size, () => HarvestableObject("Remains"));
+				// An animal's remains at a disposal stage, named as the code names them: after
+				// the resource they give (skin, then meat, then bones).
+				foreach (string resource in new[] { "Skin_", "Food_", "Bone_" })
+					EngineHost.RegisterPrefab("Prefabs/Animals/" + resource + size, () => HarvestableObject("Remains"));
 			}
 			EngineHost.RegisterPrefab("Prefabs/InteractiveObjects/ReadyToHarvest_Interactive", () => Marker("ReadyToHarvest_Interactive", "Prefabs/UI/HarvestablePopup", typeof(HarvestIconController)));
 			EngineHost.RegisterPrefab("Prefabs/InteractiveObjects/HarvestingInProgress_Interactive", () => Marker("HarvestingInProgress_Interactive", "Prefabs/UI/HarvestInProgress"));
 			EngineHost.RegisterPrefab("Prefabs/InteractiveObjects/ReadyToCollect_Interactive", () => Marker("ReadyToCollect_Interactive", null, typeof(CollectHarvestableButtonController)));
-			EngineHost.RegisterPrefab("Prefabs/UI/HarvestablePopup", () => Popup("HarvestablePopup", typeof(HarvestablePopupController), "StartHarvestButton", typeof(StartHarvestButton)));
-			EngineHost.RegisterPrefab("Prefabs/UI/HarvestInProgress", () => Popup("HarvestInProgress", typeof(HarvestInProgressController)));
+			EngineHost.RegisterPrefab("Prefabs/UI/HarvestablePopup", () => Modal(Popup("HarvestablePopup", typeof(HarvestablePopupController), "StartHarvestButton", typeof(StartHarvestButton))));
+			EngineHost.RegisterPrefab("Prefabs/UI/HarvestInProgress", () => Modal(Popup("HarvestInProgress", typeof(HarvestInProgressController))));
 			EngineHost.RegisterPrefab("Prefabs/UI/Notification", () => Popup("Notification", typeof(NotificationViewController)));
 			EngineHost.RegisterPrefab("Prefabs/UI/ItemUnlocked", () => Popup("ItemUnlocked", typeof(UnlockViewController)));
 			EngineHost.RegisterPrefab("Prefabs/UI/ConfirmPurchase", () => Popup("ConfirmPurchase", typeof(PopUpBase)));
@@ -166,6 +167,13 @@ namespace Host
 			GameObject camera = main != null ? main.gameObject : new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
 			camera.transform.position = new Vector3(0, 12, -12);
 			camera.transform.LookAt(Vector3.zero);
+			// What the scene's camera holds for NGUI's taps on the 3D markers (their OnClick): a
+			// camera of the scene's own at the same place, so it goes with the scene.
+			var events = new GameObject("RegionCamera", typeof(Camera), typeof(UICamera));
+			events.transform.position = camera.transform.position;
+			events.transform.rotation = camera.transform.rotation;
+			events.camera.depth = -1;
+			events.camera.cullingMask = ~(1 << LayerMask.NameToLayer("UI"));
 			AddCampUI();
 			for (int i = 0; i < 3; i++)
 			{
@@ -230,6 +238,16 @@ namespace Host
 			popup.AddComponent<UIPanel>();
 			popup.AddComponent(controller);
 			if (button != null) Child(popup, button, typeof(BoxCollider), typeof(UIButton), buttonType);
+			return popup;
+		}
+
+		/// <summary>A marker's popup covers the screen (UI layer): the tap that opened it clicks nothing behind.</summary>
+		static GameObject Modal(GameObject popup)
+		{
+			var background = Child(popup, "Background", typeof(UISprite));
+			background.layer = LayerMask.NameToLayer("UI");
+			background.GetComponent<UISprite>().SetDimensions(40, 30);
+			NGUITools.AddWidgetCollider(background);
 			return popup;
 		}
 

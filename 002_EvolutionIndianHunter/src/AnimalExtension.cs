@@ -131,8 +131,8 @@ public class AnimalExtension :
                 Level = StateManager.LevelStates.Level.LevelID,
                 HType = HarvestableType.Animal,
                 Amount = (int)(this.OriginalLifepoints * ResourceManager.AmountLifepointFactor),
-                Stage = HarvestStage.Complete,
-                Resource = ResourceManager.Instance.GetResourceType(HarvestableType.Animal, this._Character.AnimalType, HarvestStage.Complete),
+                Stage = HarvestStage.Skin,
+                Resource = ResourceManager.Instance.GetResourceType(HarvestableType.Animal, this._Character.AnimalType, HarvestStage.Skin),
                 HarvestingTime = (int)(this.OriginalLifepoints * ResourceManager.AmountLifepointFactor *
                                                      ResourceManager.HarvestingTimeFactor),
                 AnimalType = this._Character.AnimalType,

@@ -13,17 +13,17 @@ namespace Evolution.IndianHunter.Types
 		// Stages the game parts use by name. Names become prefab names ("<Animal>_Alive") and
 		// display text, so each is a member of its own; they follow the existing values so none
 		// of those moves. Harvestable spawns "Stage + 1" after a collect unless the stage is Dead
-		// or Skinned, so each chain is listed in its order: a live animal is Alive, a fresh
-		// corpse Complete, and collecting it leaves it Skinned (final); Dead is final too.
+		// or Bone, so each chain is listed in its order: a live animal is Alive; Dead is final.
 		Alive,
 		Complete,
 		Skinned,
 		Dead,
-		// Icon stages of an animal corpse, in collecting order skin, meat, bones.
+		// Stages of an animal corpse, in collecting order skin, meat, bones (final): its icons
+		// and the tutorial's disposal steps.
 		Skin,
 		Meat,
 		Bone,
-		// Disposal stages of the tutorial, in the same order (skin, meat, bones).
+		// Disposal stage names of the tutorial, in the same order (skin, meat, bones).
 		Tracking,
 		Removal,
 		Butchering,

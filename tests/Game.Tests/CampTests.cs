@@ -320,7 +320,7 @@ namespace Game.Tests
 			Assert.Equal(2, Stock.GetResourceCount(ResourceType.Skin));
 		}
 
-		/// <summary>Taps the harvestable's marker and starts its harvest, then collects it once the server's clock has passed its end.</summary>
+		/// <summary>Taps the harvestable's marker and starts its harvest, then, once the server's clock has passed its end, taps the collect marker.</summary>
 		static void HarvestAndCollect(Harvestable harvestable)
 		{
 			TapAt(harvestable.InteractivePosition);
@@ -329,22 +329,18 @@ namespace Game.Tests
 			HarvestableInfo harvest = Assert.Single(Stock.HarvestingItems);
 			Web.TimeDif += Stock.GetRemainingTime(harvest) + 1;
 			EngineHost.Step(2);
-			Click(Find<CollectHarvestableButtonController>());
+			TapAt(harvestable.InteractivePosition);
 			Settle();
 		}
 
-		[Fact]
-		public void Job3_AnAnimalKilledInARegionIsDisposedOfInStages()
+		/// <summary>Region 1: the hunter's spear on the bison's head, a second between hits, until it falls; its corpse.</summary>
+		static Harvestable KillTheBison()
 		{
-			SignUp("Skinner", (ResourceType.Flora, 0));
 			StateManager.LoadLevel(Level.Region_01);
 			Assert.True(Until(() => Application.loadedLevelName == "IH_Region_01" && Object.FindObjectsOfType<Harvestable>().Length == 3));
 			Settle();
-			int fauna = Stock.Capacities[LevelID.Region_01].Fauna;
-
-			// The hunter's spear on the bison's head, a second between hits, until it falls.
 			var bison = Find<AnimalExtension>();
-			GameObject body = bison.gameObject, head = bison.CollisionBodyPartsHead[0];
+			GameObject head = bison.CollisionBodyPartsHead[0];
 			for (int i = 0; i < 5 && !bison.IsDead; i++)
 			{
 				bison.WeWereHit(head, head, head.transform.position, Vector3.forward);
@@ -352,25 +348,46 @@ namespace Game.Tests
 			}
 			Assert.True(bison.IsDead);
 			Settle();
-			HarvestableInfo corpse = body.GetComponent<Harvestable>().Info;
-			Assert.Equal(HarvestStage.Complete, corpse.Stage);
-			Assert.Equal(bison.OriginalLifepoints, corpse.Amount);
-			Assert.Equal(fauna - corpse.Amount, Stock.Capacities[LevelID.Region_01].Fauna);
-			Assert.Equal(corpse, Assert.Single(Stock.AnimalsToSpawn[LevelID.Region_01]));
+			return bison.GetComponent<Harvestable>();
+		}
 
-			// Disposed of: the remains that are left lie there as the next stage, with half the yield.
-			HarvestAndCollect(body.GetComponent<Harvestable>());
-			Assert.Equal(corpse.Amount, Stock.GetResourceCount(ResourceType.Flora));
-			Harvestable remains = Find<Harvestable>("Remains(Clone)");
-			Assert.Equal(HarvestStage.Skinned, remains.Info.Stage);
-			Assert.Equal(corpse.Amount / 2, remains.Info.Amount);
-			Assert.Equal(HarvestStage.Skinned, Assert.Single(Stock.AnimalsToSpawn[LevelID.Region_01]).Stage);
+		static Harvestable Corpse()
+		{
+			return Object.FindObjectsOfType<Harvestable>().SingleOrDefault(h => h.Info.HType == HarvestableType.Animal);
+		}
 
-			// The last stage leaves nothing.
-			HarvestAndCollect(remains);
-			Assert.Equal(corpse.Amount + corpse.Amount / 2, Stock.GetResourceCount(ResourceType.Flora));
-			Assert.Empty(Object.FindObjectsOfType<Harvestable>().Where(h => h.Info.HType == HarvestableType.Animal));
+		[Fact]
+		public void Job3_AnAnimalKilledInARegionYieldsSkinThenMeatThenBones()
+		{
+			SignUp("Skinner", (ResourceType.Skin, 0), (ResourceType.Food, 0), (ResourceType.Bone, 0));
+			int fauna = Stock.Capacities[LevelID.Region_01].Fauna;
+			Harvestable corpse = KillTheBison();
+			Assert.Equal(HarvestStage.Skin, corpse.Info.Stage);
+			Assert.Equal(fauna - corpse.Info.Amount, Stock.Capacities[LevelID.Region_01].Fauna);
+			Assert.Equal(corpse.Info, Assert.Single(Stock.AnimalsToSpawn[LevelID.Region_01]));
+
+			// Each stage, collected, gives its resource and leaves the next with a damped yield; the bones are the last.
+			int amount = corpse.Info.Amount;
+			foreach (ResourceType resource in new[] { ResourceType.Skin, ResourceType.Food, ResourceType.Bone })
+			{
+				HarvestAndCollect(corpse);
+				Assert.Equal(amount, Stock.GetResourceCount(resource));
+				amount = (int)(amount * ResourceManager.ResourceDampingFactor);
+				corpse = Corpse();
+			}
+			Assert.Null(corpse);
 			Assert.Empty(Stock.AnimalsToSpawn[LevelID.Region_01]);
+		}
+
+		[Fact]
+		public void ACorpseLeftInARegionIsThereWhenTheRegionIsLoadedAgain()
+		{
+			SignUp("Corpse Keeper");
+			HarvestableInfo corpse = KillTheBison().Info;
+			StateManager.LoadLevel(Level.Region_01);
+			Assert.True(Until(() => Application.loadedLevelName == "IH_Region_01" && Object.FindObjectsOfType<Harvestable>().Length == 4));
+			Assert.True(corpse.Equals(Corpse().Info));
+			Assert.Equal(HarvestStage.Skin, Corpse().Info.Stage);
 		}
 
 		/// <summary>Drags a control's centre onto the centre of another, as a finger does.</summary>

@@ -447,8 +447,8 @@ namespace Evolution.Tutorials
 					                            "IH_TUTORIAL_START_ANIMAL_DISPOSAL",
 				                            })
 				              {
-					              // The disposal sequence runs as three stages: Tracking, Removal
-					              // and Butchering. Each stage has a start step plus an invisible
+					              // The disposal sequence runs as the corpse's three stages: Skin,
+					              // Meat and Bone. Each stage has a start step plus an invisible
 					              // pair of steps that complete each other, then a collect step.
 					              Name = "IH_TUTORIAL_HUNT_ANIMAL_IN_REGION",
 					              InvisibleToPlayer = false,
@@ -456,7 +456,7 @@ namespace Evolution.Tutorials
 				              new QuestInfo(id++,
 				                            conditions : new ConditionInfo[]
 				                            {
-					                            new HarvestingStageStartedConditionInfo(HarvestStage.Tracking)
+					                            new HarvestingStageStartedConditionInfo(HarvestStage.Skin)
 				                            },
 				                            actions: new TriggerInfo[]
 				                            {
@@ -554,7 +554,7 @@ namespace Evolution.Tutorials
 				              new QuestInfo(id++,
 				                            conditions : new ConditionInfo[]
 				                            {
-					                            new HarvestingStageStartedConditionInfo(HarvestStage.Removal)
+					                            new HarvestingStageStartedConditionInfo(HarvestStage.Meat)
 				                            },
 				                            actions: new TriggerInfo[]
 				                            {
@@ -574,7 +574,7 @@ namespace Evolution.Tutorials
 				                            })
 				              {
 					              // This is the same structure as the skin stage, started by
-					              // HarvestStage.Removal.
+					              // HarvestStage.Meat.
 					              Name = "IH_TUTORIAL_START_MEAT_DISPOSAL",
 					              InvisibleToPlayer = false,
 				              },
@@ -646,7 +646,7 @@ namespace Evolution.Tutorials
 				              new QuestInfo(id++,
 				                            conditions : new ConditionInfo[]
 				                            {
-					                            new HarvestingStageStartedConditionInfo(HarvestStage.Butchering)
+					                            new HarvestingStageStartedConditionInfo(HarvestStage.Bone)
 				                            },
 				                            actions: new TriggerInfo[]
 				                            {
@@ -666,7 +666,7 @@ namespace Evolution.Tutorials
 				                            })
 				              {
 					              // This is the same structure again, started by
-					              // HarvestStage.Butchering.
+					              // HarvestStage.Bone.
 					              Name = "IH_TUTORIAL_START_BONES_DISPOSAL",
 					              InvisibleToPlayer = false,
 				              },

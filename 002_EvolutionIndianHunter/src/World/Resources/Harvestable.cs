@@ -141,9 +141,9 @@ namespace Evolution.IndianHunter.World.Resources
 			if (info.Equals(Info))
 			{
 				Debug.Log("This Info was Collected: " + info);
-				// Dead and Skinned are final stages. Any earlier stage spawns the next one, and
+				// Dead and Bone are final stages. Any earlier stage spawns the next one, and
 				// the amount is damped: with a factor of 0.8, 100 becomes 80.
-				if (_info.Stage != HarvestStage.Dead && _info.Stage != HarvestStage.Skinned)
+				if (_info.Stage != HarvestStage.Dead && _info.Stage != HarvestStage.Bone)
 				{
 					HarvestStage harvestStage = _info.Stage + 1;
 					Debug.Log(harvestStage);

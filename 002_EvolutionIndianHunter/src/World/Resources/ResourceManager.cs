@@ -443,7 +443,8 @@ namespace Evolution.IndianHunter.World.Resources
 		}
 
 		/// <summary>
-		/// Non-fauna always gives Flora, whatever the stage.
+		/// Non-fauna always gives Flora, whatever the stage. A corpse gives skin, then meat (Food),
+		/// then bones.
 		/// </summary>
 		public ResourceType GetResourceType(HarvestableType harvestableType, AnimalType animalType, HarvestStage harvestStage)
 		{
@@ -451,6 +452,12 @@ namespace Evolution.IndianHunter.World.Resources
 			{
 				switch (harvestStage)
 				{
+					case HarvestStage.Skin:
+						return ResourceType.Skin;
+					case HarvestStage.Meat:
+						return ResourceType.Food;
+					case HarvestStage.Bone:
+						return ResourceType.Bone;
 					case HarvestStage.Liana:
 						return ResourceType.Food;
 					case HarvestStage.Axe:
@@ -492,16 +499,17 @@ namespace Evolution.IndianHunter.World.Resources
 
 		/// <summary>
 		/// Negative counts clamp to 0. Listeners get the old and the new value before the store,
-		/// and the key must already exist or the indexer throws. Any Skin change raises
-		/// BeaverSkinUsed, gains included.
+		/// and the key must already exist or the indexer throws. Beaver skins spent raise
+		/// BeaverSkinUsed.
 		/// </summary>
 		public void SetResourceCount(ResourceType type, int count)
 		{
 			if (count < 0) count = 0;
-			if (_ResourceCountChanged != null) _ResourceCountChanged(type, GetResourceCount(type), count);
+			int old = GetResourceCount(type);
+			if (_ResourceCountChanged != null) _ResourceCountChanged(type, old, count);
 			Resources[type] = count;
 			IHWebserviceManager.Instance.SetRessource(type, count);
-			if (type == ResourceType.Skin)
+			if (type == ResourceType.BeaverSkin && count < old)
 				if (_BeaverSkinUsed != null) _BeaverSkinUsed();
 		}
 

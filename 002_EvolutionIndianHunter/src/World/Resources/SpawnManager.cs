@@ -82,6 +82,16 @@ namespace Evolution.IndianHunter.World.Resources
                 Debug.Log("Spawning Info: " + info);
                 info.CreateHarvestableObject();
             }
+
+            // The level's stored corpses, each once: those being harvested are made above.
+            List<HarvestableInfo> corpses;
+            if (ResourceManager.Instance.AnimalsToSpawn.TryGetValue((LevelID)StateManager.LevelStates.Level, out corpses))
+            {
+                foreach (HarvestableInfo info in corpses.Where(info => !ResourceManager.Instance.HarvestingItems.Contains(info)))
+                {
+                    info.CreateHarvestableObject();
+                }
+            }
         }
     }
 }
