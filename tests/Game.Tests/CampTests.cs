@@ -16,6 +16,7 @@ using Evolution.IndianHunter.World;
 using Evolution.IndianHunter.World.Items;
 using Evolution.IndianHunter.World.Resources;
 using Evolution.Web;
+using Evolution.Quests;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -138,6 +139,25 @@ namespace Game.Tests
 			Assert.Equal(9, Stock.GetResourceCount(ResourceType.BeaverSkin));
 			Assert.Equal(11, AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.SpearDamage));
 			Assert.Equal(0, Stock.UsedWorker);
+		}
+
+		[Fact]
+		public void ACraftSkippedWithBeaverSkinsCountsForTheBeaverSkinStepACraftWithSkinsDoesNot()
+		{
+			SignUp("Skin Saver", (ResourceType.Wood, 10), (ResourceType.Skin, 2), (ResourceType.BeaverSkin, 10));
+			Camp(UIState.TipiWeapons);
+			Quest step = new QuestManager(null).Add(new QuestInfo(0, conditions: new ConditionInfo[] { new Evolution.IndianHunter.Tutorials.Conditions.UseBeaverSkinConditionInfo() }));
+			step.Start();
+			var bow = Find<CraftingItemViewController>("Bow");
+			bow.StartCrafting();
+			Settle();
+			Assert.Equal(0, Stock.GetResourceCount(ResourceType.Skin));
+			Assert.Equal(QuestState.Active, step.State);
+			bow.UseBeaverSkinButtonClicked();
+			EngineHost.Step(2);
+			Find<CraftingInProgressViewController>().UseBeaverskins();
+			Settle();
+			Assert.Equal(QuestState.Completed, step.State);
 		}
 
 		[Fact]
