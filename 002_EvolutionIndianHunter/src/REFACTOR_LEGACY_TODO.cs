@@ -183,9 +183,10 @@ namespace Evolution.IndianHunter {
 
 		public static bool IsUpgradeAvailable(UpgradeIdentifier idToCheck) {
 			// The debug switch unlocks every upgrade. Otherwise an upgrade counts as available
-			// when its "IH_PFI_DONE_" count in PlayerPrefs is above zero.
+			// when its "IH_PFI_DONE_<number>" count in PlayerPrefs is above zero, the key a paid
+			// product of the same number is registered under.
 			bool available = SheatAllUpgradesAvailable ? SheatAllUpgradesAvailable : false;
-			int upgradeFreeCount = PlayerPrefs.GetInt("IH_PFI_DONE_" + idToCheck, 0);
+			int upgradeFreeCount = PlayerPrefs.GetInt("IH_PFI_DONE_" + (int)idToCheck, 0);
 			if (upgradeFreeCount > 0) {
 				available = true;
 			}

@@ -269,8 +269,8 @@ using System.IO;
 
         public static void RegisterPurchasedProduct(IAPIdentifier identifier, int quantity){
             // Written and saved at once, so the purchase record survives the app being closed
-            // right after.
-            PlayerPrefs.SetInt("IH_PFI_DONE_" + identifier, 1);
+            // right after. The key is the number the product shares with its upgrade.
+            PlayerPrefs.SetInt("IH_PFI_DONE_" + (int)identifier, 1);
             PlayerPrefs.Save();
 
             if (IAPManager.Instance.UseLogging == true)

@@ -70,9 +70,9 @@ namespace Evolution.IndianHunter.Types
 		/// </summary>
 		NumberOfUpgradePossibilities,
 
-		// Upgrades the game parts check by these names, with no member above. The name becomes
-		// the PlayerPrefs key IH_PFI_DONE_<name> and is compared with weapon stat names, so each
-		// is a member of its own. AbilityManager only syncs values 1..59.
+		// Upgrades the game parts check by these names, with no member above. The value becomes
+		// the PlayerPrefs key IH_PFI_DONE_<value> and the name is compared with weapon stat names,
+		// so each is a member of its own. AbilityManager only syncs values 1..59.
 		WindDeviation3,
 		Upgrade_SoundlessArrows,
 		Upgrade_Horse,

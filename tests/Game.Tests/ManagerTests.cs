@@ -120,6 +120,32 @@ namespace Game.Tests
 			Assert.Equal(new[] { IAPIdentifier.BeaverSkin_2 }, bought);
 		}
 
+		[Fact]
+		public void APaidUpgradeGivesTheCharacterItsAbility()
+		{
+			LayoutUI.Load();
+			// The game's record of a paid product, as StateManager.LoadPurchasedItems subscribes it.
+			ProductSuccessfullyPurchasedEventHandler register = Evolution.IndianHunter.REFACTOR_LEGACY_TODO.HandleIAPManagerInstanceProductSuccessfullyPurchased;
+			IAPManager.Instance.ProductSuccessfullyPurchased += register;
+			Billing.PayForTests = true;
+			try
+			{
+				IAPManager.Instance.purchaseProduct(IAPIdentifier.BeaverSkin_0, 1);
+				Evolution.IndianHunter.StateManager.LoadLevel(Evolution.IndianHunter.Level.Level_05);
+				EngineHost.Step(3);
+				var player = Object.FindObjectOfType<Evolution.IndianHunter.Character.Player.PlayerRideCharacter>();
+				var abilities = (Evolution.Components.Character.Abilities.CharacterAbilities)player.Sheet["ABILITIES"].Item;
+				Assert.True(abilities.ContainsAbility(UpgradeIdentifier.UpgradeIndianSneakAbility));
+			}
+			finally
+			{
+				Billing.PayForTests = false;
+				IAPManager.Instance.ProductSuccessfullyPurchased -= register;
+				ForgetPaidTransactions();
+				PlayerPrefs.DeleteKey("IH_PFI_DONE_1");
+			}
+		}
+
 		/// <summary>A paid test must not leave a transaction that a later restore would find.</summary>
 		static void ForgetPaidTransactions()
 		{

@@ -371,11 +371,11 @@ namespace Game.Tests
 			}
 			finally { iap.ProductPurchaseCancelled -= onCancel; }
 			Assert.False(iap.isProductAlreadyPurchased(IAPIdentifier.BeaverSkin_1));
-			Assert.Equal(0, PlayerPrefs.GetInt("IH_PFI_DONE_BeaverSkin_1"));
+			Assert.Equal(0, PlayerPrefs.GetInt("IH_PFI_DONE_" + (int)IAPIdentifier.BeaverSkin_1));
 			// Restore finds no transactions: nothing is bought, the tiles keep their prices.
 			Click("restorePurchasesButton");
 			Assert.Equal(iap.GetProductPrize(IAPIdentifier.BeaverSkin_1), Texts(tile).Last());
-			Assert.Equal(0, PlayerPrefs.GetInt("IH_PFI_DONE_BeaverSkin_1"));
+			Assert.Equal(0, PlayerPrefs.GetInt("IH_PFI_DONE_" + (int)IAPIdentifier.BeaverSkin_1));
 
 			// The weapon upgrades: ratings from config.xml's stats of each upgrade.
 			Click("shopWeaponsTab");
