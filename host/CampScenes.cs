@@ -103,6 +103,21 @@ namespace Host
 			return label;
 		}
 
+		/// <summary>
+		/// A control a tap reaches through a region's UI camera: on the UI layer, a widget one unit
+		/// (some 66 pixels) wide at the place given in those units from the screen's centre.
+		/// </summary>
+		internal static GameObject Tappable(GameObject go, float x, float y)
+		{
+			go.layer = LayerMask.NameToLayer("UI");
+			go.transform.localPosition = new Vector3(x, y, 0f);
+			var widget = go.AddComponent<UISprite>();
+			widget.depth = 1;
+			widget.SetDimensions(1, 1);
+			NGUITools.AddWidgetCollider(go);
+			return go;
+		}
+
 		internal static GameObject Load(string path)
 		{
 			return (GameObject)Resources.Load(path, typeof(GameObject));
@@ -146,7 +161,7 @@ namespace Host
 			}
 			var buttons = Child(root, "CampButtons");
 			foreach (UIState state in new[] { UIState.TipiMainMenu, UIState.Map })
-				Child(buttons, state + "Button", typeof(BoxCollider), typeof(SwitchMenuBehaviour)).GetComponent<SwitchMenuBehaviour>().StateToSwitchTo = state;
+				Tappable(Child(buttons, state + "Button", typeof(BoxCollider), typeof(SwitchMenuBehaviour)), state == UIState.Map ? -5 : -6.5f, 4.5f).GetComponent<SwitchMenuBehaviour>().StateToSwitchTo = state;
 			// The map's way into the first region (its OnClick loads the level and removes the buttons).
 			var regions = Child(root, "RegionButtons");
 			Child(regions, "Region_01Button", typeof(BoxCollider), typeof(ButtonLoadSceneBehaviour)).GetComponent<ButtonLoadSceneBehaviour>().Scene = LevelID.Region_01;
@@ -237,7 +252,7 @@ namespace Host
 			var popup = Root(name);
 			popup.AddComponent<UIPanel>();
 			popup.AddComponent(controller);
-			if (button != null) Child(popup, button, typeof(BoxCollider), typeof(UIButton), buttonType);
+			if (button != null) Tappable(Child(popup, button, typeof(BoxCollider), typeof(UIButton), buttonType), 0, -2);
 			return popup;
 		}
 
@@ -319,9 +334,8 @@ namespace Host
 		{
 			var screen = Root("TipiMainMenu");
 			screen.AddComponent<UIPanel>();
-			foreach (UIState state in CampStates)
-				if (state != UIState.TipiMainMenu)
-					Child(screen, state + "Button", typeof(BoxCollider), typeof(SwitchMenuBehaviour)).GetComponent<SwitchMenuBehaviour>().StateToSwitchTo = state;
+			for (int i = 1; i < CampStates.Length; i++)
+				Tappable(Child(screen, CampStates[i] + "Button", typeof(BoxCollider), typeof(SwitchMenuBehaviour)), 2 * i - 7, -4).GetComponent<SwitchMenuBehaviour>().StateToSwitchTo = CampStates[i];
 			return screen;
 		}
 
@@ -351,6 +365,10 @@ namespace Host
 				product.Identifier = IAPIdentifier.BeaverSkin_0 + i;
 				product.Amount = amounts[i];
 				product.ReadyToBuy = true;
+				product.transform.localPosition = new Vector3(2 * i - 4, 0, 0);
+				var buy = Tappable(Child(product.gameObject, "BuyButton", typeof(BoxCollider), typeof(UIButtonMessage)), 0, 0).GetComponent<UIButtonMessage>();
+				buy.target = product.gameObject;
+				buy.functionName = "Buy";
 			}
 			return screen;
 		}

@@ -55,6 +55,13 @@ namespace Host
 				// Tracks on the way (track points), a spare trail to pick up (misc points).
 				Pickup<WalkByPickupItem>("Tracks", IH_ItemType.IH_LEVEL_03_BISON_TRACK, new Vector3(0f, 0.5f, 6f), items).Points = 20;
 				Pickup<PickupItem>("Trail", IH_ItemType.TRAIL, new Vector3(-2f, 0.3f, 3f), items).Points = 25;
+				// Levels 5 and 7: the parts the waterbag and the bow are built from, on the way.
+				if (level == Level.Level_05 || level == Level.Level_07)
+				{
+					var parts = ItemLibrary.GetItem(level == Level.Level_05 ? IH_ItemType.ITEM_WATERBAG : IH_ItemType.IH_LEVEL_07_BOW).BuildItemResources;
+					for (int i = 0; i < parts.Count; i++)
+						Pickup<WalkByPickupItem>("Part" + i, ItemLibrary.GetType(parts[i].Item).Value, new Vector3(0f, 0.5f, -2f - i), items);
+				}
 			}
 
 			// In a scene file the places stand before the player wakes and its quests look them up;

@@ -70,18 +70,23 @@ namespace Evolution.IndianHunter {
             foreach (Level level in new[] { Level.Level_03, Level.Level_04, Level.Level_05, Level.Level_06, Level.Level_07,
                                             Level.Level_08, Level.Level_09, Level.Level_10, Level.Level_11, Level.Level_12 })
             {
-                Quests[level] = HuntQuest(level, 600 + 60 * (level.ArrayIndex / 4), null, null);
+                Quests[level] = HuntQuest(level, 600 + 60 * (level.ArrayIndex / 4), null, null,
+                    level == Level.Level_05 ? IH_ItemType.ITEM_WATERBAG : level == Level.Level_07 ? IH_ItemType.IH_LEVEL_07_BOW : (IH_ItemType?)null);
             }
         }
 
         /// <summary>
-        /// The hunting levels: follow the tracks, then hunt until back at the level's end.
+        /// The hunting levels: follow the tracks, then hunt until back at the level's end; where
+        /// the level's parts make an item (levels 5 and 7), it is built there by dragging them.
         /// </summary>
-        private static QuestInfo HuntQuest(Level level, int seconds, TriggerInfo[] huntStart, TriggerInfo[] huntEnd)
+        private static QuestInfo HuntQuest(Level level, int seconds, TriggerInfo[] huntStart, TriggerInfo[] huntEnd, IH_ItemType? build = null)
         {
             string name = "IH_" + level.LevelID.ToString().ToUpper();
-            return LevelQuest(level, seconds, "TRACKS", "HUNT",
-                new[] { Step(name + "_HUNT_END", new ActionConditionInfo(ActionChannels.TRIGGERS, name + "_END", ActionState.Started), null) },
+            var end = Step(name + "_HUNT_END", new ActionConditionInfo(ActionChannels.TRIGGERS, name + "_END", ActionState.Started), build == null ? null : name + "_BUILD");
+            return LevelQuest(level, seconds, "TRACKS", "HUNT", build == null ? new[] { end } : new[] { end,
+                    new QuestInfo(0, conditions: new ConditionInfo[] { new ActionConditionInfo(ActionChannels.GAMEOBJECTS, "BUILD_ACTION", ActionState.Stopped) },
+                                  actions: new TriggerInfo[] { new GUI.Controls.ItemBuildInterface.BuildTriggerInfo(ItemLibrary.GetItem(build.Value)) })
+                        { Name = name + "_BUILD", InvisibleToPlayer = true } },
                 name + "_END", huntStart, huntEnd);
         }
 

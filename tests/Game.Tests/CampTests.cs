@@ -223,27 +223,36 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job10_BeaverSkinShopListsTheProductsAndAnUnpaidPurchaseChangesNothing()
+		public void Job10_BeaverSkinShopListsTheProductsAndATappedUnpaidPurchaseChangesNothing()
 		{
 			SignUp("Skin Buyer", (ResourceType.BeaverSkin, 3));
-			Camp(UIState.TipiBeaverSkin);
+			StateManager.LoadLevel(Level.Region_01);
+			Assert.True(Until(() => Application.loadedLevelName == "IH_Region_01"));
+			StateManager.ActiveUI = UIState.TipiBeaverSkin;
+			EngineHost.Step(2);
 			Settle();
 			var products = Object.FindObjectsOfType<IAPViewController>().OrderBy(p => p.Identifier).ToArray();
 			Assert.Equal(5, products.Length);
 			Assert.All(products, p => Assert.False(string.IsNullOrEmpty(p.Name)));
 
-			products[1].Buy();
+			// Its buy button tapped: the store answers unpaid.
+			string cancelled = null;
+			Evolution.IAP.ProductPurchaseCancelledEventHandler onCancel = reason => cancelled = reason;
+			Evolution.IAP.IAPManager.Instance.ProductPurchaseCancelled += onCancel;
+			try { TapAt(products[1].transform.Find("BuyButton").position, GameObject.FindGameObjectWithTag("UI-Camera").camera); }
+			finally { Evolution.IAP.IAPManager.Instance.ProductPurchaseCancelled -= onCancel; }
 			Settle();
+			Assert.Equal("payment not made", cancelled);
 			Assert.False(products[1].BuyingInProgress);
 			Assert.True(products[1].ReadyToBuy);
 			Assert.Equal(3, Stock.GetResourceCount(ResourceType.BeaverSkin));
 			Assert.DoesNotContain("avatar_a_headdress_all_07_01", Web.Inventory.Unlocked);
 		}
 
-		static void TapAt(Vector3 world)
+		static void TapAt(Vector3 world, UnityEngine.Camera camera = null)
 		{
 			// Screen points count from the bottom, taps (GUI points) from the top.
-			Vector3 point = UnityEngine.Camera.main.WorldToScreenPoint(world);
+			Vector3 point = (camera ?? UnityEngine.Camera.main).WorldToScreenPoint(world);
 			EngineHost.Tap(new Vector2(point.x, Screen.height - point.y));
 			EngineHost.Step(3);
 		}
@@ -418,7 +427,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job7_AQuestStartsTheBuildAndThePiecesDroppedInOrderBuildTheItem()
+		public void Job7_Level5sQuestBuildsTheWaterbagFromThePartsPickedUpByDraggingThemInOrder()
 		{
 			// The level is started from the map, so its HUD screen is shown as the state changes.
 			LayoutUI.Load();
@@ -427,42 +436,35 @@ namespace Game.Tests
 			EngineHost.Step(3);
 			var player = Object.FindObjectOfType<PlayerRideCharacter>();
 			var waterbag = ItemLibrary.GetItem(IH_ItemType.ITEM_WATERBAG);
-			foreach (var part in waterbag.BuildItemResources) player.Inventory.CreateSlot(part.Item).Count = 1;
-			var heard = new List<ActionState>();
-			Action<ActionData> listen = a => { if (a.Name == "BUILD_ACTION") heard.Add(a.State); };
-			EvoApplication.ActionChannels["GAMEOBJECTS"].Add(listen);
-			try
+			// The tracks, the parts on the way back, then the level's end.
+			foreach (float z in new[] { 12f, -2f, -3f, -4f, -5f, -6f, -15f })
 			{
-				player.Quests.Add(new QuestInfo(9001, actions: new TriggerInfo[] { new ItemBuildInterface.BuildTriggerInfo(waterbag) }) { Name = "CAMP_BUILD_WATERBAG" }).Start();
-				var build = (ItemBuildInterface)Lanvovio.Mobile.UIContext.Instance["STATIC:BuildInterface"];
-				Assert.True(build.Visible);
-				Assert.Equal(new[] { ActionState.Started }, heard);
-				// The pieces lie shuffled: each is known by its picture.
-				var pieces = build.Children.OfType<Lanvovio.Mobile.UI.Image>().ToDictionary(i => i.Texture.name);
-				Func<int, Lanvovio.Mobile.UI.Image> piece = i => pieces[waterbag.BuildItemResources[i].Item.IconLarge];
-
-				// A piece out of order sends every piece back; then all in order build the waterbag.
-				DragOnto(piece(1), build.TargetImage);
-				Assert.True(piece(1).Enabled);
-				for (int i = 0; i < waterbag.BuildItemResources.Count; i++)
-				{
-					DragOnto(piece(i), build.TargetImage);
-					Assert.False(piece(i).Enabled);
-				}
-				Assert.Equal(1, player.Inventory.CreateSlot(waterbag).Count);
-				Assert.All(waterbag.BuildItemResources, part => Assert.Equal(0, player.Inventory.CreateSlot(part.Item).Count));
-
-				// A tap on the finished blueprint closes the interface.
-				Lanvovio.Mobile.UI.Control blueprint = build.TargetImage;
-				EngineHost.Tap(blueprint.GlobalPosition + blueprint.Size / 2);
+				player.transform.position = new Vector3(0f, 0.05f, z);
 				EngineHost.Step(3);
-				Assert.False(build.Visible);
-				Assert.Equal(new[] { ActionState.Started, ActionState.Stopped }, heard);
 			}
-			finally
+			var build = (ItemBuildInterface)Lanvovio.Mobile.UIContext.Instance["STATIC:BuildInterface"];
+			Assert.True(build.Visible);
+			// The pieces lie shuffled: each is known by its picture.
+			var pieces = build.Children.OfType<Lanvovio.Mobile.UI.Image>().ToDictionary(i => i.Texture.name);
+			Func<int, Lanvovio.Mobile.UI.Image> piece = i => pieces[waterbag.BuildItemResources[i].Item.IconLarge];
+
+			// A piece out of order sends every piece back; then all in order build the waterbag.
+			DragOnto(piece(1), build.TargetImage);
+			Assert.True(piece(1).Enabled);
+			for (int i = 0; i < waterbag.BuildItemResources.Count; i++)
 			{
-				EvoApplication.ActionChannels["GAMEOBJECTS"].Remove(listen);
+				DragOnto(piece(i), build.TargetImage);
+				Assert.False(piece(i).Enabled);
 			}
+			Assert.Equal(1, player.Inventory.CreateSlot(waterbag).Count);
+			Assert.All(waterbag.BuildItemResources, part => Assert.Equal(0, player.Inventory.CreateSlot(part.Item).Count));
+
+			// A tap on the finished blueprint closes the interface and ends the level's task.
+			Lanvovio.Mobile.UI.Control blueprint = build.TargetImage;
+			EngineHost.Tap(blueprint.GlobalPosition + blueprint.Size / 2);
+			EngineHost.Step(3);
+			Assert.False(build.Visible);
+			Assert.True(Until(() => Application.loadedLevelName != "IH_Level_05"));
 		}
 
 		static EquipmentGUIItemButton[] GridItems()

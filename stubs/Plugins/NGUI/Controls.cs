@@ -2,7 +2,8 @@
 // callbacks unless it is disabled), UIInput (takes the host's typed text while it is the selected
 // object), UIProgressBar/UISlider (a 0..1 value whose change runs onChange with current set; a
 // press or drag on the slider's collider sets the value from the pointer) and UIPopupList (a list of
-// items and the chosen one; choosing runs onChange with current set; no list is drawn).
+// items and the chosen one; choosing runs onChange with current set; no list is drawn) and
+// UIButtonMessage (a click sends its function name to the target, else to its own object).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -164,5 +165,16 @@ public class UIPopupList : MonoBehaviour
                 current = old;
             }
         }
+    }
+}
+
+public class UIButtonMessage : MonoBehaviour
+{
+    public GameObject target;
+    public string functionName;
+
+    void OnClick()
+    {
+        (target != null ? target : gameObject).SendMessage(functionName, SendMessageOptions.DontRequireReceiver);
     }
 }
