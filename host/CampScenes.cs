@@ -16,7 +16,8 @@ namespace Host
 	/// The region levels (IH_Region_01..03) and the prefabs of the camp screens as their files would
 	/// hold them: the game's 006 controllers with the NGUI widgets they bind, the harvest markers and
 	/// trees of 002's harvesting, and the popups the controllers instantiate. A button's method is
-	/// what its onClick binding calls (the host's `call`/`send`).
+	/// what its onClick binding calls (the host's `call`/`send`); in a region, whose UI camera
+	/// takes taps, the camp's buttons and the markers are tapped.
 	/// </summary>
 	public static class CampScenes
 	{
@@ -105,7 +106,8 @@ namespace Host
 
 		/// <summary>
 		/// A control a tap reaches through a region's UI camera: on the UI layer, a widget one unit
-		/// (some 66 pixels) wide at the place given in those units from the screen's centre.
+		/// (some 66 pixels) wide at the place given in those units from the screen's centre, beside
+		/// the layout HUD's controls.
 		/// </summary>
 		internal static GameObject Tappable(GameObject go, float x, float y)
 		{
@@ -161,7 +163,7 @@ namespace Host
 			}
 			var buttons = Child(root, "CampButtons");
 			foreach (UIState state in new[] { UIState.TipiMainMenu, UIState.Map })
-				Tappable(Child(buttons, state + "Button", typeof(BoxCollider), typeof(SwitchMenuBehaviour)), state == UIState.Map ? -5 : -6.5f, 4.5f).GetComponent<SwitchMenuBehaviour>().StateToSwitchTo = state;
+				Tappable(Child(buttons, state + "Button", typeof(BoxCollider), typeof(SwitchMenuBehaviour)), 6.3f, state == UIState.Map ? -1 : 0.5f).GetComponent<SwitchMenuBehaviour>().StateToSwitchTo = state;
 			// The map's way into the first region (its OnClick loads the level and removes the buttons).
 			var regions = Child(root, "RegionButtons");
 			Child(regions, "Region_01Button", typeof(BoxCollider), typeof(ButtonLoadSceneBehaviour)).GetComponent<ButtonLoadSceneBehaviour>().Scene = LevelID.Region_01;
@@ -335,7 +337,7 @@ namespace Host
 			var screen = Root("TipiMainMenu");
 			screen.AddComponent<UIPanel>();
 			for (int i = 1; i < CampStates.Length; i++)
-				Tappable(Child(screen, CampStates[i] + "Button", typeof(BoxCollider), typeof(SwitchMenuBehaviour)), 2 * i - 7, -4).GetComponent<SwitchMenuBehaviour>().StateToSwitchTo = CampStates[i];
+				Tappable(Child(screen, CampStates[i] + "Button", typeof(BoxCollider), typeof(SwitchMenuBehaviour)), 1.5f * i - 4.5f, -4).GetComponent<SwitchMenuBehaviour>().StateToSwitchTo = CampStates[i];
 			return screen;
 		}
 
@@ -365,8 +367,7 @@ namespace Host
 				product.Identifier = IAPIdentifier.BeaverSkin_0 + i;
 				product.Amount = amounts[i];
 				product.ReadyToBuy = true;
-				product.transform.localPosition = new Vector3(2 * i - 4, 0, 0);
-				var buy = Tappable(Child(product.gameObject, "BuyButton", typeof(BoxCollider), typeof(UIButtonMessage)), 0, 0).GetComponent<UIButtonMessage>();
+				var buy = Tappable(Child(product.gameObject, "BuyButton", typeof(BoxCollider), typeof(UIButtonMessage)), 2 * i - 4, 0).GetComponent<UIButtonMessage>();
 				buy.target = product.gameObject;
 				buy.functionName = "Buy";
 			}
@@ -379,15 +380,15 @@ namespace Host
 			var screen = Root("CharacterEditor");
 			screen.AddComponent<UIPanel>();
 			var grid = Child(screen, "ItemGrid", typeof(UIGrid));
-			foreach (EquipmentSlot[] slots in EditorCategories)
+			for (int i = 0; i < EditorCategories.Length; i++)
 			{
-				var category = Child(screen, slots[0] + "Category", typeof(BoxCollider)).AddComponent<EquipmentGUICategoryButton>();
-				category.Categorys = slots;
+				var category = Tappable(Child(screen, EditorCategories[i][0] + "Category", typeof(BoxCollider)), 1.2f * i - 4.2f, 2.5f).AddComponent<EquipmentGUICategoryButton>();
+				category.Categorys = EditorCategories[i];
 				category.GridGameObject = grid;
 			}
-			Child(screen, "ResetButton", typeof(BoxCollider), typeof(EquipmentGUIResetButton));
-			Child(screen, "SaveButton", typeof(BoxCollider), typeof(EquipmentGUISaveButton));
-			Child(screen, "EditorBackButton", typeof(BoxCollider), typeof(EquipmentGUIBackButton));
+			Tappable(Child(screen, "ResetButton", typeof(BoxCollider), typeof(EquipmentGUIResetButton)), -2, -3);
+			Tappable(Child(screen, "SaveButton", typeof(BoxCollider), typeof(EquipmentGUISaveButton)), 0, -3);
+			Tappable(Child(screen, "EditorBackButton", typeof(BoxCollider), typeof(EquipmentGUIBackButton)), 2, -3);
 			return screen;
 		}
 
