@@ -16,7 +16,8 @@ namespace Host
 	/// The region levels (IH_Region_01..03) and the prefabs of the camp screens as their files would
 	/// hold them: the game's 006 controllers with the NGUI widgets they bind, the harvest markers and
 	/// trees of 002's harvesting, and the popups the controllers instantiate. A button's method is
-	/// what its onClick binding calls (the host's `call`/`send`).
+	/// what its onClick binding calls (the host's `call`/`send`); in a region, whose UI camera
+	/// takes taps, the camp's buttons and the markers are tapped.
 	/// </summary>
 	public static class CampScenes
 	{
@@ -51,15 +52,16 @@ namespace Host
 			foreach (string size in new[] { "SMALL", "NORMAL", "BIG" })
 			{
 				EngineHost.RegisterPrefab("Prefabs/Animals/Wood_" + size, () => HarvestableObject("Tree"));
-				// An animal's remains after a disposal stage, named as the code names them: after
-				// the resource they give (ResourceManager.GetResourceType gives animals Flora).
-				EngineHost.RegisterPrefab("Prefabs/Animals/Flora_" + size, () => HarvestableObject("Remains"));
+				// An animal's remains at a disposal stage, named as the code names them: after
+				// the resource they give (skin, then meat, then bones).
+				foreach (string resource in new[] { "Skin_", "Food_", "Bone_" })
+					EngineHost.RegisterPrefab("Prefabs/Animals/" + resource + size, () => HarvestableObject("Remains"));
 			}
 			EngineHost.RegisterPrefab("Prefabs/InteractiveObjects/ReadyToHarvest_Interactive", () => Marker("ReadyToHarvest_Interactive", "Prefabs/UI/HarvestablePopup", typeof(HarvestIconController)));
 			EngineHost.RegisterPrefab("Prefabs/InteractiveObjects/HarvestingInProgress_Interactive", () => Marker("HarvestingInProgress_Interactive", "Prefabs/UI/HarvestInProgress"));
 			EngineHost.RegisterPrefab("Prefabs/InteractiveObjects/ReadyToCollect_Interactive", () => Marker("ReadyToCollect_Interactive", null, typeof(CollectHarvestableButtonController)));
-			EngineHost.RegisterPrefab("Prefabs/UI/HarvestablePopup", () => Popup("HarvestablePopup", typeof(HarvestablePopupController), "StartHarvestButton", typeof(StartHarvestButton)));
-			EngineHost.RegisterPrefab("Prefabs/UI/HarvestInProgress", () => Popup("HarvestInProgress", typeof(HarvestInProgressController)));
+			EngineHost.RegisterPrefab("Prefabs/UI/HarvestablePopup", () => Modal(Popup("HarvestablePopup", typeof(HarvestablePopupController), "StartHarvestButton", typeof(StartHarvestButton))));
+			EngineHost.RegisterPrefab("Prefabs/UI/HarvestInProgress", () => Modal(Popup("HarvestInProgress", typeof(HarvestInProgressController))));
 			EngineHost.RegisterPrefab("Prefabs/UI/Notification", () => Popup("Notification", typeof(NotificationViewController)));
 			EngineHost.RegisterPrefab("Prefabs/UI/ItemUnlocked", () => Popup("ItemUnlocked", typeof(UnlockViewController)));
 			EngineHost.RegisterPrefab("Prefabs/UI/ConfirmPurchase", () => Popup("ConfirmPurchase", typeof(PopUpBase)));
@@ -100,6 +102,22 @@ namespace Host
 			var label = Child(parent, name, typeof(UILabel)).GetComponent<UILabel>();
 			label.text = text;
 			return label;
+		}
+
+		/// <summary>
+		/// A control a tap reaches through a region's UI camera: on the UI layer, a widget one unit
+		/// (some 66 pixels) wide at the place given in those units from the screen's centre, beside
+		/// the layout HUD's controls.
+		/// </summary>
+		internal static GameObject Tappable(GameObject go, float x, float y)
+		{
+			go.layer = LayerMask.NameToLayer("UI");
+			go.transform.localPosition = new Vector3(x, y, 0f);
+			var widget = go.AddComponent<UISprite>();
+			widget.depth = 1;
+			widget.SetDimensions(1, 1);
+			NGUITools.AddWidgetCollider(go);
+			return go;
 		}
 
 		internal static GameObject Load(string path)
@@ -145,7 +163,7 @@ namespace Host
 			}
 			var buttons = Child(root, "CampButtons");
 			foreach (UIState state in new[] { UIState.TipiMainMenu, UIState.Map })
-				Child(buttons, state + "Button", typeof(BoxCollider), typeof(SwitchMenuBehaviour)).GetComponent<SwitchMenuBehaviour>().StateToSwitchTo = state;
+				Tappable(Child(buttons, state + "Button", typeof(BoxCollider), typeof(SwitchMenuBehaviour)), 6.3f, state == UIState.Map ? -1 : 0.5f).GetComponent<SwitchMenuBehaviour>().StateToSwitchTo = state;
 			// The map's way into the first region (its OnClick loads the level and removes the buttons).
 			var regions = Child(root, "RegionButtons");
 			Child(regions, "Region_01Button", typeof(BoxCollider), typeof(ButtonLoadSceneBehaviour)).GetComponent<ButtonLoadSceneBehaviour>().Scene = LevelID.Region_01;
@@ -166,6 +184,13 @@ namespace Host
 			GameObject camera = main != null ? main.gameObject : new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
 			camera.transform.position = new Vector3(0, 12, -12);
 			camera.transform.LookAt(Vector3.zero);
+			// What the scene's camera holds for NGUI's taps on the 3D markers (their OnClick): a
+			// camera of the scene's own at the same place, so it goes with the scene.
+			var events = new GameObject("RegionCamera", typeof(Camera), typeof(UICamera));
+			events.transform.position = camera.transform.position;
+			events.transform.rotation = camera.transform.rotation;
+			events.camera.depth = -1;
+			events.camera.cullingMask = ~(1 << LayerMask.NameToLayer("UI"));
 			AddCampUI();
 			for (int i = 0; i < 3; i++)
 			{
@@ -229,7 +254,17 @@ namespace Host
 			var popup = Root(name);
 			popup.AddComponent<UIPanel>();
 			popup.AddComponent(controller);
-			if (button != null) Child(popup, button, typeof(BoxCollider), typeof(UIButton), buttonType);
+			if (button != null) Tappable(Child(popup, button, typeof(BoxCollider), typeof(UIButton), buttonType), 0, -2);
+			return popup;
+		}
+
+		/// <summary>A marker's popup covers the screen (UI layer): the tap that opened it clicks nothing behind.</summary>
+		static GameObject Modal(GameObject popup)
+		{
+			var background = Child(popup, "Background", typeof(UISprite));
+			background.layer = LayerMask.NameToLayer("UI");
+			background.GetComponent<UISprite>().SetDimensions(40, 30);
+			NGUITools.AddWidgetCollider(background);
 			return popup;
 		}
 
@@ -301,9 +336,8 @@ namespace Host
 		{
 			var screen = Root("TipiMainMenu");
 			screen.AddComponent<UIPanel>();
-			foreach (UIState state in CampStates)
-				if (state != UIState.TipiMainMenu)
-					Child(screen, state + "Button", typeof(BoxCollider), typeof(SwitchMenuBehaviour)).GetComponent<SwitchMenuBehaviour>().StateToSwitchTo = state;
+			for (int i = 1; i < CampStates.Length; i++)
+				Tappable(Child(screen, CampStates[i] + "Button", typeof(BoxCollider), typeof(SwitchMenuBehaviour)), 1.5f * i - 4.5f, -4).GetComponent<SwitchMenuBehaviour>().StateToSwitchTo = CampStates[i];
 			return screen;
 		}
 
@@ -333,6 +367,9 @@ namespace Host
 				product.Identifier = IAPIdentifier.BeaverSkin_0 + i;
 				product.Amount = amounts[i];
 				product.ReadyToBuy = true;
+				var buy = Tappable(Child(product.gameObject, "BuyButton", typeof(BoxCollider), typeof(UIButtonMessage)), 2 * i - 4, 0).GetComponent<UIButtonMessage>();
+				buy.target = product.gameObject;
+				buy.functionName = "Buy";
 			}
 			return screen;
 		}
@@ -343,15 +380,15 @@ namespace Host
 			var screen = Root("CharacterEditor");
 			screen.AddComponent<UIPanel>();
 			var grid = Child(screen, "ItemGrid", typeof(UIGrid));
-			foreach (EquipmentSlot[] slots in EditorCategories)
+			for (int i = 0; i < EditorCategories.Length; i++)
 			{
-				var category = Child(screen, slots[0] + "Category", typeof(BoxCollider)).AddComponent<EquipmentGUICategoryButton>();
-				category.Categorys = slots;
+				var category = Tappable(Child(screen, EditorCategories[i][0] + "Category", typeof(BoxCollider)), 1.2f * i - 4.2f, 2.5f).AddComponent<EquipmentGUICategoryButton>();
+				category.Categorys = EditorCategories[i];
 				category.GridGameObject = grid;
 			}
-			Child(screen, "ResetButton", typeof(BoxCollider), typeof(EquipmentGUIResetButton));
-			Child(screen, "SaveButton", typeof(BoxCollider), typeof(EquipmentGUISaveButton));
-			Child(screen, "EditorBackButton", typeof(BoxCollider), typeof(EquipmentGUIBackButton));
+			Tappable(Child(screen, "ResetButton", typeof(BoxCollider), typeof(EquipmentGUIResetButton)), -2, -3);
+			Tappable(Child(screen, "SaveButton", typeof(BoxCollider), typeof(EquipmentGUISaveButton)), 0, -3);
+			Tappable(Child(screen, "EditorBackButton", typeof(BoxCollider), typeof(EquipmentGUIBackButton)), 2, -3);
 			return screen;
 		}
 

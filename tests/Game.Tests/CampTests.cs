@@ -16,6 +16,7 @@ using Evolution.IndianHunter.World;
 using Evolution.IndianHunter.World.Items;
 using Evolution.IndianHunter.World.Resources;
 using Evolution.Web;
+using Evolution.Quests;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -141,6 +142,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ACraftSkippedWithBeaverSkinsCountsForTheBeaverSkinStepACraftWithSkinsDoesNot()
+		{
+			SignUp("Skin Saver", (ResourceType.Wood, 10), (ResourceType.Skin, 2), (ResourceType.BeaverSkin, 10));
+			Camp(UIState.TipiWeapons);
+			Quest step = new QuestManager(null).Add(new QuestInfo(0, conditions: new ConditionInfo[] { new Evolution.IndianHunter.Tutorials.Conditions.UseBeaverSkinConditionInfo() }));
+			step.Start();
+			var bow = Find<CraftingItemViewController>("Bow");
+			bow.StartCrafting();
+			Settle();
+			Assert.Equal(0, Stock.GetResourceCount(ResourceType.Skin));
+			Assert.Equal(QuestState.Active, step.State);
+			bow.UseBeaverSkinButtonClicked();
+			EngineHost.Step(2);
+			Find<CraftingInProgressViewController>().UseBeaverskins();
+			Settle();
+			Assert.Equal(QuestState.Completed, step.State);
+		}
+
+		[Fact]
 		public void Job6_PotionsAreBoughtWithinTheMaxStockConsumedAndCountedForUnlocks()
 		{
 			SignUp("Potion Brewer", (ResourceType.Wood, 45));
@@ -203,27 +223,36 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job10_BeaverSkinShopListsTheProductsAndAnUnpaidPurchaseChangesNothing()
+		public void Job10_BeaverSkinShopListsTheProductsAndATappedUnpaidPurchaseChangesNothing()
 		{
 			SignUp("Skin Buyer", (ResourceType.BeaverSkin, 3));
-			Camp(UIState.TipiBeaverSkin);
+			StateManager.LoadLevel(Level.Region_01);
+			Assert.True(Until(() => Application.loadedLevelName == "IH_Region_01"));
+			StateManager.ActiveUI = UIState.TipiBeaverSkin;
+			EngineHost.Step(2);
 			Settle();
 			var products = Object.FindObjectsOfType<IAPViewController>().OrderBy(p => p.Identifier).ToArray();
 			Assert.Equal(5, products.Length);
 			Assert.All(products, p => Assert.False(string.IsNullOrEmpty(p.Name)));
 
-			products[1].Buy();
+			// Its buy button tapped: the store answers unpaid.
+			string cancelled = null;
+			Evolution.IAP.ProductPurchaseCancelledEventHandler onCancel = reason => cancelled = reason;
+			Evolution.IAP.IAPManager.Instance.ProductPurchaseCancelled += onCancel;
+			try { TapAt(products[1].transform.Find("BuyButton").position, GameObject.FindGameObjectWithTag("UI-Camera").camera); }
+			finally { Evolution.IAP.IAPManager.Instance.ProductPurchaseCancelled -= onCancel; }
 			Settle();
+			Assert.Equal("payment not made", cancelled);
 			Assert.False(products[1].BuyingInProgress);
 			Assert.True(products[1].ReadyToBuy);
 			Assert.Equal(3, Stock.GetResourceCount(ResourceType.BeaverSkin));
 			Assert.DoesNotContain("avatar_a_headdress_all_07_01", Web.Inventory.Unlocked);
 		}
 
-		static void TapAt(Vector3 world)
+		static void TapAt(Vector3 world, UnityEngine.Camera camera = null)
 		{
 			// Screen points count from the bottom, taps (GUI points) from the top.
-			Vector3 point = UnityEngine.Camera.main.WorldToScreenPoint(world);
+			Vector3 point = (camera ?? UnityEngine.Camera.main).WorldToScreenPoint(world);
 			EngineHost.Tap(new Vector2(point.x, Screen.height - point.y));
 			EngineHost.Step(3);
 		}
@@ -320,7 +349,7 @@ namespace Game.Tests
 			Assert.Equal(2, Stock.GetResourceCount(ResourceType.Skin));
 		}
 
-		/// <summary>Taps the harvestable's marker and starts its harvest, then collects it once the server's clock has passed its end.</summary>
+		/// <summary>Taps the harvestable's marker and starts its harvest, then, once the server's clock has passed its end, taps the collect marker.</summary>
 		static void HarvestAndCollect(Harvestable harvestable)
 		{
 			TapAt(harvestable.InteractivePosition);
@@ -329,22 +358,18 @@ namespace Game.Tests
 			HarvestableInfo harvest = Assert.Single(Stock.HarvestingItems);
 			Web.TimeDif += Stock.GetRemainingTime(harvest) + 1;
 			EngineHost.Step(2);
-			Click(Find<CollectHarvestableButtonController>());
+			TapAt(harvestable.InteractivePosition);
 			Settle();
 		}
 
-		[Fact]
-		public void Job3_AnAnimalKilledInARegionIsDisposedOfInStages()
+		/// <summary>Region 1: the hunter's spear on the bison's head, a second between hits, until it falls; its corpse.</summary>
+		static Harvestable KillTheBison()
 		{
-			SignUp("Skinner", (ResourceType.Flora, 0));
 			StateManager.LoadLevel(Level.Region_01);
 			Assert.True(Until(() => Application.loadedLevelName == "IH_Region_01" && Object.FindObjectsOfType<Harvestable>().Length == 3));
 			Settle();
-			int fauna = Stock.Capacities[LevelID.Region_01].Fauna;
-
-			// The hunter's spear on the bison's head, a second between hits, until it falls.
 			var bison = Find<AnimalExtension>();
-			GameObject body = bison.gameObject, head = bison.CollisionBodyPartsHead[0];
+			GameObject head = bison.CollisionBodyPartsHead[0];
 			for (int i = 0; i < 5 && !bison.IsDead; i++)
 			{
 				bison.WeWereHit(head, head, head.transform.position, Vector3.forward);
@@ -352,25 +377,46 @@ namespace Game.Tests
 			}
 			Assert.True(bison.IsDead);
 			Settle();
-			HarvestableInfo corpse = body.GetComponent<Harvestable>().Info;
-			Assert.Equal(HarvestStage.Complete, corpse.Stage);
-			Assert.Equal(bison.OriginalLifepoints, corpse.Amount);
-			Assert.Equal(fauna - corpse.Amount, Stock.Capacities[LevelID.Region_01].Fauna);
-			Assert.Equal(corpse, Assert.Single(Stock.AnimalsToSpawn[LevelID.Region_01]));
+			return bison.GetComponent<Harvestable>();
+		}
 
-			// Disposed of: the remains that are left lie there as the next stage, with half the yield.
-			HarvestAndCollect(body.GetComponent<Harvestable>());
-			Assert.Equal(corpse.Amount, Stock.GetResourceCount(ResourceType.Flora));
-			Harvestable remains = Find<Harvestable>("Remains(Clone)");
-			Assert.Equal(HarvestStage.Skinned, remains.Info.Stage);
-			Assert.Equal(corpse.Amount / 2, remains.Info.Amount);
-			Assert.Equal(HarvestStage.Skinned, Assert.Single(Stock.AnimalsToSpawn[LevelID.Region_01]).Stage);
+		static Harvestable Corpse()
+		{
+			return Object.FindObjectsOfType<Harvestable>().SingleOrDefault(h => h.Info.HType == HarvestableType.Animal);
+		}
 
-			// The last stage leaves nothing.
-			HarvestAndCollect(remains);
-			Assert.Equal(corpse.Amount + corpse.Amount / 2, Stock.GetResourceCount(ResourceType.Flora));
-			Assert.Empty(Object.FindObjectsOfType<Harvestable>().Where(h => h.Info.HType == HarvestableType.Animal));
+		[Fact]
+		public void Job3_AnAnimalKilledInARegionYieldsSkinThenMeatThenBones()
+		{
+			SignUp("Skinner", (ResourceType.Skin, 0), (ResourceType.Food, 0), (ResourceType.Bone, 0));
+			int fauna = Stock.Capacities[LevelID.Region_01].Fauna;
+			Harvestable corpse = KillTheBison();
+			Assert.Equal(HarvestStage.Skin, corpse.Info.Stage);
+			Assert.Equal(fauna - corpse.Info.Amount, Stock.Capacities[LevelID.Region_01].Fauna);
+			Assert.Equal(corpse.Info, Assert.Single(Stock.AnimalsToSpawn[LevelID.Region_01]));
+
+			// Each stage, collected, gives its resource and leaves the next with a damped yield; the bones are the last.
+			int amount = corpse.Info.Amount;
+			foreach (ResourceType resource in new[] { ResourceType.Skin, ResourceType.Food, ResourceType.Bone })
+			{
+				HarvestAndCollect(corpse);
+				Assert.Equal(amount, Stock.GetResourceCount(resource));
+				amount = (int)(amount * ResourceManager.ResourceDampingFactor);
+				corpse = Corpse();
+			}
+			Assert.Null(corpse);
 			Assert.Empty(Stock.AnimalsToSpawn[LevelID.Region_01]);
+		}
+
+		[Fact]
+		public void ACorpseLeftInARegionIsThereWhenTheRegionIsLoadedAgain()
+		{
+			SignUp("Corpse Keeper");
+			HarvestableInfo corpse = KillTheBison().Info;
+			StateManager.LoadLevel(Level.Region_01);
+			Assert.True(Until(() => Application.loadedLevelName == "IH_Region_01" && Object.FindObjectsOfType<Harvestable>().Length == 4));
+			Assert.True(corpse.Equals(Corpse().Info));
+			Assert.Equal(HarvestStage.Skin, Corpse().Info.Stage);
 		}
 
 		/// <summary>Drags a control's centre onto the centre of another, as a finger does.</summary>
@@ -381,7 +427,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job7_AQuestStartsTheBuildAndThePiecesDroppedInOrderBuildTheItem()
+		public void Job7_Level5sQuestBuildsTheWaterbagFromThePartsPickedUpByDraggingThemInOrder()
 		{
 			// The level is started from the map, so its HUD screen is shown as the state changes.
 			LayoutUI.Load();
@@ -390,42 +436,35 @@ namespace Game.Tests
 			EngineHost.Step(3);
 			var player = Object.FindObjectOfType<PlayerRideCharacter>();
 			var waterbag = ItemLibrary.GetItem(IH_ItemType.ITEM_WATERBAG);
-			foreach (var part in waterbag.BuildItemResources) player.Inventory.CreateSlot(part.Item).Count = 1;
-			var heard = new List<ActionState>();
-			Action<ActionData> listen = a => { if (a.Name == "BUILD_ACTION") heard.Add(a.State); };
-			EvoApplication.ActionChannels["GAMEOBJECTS"].Add(listen);
-			try
+			// The tracks, the parts on the way back, then the level's end.
+			foreach (float z in new[] { 12f, -2f, -3f, -4f, -5f, -6f, -15f })
 			{
-				player.Quests.Add(new QuestInfo(9001, actions: new TriggerInfo[] { new ItemBuildInterface.BuildTriggerInfo(waterbag) }) { Name = "CAMP_BUILD_WATERBAG" }).Start();
-				var build = (ItemBuildInterface)Lanvovio.Mobile.UIContext.Instance["STATIC:BuildInterface"];
-				Assert.True(build.Visible);
-				Assert.Equal(new[] { ActionState.Started }, heard);
-				// The pieces lie shuffled: each is known by its picture.
-				var pieces = build.Children.OfType<Lanvovio.Mobile.UI.Image>().ToDictionary(i => i.Texture.name);
-				Func<int, Lanvovio.Mobile.UI.Image> piece = i => pieces[waterbag.BuildItemResources[i].Item.IconLarge];
-
-				// A piece out of order sends every piece back; then all in order build the waterbag.
-				DragOnto(piece(1), build.TargetImage);
-				Assert.True(piece(1).Enabled);
-				for (int i = 0; i < waterbag.BuildItemResources.Count; i++)
-				{
-					DragOnto(piece(i), build.TargetImage);
-					Assert.False(piece(i).Enabled);
-				}
-				Assert.Equal(1, player.Inventory.CreateSlot(waterbag).Count);
-				Assert.All(waterbag.BuildItemResources, part => Assert.Equal(0, player.Inventory.CreateSlot(part.Item).Count));
-
-				// A tap on the finished blueprint closes the interface.
-				Lanvovio.Mobile.UI.Control blueprint = build.TargetImage;
-				EngineHost.Tap(blueprint.GlobalPosition + blueprint.Size / 2);
+				player.transform.position = new Vector3(0f, 0.05f, z);
 				EngineHost.Step(3);
-				Assert.False(build.Visible);
-				Assert.Equal(new[] { ActionState.Started, ActionState.Stopped }, heard);
 			}
-			finally
+			var build = (ItemBuildInterface)Lanvovio.Mobile.UIContext.Instance["STATIC:BuildInterface"];
+			Assert.True(build.Visible);
+			// The pieces lie shuffled: each is known by its picture.
+			var pieces = build.Children.OfType<Lanvovio.Mobile.UI.Image>().ToDictionary(i => i.Texture.name);
+			Func<int, Lanvovio.Mobile.UI.Image> piece = i => pieces[waterbag.BuildItemResources[i].Item.IconLarge];
+
+			// A piece out of order sends every piece back; then all in order build the waterbag.
+			DragOnto(piece(1), build.TargetImage);
+			Assert.True(piece(1).Enabled);
+			for (int i = 0; i < waterbag.BuildItemResources.Count; i++)
 			{
-				EvoApplication.ActionChannels["GAMEOBJECTS"].Remove(listen);
+				DragOnto(piece(i), build.TargetImage);
+				Assert.False(piece(i).Enabled);
 			}
+			Assert.Equal(1, player.Inventory.CreateSlot(waterbag).Count);
+			Assert.All(waterbag.BuildItemResources, part => Assert.Equal(0, player.Inventory.CreateSlot(part.Item).Count));
+
+			// A tap on the finished blueprint closes the interface and ends the level's task.
+			Lanvovio.Mobile.UI.Control blueprint = build.TargetImage;
+			EngineHost.Tap(blueprint.GlobalPosition + blueprint.Size / 2);
+			EngineHost.Step(3);
+			Assert.False(build.Visible);
+			Assert.True(Until(() => Application.loadedLevelName != "IH_Level_05"));
 		}
 
 		static EquipmentGUIItemButton[] GridItems()
