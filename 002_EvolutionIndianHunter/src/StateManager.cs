@@ -889,8 +889,9 @@ using System.IO;
             ApplyGlowOnDecals();
 
             REFACTOR_LEGACY_TODO.CombatMode = false;
-            // Loads of the map keep the current UI state and send no mission record. Every other
-            // level first resets the UI to Undefined and records the start.
+            // Loads of the map keep the current UI state until the map is loaded and send no
+            // mission record. Every other level first resets the UI to Undefined and records the
+            // start.
             if(level != Level.Map)
                 ActiveUI = UIState.Undefined;
 
@@ -1115,6 +1116,8 @@ using System.IO;
 
             // UIType switches to Game only after LevelLoaded handlers ran.
             StateManager.UIType = UIType.Game;
+            // The loaded level's screen: the map's, or the HUD of a running level.
+            ActiveUI = level == Level.Map ? UIState.Map : UIState.IngameHUD;
             RaycastListener.Instance.Active = true;
             // Clears any pause left over from before the load.
             Time.timeScale = 1;

@@ -37,7 +37,7 @@ public class ActivateTutorialTrigger : MonoBehaviour
     private void OnActionDataReceived(ActionData obj)
     {
         // _popup is never assigned here, so the last check never blocks a popup.
-        if (obj.Name != ActionIdentifier || TutorialPrefab == null || _popup != null) return;
+        if (obj.Name != ActionIdentifier || TutorialPrefab == null || !Evolution.IndianHunter.StateManager.TutorialsEnabled || _popup != null) return;
 
         // A Tag that is not a string, or is missing, becomes empty text.
         var content = obj.Tag as string;

@@ -88,13 +88,13 @@ public class BackButton : MonoBehaviour
 				SaveEquipment();
 				StateManager.ActiveUI = UIState.HuntingTipiSelection;
 				break;
-				// Tipi
+				// Tipi (the camp hub is on the map)
 			case UIState.OptionMenu:
 			case UIState.Achievements:
 			case UIState.TipiMainMenu:
 			case UIState.Challenge :
 			case UIState.Compete :
-				StateManager.ActiveUI = UIState.Tipi;
+				StateManager.ActiveUI = UIState.Map;
 				break;
 				// Equipment Shop Buttons
 			case UIState.EquipmentShopSlotWeapon:

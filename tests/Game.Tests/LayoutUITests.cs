@@ -33,7 +33,7 @@ namespace Game.Tests
 		{
 			Load(true);
 			var screens = UIContext.Instance.OfType<UIStateContainer>().ToDictionary(c => c.Name, c => c.State);
-			Assert.Equal(UIState.Undefined, screens["IH:Ingame"]);
+			Assert.Equal(UIState.IngameHUD, screens["IH:Ingame"]);
 			Assert.Equal(UIState.LoginMenu, screens["IH:Login"]);
 			Assert.Equal(UIState.ConnectionError, screens["IH:ConnectionError"]);
 			Assert.Equal(UIState.Loading, screens["IH:Loading"]);

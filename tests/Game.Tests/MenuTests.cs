@@ -125,6 +125,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void LeavingALevelByItsMenuEndsOnTheMapScreen()
+		{
+			WithMouse(() =>
+			{
+				SignUp("Menu Leaver", "menu.org");
+				StateManager.LoadLevel(Level.Level_04);
+				EngineHost.Wait(1);
+				Click("ingameMenuButton");
+				Click("leaveLevelButton");
+				Assert.True(Until(() => Application.loadedLevelName == "IH_Map"));
+				Assert.Equal(new[] { "IH:Map" }, Screens());
+			});
+		}
+
+		[Fact]
 		public void Job4_VolumesLanguageTutorialsDifficultyAndCodes()
 		{
 			WithMouse(() =>

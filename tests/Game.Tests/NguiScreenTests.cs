@@ -103,7 +103,7 @@ namespace Game.Tests
 			Assert.Equal(UIState.OptionMenu, StateManager.ActiveUI);
 			EngineHost.Wait(0.6f);
 			back.OnClick();
-			Assert.Equal(UIState.Tipi, StateManager.ActiveUI);
+			Assert.Equal(UIState.Map, StateManager.ActiveUI);
 
 			// Alerts and unlock popups open in the popup panel and close on the next screen.
 			PopupManager.Instance.Alert("IH_NOT_ENOUGH_WORKER_DESC", "IH_NOT_ENOUGH_WORKER_TITLE");
@@ -116,7 +116,7 @@ namespace Game.Tests
 			var unlocked = Find<UnlockViewController>();
 			Assert.Equal("IH_EQUIP_AVATAR_A_PINNY_ALL_08_01", unlocked.TitleKey);
 			Assert.Equal("EquipmentItems/avatar_a_pinny_all_08_01", unlocked.ImagePath);
-			StateManager.ActiveUI = UIState.Map;
+			StateManager.ActiveUI = UIState.TipiMainMenu;
 			EngineHost.Step();
 			Assert.Empty(Object.FindObjectsOfType<NotificationViewController>());
 			Assert.Empty(Object.FindObjectsOfType<UnlockViewController>());
@@ -353,6 +353,7 @@ namespace Game.Tests
 
 				summary.OnContinue();
 				Assert.True(Until(() => Application.loadedLevelName == "IH_Map"));
+				Assert.Equal(UIState.Map, StateManager.ActiveUI);
 				Assert.Equal("Music/Map", MusicPlayer.Instance.audio.clip.name);
 				Settle();
 			}
@@ -513,6 +514,7 @@ namespace Game.Tests
 		public void Job2_ThePauseMenuOfALevelStopsTimeTogglesSensesAndLeaves()
 		{
 			SignUp("Pause Taker");
+			LayoutUI.Load();
 			bool senses = StateManager.AreSensesActive;
 			StateManager.LoadLevel(Level.Level_04);
 			EngineHost.Wait(1);
@@ -527,13 +529,14 @@ namespace Game.Tests
 				Assert.Equal(senses ? "UI/Buttons/senses_off" : "UI/Buttons/senses_on", menu.AnimalSensesButton.mainTexture.name);
 				menu.Dismiss();
 				EngineHost.Step();
-				Assert.Equal(UIState.IngameHUD, StateManager.ActiveUI);
+				Assert.Equal(new[] { "IH:Ingame" }, LayoutUI.Screens());
 				Assert.Equal(1f, Time.timeScale);
 				Assert.True(RaycastListener.Instance.Active);
 
 				Click(Find<SwitchMenuBehaviour>("PauseButton"));
 				Find<InGameMenuViewController>().OnQuitLevelClick();
 				Assert.True(Until(() => Application.loadedLevelName == "IH_Map"));
+				Assert.Equal(new[] { "IH:Map" }, LayoutUI.Screens());
 				Assert.Equal(1f, Time.timeScale);
 			}
 			finally

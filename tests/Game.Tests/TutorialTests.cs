@@ -81,15 +81,12 @@ namespace Game.Tests
 				Assert.Equal(1, PlayerPrefs.GetInt("IH_HAS_BEEN_ON_MAP"));
 
 				// The first region played to its end (as its button and its HUD's leave button do)
-				// and the map shown again: the step's conditions hold, its trigger shows the region
+				// ends on the map's screen: the step's conditions hold, its trigger shows the region
 				// tutorial and the next step starts, highlighting the region's button.
 				StateManager.LoadLevel(Level.Region_01);
 				EngineHost.Wait(1);
 				StateManager.LeaveLevel(true, false);
 				EngineHost.Wait(1);
-				Assert.Equal(QuestState.Active, StateOf("IH_TUTORIAL_LEVEL02_COMPLETED"));
-				StateManager.ActiveUI = UIState.Map;
-				EngineHost.Step();
 				Assert.Equal(QuestState.Completed, StateOf("IH_TUTORIAL_LEVEL02_COMPLETED"));
 				Assert.Equal(new[] { "IH_TUTORIAL_JUMP", "IH_TUTORIAL_RIDING", "IH_TUTORIAL_GO_INTO_REGION" }, Stored());
 				Assert.Equal(1, PlayerPrefs.GetInt("IH_HIGHLIGHT_REGION_01_BUTTON"));
@@ -116,6 +113,34 @@ namespace Game.Tests
 			finally
 			{
 				StateManager.TutorialsEnabled = enabled;
+			}
+		}
+
+		[Fact]
+		public void WithTutorialsOffInTheOptionsANewPlayerGetsNoTutorial()
+		{
+			NewPlayer("Tutor Teal", "teal@tutorial.org");
+			bool enabled = StateManager.TutorialsEnabled;
+			StateManager.TutorialsEnabled = true;
+			Application.platform = RuntimePlatform.WindowsPlayer;
+			try
+			{
+				Click("mapOptionsButton");
+				Click("tutorialToggle");
+				// A running step shows no popup: the first region played and left.
+				StateManager.LoadLevel(Level.Region_01);
+				EngineHost.Wait(1);
+				StateManager.LeaveLevel(true, false);
+				EngineHost.Wait(1);
+				Assert.Empty(UnityEngine.Object.FindObjectsOfType<TutorialViewController>());
+				// A new player's steps do not start.
+				NewPlayer("Tutor Tit", "tit@tutorial.org");
+				Assert.Empty(Running());
+			}
+			finally
+			{
+				StateManager.TutorialsEnabled = enabled;
+				Application.platform = RuntimePlatform.IPhonePlayer;
 			}
 		}
 

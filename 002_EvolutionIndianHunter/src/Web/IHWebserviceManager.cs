@@ -2473,7 +2473,7 @@ namespace Evolution.IndianHunter.Web
 
 
 
-			if(!StateManager.DeveloperViewEnabled)
+			if(!StateManager.DeveloperViewEnabled && StateManager.TutorialsEnabled)
 				StateManager.TutorialManager.StartTutorials();
 			
 			ConsumeWebService("getresources", "", (s) => {UnityEngine.Debug.LogWarning("Returned to map here"); dataLoaded = true; 
