@@ -59,14 +59,17 @@ namespace Host
 
 		/// <summary>
 		/// IN_Main's NGUI root, kept across loads: the end-of-level summary, shown over the menu
-		/// background once a level is left. (The connection view, WebServiceViewController, is not
-		/// placed: on the web-service manager it would log the layout UI's guest out.)
+		/// background once a level is left, and the overlay the connection view on the web-service
+		/// manager (WebServiceViewController) shows while the client tries again.
 		/// </summary>
 		static void AddMainUI()
 		{
 			var root = new GameObject("NGUI Root (Main)", typeof(UIPanel));
 			Object.DontDestroyOnLoad(root);
 			AddContainers(root, UIState.Highscores);
+			var overlay = Child(root, "TimeoutOverlay", typeof(UIPanel));
+			overlay.SetActive(false);
+			IHWebserviceManager.Instance.gameObject.AddComponent<WebServiceViewController>().TimeoutOverlay = overlay.transform;
 		}
 
 		/// <summary>
@@ -159,8 +162,8 @@ namespace Host
 		/// <summary>
 		/// What a menu scene adds to the camp UI (CampScenes.AddCampUI): the back button on its
 		/// background, the inbox button, the new-message popups over the map, the options, the
-		/// containers of the account screens, the profile and the duel's result, and a map button
-		/// that opens the first region's level popup.
+		/// containers of the account screens, the profile and the duel's result with the buttons that
+		/// switch to the first three, and a map button that opens the first region's level popup.
 		/// </summary>
 		public static GameObject AddMenuUI(GameObject root)
 		{
@@ -185,6 +188,8 @@ namespace Host
 
 			AddOptions(root);
 			AddContainers(root, UIState.ForgotPasswordMenu, UIState.ChangePassword, UIState.Profile, UIState.ChallengeResultScreen);
+			foreach (UIState state in new[] { UIState.Profile, UIState.ChangePassword, UIState.ForgotPasswordMenu })
+				Child(root, state + "Button", typeof(BoxCollider), typeof(SwitchMenuBehaviour)).GetComponent<SwitchMenuBehaviour>().StateToSwitchTo = state;
 
 			var open = Child(root, "Region_01LevelButton", typeof(BoxCollider), typeof(OpenPopup)).GetComponent<OpenPopup>();
 			open.myPrefab = Load("Prefabs/UI/LevelPopup");

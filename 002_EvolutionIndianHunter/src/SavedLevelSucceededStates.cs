@@ -154,8 +154,8 @@ namespace Evolution.IndianHunter
                 IHWebserviceManager.Instance.GetGroupValues("LEVELSTATES", (str) =>
                 {
 
-                    // A null reply leaves all flags untouched.
-                    if(str == null)
+                    // A null reply, or an empty group (no pairs), leaves all flags untouched.
+                    if(str == null || str.Pairs == null)
                     {
                         return;
                     }

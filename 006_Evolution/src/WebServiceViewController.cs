@@ -30,6 +30,8 @@ public class WebServiceViewController : MonoBehaviour
 
 	private void WrongLogin()
 	{
+		// A failed login (the start's without a stored user, the guest's) is the manager's to answer.
+		if (!IHWebserviceManager.Instance.LoggedIn) return;
 		IHWebserviceManager.Instance.Logout();
 		StateManager.ActiveUI = Evolution.IndianHunter.GUI.UIState.LoginMenu;
 	}
@@ -47,9 +49,9 @@ public class WebServiceViewController : MonoBehaviour
 		TimeoutOverlay.gameObject.SetActive(false);
 		 
 		Debug.LogWarning("Connectino Timed Out");
-		// Leaves the login and loading screens in place rather than replacing them with the
-		// timeout screen.
-		if (StateManager.ActiveUI != Evolution.IndianHunter.GUI.UIState.LoginMenu && StateManager.ActiveUI != Evolution.IndianHunter.GUI.UIState.Loading)
+		// Leaves the login and loading screens, and a guest's (not logged in) screens, in place
+		// rather than replacing them with the timeout screen.
+		if (IHWebserviceManager.Instance.LoggedIn && StateManager.ActiveUI != Evolution.IndianHunter.GUI.UIState.LoginMenu && StateManager.ActiveUI != Evolution.IndianHunter.GUI.UIState.Loading)
 			StateManager.ActiveUI = Evolution.IndianHunter.GUI.UIState.Timeout;
 
 	}

@@ -62,15 +62,17 @@ namespace Game.Tests
 				Click("clanPawnee");
 				Assert.Equal(Clan.Pawnee, Web.Clan);
 				Assert.Equal(new[] { "IH:Registration" }, Screens());
+				// Without a name the service refuses: back to the login screen, no one logged in.
+				Click("registerButton");
+				Assert.True(Until(() => StateManager.ActiveUI == UIState.LoginMenu));
+				Assert.False(Web.LoggedIn);
+				Click("registerMenuButton");
+				Click("clanPawnee");
 				TypeInto("RegisterUsername", "Menu Heron");
 				TypeInto("RegisterMail", "heron@menu.org");
 				TypeInto("RegisterPassword", "h3ron");
-				// IHRegisterButtonBehaviour's click handler is empty as written: the button sends nothing.
+				// Registered, logged in, the map.
 				Click("registerButton");
-				Assert.Equal(0, Web.GetComponent<EvoHttpConnection>().PendingRequestCount);
-				Assert.Equal(UIState.RegistrationMenu, StateManager.ActiveUI);
-				// The service call a scene binding makes with the form's texts: registered, logged in, the map.
-				Web.Register(Get<TextField>("RegisterUsername").Text, Get<TextField>("RegisterPassword").Text, Get<TextField>("RegisterMail").Text);
 				Assert.True(Until(() => StateManager.ActiveUI == UIState.Map));
 				Settle();
 				Assert.Equal(new[] { "IH:Map" }, Screens());
@@ -94,13 +96,13 @@ namespace Game.Tests
 				Assert.Equal(new[] { "IH:Login" }, Screens());
 				TypeInto("LoginUsername", "heron@menu.org");
 				TypeInto("LoginPassword", "wrong");
-				Click("loginButton");	// IHLoginButtonBehaviour's click handler is empty as written
-				Assert.Equal(0, Web.GetComponent<EvoHttpConnection>().PendingRequestCount);
-				Web.Login(Get<TextField>("LoginUsername").Text, Get<TextField>("LoginPassword").Text);
+				Click("loginButton");
 				Settle();
 				Assert.Equal(new[] { "IH:Login" }, Screens());
 				Assert.False(Web.LoggedIn);
-				Web.Login("heron@menu.org", "h3ron");
+				Get<TextField>("LoginPassword").Text = "";
+				TypeInto("LoginPassword", "h3ron");
+				Click("loginButton");
 				Assert.True(Until(() => StateManager.ActiveUI == UIState.Map));
 				Settle();
 				Assert.True(Web.LoggedIn);

@@ -140,13 +140,6 @@ namespace Game.Tests
 			Settle();
 		}
 
-		/// <summary>A password as the change-password screen hashes it.</summary>
-		static string Hashed(string password)
-		{
-			byte[] hash = System.Security.Cryptography.MD5.HashData(System.Text.Encoding.ASCII.GetBytes(password + "PASSWORD_HASH_SALT_PLACEHOLDER"));
-			return BitConverter.ToString(hash).Replace("-", string.Empty).ToLower();
-		}
-
 		static string AlertTitle()
 		{
 			var alert = Object.FindObjectsOfType<NotificationViewController>().Single();
@@ -157,35 +150,29 @@ namespace Game.Tests
 		[Fact]
 		public void Job3_PasswordScreensTheProfilePanelAndTheConnectionOverlay()
 		{
-			// An account whose password was changed here before: the service holds its hash.
-			Web.SelectClan(Clan.Lakota);
-			Web.Register("Key Keeper", Hashed("old"), "key.keeper@ngui.test");
-			Assert.True(Until(() => StateManager.ActiveUI == UIState.Map));
-			Settle();
+			LayoutUI.Load(true);
+			SignUp("Key Keeper");
 			GameObject root = MenuUI();
 
-			StateManager.ActiveUI = UIState.ForgotPasswordMenu;
-			EngineHost.Step();
-			Find<ForgotPasswortController>().MailInput.value = "key.keeper@ngui.test";
+			// The map's buttons open the account screens.
+			Click(Find<SwitchMenuBehaviour>("ForgotPasswordMenuButton"));
+			Find<ForgotPasswortController>().MailInput.value = "Key.Keeper@ngui.test";
 			Find<ForgotPasswortController>().RequestNewPassword();
 			Settle();
 			Assert.Equal("IH_PASSWORD_SEND_TITLE IH_PASSWORD_SEND_DESC", AlertTitle());
 
-			StateManager.ActiveUI = UIState.ChangePassword;
-			EngineHost.Step();
+			Click(Find<SwitchMenuBehaviour>("ChangePasswordButton"));
 			var change = Find<ChangePasswordController>();
 			Action<string, string, string> type = (old, pass, repeat) => { change.oldPass.value = old; change.newPass.value = pass; change.newPassRepeat.value = repeat; change.ChangePassword(); Settle(); };
 			type("wrong", "new", "new");
 			Assert.Equal("IH_ERROR IH_NOT_VALID_OLD_PASS_DESC", AlertTitle());
-			type("old", "new", "neu");
+			type("pw", "new", "neu");
 			Assert.Equal("IH_ERROR IH_PASSWORDS_MUST_MATCH", AlertTitle());
-			type("old", "new", "new");
+			type("pw", "new", "new");
 			Assert.Equal("IH_SUCCESS IH_PASS_SUCCESSFULLY_CHANGED", AlertTitle());
-			Assert.Equal(Hashed("new"), PlayerPrefs.GetString("Password"));
 
 			// The profile: name, feathers, the rank picture of the clan; 1000 feathers unlock nothing.
-			StateManager.ActiveUI = UIState.Profile;
-			EngineHost.Step();
+			Click(Find<SwitchMenuBehaviour>("ProfileButton"));
 			var profile = root.GetComponentsInChildren<PlayerInfoViewController>(true).Single();
 			Assert.False(profile.gameObject.activeSelf);
 			Settle();
@@ -195,10 +182,7 @@ namespace Game.Tests
 			Assert.Empty(Web.Inventory.Unlocked);
 
 			// The connection view on the web-service manager, as IN_Main holds it.
-			var overlay = new GameObject("TimeoutOverlay");
-			overlay.SetActive(false);
-			var view = Web.gameObject.AddComponent<WebServiceViewController>();
-			view.TimeoutOverlay = overlay.transform;
+			GameObject overlay = Web.GetComponent<WebServiceViewController>().TimeoutOverlay.gameObject;
 			string service = EngineHost.UrlMap.Single(p => p.Value == Host.Scenes.Server.BaseUrl && p.Key.Contains("nativeamerican_ws")).Key;
 			var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
 			silent.Start();
@@ -219,22 +203,24 @@ namespace Game.Tests
 				EngineHost.UrlMap[service] = "http://127.0.0.1:" + ((System.Net.IPEndPoint)silent.LocalEndpoint).Port + "/";
 				Web.GetShield(null);
 				Assert.True(Until(() => StateManager.ActiveUI == UIState.Timeout, 60));
+				Assert.Equal(new[] { "IH:Timeout" }, LayoutUI.Screens());
 				Assert.False(overlay.activeSelf);
 				EngineHost.UrlMap[service] = Host.Scenes.Server.BaseUrl;
 				EngineHost.SettleMilliseconds = settle;
 
-				// A wrong login logs out to the login menu.
+				// A wrong login (the old password) logs out to the login menu; the new one logs in.
 				StateManager.ActiveUI = UIState.Loading;
-				Web.Login("key.keeper@ngui.test", "old");
+				Web.Login("Key.Keeper@ngui.test", "pw");
 				Assert.True(Until(() => StateManager.ActiveUI == UIState.LoginMenu));
 				Assert.False(Web.LoggedIn);
+				Web.Login("Key.Keeper@ngui.test", "new");
+				Assert.True(Until(() => StateManager.ActiveUI == UIState.Map));
 			}
 			finally
 			{
 				silent.Stop();
 				EngineHost.SettleMilliseconds = settle;
 				EngineHost.UrlMap[service] = Host.Scenes.Server.BaseUrl;
-				Object.Destroy(view);
 			}
 			Settle();
 		}

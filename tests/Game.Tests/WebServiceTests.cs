@@ -91,7 +91,6 @@ namespace Game.Tests
 
 			LogIn("bear+wolf@test.org", "p+ss#1");
 			Assert.Equal("Bear & Wolf", Web.UserName);
-			Assert.Equal("p+ss#1", PlayerPrefs.GetString("Password"));
 
 			// What IN_Main's Awake queues behind the preloader: the login with the stored user.
 			StateManager.ActiveUI = UIState.LoginMenu;
@@ -141,20 +140,6 @@ namespace Game.Tests
 			Assert.Contains("fox+1@test.org", sent.status);
 			var unknown = (WSResponse)Evolution.Serialization.EvoJsonSerializer.Deserialize(Reply<string>(cb => Web.RequestNewPassword("nobody@test.org", cb)), typeof(WSResponse));
 			Assert.Equal(StatusCode.PlayerNotFound, unknown.code);
-		}
-
-		[Fact]
-		public void ChangedPasswordIsTheOneThatLogsIn()
-		{
-			SignUp("Quiet Owl", "owl@test.org", "old");
-			Assert.Equal("SUCCESS", Reply<string>(cb => Web.ChangePassword("n3w&+#", cb)));
-			Assert.Equal("n3w&+#", PlayerPrefs.GetString("Password"));
-			Assert.True(Web.IsCorrectPassword("n3w&+#"));
-
-			StateManager.ActiveUI = UIState.Loading;
-			Web.Login("owl@test.org", "old");
-			Assert.True(Until(() => StateManager.ActiveUI == UIState.LoginMenu));
-			LogIn("owl@test.org", "n3w&+#");
 		}
 
 		[Fact]

@@ -1945,7 +1945,7 @@ namespace Evolution.IndianHunter.Web
 
 		public void Login(string mail, string passClear)
 		{
-			ProcessAuthentification(mail, passClear);
+			ProcessAuthentification(mail, GetSaltedHashForPassword(passClear));
 		}
 
 
@@ -1967,9 +1967,9 @@ namespace Evolution.IndianHunter.Web
 			try
 			{
 				_mail = mailAdress;
-				_password = passClear;
+				_password = GetSaltedHashForPassword(passClear);
 				
-				ConsumeWebServiceWithPass("Register", "{ \"ClanId\":" + Clan.ToString("D") +"" + ",\"PlayerName\":\""+ username + "\"}",  (json)=> {ProcessRegisterUser(json); }, passClear, mailAdress);
+				ConsumeWebServiceWithPass("Register", "{ \"ClanId\":" + Clan.ToString("D") +"" + ",\"PlayerName\":\""+ username + "\"}",  (json)=> {ProcessRegisterUser(json); }, _password, mailAdress);
                 
 			} catch(Exception e)
 			{
@@ -2300,6 +2300,13 @@ namespace Evolution.IndianHunter.Web
 			key = System.Convert.ToBase64String(keyData);
 			
 			return key;
+		}
+
+		/// <summary>The password as the service and the prefs keep it, hashed as ChangePasswordController hashes it.</summary>
+		private string GetSaltedHashForPassword(string passClear)
+		{
+			byte[] hash = new MD5CryptoServiceProvider().ComputeHash(Encoding.ASCII.GetBytes(passClear + "PASSWORD_HASH_SALT_PLACEHOLDER"));
+			return BitConverter.ToString(hash).Replace("-", string.Empty).ToLower();
 		}
 
 		#endregion

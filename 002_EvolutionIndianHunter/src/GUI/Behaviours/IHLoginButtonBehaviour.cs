@@ -9,8 +9,7 @@ using Evolution.IndianHunter.GUI.Controls;
 namespace Evolution.IndianHunter.GUI.Behaviours
 {
 	/// <summary>
-	/// Login button behaviour whose click handler does nothing, so a click only runs what the base
-	/// class wires up.
+	/// Login button behaviour: a click logs in with the mail and password typed on the login screen.
 	/// </summary>
 	internal class IHLoginButtonBehaviour : LoginButtonBehaviour {
 		protected override void Initialize (Button target)
@@ -19,12 +18,9 @@ namespace Evolution.IndianHunter.GUI.Behaviours
 		}
 
 		
-		/// <summary>
-		/// Overriding with an empty body keeps the base click handling from running.
-		/// </summary>
 		protected override void HandleTargetClicked()
 		{
-			
+			Web.IHWebserviceManager.Instance.Login((UIContext.Instance["LoginUsername"] as TextField).Text, (UIContext.Instance["LoginPassword"] as TextField).Text);
 		}
 	}
 }

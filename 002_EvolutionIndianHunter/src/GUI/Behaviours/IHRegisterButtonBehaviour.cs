@@ -8,7 +8,7 @@ using Evolution.IndianHunter.GUI.Controls;
 namespace Evolution.IndianHunter.GUI.Behaviours
 {
 	/// <summary>
-	/// Register button behaviour with an empty click handler.
+	/// Register button behaviour: a click registers the name, mail and password typed on the form.
 	/// </summary>
 	internal class IHRegisterButtonBehaviour : RegisterButtonBehaviour
 	{
@@ -32,11 +32,9 @@ namespace Evolution.IndianHunter.GUI.Behaviours
 
 		#region Event-Handling
 
-		/// <summary>
-		/// Empty override, so a click has no effect beyond the subscription.
-		/// </summary>
 		protected override void HandleTargetClicked()
 		{
+			Web.IHWebserviceManager.Instance.Register((UIContext.Instance["RegisterUsername"] as TextField).Text, (UIContext.Instance["RegisterPassword"] as TextField).Text, (UIContext.Instance["RegisterMail"] as TextField).Text);
 		}
 
 		#endregion
