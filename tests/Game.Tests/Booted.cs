@@ -66,11 +66,30 @@ namespace Game.Tests
 			return got;
 		}
 
-		/// <summary>Signs up a new Lakota player with a mail at the domain; the client then loads its data and the map.</summary>
+		/// <summary>
+		/// Signs up a new Lakota player with a mail at the domain on the layout's screens (clicked
+		/// with the mouse); the client then loads its data and the map.
+		/// </summary>
 		public static void SignUp(string name, string domain)
 		{
-			Web.SelectClan(Evolution.IndianHunter.Web.Clan.Lakota);
-			Web.Register(name, "pw", name.Replace(" ", ".") + "@" + domain);
+			LayoutUI.Load(true);
+			RuntimePlatform platform = Application.platform;
+			Application.platform = RuntimePlatform.WindowsPlayer;
+			try
+			{
+				Evolution.IndianHunter.StateManager.ActiveUI = Evolution.IndianHunter.GUI.UIState.LoginMenu;
+				EngineHost.Step();
+				LayoutUI.Click("registerMenuButton");
+				LayoutUI.Click("clanLakota");
+				foreach (var field in new[] { ("RegisterUsername", name), ("RegisterMail", name.Replace(" ", ".") + "@" + domain), ("RegisterPassword", "pw") })
+				{
+					LayoutUI.Get<Lanvovio.Mobile.UI.TextField>(field.Item1).Text = "";
+					LayoutUI.Click(field.Item1);
+					EngineHost.Type(field.Item2);
+				}
+				LayoutUI.Click("registerButton");
+			}
+			finally { Application.platform = platform; }
 			Xunit.Assert.True(Until(() => Evolution.IndianHunter.StateManager.ActiveUI == Evolution.IndianHunter.GUI.UIState.Map));
 		}
 

@@ -77,7 +77,8 @@ namespace Game.Tests
 			Application.platform = RuntimePlatform.WindowsPlayer;
 			try
 			{
-				StateManager.ActiveUI = UIState.LoginMenu;
+				// A guest: no one logged in (the service's refusals of the guest's calls change no screen).
+				IHWebserviceManager.Instance.Logout();
 				EngineHost.Step();
 				Click("guestLoginButton");
 				Assert.Equal(new[] { "IH:MainMenu" }, Screens());

@@ -71,9 +71,17 @@ namespace Game.Tests
 				TypeInto("RegisterUsername", "Menu Heron");
 				TypeInto("RegisterMail", "heron@menu.org");
 				TypeInto("RegisterPassword", "h3ron");
-				// Registered, logged in, the map.
-				Click("registerButton");
-				Assert.True(Until(() => StateManager.ActiveUI == UIState.Map));
+				// Registered, logged in, the map; the new player's data loads without an error.
+				var log = new System.IO.StringWriter();
+				var console = Console.Out;
+				Console.SetOut(log);
+				try
+				{
+					Click("registerButton");
+					Assert.True(Until(() => StateManager.ActiveUI == UIState.Map));
+				}
+				finally { Console.SetOut(console); }
+				Assert.DoesNotContain("Exception:", log.ToString());
 				Settle();
 				Assert.Equal(new[] { "IH:Map" }, Screens());
 				Assert.True(Web.LoggedIn);

@@ -150,7 +150,6 @@ namespace Game.Tests
 		[Fact]
 		public void Job3_PasswordScreensTheProfilePanelAndTheConnectionOverlay()
 		{
-			LayoutUI.Load(true);
 			SignUp("Key Keeper");
 			GameObject root = MenuUI();
 
