@@ -37,7 +37,7 @@ namespace Host
 			PlayerPrefs.Save();
 		}
 
-		static bool Run(string line)
+		public static bool Run(string line)
 		{
 			string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			string rest = line.Substring(w[0].Length).Trim();
@@ -50,9 +50,17 @@ namespace Host
 				case "type": EngineHost.Type(rest); EngineHost.Step(); break;
 				case "key": EngineHost.Key(KeyOf(w[1])); EngineHost.Step(2); break;
 				case "hold":
-					int frames = Math.Max(1, (int)(Num(w[2]) / EngineHost.FrameTime));
-					EngineHost.Key(KeyOf(w[1]), frames);
-					EngineHost.Step(frames + 1);
+					// Keys held together (LeftAlt+UpArrow) go down one a frame and up, last first, after the time.
+					KeyCode[] keys = w[1].Split('+').Select(KeyOf).ToArray();
+					foreach (KeyCode k in keys) EngineHost.KeyState(k, true);
+					EngineHost.Wait(Num(w[2]));
+					foreach (KeyCode k in keys.Reverse()) EngineHost.KeyState(k, false);
+					EngineHost.Step(keys.Length);
+					break;
+				case "drag":
+					int moves = Math.Max(1, (int)(Num(w[5]) / EngineHost.FrameTime));
+					EngineHost.Drag(new Vector2(Num(w[1]), Num(w[2])), new Vector2(Num(w[3]), Num(w[4])), moves);
+					EngineHost.Step(moves + 2);
 					break;
 				case "ui": PrintUI(); break;
 				case "objects":
