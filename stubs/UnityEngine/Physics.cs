@@ -421,7 +421,8 @@ namespace UnityEngine
             foreach (var pair in _Touching.Where(p => !now.Contains(p)).ToArray())
             {
                 if (!pair.Item1.isTrigger && !pair.Item2.isTrigger) continue;
-                if (pair.Item1 != null && pair.Item2 != null)
+                // As in Unity 4, a pair that ends because a collider was disabled sends no exit.
+                if (pair.Item1 != null && pair.Item2 != null && pair.Item1.enabled && pair.Item2.enabled)
                 {
                     pair.Item1.gameObject.SendMessage("OnTriggerExit", pair.Item2);
                     pair.Item2.gameObject.SendMessage("OnTriggerExit", pair.Item1);

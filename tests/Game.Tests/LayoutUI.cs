@@ -69,6 +69,11 @@ namespace Game.Tests
 				}
 				field.SetValue(null, handlers);
 			}
+			// Their touch controls (the stick) stay with the touch manager and would take the touches.
+			var queue = (System.Collections.IEnumerable)typeof(TouchManager).GetField("_PriorityQueue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(TouchManager.Instance);
+			foreach (var listener in queue.OfType<Lanvovio.Mobile.Component>().ToArray())
+				if (listener.Name != null && !(UIContext.Instance.Contains(listener.Name) && UIContext.Instance[listener.Name] == listener))
+					TouchManager.Instance.RemoveListener((ITouchListener)listener);
 		}
 
 		public static string Text(string key)

@@ -23,16 +23,20 @@ namespace Game.Tests
 	/// <summary>Playing a story level, loaded as the level buttons load it (StateManager.LoadLevel).</summary>
 	public class LevelTests
 	{
-		/// <summary>The booted game, then the level on the keyboard platform.</summary>
+		/// <summary>The booted game and its layout, then the level (on the keyboard platform unless another is given).</summary>
 		static PlayerRideCharacter Load(Level level, RuntimePlatform platform = RuntimePlatform.WindowsPlayer)
 		{
-			Booted.Ensure();
+			LayoutUI.Load(true);
 			Application.platform = platform;
 			REFACTOR_LEGACY_TODO.CombatMode = false;
 			// The level's random draws (wind, throw spread) do not depend on the tests run before.
 			UnityEngine.Random.seed = 1;
+			// The level buttons are on the map: the level's HUD comes in as the map goes.
+			StateManager.ActiveUI = Evolution.IndianHunter.GUI.UIState.Map;
 			StateManager.LoadLevel(level);
 			EngineHost.Step(3);
+			// The HUD takes input again, as leaving a level (StateManager.LeaveLevel) turns it on after a fade.
+			GameObject.Find("UI").GetComponent<Lanvovio.Mobile.UI.UIContainer>().enabled = true;
 			var player = UnityEngine.Object.FindObjectOfType(typeof(PlayerRideCharacter)) as PlayerRideCharacter;
 			Assert.NotNull(player);
 			Assert.Equal(level, StateManager.LevelStates.Level);
@@ -196,7 +200,7 @@ namespace Game.Tests
 			Assert.Equal(new[] { true }, offered);
 
 			// The HUD's mount button: the mount clip plays, then the horse rides under the child.
-			player.HorseMountButtonPressed();
+			LayoutUI.Click("mountbutton");
 			EngineHost.Wait(1.5f);
 			Assert.True(player.IsRiding);
 			Assert.False(REFACTOR_LEGACY_TODO.WalkMode);
@@ -209,8 +213,8 @@ namespace Game.Tests
 			Assert.True(player.transform.position.z - start.z > 2f, "rode " + (player.transform.position - start));
 			Assert.True(Vector3.Distance(horse.transform.position, player.transform.position) < 1f);
 
-			// Dismount: the horse stays behind and the child walks again.
-			player.HorseMountButtonPressed();
+			// Dismount by the same button: the horse stays behind and the child walks again.
+			LayoutUI.Click("mountbutton");
 			EngineHost.Wait(1.5f);
 			Assert.False(player.IsRiding);
 			Assert.True(REFACTOR_LEGACY_TODO.WalkMode);
