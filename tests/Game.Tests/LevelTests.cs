@@ -83,6 +83,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void Job1_TheStickPushedUpByTheHostsDragMovesTheChildForward()
+		{
+			var player = Load(Level.Level_01, RuntimePlatform.IPhonePlayer);
+			// From the stick's centre (95;95 from the bottom left, 70 wide) 70 points up.
+			Host.Program.Run("drag 130 638 130 568 1");
+			Assert.True(player.transform.position.z > 0.5f, "at " + player.transform.position);
+		}
+
+		[Fact]
+		public void Job1_TheHostHoldsControlOrAltWithAnArrowToGoSlowerThanARun()
+		{
+			var player = Load(Level.Level_01);
+			// A run takes the child 5 m a second, Control (0.7 of the input) about a quarter of that, Alt (0.2) a crawl.
+			Host.Program.Run("hold LeftControl+UpArrow 1");
+			float walked = player.transform.position.z;
+			Assert.InRange(walked, 0.5f, 2f);
+			Host.Program.Run("hold LeftAlt+UpArrow 1");
+			Assert.InRange(player.transform.position.z - walked, 0.001f, 0.1f);
+		}
+
+		[Fact]
 		public void Job7_Level01StartsWithTheBonfireWeapons()
 		{
 			var player = Load(Level.Level_01);
