@@ -415,8 +415,9 @@ namespace Game.Tests
 			Action<int> listener = d => distance = d;
 			REFACTOR_LEGACY_TODO.ThrowDistance += listener;
 
-			// The bow (the weapon button sets the selected weapon): it goes into the left hand.
-			player.SelectedWeapon = (WeaponInfo)ItemLibrary.GetItem(IH_ItemType.WEAPON_Arrow);
+			// The bow, chosen from the HUD's weapon button: it goes into the left hand.
+			LayoutUI.Click("selectedWeaponButton");
+			LayoutUI.Click("bowChoiceButton");
 			REFACTOR_LEGACY_TODO.CombatMode = true;
 			EngineHost.Step(3);
 			Assert.Equal(CharacterState.Combat, player.State);
@@ -449,8 +450,8 @@ namespace Game.Tests
 			Assert.Equal(3, Count(player, IH_ItemType.WEAPON_Arrow));
 
 			// The tomahawk.
-			player.SelectedWeapon = (WeaponInfo)ItemLibrary.GetItem(IH_ItemType.WEAPON_Tomahawk);
-			EngineHost.Step(2);
+			LayoutUI.Click("selectedWeaponButton");
+			LayoutUI.Click("tomahawkChoiceButton");
 			Assert.Equal(5, Count(player, IH_ItemType.WEAPON_Tomahawk));
 			var tomahawk = ShootAndLand<TomahawkWeapon>(player);
 			Assert.True((tomahawk.transform.position - from).z > 3f, "tomahawk at " + tomahawk.transform.position);
