@@ -77,7 +77,9 @@ namespace Host
 			w.WindDirection = 90;
 			wind.SetActive(true);
 
-			BuildSkydome(new Location { Latitude = 41f, Longitude = -100f, UTC = -6, DayNumberOfYear = 172 }, 24f, 12f);
+			// The level's climate: a dry sky turns wet at a draw with odds 0.4, a wet one stays wet with 0.6.
+			BuildSkydome(new Location { Latitude = 41f, Longitude = -100f, UTC = -6, DayNumberOfYear = 172 }, 24f, 12f,
+				dcm => dcm.weatherManager.Climate.SetTransitionProbabilityMatrix(new[] { 0.6f, 0.4f }));
 
 			// Level 12 starts on Chayton's horse; the other levels keep a mustang with its mount trigger aside.
 			if (level == Level.Level_12)

@@ -53,10 +53,11 @@ namespace Host
 
 		#region Sky
 
-		/// <summary>The dome's precipitation prefabs and a shorter weather blend.</summary>
+		/// <summary>The dome's precipitation prefabs, a weather draw each minute and a shorter weather blend.</summary>
 		static void Sky()
 		{
 			var weather = GameObject.Find("Skydome").GetComponent<WeatherManager>();
+			weather.UpdateTimeInterval = 60f;
 			weather.TransitionDuration = 20f;
 			weather.ParticleSystems = new WeatherParticleSystems
 			{

@@ -459,6 +459,13 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void Job6_RainOrSnowComesOverTime()
+		{
+			Load(Level.Level_04);
+			Assert.True(Booted.Until(() => UnityEngine.Object.FindObjectOfType<WeatherParticleSystem>() != null, 600));
+		}
+
+		[Fact]
 		public void Job6_ThePlayerWearsTheClansClothingAndCarriesATorchAtNight()
 		{
 			// A Pawnee player, as the login reports it, wearing a bought head.
