@@ -23,16 +23,20 @@ namespace Game.Tests
 	/// <summary>Playing a story level, loaded as the level buttons load it (StateManager.LoadLevel).</summary>
 	public class LevelTests
 	{
-		/// <summary>The booted game, then the level on the keyboard platform.</summary>
+		/// <summary>The booted game and its layout, then the level (on the keyboard platform unless another is given).</summary>
 		static PlayerRideCharacter Load(Level level, RuntimePlatform platform = RuntimePlatform.WindowsPlayer)
 		{
-			Booted.Ensure();
+			LayoutUI.Load(true);
 			Application.platform = platform;
 			REFACTOR_LEGACY_TODO.CombatMode = false;
 			// The level's random draws (wind, throw spread) do not depend on the tests run before.
 			UnityEngine.Random.seed = 1;
+			// The level buttons are on the map: the level's HUD comes in as the map goes.
+			StateManager.ActiveUI = Evolution.IndianHunter.GUI.UIState.Map;
 			StateManager.LoadLevel(level);
 			EngineHost.Step(3);
+			// The HUD takes input again, as leaving a level (StateManager.LeaveLevel) turns it on after a fade.
+			GameObject.Find("UI").GetComponent<Lanvovio.Mobile.UI.UIContainer>().enabled = true;
 			var player = UnityEngine.Object.FindObjectOfType(typeof(PlayerRideCharacter)) as PlayerRideCharacter;
 			Assert.NotNull(player);
 			Assert.Equal(level, StateManager.LevelStates.Level);
@@ -76,6 +80,27 @@ namespace Game.Tests
 			Assert.Equal(MovementState.Idle, player.MovementState);
 			Assert.True(player.IsGrounded);
 			EvoApplication.ActionChannels["NOISE"].Remove(listener);
+		}
+
+		[Fact]
+		public void Job1_TheStickPushedUpByTheHostsDragMovesTheChildForward()
+		{
+			var player = Load(Level.Level_01, RuntimePlatform.IPhonePlayer);
+			// From the stick's centre (95;95 from the bottom left, 70 wide) 70 points up.
+			Host.Program.Run("drag 130 638 130 568 1");
+			Assert.True(player.transform.position.z > 0.5f, "at " + player.transform.position);
+		}
+
+		[Fact]
+		public void Job1_TheHostHoldsControlOrAltWithAnArrowToGoSlowerThanARun()
+		{
+			var player = Load(Level.Level_01);
+			// A run takes the child 5 m a second, Control (0.7 of the input) about a quarter of that, Alt (0.2) a crawl.
+			Host.Program.Run("hold LeftControl+UpArrow 1");
+			float walked = player.transform.position.z;
+			Assert.InRange(walked, 0.5f, 2f);
+			Host.Program.Run("hold LeftAlt+UpArrow 1");
+			Assert.InRange(player.transform.position.z - walked, 0.001f, 0.1f);
 		}
 
 		[Fact]
@@ -196,7 +221,7 @@ namespace Game.Tests
 			Assert.Equal(new[] { true }, offered);
 
 			// The HUD's mount button: the mount clip plays, then the horse rides under the child.
-			player.HorseMountButtonPressed();
+			LayoutUI.Click("mountbutton");
 			EngineHost.Wait(1.5f);
 			Assert.True(player.IsRiding);
 			Assert.False(REFACTOR_LEGACY_TODO.WalkMode);
@@ -209,8 +234,8 @@ namespace Game.Tests
 			Assert.True(player.transform.position.z - start.z > 2f, "rode " + (player.transform.position - start));
 			Assert.True(Vector3.Distance(horse.transform.position, player.transform.position) < 1f);
 
-			// Dismount: the horse stays behind and the child walks again.
-			player.HorseMountButtonPressed();
+			// Dismount by the same button: the horse stays behind and the child walks again.
+			LayoutUI.Click("mountbutton");
 			EngineHost.Wait(1.5f);
 			Assert.False(player.IsRiding);
 			Assert.True(REFACTOR_LEGACY_TODO.WalkMode);
@@ -390,8 +415,9 @@ namespace Game.Tests
 			Action<int> listener = d => distance = d;
 			REFACTOR_LEGACY_TODO.ThrowDistance += listener;
 
-			// The bow (the weapon button sets the selected weapon): it goes into the left hand.
-			player.SelectedWeapon = (WeaponInfo)ItemLibrary.GetItem(IH_ItemType.WEAPON_Arrow);
+			// The bow, chosen from the HUD's weapon button: it goes into the left hand.
+			LayoutUI.Click("selectedWeaponButton");
+			LayoutUI.Click("bowChoiceButton");
 			REFACTOR_LEGACY_TODO.CombatMode = true;
 			EngineHost.Step(3);
 			Assert.Equal(CharacterState.Combat, player.State);
@@ -424,12 +450,19 @@ namespace Game.Tests
 			Assert.Equal(3, Count(player, IH_ItemType.WEAPON_Arrow));
 
 			// The tomahawk.
-			player.SelectedWeapon = (WeaponInfo)ItemLibrary.GetItem(IH_ItemType.WEAPON_Tomahawk);
-			EngineHost.Step(2);
+			LayoutUI.Click("selectedWeaponButton");
+			LayoutUI.Click("tomahawkChoiceButton");
 			Assert.Equal(5, Count(player, IH_ItemType.WEAPON_Tomahawk));
 			var tomahawk = ShootAndLand<TomahawkWeapon>(player);
 			Assert.True((tomahawk.transform.position - from).z > 3f, "tomahawk at " + tomahawk.transform.position);
 			REFACTOR_LEGACY_TODO.ThrowDistance -= listener;
+		}
+
+		[Fact]
+		public void Job6_RainOrSnowComesOverTime()
+		{
+			Load(Level.Level_04);
+			Assert.True(Booted.Until(() => UnityEngine.Object.FindObjectOfType<WeatherParticleSystem>() != null, 600));
 		}
 
 		[Fact]
