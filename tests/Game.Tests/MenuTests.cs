@@ -628,5 +628,35 @@ namespace Game.Tests
 				Assert.Contains(EngineHost.Drawn, d => d.Text == "Rank");
 			});
 		}
+
+		[Fact]
+		public void TheRankingListsThePlayersOfTheLevelByTheirBestRun()
+		{
+			WithMouse(() =>
+			{
+				try
+				{
+					foreach (var run in new[] { Tuple.Create("Rank Crow", 200), Tuple.Create("Rank Elk", 500) })
+					{
+						SignUp(run.Item1, run.Item1.Replace(" ", ".") + "@rank.org");
+						StateManager.LoadLevel(Level.Level_07);
+						EngineHost.Wait(1);
+						FinishLevel(run.Item2, 0, 0, 0);
+					}
+				}
+				finally
+				{
+					Time.timeScale = 1;
+				}
+				Settle();
+				// A level left offline goes on to the ranking (StateManager.LeaveLevel).
+				StateManager.ActiveUI = UIState.Ranking_Main;
+				Settle();
+				string[] cells = Get<Control>("rankingBox").Children.OfType<IHTextBlock>().Skip(4).Select(c => c.Text).ToArray();
+				var rows = Enumerable.Range(0, cells.Length / 3).Select(i => cells[i * 3] + " " + cells[i * 3 + 1] + " " + cells[i * 3 + 2]);
+				Assert.Equal(new[] { "Rank Elk 500", "Rank Crow 200" }, rows.Select(r => r.Substring(r.IndexOf(' ') + 1)).Where(r => r.StartsWith("Rank ")));
+				Assert.Equal("1", cells[0]);
+			});
+		}
 	}
 }

@@ -3,6 +3,10 @@ using Lanvovio.Mobile.UI;
 using UnityEngine;
 using Evolution.Components;
 using Evolution.Common;
+using Evolution.IndianHunter.Types;
+using Evolution.IndianHunter.Web;
+using Evolution.Web;
+using System.Linq;
 
 
 namespace Evolution.IndianHunter.GUI.Controls
@@ -114,8 +118,60 @@ namespace Evolution.IndianHunter.GUI.Controls
             }
         }
 
+        /// <summary>
+        /// On entering the ranking screen the list is asked for: the overall list (feathers), or
+        /// the best runs of the level played last (the overall list before any level and on the
+        /// map). A lost connection shows the notice.
+        /// </summary>
         private void HandleActiveUIChanged(UIState oldActiveUi, UIState newActiveUi)
         {
+            if (newActiveUi != UIState.Ranking_Main)
+                return;
+            NoInternetText.Visible = false;
+            EvoHttpConnection connection = IHWebserviceManager.Instance.GetComponent<EvoHttpConnection>();
+            connection.ConnectionLost -= HandleConnectionLost;
+            connection.ConnectionLost += HandleConnectionLost;
+            Level level = StateManager.LevelStates.Level;
+            if (Overall || level == null || level == Level.Map)
+            {
+                IHWebserviceManager.Instance.GetRankingList(entries => FillTable(entries.Select(e => new object[] { e.Rank, e.PlayerName, e.feathers }).ToArray()));
+            }
+            else
+            {
+                IHWebserviceManager.Instance.HighscoresRecieved -= HandleHighscoresRecieved;
+                IHWebserviceManager.Instance.HighscoresRecieved += HandleHighscoresRecieved;
+                IHWebserviceManager.Instance.GetHighscoreUser(level.LevelID, PointType.BestLevelPoints);
+            }
+        }
+
+        private void HandleHighscoresRecieved(IHWebserviceManager.HighscoreUserData[] entries)
+        {
+            FillTable(entries.Select(e => new object[] { e.Rank, e.Name, e.LState.BestLevelPoints }).ToArray());
+        }
+
+        private void HandleConnectionLost()
+        {
+            NoInternetText.Visible = true;
+        }
+
+        /// <summary>One row of rank, name and points per entry below the header.</summary>
+        private void FillTable(object[][] rows)
+        {
+            if (table != null)
+                foreach (IHTextBlock cell in table)
+                    RemoveChild(cell);
+            table = new IHTextBlock[rows.Length, 3];
+            float[] x = { _RankPositionX, _NickPositionX, _PointPositionX };
+            float[] width = { _RankWidth, _NickWidth, _PointWidth };
+            for (int i = 0; i < rows.Length; i++)
+                for (int j = 0; j < 3; j++)
+                    AddChild(table[i, j] = new IHTextBlock(null)
+                    {
+                        Style = _EntryStyle,
+                        Text = rows[i][j].ToString(),
+                        Position = new Vector2(x[j], 35 + (i + 1) * (_RowHeight + _RowMargin)),
+                        Size = new Vector2(width[j], _RowHeight)
+                    });
         }
         
     }
