@@ -658,5 +658,16 @@ namespace Game.Tests
 				Assert.Equal("1", cells[0]);
 			});
 		}
+
+		[Fact]
+		public void OneTapPressesOneButton()
+		{
+			Load();
+			StateManager.ActiveUI = UIState.LoginMenu;
+			EngineHost.Step();
+			// The main menu shows its ranking button where the guest login was tapped.
+			Click("guestLoginButton");
+			Assert.Equal(new[] { "IH:MainMenu" }, Screens());
+		}
 	}
 }

@@ -45,7 +45,8 @@ namespace Lanvovio.Mobile.UI
 			GUI.color = new Color(col.r, col.g, col.b, Alpha);
 
 			// Clicks still register while disabled; the handler is suppressed by the check inside.
-			if(GUI.Button(new Rect(gpos.x, gpos.y, size.x, size.y), Texture, Style ?? GUIStyle.none))
+			// A touch raises Click in OnTouchesBegan, so the mouse click made of it is not counted.
+			if(GUI.Button(new Rect(gpos.x, gpos.y, size.x, size.y), Texture, Style ?? GUIStyle.none) && Input.touchCount == 0)
 			{
 				var clicked = _Clicked;
 
@@ -61,8 +62,7 @@ namespace Lanvovio.Mobile.UI
 		}
 
 		/// <summary>
-		/// Touches raise Click directly, apart from the IMGUI path in DrawInternal, so both may
-		/// fire for one press.
+		/// Touches raise Click directly; the IMGUI path in DrawInternal counts only the mouse.
 		/// </summary>
 		protected internal override void OnTouchesBegan (TouchEvent args)
 		{

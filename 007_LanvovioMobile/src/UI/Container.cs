@@ -30,12 +30,19 @@ namespace Lanvovio.Mobile.UI
 			base.SetParent(child, value);
 		}
 		
+		private System.Collections.Generic.List<object> ShownChildren()
+		{
+			return _Children.FindAll(c => c is Control && ((Control)c).Visible);
+		}
+
 		protected internal override void OnTouchesBegan(TouchEvent args)
 		{
 			// Every visible child hit by the touch receives it, not only the topmost, and each gets
 			// its own clone with no control set. Children with InputIgnoreSize receive every touch
 			// regardless of position. The container itself handles the touch after its children.
-			foreach(Control c in _Children)
+			// Only the children shown when the touch comes take it: a screen shown by an earlier
+			// child's handler does not take the same touch.
+			foreach(Control c in ShownChildren())
 			{
 				if (c == null || c.IgnoreInput || !c.Visible) {
 					continue;					
@@ -51,7 +58,7 @@ namespace Lanvovio.Mobile.UI
 		}
 		protected internal override void OnTouchesMoved(TouchEvent args)
 		{
-			foreach(Control c in _Children)
+			foreach(Control c in ShownChildren())
 			{
 				if (c == null || c.IgnoreInput || !c.Visible) {
 					continue;					
@@ -67,7 +74,7 @@ namespace Lanvovio.Mobile.UI
 		}
 		protected internal override void OnTouchesEnded(TouchEvent args)
 		{
-			foreach(Control c in _Children)
+			foreach(Control c in ShownChildren())
 			{
 				if (c == null || c.IgnoreInput || !c.Visible) {
 					continue;					
