@@ -669,5 +669,26 @@ namespace Game.Tests
 			Click("guestLoginButton");
 			Assert.Equal(new[] { "IH:MainMenu" }, Screens());
 		}
+
+		[Fact]
+		public void ASkinTileRequestsItsProductAndTheStoreAnswersUnpaid()
+		{
+			Load();
+			StateManager.ActiveUI = UIState.MainMenu;
+			EngineHost.Step();
+			var answers = new System.Collections.Generic.List<string>();
+			Evolution.IAP.ProductPurchaseCancelledEventHandler cancelled = answers.Add;
+			Evolution.IAP.IAPManager.Instance.ProductPurchaseCancelled += cancelled;
+			try
+			{
+				Click("mainShopButton");
+				Click("shopBeaverSkin2");
+			}
+			finally
+			{
+				Evolution.IAP.IAPManager.Instance.ProductPurchaseCancelled -= cancelled;
+			}
+			Assert.Single(answers);
+		}
 	}
 }

@@ -1,3 +1,4 @@
+using Evolution.IAP;
 using Evolution.IndianHunter.GUI.Controls;
 using Lanvovio.Mobile;
 using System;
@@ -5,8 +6,8 @@ using System;
 namespace Evolution.IndianHunter.GUI.Behaviours
 {
   /// <summary>
-  /// Subscribes to ShopButton clicks and releases the target in Deinitialize; the click handler has
-  /// no effect.
+  /// Subscribes to ShopButton clicks and releases the target in Deinitialize; a click requests the
+  /// tile's product from the store.
   /// </summary>
   public class PurchaseGameUpgradeBehavior : BehaviourGenericBase<ShopButton>
   {
@@ -24,6 +25,7 @@ namespace Evolution.IndianHunter.GUI.Behaviours
     }
     private void HandleTargetClicked()
     {
+      IAPManager.Instance.purchaseProduct(this._Target.Identifier, 1);
     }
   }
 }
