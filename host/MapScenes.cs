@@ -11,7 +11,8 @@ namespace Host
 	/// The map scene (IH_Map) as its file would hold it for 006's map and tutorials (issue 11): the
 	/// level buttons with their highlights, the first-time-on-map sender, the mission goal and the
 	/// tutorial popups. The NGUI root with the camp and menu screens is CampScenes'/NguiScenes'.
-	/// A button's method is what its onClick binding calls (the host's `call`/`send`). Also the
+	/// A button's method is what its onClick binding calls (the host's `call`/`send`); the markers
+	/// are tapped through the map's camera. Also the
 	/// developers' scene of 006's debug and film helpers (DebugTools), which the game never loads, and
 	/// the film's bison in level 9.
 	/// </summary>
@@ -41,6 +42,9 @@ namespace Host
 		{
 			NguiScenes.AddMenuUI(AddCampUI());
 			new GameObject("MainMenuMap", typeof(MainMenuMap));
+			// The map's camera looks along +z onto the markers (before it, the NGUI root behind it);
+			// its UICamera sends a tapped marker OnClick.
+			new GameObject("MapCamera", typeof(Camera), typeof(UICamera)).transform.position = new Vector3(0, 0, 80);
 			var buttons = new GameObject("LevelButtons");
 			for (LevelID level = LevelID.Level_01; level <= LevelID.Level_12; level++)
 				LevelButton(buttons, level, level - 1, "Prefabs/UI/LevelPopup");
@@ -71,10 +75,15 @@ namespace Host
 			tutorials.SetActive(true);
 		}
 
-		/// <summary>A level on the map: a tapped 3D marker (renderer and collider) that opens its popup.</summary>
+		/// <summary>
+		/// A level on the map: a tapped 3D marker (renderer and collider, four in a row before the
+		/// map's camera) whose click binding opens its popup.
+		/// </summary>
 		static void LevelButton(GameObject parent, LevelID level, LevelID requires, string popup, string condition = "")
 		{
 			var button = Child(parent, level + "MapButton", typeof(MeshRenderer), typeof(BoxCollider));
+			int index = parent.transform.childCount - 1;
+			button.transform.position = new Vector3(index % 4 * 6 - 9, 6 - index / 4 * 4, 100);
 			button.SetActive(false);
 			var behaviour = button.AddComponent<LevelButtonBehaviour>();
 			behaviour.Level = level;
@@ -84,6 +93,7 @@ namespace Host
 			behaviour.UseCondition = condition != "";
 			behaviour.HighlightPrefab = "MapHighlight";
 			behaviour.PopupPrefab = Load(popup);
+			EventDelegate.Add(button.AddComponent<UIButton>().onClick, behaviour.OnLevelSelection);
 			button.SetActive(true);
 		}
 

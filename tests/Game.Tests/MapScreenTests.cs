@@ -54,6 +54,14 @@ namespace Game.Tests
 			return GameObject.Find("LevelButtons/" + level + "MapButton").GetComponent<LevelButtonBehaviour>();
 		}
 
+		/// <summary>A tap on the level's marker, seen by the map's camera.</summary>
+		static void Tap(LevelID level)
+		{
+			Vector3 point = GameObject.Find("MapCamera").camera.WorldToScreenPoint(Button(level).transform.position);
+			EngineHost.Tap(new Vector2(point.x, Screen.height - point.y));
+			EngineHost.Step(2);
+		}
+
 		static bool Shown(LevelID level)
 		{
 			var button = Button(level);
@@ -110,9 +118,8 @@ namespace Game.Tests
 				EngineHost.Wait(2.1f);
 				Assert.True(Shown(LevelID.Challenge_01));
 
-				// A level button opens the level popup and tells the tutorials which level it is.
-				Button(LevelID.Level_03).OnLevelSelection();
-				EngineHost.Step();
+				// A tapped level marker opens the level popup and tells the tutorials which level it is.
+				Tap(LevelID.Level_03);
 				var popup = Object.FindObjectsOfType<LevelPopupViewController>().Single();
 				Assert.Equal("UI Root (2D)", popup.transform.parent.name);
 				Assert.Equal("IH_LEVEL_03", popup.LevelNameKey);
@@ -130,8 +137,7 @@ namespace Game.Tests
 				Assert.Equal(2, Button(LevelID.Region_01).HarvestingItemCount);
 				Assert.Equal(1, Button(LevelID.Region_01).CollectableItemsCount);
 				Assert.Equal(1, Button(LevelID.Region_02).HarvestingItemCount);
-				Button(LevelID.Region_01).OnLevelSelection();
-				EngineHost.Step();
+				Tap(LevelID.Region_01);
 				var region = Object.FindObjectsOfType<RegionLevelPopupViewController>().Single();
 				Assert.Equal("Harvesting: 2", region.harvestingText);
 				Assert.Equal("Ready to collect: 1", region.collectableText);
