@@ -357,16 +357,13 @@ namespace Game.Tests
 			Assert.Equal("hunter.beaverskin.1", iap.GetProductTitle(IAPIdentifier.BeaverSkin_1));
 			Assert.Equal(new[] { "5 beaver skins", Text("IH_SHOP_BEAVERSKIN_1_DESC"), iap.GetProductPrize(IAPIdentifier.BeaverSkin_1) }, Texts(tile));
 
-			// A tile's click starts nothing (its behaviour's handler is empty); the store's purchase
-			// as a binding calls it answers unpaid and the tile stays unbought.
+			// A tile's click requests its product; the store answers unpaid and the tile stays unbought.
 			string cancelled = null;
 			Evolution.IAP.ProductPurchaseCancelledEventHandler onCancel = reason => cancelled = reason;
 			iap.ProductPurchaseCancelled += onCancel;
 			try
 			{
 				Click("shopBeaverSkin1");
-				Assert.Null(cancelled);
-				iap.purchaseProduct(IAPIdentifier.BeaverSkin_1, 1);
 				Assert.Equal("payment not made", cancelled);
 			}
 			finally { iap.ProductPurchaseCancelled -= onCancel; }
@@ -639,7 +636,7 @@ namespace Game.Tests
 					foreach (var run in new[] { Tuple.Create("Rank Crow", 200), Tuple.Create("Rank Elk", 500) })
 					{
 						SignUp(run.Item1, run.Item1.Replace(" ", ".") + "@rank.org");
-						StateManager.LoadLevel(Level.Level_07);
+						StateManager.LoadLevel(Level.Level_10);
 						EngineHost.Wait(1);
 						FinishLevel(run.Item2, 0, 0, 0);
 					}
@@ -668,27 +665,6 @@ namespace Game.Tests
 			// The main menu shows its ranking button where the guest login was tapped.
 			Click("guestLoginButton");
 			Assert.Equal(new[] { "IH:MainMenu" }, Screens());
-		}
-
-		[Fact]
-		public void ASkinTileRequestsItsProductAndTheStoreAnswersUnpaid()
-		{
-			Load();
-			StateManager.ActiveUI = UIState.MainMenu;
-			EngineHost.Step();
-			var answers = new System.Collections.Generic.List<string>();
-			Evolution.IAP.ProductPurchaseCancelledEventHandler cancelled = answers.Add;
-			Evolution.IAP.IAPManager.Instance.ProductPurchaseCancelled += cancelled;
-			try
-			{
-				Click("mainShopButton");
-				Click("shopBeaverSkin2");
-			}
-			finally
-			{
-				Evolution.IAP.IAPManager.Instance.ProductPurchaseCancelled -= cancelled;
-			}
-			Assert.Single(answers);
 		}
 	}
 }
