@@ -11,8 +11,9 @@ namespace Host
 	/// The player of 006 (PlayerCharacterExtensions) in the region levels, whose code and NGUI HUD
 	/// tell regions apart (global inventory, resource panel), and the combat mini-game prefab it
 	/// opens there: the region as CampScenes builds it, with the ground, the player on its motor
-	/// and animator, and the NGUI root's "UI-Camera". The animator controller (art) is missing:
-	/// its clip events (OnWeaponEquippedComplete, Shoot) are sent as the clips would send them.
+	/// and animator, the NGUI root's "UI-Camera" and the level HUD (NguiScenes). The animator
+	/// controller (art) is missing: its clip events (OnWeaponEquippedComplete, Shoot) are sent as
+	/// the clips would send them.
 	/// </summary>
 	public static class CombatScenes
 	{
@@ -40,6 +41,7 @@ namespace Host
 			uiCamera.camera.cullingMask = 1 << LayerMask.NameToLayer("UI");
 
 			BuildPlayer();
+			NguiScenes.AddLevelUI();
 		}
 
 		/// <summary>The child with the 006 components and the bones its sheet and weapons use.</summary>

@@ -70,10 +70,11 @@ namespace Host
 		}
 
 		/// <summary>
-		/// What a story level holds of 006's NGUI screens: the pause menu, and the HUD with its pause
-		/// button and the continue button that leaves the level once it is done.
+		/// What a story level or a region holds of 006's NGUI screens: the pause menu, and the HUD
+		/// with its pause button and the continue button that leaves the level (in a story level
+		/// once it is done).
 		/// </summary>
-		static void AddLevelUI()
+		internal static void AddLevelUI()
 		{
 			var root = new GameObject("NGUI Root (Level)", typeof(UIPanel));
 			AddContainers(root, UIState.InGameMenu);
@@ -85,6 +86,7 @@ namespace Host
 			view.Points = Child(hud, "Points", typeof(UILabel));
 			view.Timer = Child(hud, "Timer", typeof(UILabel));
 			view.ContinueJourney = Child(hud, "ContinueJourney", typeof(UIButton));
+			EventDelegate.Add(view.ContinueJourney.GetComponent<UIButton>().onClick, view.OnLeaveLevel);
 			Child(hud, "PauseButton", typeof(SwitchMenuBehaviour)).GetComponent<SwitchMenuBehaviour>().StateToSwitchTo = UIState.InGameMenu;
 			hud.SetActive(true);
 		}

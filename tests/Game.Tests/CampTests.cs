@@ -320,6 +320,49 @@ namespace Game.Tests
 			Assert.Equal(2, Stock.GetResourceCount(ResourceType.Skin));
 		}
 
+		/// <summary>
+		/// A new player's first region, left through its HUD's continue button: on the map the
+		/// region tutorial pops up; back in the region, a grown wood harvest unlocks the rewards
+		/// panel of the level summaries.
+		/// </summary>
+		[Fact]
+		public void ARegionLeftThroughItsHUDLeadsOnToTheRegionTutorialsAndTheRewardsPanel()
+		{
+			// The layout UI that leaving a level looks for.
+			LayoutUI.Load();
+			bool enabled = StateManager.TutorialsEnabled;
+			StateManager.TutorialsEnabled = true;
+			PlayerPrefs.DeleteKey("IH_HAS_BEEN_ON_MAP");
+			PlayerPrefs.DeleteKey("IH_RESOURCE_PANEL_UNLOCKED");
+			try
+			{
+				SignUp("Region Leaver");
+				Click(Find<ButtonLoadSceneBehaviour>("Region_01Button"));
+				Assert.True(Until(() => Application.loadedLevelName == "IH_Region_01"));
+				Settle();
+				Click(Find<UIButton>("ContinueJourney"));
+				Assert.True(Until(() => Application.loadedLevelName == "IH_Map"));
+				Settle();
+				// The camp UI's map button shows the map's screen.
+				Click(Find<SwitchMenuBehaviour>("MapButton"));
+				Settle();
+				Assert.Equal("IH_TUTORIAL_LEVEL02_COMPLETED", Find<TutorialViewController>().TutorialIdentifier);
+
+				HarvestATree();
+				Web.TimeDif += Stock.GetRemainingTime(Assert.Single(Stock.HarvestingItems)) + 1;
+				EngineHost.Step(2);
+				Settle();
+				Assert.Equal(1, PlayerPrefs.GetInt("IH_RESOURCE_PANEL_UNLOCKED"));
+			}
+			finally
+			{
+				StateManager.TutorialsEnabled = enabled;
+				StateManager.TutorialManager.Clear();
+				PlayerPrefs.DeleteKey("IH_RESOURCE_PANEL_UNLOCKED");
+				PlayerPrefs.DeleteKey("IH_HIGHLIGHT_REGION_01_BUTTON");
+			}
+		}
+
 		/// <summary>Taps the harvestable's marker and starts its harvest, then collects it once the server's clock has passed its end.</summary>
 		static void HarvestAndCollect(Harvestable harvestable)
 		{
