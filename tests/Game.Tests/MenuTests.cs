@@ -382,16 +382,13 @@ namespace Game.Tests
 			Assert.Equal("hunter.beaverskin.1", iap.GetProductTitle(IAPIdentifier.BeaverSkin_1));
 			Assert.Equal(new[] { "5 beaver skins", Text("IH_SHOP_BEAVERSKIN_1_DESC"), iap.GetProductPrize(IAPIdentifier.BeaverSkin_1) }, Texts(tile));
 
-			// A tile's click starts nothing (its behaviour's handler is empty); the store's purchase
-			// as a binding calls it answers unpaid and the tile stays unbought.
+			// A tile's click requests its product; the store answers unpaid and the tile stays unbought.
 			string cancelled = null;
 			Evolution.IAP.ProductPurchaseCancelledEventHandler onCancel = reason => cancelled = reason;
 			iap.ProductPurchaseCancelled += onCancel;
 			try
 			{
 				Click("shopBeaverSkin1");
-				Assert.Null(cancelled);
-				iap.purchaseProduct(IAPIdentifier.BeaverSkin_1, 1);
 				Assert.Equal("payment not made", cancelled);
 			}
 			finally { iap.ProductPurchaseCancelled -= onCancel; }
@@ -652,6 +649,47 @@ namespace Game.Tests
 				Assert.Equal(Text("IH_MENU_SERVER_NO_CONNECTION"), heads.Single(h => !h.Visible).Text);
 				Assert.Contains(EngineHost.Drawn, d => d.Text == "Rank");
 			});
+		}
+
+		[Fact]
+		public void TheRankingListsThePlayersOfTheLevelByTheirBestRun()
+		{
+			WithMouse(() =>
+			{
+				try
+				{
+					foreach (var run in new[] { Tuple.Create("Rank Crow", 200), Tuple.Create("Rank Elk", 500) })
+					{
+						SignUp(run.Item1, run.Item1.Replace(" ", ".") + "@rank.org");
+						StateManager.LoadLevel(Level.Level_10);
+						EngineHost.Wait(1);
+						FinishLevel(run.Item2, 0, 0, 0);
+					}
+				}
+				finally
+				{
+					Time.timeScale = 1;
+				}
+				Settle();
+				// A level left offline goes on to the ranking (StateManager.LeaveLevel).
+				StateManager.ActiveUI = UIState.Ranking_Main;
+				Settle();
+				string[] cells = Get<Control>("rankingBox").Children.OfType<IHTextBlock>().Skip(4).Select(c => c.Text).ToArray();
+				var rows = Enumerable.Range(0, cells.Length / 3).Select(i => cells[i * 3] + " " + cells[i * 3 + 1] + " " + cells[i * 3 + 2]);
+				Assert.Equal(new[] { "Rank Elk 500", "Rank Crow 200" }, rows.Select(r => r.Substring(r.IndexOf(' ') + 1)).Where(r => r.StartsWith("Rank ")));
+				Assert.Equal("1", cells[0]);
+			});
+		}
+
+		[Fact]
+		public void OneTapPressesOneButton()
+		{
+			Load();
+			StateManager.ActiveUI = UIState.LoginMenu;
+			EngineHost.Step();
+			// The main menu shows its ranking button where the guest login was tapped.
+			Click("guestLoginButton");
+			Assert.Equal(new[] { "IH:MainMenu" }, Screens());
 		}
 	}
 }
