@@ -245,20 +245,24 @@ namespace Game.Tests
 			var player = Start(Level.Level_01);
 			var animal = GameObject.Find("SpiritAnimal(Clone)");
 			var place = GameObject.Find("IH_LEVEL_01_RANGE").transform.position;
-			Click("spiritGuideButton");
-			EngineHost.Step(3);
-			Assert.True(Vector3.Distance(animal.transform.position, player.transform.position) < 2f, "at " + animal.transform.position);
-			Assert.False(Get<ProgressButton>("spiritGuideButton").Active);
-			// It runs to the place and leaves there (or after its lifetime); the button waits out its cooldown.
-			float nearest = float.MaxValue;
-			Assert.True(Booted.Until(() =>
+			// Called again once back, it runs to the place again.
+			for (int call = 0; call < 2; call++)
 			{
-				if (animal.transform.position.y > -1000f) nearest = Math.Min(nearest, Vector3.Distance(animal.transform.position, place));
-				return animal.transform.position.y < -1000f;
-			}, 10));
-			Assert.True(nearest < 5.5f, "came to " + nearest);
-			Assert.False(Get<ProgressButton>("spiritGuideButton").Active);
-			Assert.True(Booted.Until(() => Get<ProgressButton>("spiritGuideButton").Active, 45));
+				Click("spiritGuideButton");
+				EngineHost.Step(3);
+				Assert.True(Vector3.Distance(animal.transform.position, player.transform.position) < 2f, "at " + animal.transform.position);
+				Assert.False(Get<ProgressButton>("spiritGuideButton").Active);
+				// It runs to the place and leaves there (or after its lifetime); the button waits out its cooldown.
+				float nearest = float.MaxValue;
+				Assert.True(Booted.Until(() =>
+				{
+					if (animal.transform.position.y > -1000f) nearest = Math.Min(nearest, Vector3.Distance(animal.transform.position, place));
+					return animal.transform.position.y < -1000f;
+				}, 10));
+				Assert.True(nearest < 5.5f, "came to " + nearest);
+				Assert.False(Get<ProgressButton>("spiritGuideButton").Active);
+				Assert.True(Booted.Until(() => Get<ProgressButton>("spiritGuideButton").Active, 45));
+			}
 		}
 
 		[Fact]

@@ -256,6 +256,8 @@ namespace Evolution.IndianHunter.Character.NPC
 			// Stops this behaviour's coroutines first so a running guide cannot show the animal
 			// again.
 			StopAllCoroutines();
+			// The old path goes too, so the next guide does not count it as arrived at once.
+			character.ResetCurrentPath();
 			character.Speed = 0;
 			source.Stop();
 	        GetComponent<CharacterController>().enabled = false;
