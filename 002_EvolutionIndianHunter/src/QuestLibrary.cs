@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Evolution.Components.Character.Quests;
 using Evolution.Components.Character.Quests.Conditions;
 using Evolution.Components.Character.Quests.Triggers;
@@ -67,7 +68,13 @@ namespace Evolution.IndianHunter {
             Quests[Level.Level_02] = HuntQuest(Level.Level_02, 600,
                 new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.QUESTS, "LEVEL02_HUNT_BISON", ActionState.Paused) },
                 new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.QUESTS, "LEVEL02_HUNT_BISON", ActionState.Stopped) });
-            foreach (Level level in new[] { Level.Level_03, Level.Level_04, Level.Level_05, Level.Level_06, Level.Level_07,
+            // Level 4: the sacred fire on the way is lit when the child enters its place.
+            Quests[Level.Level_04] = HuntQuest(Level.Level_04, 600, null, null,
+                new QuestInfo(4, conditions: new ConditionInfo[] { new ActionConditionInfo(ActionChannels.TRIGGERS, "SacredFireZone", ActionState.Started) },
+                              triggers: new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.GAMEOBJECTS, "SacredFire"), new ActionTriggerInfo(ActionChannels.PARTICLES, "SacredFire"),
+                                  new ActionTriggerInfo(ActionChannels.PARTICLES, "SacredFire", ActionState.Paused), new ActionTriggerInfo(ActionChannels.TRIGGERCOMPONENTS, "SacredFire") })
+                    { Name = "IH_LEVEL_04_SACRED_FIRE", IsActiveByDefault = true, InvisibleToPlayer = true });
+            foreach (Level level in new[] { Level.Level_03, Level.Level_05, Level.Level_06, Level.Level_07,
                                             Level.Level_08, Level.Level_09, Level.Level_10, Level.Level_11, Level.Level_12 })
             {
                 Quests[level] = HuntQuest(level, 600 + 60 * (level.ArrayIndex / 4), null, null);
@@ -75,14 +82,15 @@ namespace Evolution.IndianHunter {
         }
 
         /// <summary>
-        /// The hunting levels: follow the tracks, then hunt until back at the level's end.
+        /// The hunting levels: follow the tracks, then hunt until back at the level's end; places
+        /// on the way are further steps of the level.
         /// </summary>
-        private static QuestInfo HuntQuest(Level level, int seconds, TriggerInfo[] huntStart, TriggerInfo[] huntEnd)
+        private static QuestInfo HuntQuest(Level level, int seconds, TriggerInfo[] huntStart, TriggerInfo[] huntEnd, params QuestInfo[] places)
         {
             string name = "IH_" + level.LevelID.ToString().ToUpper();
             return LevelQuest(level, seconds, "TRACKS", "HUNT",
                 new[] { Step(name + "_HUNT_END", new ActionConditionInfo(ActionChannels.TRIGGERS, name + "_END", ActionState.Started), null) },
-                name + "_END", huntStart, huntEnd);
+                name + "_END", huntStart, huntEnd, places);
         }
 
         /// <summary>
@@ -102,7 +110,7 @@ namespace Evolution.IndianHunter {
         /// left finished. When the timer runs out first, the level fails and is left.
         /// </summary>
         private static QuestInfo LevelQuest(Level level, int seconds, string first, string task, QuestInfo[] taskSteps,
-                                             string taskLocation, TriggerInfo[] taskStart, TriggerInfo[] taskEnd)
+                                             string taskLocation, TriggerInfo[] taskStart, TriggerInfo[] taskEnd, params QuestInfo[] places)
         {
             string name = "IH_" + level.LevelID.ToString().ToUpper();
             var taskEndTriggers = new List<TriggerInfo>(taskEnd ?? new TriggerInfo[0]);
@@ -121,7 +129,7 @@ namespace Evolution.IndianHunter {
                               triggers: new TriggerInfo[] { new QuestStateTriggerInfo(QuestStateChange.Stop, name), new LeaveLevelTriggerInfo(true) })
                     { Name = name + "_TIMER", IsActiveByDefault = true, InvisibleToPlayer = true },
             };
-            return new QuestInfo(0, steps, triggers: new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.MISC, name + "_OVER"), new LeaveLevelTriggerInfo(false) })
+            return new QuestInfo(0, steps.Concat(places).ToArray(), triggers: new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.MISC, name + "_OVER"), new LeaveLevelTriggerInfo(false) })
                 { Name = name };
         }
 

@@ -88,22 +88,8 @@ namespace Game.Tests
 			var offering = GameObject.Find("OfferingSpot").collider;
 			Assert.False(pit.renderer.enabled || pit.collider.enabled || smoke.isPlaying || sparks.isPlaying || glow.enabled || offering.enabled);
 
-			// A quest as the level's quests are written: the zone's entry lights the fire.
-			var quest = player.Quests.Add(new QuestInfo(1,
-				conditions: new ConditionInfo[] { new ActionConditionInfo("TRIGGERS", "SacredFireZone", ActionState.Started) },
-				triggers: new TriggerInfo[]
-				{
-					new ActionTriggerInfo("GAMEOBJECTS", "SacredFire"),
-					new ActionTriggerInfo("PARTICLES", "SacredFire"),
-					new ActionTriggerInfo("PARTICLES", "SacredFire", ActionState.Paused),
-					new ActionTriggerInfo("TRIGGERCOMPONENTS", "SacredFire"),
-				}) { Name = "LIGHT_SACRED_FIRE" });
-			quest.Start();
-			EngineHost.Step();
-			Assert.False(pit.renderer.enabled);
-
+			// Level 4's quest lights the fire when the child enters its place.
 			StandIn(player, "SacredFireZone");
-			Assert.Equal(QuestState.Completed, quest.State);
 			Assert.True(pit.renderer.enabled && pit.collider.enabled);
 			Assert.True(smoke.isPlaying && sparks.isPlaying && glow.enabled);
 			Assert.True(offering.enabled);
