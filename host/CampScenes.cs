@@ -188,7 +188,7 @@ namespace Host
 		/// <summary>A bison in the clearing: its animation, the NPC (no behaviour tree), its animal behaviour and its head as the hit zone.</summary>
 		static GameObject Bison(Vector3 position)
 		{
-			var bison = new GameObject("anml_Bison");
+			var bison = new GameObject("anml_Bison") { layer = LayerMask.NameToLayer("NPCWithColliders") };
 			bison.SetActive(false);
 			bison.transform.position = position;
 			bison.AddComponent<Animation>();

@@ -38,6 +38,12 @@ namespace Host
 			uiCamera.tag = "UI-Camera";
 			uiCamera.transform.localPosition = new Vector3(0f, 0f, -10f);
 			uiCamera.camera.cullingMask = 1 << LayerMask.NameToLayer("UI");
+			// The scene camera's NGUI events on the animals' layer (a tap targets one): it draws nothing, as the preloader's camera draws the view.
+			var events = new GameObject("WorldEventCamera", typeof(Camera), typeof(UICamera));
+			events.transform.position = Camera.main.transform.position;
+			events.transform.rotation = Camera.main.transform.rotation;
+			events.camera.enabled = false;
+			events.camera.cullingMask = 1 << LayerMask.NameToLayer("NPCWithColliders");
 
 			BuildPlayer();
 		}
@@ -60,6 +66,8 @@ namespace Host
 			character.Items = new IH_ItemType[0];
 			character.Prefabs = new GameObject[0];
 			player.AddComponent<PlayerAnimationControlBehaviour>();
+			// The sticks (on a device the screen's halves) that move it.
+			player.AddComponent<Evolution.IndianHunter.Character.Player.InputHandler>();
 			// Placed once its parts stand at its origin.
 			player.transform.position = new Vector3(0f, 0.05f, -6f);
 			player.SetActive(true);

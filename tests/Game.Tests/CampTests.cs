@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Evolution;
+using Evolution.CombatMiniGame;
 using Evolution.IndianHunter;
 using Evolution.IndianHunter.GUI;
 using Evolution.IndianHunter.Types;
@@ -512,6 +513,37 @@ namespace Game.Tests
 			Assert.Equal(25, Stock.GetResourceCount(ResourceType.Wood));
 			Assert.Empty(Stock.HarvestingItems);
 			Assert.Equal(2, Object.FindObjectsOfType<Harvestable>().Length);
+		}
+
+		[Fact]
+		public void Job11_TheRegionsBisonIsHuntedWithArrowsBoughtInTheCamp()
+		{
+			SignUp("Bow Hunter", (ResourceType.Wood, 4));
+			Camp(UIState.TipiPotions);
+			var arrows = Find<ConsumableViewController>("BowAmmo");
+			arrows.Buy();
+			arrows.Buy();
+			Settle();
+			Assert.Equal("2", arrows.Count);
+			Click(Find<ButtonLoadSceneBehaviour>("Region_01Button"));
+			Assert.True(Until(() => Application.loadedLevelName == "IH_Region_01" && Object.FindObjectsOfType<Harvestable>().Length == 3));
+			Settle();
+
+			// The stick on the left half walks the hunter past the trees to the bison; a tap on it starts the game.
+			var player = Find<PlayerCharacterExtensions>();
+			var bison = Find<AnimalExtension>();
+			EngineHost.Drag(new Vector2(200f, 600f), new Vector2(300f, 600f), 45);
+			EngineHost.Drag(new Vector2(200f, 600f), new Vector2(200f, 500f), 135);
+			EngineHost.Step(185);
+			Vector3 at = UnityEngine.Camera.main.WorldToScreenPoint(bison.transform.position + Vector3.up);
+			EngineHost.Tap(new Vector2(at.x, Screen.height - at.y));
+			EngineHost.Step(3);
+			Assert.True(bison.IsMarked);
+			// The equip clip's event: in range, the crosshair pulses over the bison.
+			EngineHost.QueueFrame(() => player.SendMessage("OnWeaponEquippedComplete"));
+			EngineHost.Step(3);
+			Assert.True(CombatMiniGameController.IsPlaying);
+			Assert.True(CombatMiniGameController.Instance.Crosshair.gameObject.activeSelf);
 		}
 	}
 }
