@@ -8,9 +8,9 @@ using static Host.CampScenes;
 namespace Host
 {
 	/// <summary>
-	/// The player of 006 (PlayerCharacterExtensions) in the region levels, whose code and NGUI HUD
-	/// tell regions apart (global inventory, resource panel), and the combat mini-game prefab it
-	/// opens there: the region as CampScenes builds it, with the ground, the player on its motor
+	/// The player of 006 (PlayerCharacterExtensions) in the region levels and level 1's target
+	/// practice, whose code and NGUI HUD tell regions apart (global inventory, resource panel),
+	/// and the combat mini-game prefab it opens there: the region as CampScenes builds it, with the ground, the player on its motor
 	/// and animator, and the NGUI root's "UI-Camera". The animator controller (art) is missing:
 	/// its clip events (OnWeaponEquippedComplete, Shoot) are sent as the clips would send them.
 	/// </summary>
@@ -33,19 +33,44 @@ namespace Host
 			ground.GetComponent<BoxCollider>().size = new Vector3(400f, 1f, 400f);
 			ground.transform.position = new Vector3(0f, -0.5f, 0f);
 
-			// The NGUI root's camera looks along +z onto the widgets' plane and sees only the UI layer.
-			var uiCamera = Child(GameObject.FindGameObjectWithTag("2D-UI-Root"), "Camera", typeof(Camera), typeof(UICamera));
+			RootCamera(GameObject.FindGameObjectWithTag("2D-UI-Root"));
+			// The scene camera's NGUI events on the animals' layer (a tap targets one), where the preloader's camera stands.
+			var events = WorldEvents(null, 1 << LayerMask.NameToLayer("NPCWithColliders"));
+			events.transform.position = Camera.main.transform.position;
+			events.transform.rotation = Camera.main.transform.rotation;
+
+			BuildPlayer();
+		}
+
+		/// <summary>The NGUI root's camera: it looks along +z onto the widgets' plane and sees only the UI layer.</summary>
+		static void RootCamera(GameObject root)
+		{
+			var uiCamera = Child(root, "Camera", typeof(Camera), typeof(UICamera));
 			uiCamera.tag = "UI-Camera";
 			uiCamera.transform.localPosition = new Vector3(0f, 0f, -10f);
 			uiCamera.camera.cullingMask = 1 << LayerMask.NameToLayer("UI");
-			// The scene camera's NGUI events on the animals' layer (a tap targets one): it draws nothing, as the preloader's camera draws the view.
-			var events = new GameObject("WorldEventCamera", typeof(Camera), typeof(UICamera));
-			events.transform.position = Camera.main.transform.position;
-			events.transform.rotation = Camera.main.transform.rotation;
-			events.camera.enabled = false;
-			events.camera.cullingMask = 1 << LayerMask.NameToLayer("NPCWithColliders");
+		}
 
-			BuildPlayer();
+		/// <summary>A scene camera's NGUI events (taps on what it sees of the layers): it draws nothing.</summary>
+		public static GameObject WorldEvents(GameObject camera, int layers)
+		{
+			var events = new GameObject("WorldEventCamera", typeof(Camera), typeof(UICamera));
+			events.transform.parent = camera == null ? null : camera.transform;
+			events.camera.enabled = false;
+			events.camera.cullingMask = layers;
+			return events;
+		}
+
+		/// <summary>
+		/// Level 1's target practice (a story level to the player's code): the 006 player, and the
+		/// NGUI root of its mini-game with its camera and popups.
+		/// </summary>
+		public static void BuildStoryPlayer()
+		{
+			var root = new GameObject("UI Root (2D)") { tag = "2D-UI-Root" };
+			Child(root, "PopupPanel").tag = "PopupPanel";
+			RootCamera(root);
+			BuildPlayer().transform.position = new Vector3(0f, 0.05f, 0f);
 		}
 
 		/// <summary>The child with the 006 components and the bones its sheet and weapons use.</summary>
@@ -61,7 +86,9 @@ namespace Host
 			var model = Child(player, "fbx_char_child");
 			foreach (var bone in new[] { "Bone_Lf_Hand_Att", "Bone_Rt_Hand_Att" })
 				Child(model, bone).transform.localPosition = new Vector3(bone.StartsWith("Bone_Lf") ? -0.3f : 0.3f, 1.3f, 0.2f);
-			Child(player, "EvaporateParticles", typeof(ParticleSystem));
+			var scent = Child(player, "EvaporateParticles", typeof(ParticleSystem));
+			for (int i = 0; i < 3; i++)
+				Child(scent, "Scent" + i, typeof(ParticleSystem));
 			var character = player.AddComponent<PlayerCharacterExtensions>();
 			character.Items = new IH_ItemType[0];
 			character.Prefabs = new GameObject[0];

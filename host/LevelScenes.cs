@@ -49,7 +49,8 @@ namespace Host
 
 		/// <summary>
 		/// A story level: the player PlayerRideCharacter (002; the story code checks Level_01 and
-		/// Level_12 on PlayerCharacter_LEGACY) on "char_child_Riding". Loaded directly (not through
+		/// Level_12 on PlayerCharacter_LEGACY) on "char_child_Riding"; level 1's target practice has
+		/// 006's player "char_child" with its camera (CombatScenes). Loaded directly (not through
 		/// StateManager.LoadLevel), the level states do not yet name the level, so the load is
 		/// passed on to StateManager.LoadLevel as the level buttons do (after the boot, if the game
 		/// has not yet reached IN_Main).
@@ -85,18 +86,28 @@ namespace Host
 			else
 				BuildHorse("anml_mustang", new Vector3(-30f, 0f, 0f));
 
-			BuildPlayer();
+			// Level 1's target practice is played by 006's player with its combat mini-game.
+			if (level == Level.Level_01)
+				CombatScenes.BuildStoryPlayer();
+			else
+				BuildPlayer();
 
 			var camera = new GameObject("Main Camera") { tag = "MainCamera" };
 			camera.SetActive(false);
 			camera.AddComponent<Camera>();
 			camera.AddComponent<AudioSource>();
-			var controller = camera.AddComponent<CameraController>();
 			var fade = new GameObject("FadeOutPlane", typeof(MeshRenderer));
 			fade.renderer.material = new Material { name = "FadeOutPlane" };
 			fade.transform.parent = camera.transform;
-			controller.FadeOutPlane = fade;
 			camera.transform.position = new Vector3(0f, 3f, -6f);
+			// 006's player has its own camera, whose taps target the practice target.
+			if (level == Level.Level_01)
+			{
+				camera.AddComponent<EvoCameraController>().FadeOutPlane = fade;
+				CombatScenes.WorldEvents(camera, 1 << LayerMask.NameToLayer("Obstacle"));
+			}
+			else
+				camera.AddComponent<CameraController>().FadeOutPlane = fade;
 			camera.SetActive(true);
 			if (Built != null) Built(level);
 		}

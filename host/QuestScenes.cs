@@ -83,10 +83,10 @@ namespace Host
 			return zone;
 		}
 
-		/// <summary>Level 1's target: it scores while the quest's LEVEL_01_TARGET is on.</summary>
+		/// <summary>Level 1's target, an obstacle a throw sticks in: it scores while the quest's LEVEL_01_TARGET is on.</summary>
 		static void Darthboard(Vector3 position)
 		{
-			var board = new GameObject("Darthboard", typeof(BoxCollider));
+			var board = new GameObject("Darthboard", typeof(BoxCollider)) { layer = LayerMask.NameToLayer("Obstacle") };
 			board.SetActive(false);
 			board.transform.position = position;
 			board.GetComponent<BoxCollider>().size = new Vector3(1.2f, 1.2f, 0.2f);

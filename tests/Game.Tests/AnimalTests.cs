@@ -100,7 +100,8 @@ namespace Game.Tests
 		[Fact]
 		public void Job3_AkechetasQuestSendsHimToAPlaceTurnsHimToTheTargetThrowsTheWillowRingAndPlaysHisClip()
 		{
-			var player = Load(Level.Level_01);
+			Load(Level.Level_01);
+			var player = (CharacterBase)EvoApplication.PlayerCharacter;
 			var akecheta = GameObject.Find("Akecheta").GetComponent<NpcCharacter>();
 			var place = GameObject.Find("IH_LEVEL_01_RING_PLACE").transform;
 			// His level quest waits at the practice range until the child has hit the target.
@@ -149,22 +150,21 @@ namespace Game.Tests
 			Assert.True(board.shouldFlee);
 			REFACTOR_LEGACY_TODO.CombatMode = false;
 
-			// Akecheta is no game: the spear is taken away and the friendly fire reported.
-			player = Load(Level.Level_01);
+			// Akecheta is no game: level 1's throw (006's projectile) in his head is reported as friendly fire.
+			Load(Level.Level_01);
 			var akecheta = GameObject.Find("Akecheta").GetComponent<AkechetaExtension>();
 			var friendlyFire = new List<GameObject>();
 			Action<GameObject> report = friendlyFire.Add;
 			StateManager.FriendlyFire += report;
 			int life = akecheta.Lifepoints;
-			ThrowAtTheHeadOf(player, akecheta.gameObject);
+			Vector3 start = akecheta.transform.position - new Vector3(0f, 0f, 6f);
+			var spear = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("WeaponPrefabs/wpn_Spear0_prefab", typeof(GameObject)), start, Quaternion.identity);
+			spear.AddComponent<Projectile>().Init(Vector3.zero, start, 1f, akecheta, Evolution.World.Hitzone.Head);
 			Assert.True(Booted.Until(() => friendlyFire.Count > 0, 2));
 			StateManager.FriendlyFire -= report;
-			REFACTOR_LEGACY_TODO.CombatMode = false;
 			Assert.Equal(new[] { akecheta.gameObject }, friendlyFire);
 			Assert.Equal(life, akecheta.Lifepoints);
 			Assert.Equal(0, StateManager.LevelStates.HuntPoints);
-			EngineHost.Step(2);
-			Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(SpearWeapon)));
 		}
 
 		static string Counter(string key)

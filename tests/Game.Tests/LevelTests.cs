@@ -34,7 +34,6 @@ namespace Game.Tests
 			StateManager.LoadLevel(level);
 			EngineHost.Step(3);
 			var player = UnityEngine.Object.FindObjectOfType(typeof(PlayerRideCharacter)) as PlayerRideCharacter;
-			Assert.NotNull(player);
 			Assert.Equal(level, StateManager.LevelStates.Level);
 			return player;
 		}
@@ -48,7 +47,7 @@ namespace Game.Tests
 		[Fact]
 		public void Job1_ArrowKeysMoveTheChildAndRunMakesMoreNoiseThanSneak()
 		{
-			var player = Load(Level.Level_01);
+			var player = Load(Level.Level_02);
 			var noise = new List<float>();
 			Action<ActionData> listener = a => { if (a.Name == "CURRENT" && a.Sender == player) noise.Add((float)a.Tag); };
 			EvoApplication.ActionChannels["NOISE"].Add(listener);
@@ -81,7 +80,9 @@ namespace Game.Tests
 		[Fact]
 		public void Job7_Level01StartsWithTheBonfireWeapons()
 		{
-			var player = Load(Level.Level_01);
+			// 006's player (the story level's inventory).
+			Load(Level.Level_01);
+			var player = UnityEngine.Object.FindObjectOfType<PlayerCharacterExtensions>();
 			Assert.Equal(6, Count(player, IH_ItemType.WEAPON_Spear_0));
 			Assert.Equal(6, Count(player, IH_ItemType.WEAPON_Tomahawk));
 			Assert.Equal(12, Count(player, IH_ItemType.TRAIL));
@@ -90,7 +91,7 @@ namespace Game.Tests
 		[Fact]
 		public void Job3_SpearsAreThrownFromTheInventoryUntilNoneIsLeftAndALandedOneIsPickedUp()
 		{
-			var player = Load(Level.Level_01);
+			var player = Load(Level.Level_02);
 			new ActionData(null, "firebutton", ActionState.Started, null).Send("GUIINVISIBLE");
 			REFACTOR_LEGACY_TODO.CombatMode = true;
 			EngineHost.Step();
@@ -127,7 +128,7 @@ namespace Game.Tests
 		[Fact]
 		public void Job2_TheCameraFollowsIsPulledInFrontOfAWallPlaysCutscenesAndFades()
 		{
-			var player = Load(Level.Level_01);
+			var player = Load(Level.Level_02);
 			var cam = (CameraController)UnityEngine.Object.FindObjectOfType(typeof(CameraController));
 			EngineHost.Step(30);
 			Vector3 offset = cam.transform.position - player.transform.position;
@@ -186,7 +187,7 @@ namespace Game.Tests
 		[Fact]
 		public void Job5_TheTriggerOffersTheHorseTheChildMountsRidesAndDismountsAndLevel12StartsMounted()
 		{
-			var player = Load(Level.Level_01);
+			var player = Load(Level.Level_02);
 			var horse = GameObject.Find("anml_mustang");
 			var offered = new List<bool>();
 			Action<bool> listener = offered.Add;
@@ -245,7 +246,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>A tap on a widget as the NGUI root's camera sees it.</summary>
-		static void Tap(Component widget)
+		internal static void Tap(Component widget)
 		{
 			var ui = GameObject.FindGameObjectWithTag("UI-Camera").camera;
 			Vector3 s = ui.WorldToScreenPoint(widget.transform.position);
@@ -254,7 +255,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>An animation event of the player's animator controller (art): a message within a frame.</summary>
-		static void Event(Component player, string message)
+		internal static void Event(Component player, string message)
 		{
 			EngineHost.QueueFrame(() => player.SendMessage(message));
 			EngineHost.Step();

@@ -4,7 +4,9 @@ using System.Linq;
 using System.Reflection;
 using Evolution;
 using Evolution.Achievements;
+using Evolution.CombatMiniGame;
 using Evolution.IndianHunter;
+using Evolution.IndianHunter.Character;
 using Evolution.IndianHunter.Character.NPC;
 using Evolution.IndianHunter.Character.Player;
 using Evolution.IndianHunter.GUI.Controls;
@@ -39,7 +41,7 @@ namespace Game.Tests
 		/// The level loaded as the level buttons load it, with the mouse; a level an earlier test
 		/// left standing is left first, as the game leaves a level, so its quests listen no more.
 		/// </summary>
-		static PlayerRideCharacter Start(Level level)
+		static CharacterBase Start(Level level)
 		{
 			LayoutUI.Load(true);
 			// Layouts that earlier tests loaded leave their timer displays on the TIMER channel,
@@ -47,7 +49,8 @@ namespace Game.Tests
 			var timers = (List<Action<ActionData>>)typeof(ActionChannel).GetField("_Handlers", BindingFlags.NonPublic | BindingFlags.Instance)
 				.GetValue(EvoApplication.ActionChannels["TIMER"]);
 			timers.RemoveAll(h => h.Target is BehaviourBase b && b.Parent != UIContext.Instance["timerDisplay"]);
-			Application.platform = RuntimePlatform.WindowsPlayer;
+			// 006's player (level 1) walks with the stick of the touch screen, 002's with the keys.
+			Application.platform = level == Level.Level_01 ? RuntimePlatform.IPhonePlayer : RuntimePlatform.WindowsPlayer;
 			REFACTOR_LEGACY_TODO.CombatMode = false;
 			UnityEngine.Random.seed = 1;
 			Time.timeScale = 1f;
@@ -56,7 +59,7 @@ namespace Game.Tests
 			StateManager.ActiveUI = UIState.LevelMenu;
 			StateManager.LoadLevel(level);
 			EngineHost.Step(3);
-			var player = (PlayerRideCharacter)UnityEngine.Object.FindObjectOfType(typeof(PlayerRideCharacter));
+			var player = (CharacterBase)EvoApplication.PlayerCharacter;
 			Assert.Equal(level, StateManager.LevelStates.Level);
 			return player;
 		}
@@ -70,6 +73,14 @@ namespace Game.Tests
 		/// <summary>Walks straight ahead until the condition holds.</summary>
 		static void Walk(Func<bool> until)
 		{
+			if (Application.platform == RuntimePlatform.IPhonePlayer)
+			{
+				// The stick on the screen's left half, pushed up for 8 s.
+				EngineHost.Drag(new Vector2(200f, 600f), new Vector2(200f, 500f), 240);
+				EngineHost.Step(242);
+				Assert.True(until());
+				return;
+			}
 			EngineHost.KeyState(KeyCode.UpArrow, true);
 			try { Assert.True(Booted.Until(until, 10)); }
 			finally { EngineHost.KeyState(KeyCode.UpArrow, false); }
@@ -218,6 +229,8 @@ namespace Game.Tests
 			// Level 1's info box shows near the target; a tap opens the learn box over the paused game.
 			Start(Level.Level_01);
 			Walk(() => GameObject.Find("InfoBox(Clone)") != null);
+			// The learn box as the keyboard platform shows it.
+			Application.platform = RuntimePlatform.WindowsPlayer;
 			GameObject.Find("InfoBox(Clone)").SendMessage("OnClick");
 			EngineHost.Step();
 			var box = Get<IHButton>("itemInfoBox");
@@ -242,9 +255,9 @@ namespace Game.Tests
 		[Fact]
 		public void Job8_TheSpiritAnimalGuidesToTheActiveQuestsPlace()
 		{
-			var player = Start(Level.Level_01);
+			var player = Start(Level.Level_02);
 			var animal = GameObject.Find("SpiritAnimal(Clone)");
-			var place = GameObject.Find("IH_LEVEL_01_RANGE").transform.position;
+			var place = GameObject.Find("IH_LEVEL_02_TRACKS").transform.position;
 			// Called again once back, it runs to the place again.
 			for (int call = 0; call < 2; call++)
 			{
@@ -263,6 +276,31 @@ namespace Game.Tests
 				Assert.False(Get<ProgressButton>("spiritGuideButton").Active);
 				Assert.True(Booted.Until(() => Get<ProgressButton>("spiritGuideButton").Active, 45));
 			}
+		}
+
+		[Fact]
+		public void Job9_TheTargetIsHitWithTheGamesThrowAndScores()
+		{
+			Start(Level.Level_01);
+			Walk(() => Goals().Length == 2);
+			var player = UnityEngine.Object.FindObjectOfType<PlayerCharacterExtensions>();
+			var board = (Darthboard)UnityEngine.Object.FindObjectOfType(typeof(Darthboard));
+			// A tap on the target draws the bow; its clip's event starts the mini-game.
+			Vector3 at = GameObject.Find("WorldEventCamera").camera.WorldToScreenPoint(board.transform.position);
+			EngineHost.Tap(new Vector2(at.x, Screen.height - at.y));
+			EngineHost.Step(2);
+			Assert.True(board.IsMarked, "player at " + player.transform.position);
+			LevelTests.Event(player, "OnWeaponEquippedComplete");
+			// The crosshair tapped once locked, the power bar in the green (the core), the throw clip's event.
+			var game = CombatMiniGameController.Instance;
+			Assert.True(Booted.Until(() => game.Crosshair.transform.GetChild(0).gameObject.activeSelf, 10));
+			LevelTests.Tap(game.Crosshair);
+			Func<float> angle = () => game.PowerBar.Arrow.transform.localEulerAngles.z;
+			Assert.True(Booted.Until(() => angle() < 8f || angle() > 352f, 3));
+			LevelTests.Tap(game.PowerBar);
+			EngineHost.Wait(0.6f);
+			LevelTests.Event(player, "Shoot");
+			Assert.True(Booted.Until(() => StateManager.LevelStates.HuntPoints == 300, 3));
 		}
 
 		[Fact]
