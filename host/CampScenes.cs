@@ -199,7 +199,10 @@ namespace Host
 			npc.Items = new IH_ItemType[0];
 			npc.Prefabs = new GameObject[0];
 			var animal = bison.AddComponent<AnimalExtension>();
-			animal.CollisionBodyPartsHead = new List<GameObject> { Child(bison, "BisonHead", typeof(SphereCollider)) };
+			// Its head on the body-part layer, whose detector hands a projectile's hit to the bison.
+			var head = Child(bison, "BisonHead", typeof(SphereCollider), typeof(BodyPartHitDetector_new));
+			head.layer = LayerMask.NameToLayer("NPCBodyPart");
+			animal.CollisionBodyPartsHead = new List<GameObject> { head };
 			animal.CollisionBodyPartsChest = new List<GameObject>();
 			animal.CollisionBodyPartsRest = new List<GameObject>();
 			bison.SetActive(true);

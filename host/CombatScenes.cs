@@ -55,7 +55,12 @@ namespace Host
 		public static GameObject WorldEvents(GameObject camera, int layers)
 		{
 			var events = new GameObject("WorldEventCamera", typeof(Camera), typeof(UICamera));
-			events.transform.parent = camera == null ? null : camera.transform;
+			if (camera != null)
+			{
+				events.transform.parent = camera.transform;
+				events.transform.localPosition = Vector3.zero;
+				events.transform.localRotation = Quaternion.identity;
+			}
 			events.camera.enabled = false;
 			events.camera.cullingMask = layers;
 			return events;

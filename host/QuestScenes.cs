@@ -91,7 +91,7 @@ namespace Host
 			board.transform.position = position;
 			board.GetComponent<BoxCollider>().size = new Vector3(1.2f, 1.2f, 0.2f);
 			var target = new GameObject("Target", typeof(MeshRenderer));
-			target.renderer.sharedMaterial = new Material { name = "Darthboard" };
+			target.renderer.sharedMaterial = new Material { name = "Darthboard", shader = Shader.Find("Diffuse") };
 			target.transform.parent = board.transform;
 			target.transform.localPosition = Vector3.zero;
 			var darthboard = board.AddComponent<Darthboard>();
