@@ -544,6 +544,8 @@ namespace Game.Tests
 			EngineHost.Step(3);
 			Assert.True(CombatMiniGameController.IsPlaying);
 			Assert.True(CombatMiniGameController.Instance.Crosshair.gameObject.activeSelf);
+			// The region's web calls are answered before the next test's screens.
+			Settle();
 		}
 	}
 }

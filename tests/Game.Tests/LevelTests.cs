@@ -86,6 +86,8 @@ namespace Game.Tests
 			Assert.Equal(6, Count(player, IH_ItemType.WEAPON_Spear_0));
 			Assert.Equal(6, Count(player, IH_ItemType.WEAPON_Tomahawk));
 			Assert.Equal(12, Count(player, IH_ItemType.TRAIL));
+			// 006's player stores what it wears: answered before the next test's screens.
+			Booted.Settle();
 		}
 
 		[Fact]
