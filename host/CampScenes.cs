@@ -213,7 +213,7 @@ namespace Host
 		/// <summary>A bison in the clearing: its animation, the NPC (no behaviour tree), its animal behaviour and its head as the hit zone.</summary>
 		static GameObject Bison(Vector3 position)
 		{
-			var bison = new GameObject("anml_Bison");
+			var bison = new GameObject("anml_Bison") { layer = LayerMask.NameToLayer("NPCWithColliders") };
 			bison.SetActive(false);
 			bison.transform.position = position;
 			bison.AddComponent<Animation>();
@@ -224,7 +224,10 @@ namespace Host
 			npc.Items = new IH_ItemType[0];
 			npc.Prefabs = new GameObject[0];
 			var animal = bison.AddComponent<AnimalExtension>();
-			animal.CollisionBodyPartsHead = new List<GameObject> { Child(bison, "BisonHead", typeof(SphereCollider)) };
+			// Its head on the body-part layer, whose detector hands a projectile's hit to the bison.
+			var head = Child(bison, "BisonHead", typeof(SphereCollider), typeof(BodyPartHitDetector_new));
+			head.layer = LayerMask.NameToLayer("NPCBodyPart");
+			animal.CollisionBodyPartsHead = new List<GameObject> { head };
 			animal.CollisionBodyPartsChest = new List<GameObject>();
 			animal.CollisionBodyPartsRest = new List<GameObject>();
 			bison.SetActive(true);
