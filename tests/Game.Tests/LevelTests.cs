@@ -84,7 +84,7 @@ namespace Game.Tests
 		[Fact]
 		public void Job1_TheStickPushedUpByTheHostsDragMovesTheChildForward()
 		{
-			var player = Load(Level.Level_01, RuntimePlatform.IPhonePlayer);
+			var player = Load(Level.Level_02, RuntimePlatform.IPhonePlayer);
 			// From the stick's centre (95;95 from the bottom left, 70 wide) 70 points up.
 			Host.Program.Run("drag 130 638 130 568 1");
 			Assert.True(player.transform.position.z > 0.5f, "at " + player.transform.position);
@@ -93,7 +93,7 @@ namespace Game.Tests
 		[Fact]
 		public void Job1_TheHostHoldsControlOrAltWithAnArrowToGoSlowerThanARun()
 		{
-			var player = Load(Level.Level_01);
+			var player = Load(Level.Level_02);
 			// A run takes the child 5 m a second, Control (0.7 of the input) about a quarter of that, Alt (0.2) a crawl.
 			Host.Program.Run("hold LeftControl+UpArrow 1");
 			float walked = player.transform.position.z;
@@ -138,7 +138,7 @@ namespace Game.Tests
 			Assert.Equal(6, thrown.Count);
 
 			// The landed spears lie ahead as pickups; walking onto one takes it back.
-			var landed = UnityEngine.Object.FindObjectsOfType(typeof(WalkByPickupItem)).Cast<WalkByPickupItem>().ToList();
+			var landed = UnityEngine.Object.FindObjectsOfType(typeof(WalkByPickupItem)).Cast<WalkByPickupItem>().Where(p => p.GetComponent<ItemTypeInfo>().ItemType == IH_ItemType.WEAPON_Spear_0).ToList();
 			Assert.True(landed.Count > 0, "no landed spear");
 			Vector3 spear = landed[0].transform.position;
 			// The stand-in's physics may leave a spear sunk a little into the ground; it lies on it.
