@@ -41,8 +41,8 @@ namespace Evolution.IndianHunter {
             Quests[Level.Level_01] = LevelQuest(Level.Level_01, 300, "RANGE", "TARGET",
                 new[] { Step("IH_LEVEL_01_TARGET_1", hit, "IH_LEVEL_01_TARGET_2"), Step("IH_LEVEL_01_TARGET_2", hit, "IH_LEVEL_01_TARGET_3"),
                         Step("IH_LEVEL_01_TARGET_3", hit, null) }, "Darthboard",
-                new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.MISC, "LEVEL_01_TARGET", ActionState.Started) },
-                new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.MISC, "LEVEL_01_TARGET", ActionState.Stopped) });
+                new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.MISC, "LEVEL_01_TARGET", ActionState.TriggeredOn) },
+                new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.MISC, "LEVEL_01_TARGET", ActionState.TriggeredOff) });
             // Akecheta at the practice range: once the child has hit the target, he goes to his
             // place beside the range, turns down it, throws the willow ring for the child to hit in
             // flight (Weidenring) and cheers.
@@ -65,8 +65,8 @@ namespace Evolution.IndianHunter {
                 }) { Name = "IH_LEVEL_01_AKECHETA", InvisibleToPlayer = true };
             // Level 2: the bison hunt (its points and escape) is on while the hunt quest runs.
             Quests[Level.Level_02] = HuntQuest(Level.Level_02, 600,
-                new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.QUESTS, "LEVEL02_HUNT_BISON", ActionState.Paused) },
-                new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.QUESTS, "LEVEL02_HUNT_BISON", ActionState.Stopped) });
+                new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.QUESTS, "LEVEL02_HUNT_BISON", ActionState.Start) },
+                new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.QUESTS, "LEVEL02_HUNT_BISON", ActionState.Finish) });
             foreach (Level level in new[] { Level.Level_03, Level.Level_04, Level.Level_05, Level.Level_06, Level.Level_07,
                                             Level.Level_08, Level.Level_09, Level.Level_10, Level.Level_11, Level.Level_12 })
             {
@@ -81,7 +81,7 @@ namespace Evolution.IndianHunter {
         {
             string name = "IH_" + level.LevelID.ToString().ToUpper();
             return LevelQuest(level, seconds, "TRACKS", "HUNT",
-                new[] { Step(name + "_HUNT_END", new ActionConditionInfo(ActionChannels.TRIGGERS, name + "_END", ActionState.Started), null) },
+                new[] { Step(name + "_HUNT_END", new ActionConditionInfo(ActionChannels.TRIGGERS, name + "_END", ActionState.TriggeredOn), null) },
                 name + "_END", huntStart, huntEnd);
         }
 
@@ -106,12 +106,12 @@ namespace Evolution.IndianHunter {
         {
             string name = "IH_" + level.LevelID.ToString().ToUpper();
             var taskEndTriggers = new List<TriggerInfo>(taskEnd ?? new TriggerInfo[0]);
-            taskEndTriggers.Add(new ActionTriggerInfo(ActionChannels.TIMER, "timerpoints", ActionState.Paused, 1));
+            taskEndTriggers.Add(new ActionTriggerInfo(ActionChannels.TIMER, "timerpoints", ActionState.Start, 1));
             taskEndTriggers.Add(new QuestStateTriggerInfo(QuestStateChange.Completed, name));
             taskSteps[0].IsActiveByDefault = true;
             var steps = new[]
             {
-                new QuestInfo(1, conditions: new ConditionInfo[] { new ActionConditionInfo(ActionChannels.TRIGGERS, name + "_" + first, ActionState.Started) },
+                new QuestInfo(1, conditions: new ConditionInfo[] { new ActionConditionInfo(ActionChannels.TRIGGERS, name + "_" + first, ActionState.TriggeredOn) },
                               requiredQuests: new QuestReferenceInfo[] { name + "_" + task })
                     { Name = name + "_" + first, IsActiveByDefault = true, Location = new[] { name + "_" + first } },
                 new QuestInfo(2, taskSteps, new ConditionInfo[] { new DisplayedConditionInfo((seconds / 60).ToString()) },

@@ -43,7 +43,7 @@ public class HighlightButtonTrigger : MonoBehaviour
 			HighlightButton();
 		}
 
-		if (data.State == ActionState.Stopped)
+		if (data.State == ActionState.Done)
 		{
 			// when we're done and highlight exist, destroy it
 			if (highlight != null)

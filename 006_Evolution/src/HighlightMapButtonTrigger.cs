@@ -68,7 +68,7 @@ public class HighlightMapButtonTrigger : MonoBehaviour
             HighlightButton();
         }
 
-        if (data.State == ActionState.Stopped)
+        if (data.State == ActionState.Done)
         {
             if (_highlightInstance != null)
             {

@@ -166,7 +166,7 @@ public class LevelButtonBehaviour : MonoBehaviour {
     
     public void OnLevelSelection() {
         InstantiatePopup(PopupPrefab);
-        ActionData data = new ActionData(this, Level.ToString(), ActionState.Started, null);
+        ActionData data = new ActionData(this, Level.ToString(), ActionState.Active, null);
         // Tells the tutorial channel which level was selected.
         data.Send("TUTORIAL");
     }

@@ -8,7 +8,7 @@ public class MainMenuMap : MonoBehaviour
 	{
         // Requests the first-time-on-map action from the tutorial channel each time this scene
         // object starts.
-        ActionData data = new ActionData(this, "FirstTimeOnMap", ActionState.Started, null);
+        ActionData data = new ActionData(this, "FirstTimeOnMap", ActionState.Request, null);
         data.Send("TUTORIAL");
 	}
 }

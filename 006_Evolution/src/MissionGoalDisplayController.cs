@@ -258,12 +258,12 @@ public class MissionGoalDisplayController: MonoBehaviour
     {
         if (data.Name == null)
         {
-            if (data.State == ActionState.Started)
+            if (data.State == ActionState.START)
             {
                 this.Visible = true;
 
             }
-            else if (data.State == ActionState.Stopped)
+            else if (data.State == ActionState.END)
             {
                 this.Visible = false;
 

@@ -75,7 +75,7 @@ public class StateContainer : MonoBehaviour
 
 	protected void BroadCastTheMessaaage ()
 	{
-		new ActionData(this, StateManager.ActiveUI.ToString(), ActionState.Started).Send("MISC");
+		new ActionData(this, StateManager.ActiveUI.ToString(), ActionState.Init).Send("MISC");
 		BroadcastMessage("ViewDidAppear", SendMessageOptions.DontRequireReceiver);
 	}
 

@@ -36,7 +36,7 @@ public class TimerViewController : MonoBehaviour
 	{
 
 		Debug.Log("Got HGere" + data);
-		if ("timer" == data.Name && data.State == ActionState.Paused) 
+		if ("timer" == data.Name && data.State == ActionState.Execute) 
 		{
 			TimerConditionInfo cond = (TimerConditionInfo)data.Tag;
 			_countDownTime = cond.Time;
@@ -47,12 +47,12 @@ public class TimerViewController : MonoBehaviour
 			_startTime = Time.time;
 		}
 		
-		if ("timer" == data.Name && data.State == ActionState.Stopped) 
+		if ("timer" == data.Name && data.State == ActionState.Completed) 
 		{
 			Active = false;
 		}
 		
-		if ("timerpoints" == data.Name && data.State == ActionState.Paused && data.Tag is int) 
+		if ("timerpoints" == data.Name && data.State == ActionState.Execute && data.Tag is int) 
 		{
 			var remainingTimeInSeconds = _countDownTime - (Time.time - _startTime) + 1;
 			// Remaining seconds × Tag ÷ min(0.5, TimeAdjustment), floored at 0. For example, 21 s,

@@ -28,7 +28,7 @@ public class TutorialViewController : PopUpBase
 
     void Awake()
     {
-        new ActionData(this, "TUTORIAL_OPENED", ActionState.Started, null).Send("TUTORIAL");
+        new ActionData(this, "TUTORIAL_OPENED", ActionState.NotSet, null).Send("TUTORIAL");
         EvoApplication.ActionChannels["QUESTS"].Add(OnQuestStateChanged);
     }
 
@@ -39,7 +39,7 @@ public class TutorialViewController : PopUpBase
         if (questSender == null) return;
         if(questSender.Info.Name != TutorialIdentifier) return;
         // The popup closes when its own quest has either taken place or completed.
-        if(obj.State == ActionState.Stopped || obj.State == ActionState.Stopped)
+        if(obj.State == ActionState.HasTakenPlace || obj.State == ActionState.Completed)
         {
             Dismiss();
         }
@@ -67,7 +67,7 @@ public class TutorialViewController : PopUpBase
     {
         try
         {
-            new ActionData(this, "TUTORIAL_CLOSED", ActionState.Started, gameObject).Send("TUTORIAL");
+            new ActionData(this, "TUTORIAL_CLOSED", ActionState.NotSet, gameObject).Send("TUTORIAL");
             EvoApplication.ActionChannels["QUESTS"].Remove(OnQuestStateChanged);
         }
         catch (Exception ex)

@@ -33,7 +33,7 @@ public class WeaponContextBehaviour : MonoBehaviour {
         {
                 REFACTOR_LEGACY_TODO.ButtonClicked();
                 ((Player.PlayerCharacter)EvoApplication.PlayerCharacter).SelectedWeapon = _weapon;
-            ActionData actionData = new ActionData(this, "weaponContextClicked", ActionState.Paused, null);
+            ActionData actionData = new ActionData(this, "weaponContextClicked", ActionState.Once, null);
                 actionData.Send("GUIINVISIBLE");
         }
 

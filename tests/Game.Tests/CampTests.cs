@@ -420,7 +420,7 @@ namespace Game.Tests
 				EngineHost.Tap(blueprint.GlobalPosition + blueprint.Size / 2);
 				EngineHost.Step(3);
 				Assert.False(build.Visible);
-				Assert.Equal(new[] { ActionState.Started, ActionState.Stopped }, heard);
+				Assert.Equal(new[] { ActionState.Started, ActionState.Finished }, heard);
 			}
 			finally
 			{

@@ -86,7 +86,7 @@ namespace Game.Tests
 				SignUp("Map Walker");
 				MapUI();
 				// The map tells the tutorials that the player is on it.
-				Assert.Contains("FirstTimeOnMap Started", tutorial);
+				Assert.Contains("FirstTimeOnMap Request", tutorial);
 
 				Succeeded("IH_LEVEL_01");
 				EngineHost.Wait(2.1f);
@@ -118,7 +118,7 @@ namespace Game.Tests
 				Assert.Equal("IH_LEVEL_03", popup.LevelNameKey);
 				Assert.Equal("IH_Level_03_DescKey", popup.LevelDescKey);
 				Assert.Equal(LevelID.Level_03, popup.GetComponentInChildren<ButtonLoadSceneBehaviour>().Scene);
-				Assert.Contains("Level_03 Started", tutorial);
+				Assert.Contains("Level_03 Active", tutorial);
 				Object.Destroy(popup.gameObject);
 
 				// Two harvests growing and one ready in the first region, one growing in the second.

@@ -25,7 +25,7 @@ namespace Game.Tests
 			EvoApplication.ActionChannels["TEST_B"].Add(onB);
 			try
 			{
-				new ActionData(this, "shot", ActionState.Stopped, 3).Send("TEST_A");
+				new ActionData(this, "shot", ActionState.Start, 3).Send("TEST_A");
 			}
 			finally
 			{
@@ -33,7 +33,7 @@ namespace Game.Tests
 				EvoApplication.ActionChannels["TEST_B"].Remove(onB);
 			}
 
-			Assert.Equal(new[] { "A shot Stopped 3" }, seen);
+			Assert.Equal(new[] { "A shot Start 3" }, seen);
 		}
 
 		[Fact]

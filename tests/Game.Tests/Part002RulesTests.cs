@@ -143,15 +143,15 @@ namespace Game.Tests
 				Assert.Equal("tag", done.Tag);
 				Assert.Equal(QuestState.Active, q2.State);
 				Assert.Equal(QuestState.Active, root.State);
-				// The HUD's TimerBehaviour shows the countdown from "timer" Paused (Tag: the info).
-				Assert.IsType<TimerConditionInfo>(heard.Single(d => d.Name == "timer" && d.State == ActionState.Paused).Tag);
+				// The HUD's TimerBehaviour shows the countdown from "timer" Start (Tag: the info).
+				Assert.IsType<TimerConditionInfo>(heard.Single(d => d.Name == "timer" && d.State == ActionState.Start).Tag);
 
 				EngineHost.Wait(0.9f);
 				Assert.Equal(QuestState.Active, q2.State);
 				EngineHost.Wait(0.2f);
 				Assert.Equal(QuestState.Completed, q2.State);
 				Assert.Single(heard, d => d.Name == "SECOND_DONE");
-				Assert.Single(heard, d => d.Name == "timer" && d.State == ActionState.Stopped);
+				Assert.Single(heard, d => d.Name == "timer" && d.State == ActionState.Stop);
 				Assert.Equal(QuestState.Completed, root.State);
 			}
 			finally

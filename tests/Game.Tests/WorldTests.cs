@@ -90,13 +90,13 @@ namespace Game.Tests
 
 			// A quest as the level's quests are written: the zone's entry lights the fire.
 			var quest = player.Quests.Add(new QuestInfo(1,
-				conditions: new ConditionInfo[] { new ActionConditionInfo("TRIGGERS", "SacredFireZone", ActionState.Started) },
+				conditions: new ConditionInfo[] { new ActionConditionInfo("TRIGGERS", "SacredFireZone", ActionState.TriggeredOn) },
 				triggers: new TriggerInfo[]
 				{
-					new ActionTriggerInfo("GAMEOBJECTS", "SacredFire"),
-					new ActionTriggerInfo("PARTICLES", "SacredFire"),
-					new ActionTriggerInfo("PARTICLES", "SacredFire", ActionState.Paused),
-					new ActionTriggerInfo("TRIGGERCOMPONENTS", "SacredFire"),
+					new ActionTriggerInfo("GAMEOBJECTS", "SacredFire", ActionState.TriggeredOn),
+					new ActionTriggerInfo("PARTICLES", "SacredFire", ActionState.TriggeredOn),
+					new ActionTriggerInfo("PARTICLES", "SacredFire", ActionState.On),
+					new ActionTriggerInfo("TRIGGERCOMPONENTS", "SacredFire", ActionState.TriggeredOn),
 				}) { Name = "LIGHT_SACRED_FIRE" });
 			quest.Start();
 			EngineHost.Step();

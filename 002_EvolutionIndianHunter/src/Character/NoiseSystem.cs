@@ -103,7 +103,7 @@ namespace Evolution.IndianHunter.Character
             }
 
             // Send action, that noise is changed
-            new ActionData((ICharacter) _Character, "CURRENT", ActionState.Stopped, Noise).Send("NOISE");
+            new ActionData((ICharacter) _Character, "CURRENT", ActionState.Stop, Noise).Send("NOISE");
 
             // Notify any callbacks that are subscribed to noise system
             var subscribers = _NoiseChanged;

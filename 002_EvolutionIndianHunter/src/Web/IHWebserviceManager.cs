@@ -2082,7 +2082,7 @@ namespace Evolution.IndianHunter.Web
 
 						Debug.Log(response.code + " Not handled in ProcessLoginHandle");
 
-						new ActionData(this, "NameAlreadyTaken", ActionState.Started, response).Send("DEFAULT");
+						new ActionData(this, "NameAlreadyTaken", ActionState.NONE, response).Send("DEFAULT");
 
 						Debug.Log("IHWebserviceManager : ProcessLogin :  Couldnt Login => LoginData = null");
 
@@ -2093,7 +2093,7 @@ namespace Evolution.IndianHunter.Web
 
 				case StatusCode.NETWORKERROR:
 
-					new ActionData(this, "NameAlreadyTaken", ActionState.Started, response).Send("DEFAULT");
+					new ActionData(this, "NameAlreadyTaken", ActionState.NONE, response).Send("DEFAULT");
 
 					StateManager.ActiveUI = UIState.LoginMenu;
 					
@@ -2103,7 +2103,7 @@ namespace Evolution.IndianHunter.Web
 
 					Debug.Log(response.code + " Not handled in ProcessLoginHandle");
 
-					new ActionData(this, "NameAlreadyTaken", ActionState.Started, response).Send("DEFAULT");
+					new ActionData(this, "NameAlreadyTaken", ActionState.NONE, response).Send("DEFAULT");
 
 					StateManager.ActiveUI = UIState.LoginMenu;
 
@@ -2182,14 +2182,14 @@ namespace Evolution.IndianHunter.Web
 
 			if(jsonString == "TIMEOUT")
 			{
-				new ActionData(this, "CONNECTIONERROR", ActionState.Started, null).Send("DEFAULT");
+				new ActionData(this, "CONNECTIONERROR", ActionState.NONE, null).Send("DEFAULT");
 
 				IHDebug.Instance.Log("Connection Timed Out",DebugClass.ERROR);
 				StateManager.ActiveUI = UIState.RegistrationMenu;
 			}
 			else if(jsonString == "")
 			{
-				new ActionData(this, "CONNECTIONERROR", ActionState.Started, null).Send("DEFAULT");
+				new ActionData(this, "CONNECTIONERROR", ActionState.NONE, null).Send("DEFAULT");
 				IHDebug.Instance.Log("Connection Error - Trying Again",DebugClass.ERROR);
 				StateManager.ActiveUI = UIState.RegistrationMenu;
 			}
@@ -2243,7 +2243,7 @@ namespace Evolution.IndianHunter.Web
 					Debug.LogWarning("Playername Already Taken");
 					try
 					{
-						new ActionData(this, "NameAlreadyTaken", ActionState.Started, null).Send("DEFAULT");
+						new ActionData(this, "NameAlreadyTaken", ActionState.NONE, null).Send("DEFAULT");
 					}
 					catch(Exception e)
 					{
@@ -2258,7 +2258,7 @@ namespace Evolution.IndianHunter.Web
 
 					try
 					{
-						new ActionData(this, "AlreadyRegistered", ActionState.Started, null).Send("DEFAULT");
+						new ActionData(this, "AlreadyRegistered", ActionState.NONE, null).Send("DEFAULT");
 					}
 					catch(Exception e)
 					{

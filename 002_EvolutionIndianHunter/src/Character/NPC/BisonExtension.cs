@@ -294,11 +294,11 @@ namespace Evolution.IndianHunter.Character.NPC {
 
         private void HandleQuestActionData(ActionData data) {
             if (data.Name == "LEVEL02_HUNT_BISON") {
-                if (data.State == ActionState.Paused) {
+                if (data.State == ActionState.Start) {
                     _Level2PointsActive = true;
                     _Level2SpecialEscapeActive = true;
                 }
-                else if (data.State == ActionState.Stopped) {
+                else if (data.State == ActionState.Finish) {
                     _Level2PointsActive = false;
                 }
             }

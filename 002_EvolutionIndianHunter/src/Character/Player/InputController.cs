@@ -28,7 +28,7 @@ namespace Evolution.IndianHunter.Character.Player
 			protected set {
 				if (_CameraHorizontalInput != value)
 				{
-					new ActionData(this, "camera", ActionState.Started, new float[]{_CameraHorizontalInput, _CameraVerticalInput}).Send( "CAMERA");
+					new ActionData(this, "camera", ActionState.Update, new float[]{_CameraHorizontalInput, _CameraVerticalInput}).Send( "CAMERA");
 				}
 				_CameraHorizontalInput = value;
 			}
@@ -40,7 +40,7 @@ namespace Evolution.IndianHunter.Character.Player
 			protected set {
 				if (_CameraVerticalInput != value)
 				{
-					new ActionData(this, "camera", ActionState.Started, new float[]{_CameraHorizontalInput, _CameraVerticalInput}).Send("CAMERA");
+					new ActionData(this, "camera", ActionState.Update, new float[]{_CameraHorizontalInput, _CameraVerticalInput}).Send("CAMERA");
 				}
 				_CameraVerticalInput = value;
 			}

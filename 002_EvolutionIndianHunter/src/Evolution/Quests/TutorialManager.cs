@@ -75,7 +75,7 @@ namespace Evolution.Quests {
                     return;
                 }
 
-                if (data.State == ActionState.Stopped || data.State == ActionState.Cancelled) {
+                if (data.State == ActionState.STOPPED || data.State == ActionState.STOPPING) {
                     Debug.Log("TUTORIALMANAGER: Requesting tutorial " + q.Info.Name + " to be deleted from webservice");
                     // The name is queued before the request is sent, so that if the key was not
                     // yet known as added, RemoveAnyCompletedTutorials can delete it once
@@ -85,7 +85,7 @@ namespace Evolution.Quests {
                     _activeQuests.Remove(q);
                 }
 
-                if (data.State == ActionState.Started) {
+                if (data.State == ActionState.STARTING) {
                     Debug.Log("TUTORIALMANAGER: Requesting tutorial " + q.Info.Name + " to be added to webservice");
                     // A key is only added when the service has no value for it yet, so a resumed
                     // tutorial keeps its original start time. That stored time is what sets the

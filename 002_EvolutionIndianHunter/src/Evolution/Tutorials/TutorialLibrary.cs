@@ -31,7 +31,7 @@ namespace Evolution.Tutorials
 		/// set in this table. Renaming a step means updating every string that refers to it.
 		/// Several steps show the same pattern: an action sets an IH_HIGHLIGHT_* player pref to
 		/// true and starts the matching highlight, and a trigger sets that pref to false and sends
-		/// ActionState.Stopped. Keep both halves together when editing, or the button stays highlighted
+		/// ActionState.END. Keep both halves together when editing, or the button stays highlighted
 		/// and the pref stays true.
 		/// </summary>
 		public static QuestInfo[] Tutorials = new[]
@@ -135,7 +135,7 @@ namespace Evolution.Tutorials
 				                            {
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_REGION_01_BUTTON", false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_REGION_01_BUTTON",
-					                                                  ActionState.Stopped),
+					                                                  ActionState.END),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -168,7 +168,7 @@ namespace Evolution.Tutorials
 				                            {
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_REGION_01_BUTTON", false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_REGION_01_BUTTON",
-					                                                  ActionState.Stopped),
+					                                                  ActionState.END),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -256,7 +256,7 @@ namespace Evolution.Tutorials
 					                            new ActionTriggerInfo("TUTORIAL", "ENABLE_RESOURCE_PANEL"),
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_REGION_01_BUTTON", false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_REGION_01_BUTTON",
-					                                                  ActionState.Stopped),
+					                                                  ActionState.END),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -319,7 +319,7 @@ namespace Evolution.Tutorials
 				                            conditions: new ConditionInfo[]
 				                            {
 					                            new ActionConditionInfo("TUTORIAL", "TUTORIAL_CLOSED",
-					                                                    ActionState.Started),
+					                                                    ActionState.START),
 				                            },
 				                            actions: new TriggerInfo[]
 				                            {
@@ -357,7 +357,7 @@ namespace Evolution.Tutorials
 				                            {
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_AMMO_BUTTON", false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_AMMO_BUTTON",
-					                                                  ActionState.Stopped),
+					                                                  ActionState.END),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -391,7 +391,7 @@ namespace Evolution.Tutorials
 				                            {
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_UPGRADE_BUTTON", false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_UPGRADE_BUTTON",
-					                                                  ActionState.Stopped),
+					                                                  ActionState.END),
 					                            new ActionTriggerInfo("TUTORIAL", "DISPLAY_TIME_INFO"),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
@@ -440,7 +440,7 @@ namespace Evolution.Tutorials
 				                            {
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_REGION_01_BUTTON", false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_REGION_01_BUTTON",
-					                                                  ActionState.Stopped),
+					                                                  ActionState.END),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -468,7 +468,7 @@ namespace Evolution.Tutorials
 					                            new ActionTriggerInfo("TUTORIAL", "DISPLAY_TIME_INFO"),
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_REGION_01_BUTTON", false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_REGION_01_BUTTON",
-					                                                  ActionState.Stopped),
+					                                                  ActionState.END),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -539,7 +539,7 @@ namespace Evolution.Tutorials
 				                            {
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_REGION_01_BUTTON", false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_REGION_01_BUTTON",
-					                                                  ActionState.Stopped),
+					                                                  ActionState.END),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -565,7 +565,7 @@ namespace Evolution.Tutorials
 				                            {
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_REGION_01_BUTTON", false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_REGION_01_BUTTON",
-					                                                  ActionState.Stopped),
+					                                                  ActionState.END),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -632,7 +632,7 @@ namespace Evolution.Tutorials
 				                            {
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_REGION_01_BUTTON", false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_REGION_01_BUTTON",
-					                                                  ActionState.Stopped),
+					                                                  ActionState.END),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -657,7 +657,7 @@ namespace Evolution.Tutorials
 				                            {
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_REGION_01_BUTTON", false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_REGION_01_BUTTON",
-					                                                  ActionState.Stopped),
+					                                                  ActionState.END),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -725,7 +725,7 @@ namespace Evolution.Tutorials
 				                            {
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_REGION_01_BUTTON", false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_REGION_01_BUTTON",
-					                                                  ActionState.Stopped),
+					                                                  ActionState.END),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -781,7 +781,7 @@ namespace Evolution.Tutorials
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_LEVEL_01_BUTTON",
 					                                                         false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_LEVEL_01_BUTTON",
-					                                                  ActionState.Stopped),
+					                                                  ActionState.END),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -799,7 +799,7 @@ namespace Evolution.Tutorials
 				                            conditions : new ConditionInfo[]
 				                            {
 					                            new ActionConditionInfo("TUTORIAL", "OPPONENT_SELECTED",
-					                                                    ActionState.Started),
+					                                                    ActionState.START),
 				                            },
 				                            actions : new TriggerInfo[]
 				                            {
@@ -812,7 +812,7 @@ namespace Evolution.Tutorials
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_LEVEL_01_BUTTON",
 					                                                         false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_LEVEL_01_BUTTON",
-					                                                  ActionState.Stopped),
+					                                                  ActionState.END),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
 				                            {
@@ -871,7 +871,7 @@ namespace Evolution.Tutorials
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_LEVEL_01_BUTTON",
 					                                                         false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_LEVEL_01_BUTTON",
-					                                                  ActionState.Stopped),
+					                                                  ActionState.END),
 					                            new AddShieldTriggerInfo(3),
 				                            },
 				                            requiredQuests : new QuestReferenceInfo[]
@@ -895,7 +895,7 @@ namespace Evolution.Tutorials
 					                            new SetPlayerPrefTriggerInfo("IH_HIGHLIGHT_LEVEL_01_BUTTON",
 					                                                         false),
 					                            new ActionTriggerInfo("TUTORIAL", "HIGHLIGHT_LEVEL_01_BUTTON",
-					                                                  ActionState.Stopped),
+					                                                  ActionState.END),
 				                            },
 				                            triggers: new TriggerInfo[]
 				                            {
@@ -932,7 +932,7 @@ namespace Evolution.Tutorials
 				                            conditions : new ConditionInfo[]
 				                            {
 					                            new ActionConditionInfo("MISC", "MESSAGES_CLICKED",
-					                                                    ActionState.Started),
+					                                                    ActionState.START),
 				                            },
 				                            actions: new TriggerInfo[]
 				                            {

@@ -28,7 +28,7 @@ namespace Evolution.IndianHunter.GUI.Behaviours
 		private void HandleTargetClicked ()
 		{
 			// Stops the tutorial step named senses2 whenever the menu is closed.
-			new ActionData (this, "senses2", ActionState.Stopped).Send ("TUTORIAL");
+			new ActionData (this, "senses2", ActionState.Stop).Send ("TUTORIAL");
 			REFACTOR_LEGACY_TODO.ButtonClicked();
 			if (StateManager.UIType == UIType.IngameMenu)
 			{
@@ -47,11 +47,11 @@ namespace Evolution.IndianHunter.GUI.Behaviours
 		{
 			// Only one pause holder is tracked, by its sender type name; only the same type can
 			// release it.
-			if (data.State == ActionState.Paused && _PausedSourceName == null)
+			if (data.State == ActionState.Pause && _PausedSourceName == null)
 			{
 				_PausedSourceName = data.Sender.GetType().Name;
 			}
-			else if (data.State == ActionState.Continued && _PausedSourceName == data.Sender.GetType().Name)
+			else if (data.State == ActionState.Resume && _PausedSourceName == data.Sender.GetType().Name)
 			{
 				_PausedSourceName = null;
 			}

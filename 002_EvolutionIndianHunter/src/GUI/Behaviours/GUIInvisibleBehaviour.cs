@@ -46,11 +46,11 @@ namespace Evolution.IndianHunter.GUI.Behaviours
 			if (!invisible) {
 				// A null action name is what InactiveBehaviour treats as the global fade on or
 				// off.
-				new ActionData (this, null, ActionState.Paused).Send ("GUIINVISIBLE");
+				new ActionData (this, null, ActionState.Start).Send ("GUIINVISIBLE");
 				_Target.Texture = InvisibleTexture;
 				invisible = true;
 			} else {
-				new ActionData (this, null, ActionState.Stopped).Send ("GUIINVISIBLE");
+				new ActionData (this, null, ActionState.Stop).Send ("GUIINVISIBLE");
 				_Target.Texture = VisibleTexture;
 				invisible = false;
 			}
@@ -60,7 +60,7 @@ namespace Evolution.IndianHunter.GUI.Behaviours
 		/// Forces the visible state and sends Stop even if the HUD is already visible.
 		/// </summary>
 		public void resetButton(){
-			new ActionData (this, null, ActionState.Stopped).Send ("GUIINVISIBLE");
+			new ActionData (this, null, ActionState.Stop).Send ("GUIINVISIBLE");
 			_Target.Texture = VisibleTexture;
 			invisible = false;
 		}

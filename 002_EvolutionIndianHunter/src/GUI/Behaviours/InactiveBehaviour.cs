@@ -86,7 +86,7 @@ namespace Evolution.IndianHunter.GUI.Behaviours
 				// control whose ActionName matches.
 				if (data.Name == null) {
 					if (!FixedAlpha) {
-						if (data.State == ActionState.Paused){
+						if (data.State == ActionState.Start){
 							// The alpha is saved only when active, so inactive controls keep their
 							// last saved value.
 							if (_Active) {
@@ -98,7 +98,7 @@ namespace Evolution.IndianHunter.GUI.Behaviours
 							forceInvisible = true;
 						}
 						
-						else if (data.State == ActionState.Stopped) {
+						else if (data.State == ActionState.Stop) {
 							forceInvisible = false;
 							if (_Active) {
 								this._Target.Alpha = _OriginalAlpha;

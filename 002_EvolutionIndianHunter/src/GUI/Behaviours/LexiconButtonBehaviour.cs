@@ -96,7 +96,7 @@ namespace Evolution.IndianHunter.GUI.Behaviours
 		{
 			// Sends to Level+1 so the next level's controls react; the tag is the current prefix
 			// plus the name, for example "bear/" and "1" give "bear/1".
-			ActionData ad = new ActionData(this, (this.Level+1).ToString(), ActionState.Started, _Prefix+Name);
+			ActionData ad = new ActionData(this, (this.Level+1).ToString(), ActionState.Triggered, _Prefix+Name);
 			ad.Send("LEXICON");
 
 			// The UI switches after the action is sent, so the next level is already filled when

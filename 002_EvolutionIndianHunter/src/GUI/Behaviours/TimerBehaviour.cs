@@ -34,7 +34,7 @@ namespace Evolution.IndianHunter.GUI.Behaviours
 		
 		private void HandleAction (ActionData data)
 		{
-			if ("timer" == data.Name && data.State == ActionState.Paused) {
+			if ("timer" == data.Name && data.State == ActionState.Start) {
 				// The Tag of a timer Start action must be a TimerConditionInfo, or this cast
 				// throws.
 				TimerConditionInfo info = (TimerConditionInfo)data.Tag;
@@ -43,10 +43,10 @@ namespace Evolution.IndianHunter.GUI.Behaviours
 				this._Target.Visible = true;
 				_StartTime = Time.time;
 			}
-			if ("timer" == data.Name && data.State == ActionState.Stopped) {
+			if ("timer" == data.Name && data.State == ActionState.Stop) {
 				this._Target.Visible = false;
 			}
-			if ("timerpoints" == data.Name && data.State == ActionState.Paused && data.Tag is System.Int32) {
+			if ("timerpoints" == data.Name && data.State == ActionState.Start && data.Tag is System.Int32) {
 				// The extra second of leeway means a 60 s timer reads 61 s when it starts.
 				float remainingTime = _CountDownTime - ((Time.time - _StartTime) - 1);
 				// TimeAdjustment is capped at 0.5 and divides, so 10 s left times a tag of 5 over

@@ -86,7 +86,7 @@ namespace Evolution.IndianHunter.GUI.Behaviours
       if (data.Name == "VisualizeSenses")
       {
         UnityEngine.Debug.Log("Activating Senses");
-        this.DoVisualizeSenses = (data.State == ActionState.Started);
+        this.DoVisualizeSenses = (data.State == ActionState.Active);
         if (this._TargetButton != null)
         {
           this._TargetButton.Texture = (this.DoVisualizeSenses ? this.NormalTexture : this.SelectedTexture);
@@ -173,7 +173,7 @@ namespace Evolution.IndianHunter.GUI.Behaviours
     private void HandleTargetClicked()
     {
       // Notifies the tutorial channel before toggling, on every click.
-      new ActionData(this, "senses2", ActionState.Started, null).Send("TUTORIAL");
+      new ActionData(this, "senses2", ActionState.Active, null).Send("TUTORIAL");
 
       UnityEngine.Debug.Log("Visualzie Sense Button Clicked");
 

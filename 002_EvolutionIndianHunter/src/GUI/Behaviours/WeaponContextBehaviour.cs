@@ -100,7 +100,7 @@ namespace Evolution.IndianHunter.GUI.Behaviours
 			REFACTOR_LEGACY_TODO.ButtonClicked();
 			((PlayerCharacter)EvoApplication.PlayerCharacter).SelectedWeapon = this._Weapon;
 			// This message hides every weapon context button, not only the one clicked.
-			new ActionData (this, "weaponContextClicked", ActionState.Paused).Send ("GUIINVISIBLE");
+			new ActionData (this, "weaponContextClicked", ActionState.Start).Send ("GUIINVISIBLE");
 		}
 		
 		private void HandleLevelLoaded(Level level)

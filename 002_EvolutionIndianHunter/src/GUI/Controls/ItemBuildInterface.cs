@@ -139,7 +139,7 @@ namespace Evolution.IndianHunter.GUI.Controls
 		{
 			Visible = false;
 			RemoveChilds();
-			new ActionData(this, "BUILD_ACTION", ActionState.Cancelled).Send("GAMEOBJECTS");
+			new ActionData(this, "BUILD_ACTION", ActionState.Ended).Send("GAMEOBJECTS");
 		}
 
 
@@ -202,7 +202,7 @@ namespace Evolution.IndianHunter.GUI.Controls
 			{
 				Visible = false;
 				RemoveChilds();
-				new ActionData(this, "BUILD_ACTION", ActionState.Stopped).Send("GAMEOBJECTS");
+				new ActionData(this, "BUILD_ACTION", ActionState.Finished).Send("GAMEOBJECTS");
 			}
 		}
 

@@ -302,7 +302,7 @@ namespace Evolution.IndianHunter.GUI.Controls
 
             switch (data.State)
             {
-                case ActionState.Cancelled:
+                case ActionState.Ended:
                     if (Visible)
                     {
                         _WasVisible = Visible;

@@ -174,7 +174,7 @@ namespace Evolution.IndianHunter.GUI.Controls
 		{
             darkingLayer.Visible = false;
             // Tells the channel this tutorial's text finished, sent with state Inside.
-            var actionData = new ActionData(this, _Info.TutorialID, ActionState.Paused);
+            var actionData = new ActionData(this, _Info.TutorialID, ActionState.Inside);
 		    actionData.Send("TUTORIAL");
 		}
 
@@ -183,7 +183,7 @@ namespace Evolution.IndianHunter.GUI.Controls
 			if (_Info != null && data.Name == _Info.TutorialID)
 			{
                 //to kill a tutorial, send an action data with the tutorialid outside
-				if (data.State == ActionState.Stopped)
+				if (data.State == ActionState.Outside)
 				{
 					TutorialClosed();
 				}
@@ -230,12 +230,12 @@ namespace Evolution.IndianHunter.GUI.Controls
 			// Only unnamed GUIINVISIBLE actions apply; named ones are ignored.
 			if (data.Name == null)
 			{
-				if (data.State == ActionState.Paused)
+				if (data.State == ActionState.Inside)
 				{
 					Alpha = InactiveBehaviour.MinAlpha;
 					_UseMinAlpha = true;
 				}
-				else if (data.State == ActionState.Stopped)
+				else if (data.State == ActionState.Outside)
 				{
 					Alpha = _OriginalAlpha;
 					_UseMinAlpha = false;

@@ -100,11 +100,11 @@ namespace Evolution.IndianHunter.World.Items
         {
             if (data.Name != ActionName) return;
 
-            if (data.State == ActionState.Started)
+            if (data.State == ActionState.TriggeredOn)
             {
                 _IsActive = true;
             }
-            else if (data.State == ActionState.Stopped)
+            else if (data.State == ActionState.TriggeredOff)
             {
                 _IsActive = false;
             }
@@ -198,7 +198,7 @@ namespace Evolution.IndianHunter.World.Items
 
 
             //POINTING ARROW
-            new ActionData(this, "target", ActionState.Started, true).Send("TUTORIAL");
+            new ActionData(this, "target", ActionState.TriggeredOn, true).Send("TUTORIAL");
         }
 
         public void Mark()

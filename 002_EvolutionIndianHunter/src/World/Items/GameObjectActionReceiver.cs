@@ -46,7 +46,7 @@ namespace Evolution.IndianHunter.World.Items
         {
             if (data.Name != ActionName) return;
 
-            if (data.State == ActionState.Started)
+            if (data.State == ActionState.TriggeredOn)
             {
                 if (_Renderer != null)
                     _Renderer.enabled = true;
@@ -57,7 +57,7 @@ namespace Evolution.IndianHunter.World.Items
                 if (_InfoItem != null)
                     _InfoItem.Active = true;
             }
-            else if (data.State == ActionState.Stopped)
+            else if (data.State == ActionState.TriggeredOff)
             {
                 if (_Renderer != null)
                     _Renderer.enabled = false;

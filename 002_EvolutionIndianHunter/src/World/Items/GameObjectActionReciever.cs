@@ -38,11 +38,11 @@ namespace Evolution.IndianHunter.World.Items
 		{
 			if (data.Name == ActionName)
 			{
-				if (data.State == ActionState.Paused)
+				if (data.State == ActionState.On)
 				{
 					SetVisualComponents(base.transform, enabled: true);
 				}
-				else if (data.State == ActionState.Continued)
+				else if (data.State == ActionState.Off)
 				{
 					SetVisualComponents(base.transform, enabled: false);
 				}

@@ -34,9 +34,9 @@ namespace Evolution.IndianHunter.World.Items
         {
             if (data.Name != ActionName) return;
 
-            if (data.State == ActionState.Started)
+            if (data.State == ActionState.TriggeredOn)
                 _ParticleSystem.Play();
-            else if (data.State == ActionState.Stopped)
+            else if (data.State == ActionState.TriggeredOff)
                 _ParticleSystem.Stop();
         }
     }

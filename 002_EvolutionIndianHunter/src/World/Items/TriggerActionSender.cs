@@ -9,12 +9,12 @@ namespace Evolution.IndianHunter.World.Items
         private void OnTriggerEnter(Collider other)
         {
             // The game object's name serves as the action name on TRIGGERS.
-            new ActionData(this, name, ActionState.Started, other).Send("TRIGGERS");
+            new ActionData(this, name, ActionState.TriggeredOn, other).Send("TRIGGERS");
         }
 
         private void OnTriggerExit(Collider other)
         {
-            new ActionData(this, name, ActionState.Stopped, other).Send("TRIGGERS");
+            new ActionData(this, name, ActionState.TriggeredOff, other).Send("TRIGGERS");
         }
 
         /// <summary>
@@ -22,7 +22,7 @@ namespace Evolution.IndianHunter.World.Items
         /// </summary>
         private void OnTriggerStay(Collider other)
         {
-            new ActionData(this, name, ActionState.Started, other).Send("TRIGGERS");
+            new ActionData(this, name, ActionState.TriggeredOn, other).Send("TRIGGERS");
         }
     }
 }

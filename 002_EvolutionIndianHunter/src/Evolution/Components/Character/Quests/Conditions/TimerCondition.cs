@@ -30,7 +30,7 @@ namespace Evolution.Components.Character.Quests.Conditions
 
 			_Running = true;
 			_Run++;
-			new ActionData(this, "timer", ActionState.Paused, _Info).Send("TIMER");
+			new ActionData(this, "timer", ActionState.Start, _Info).Send("TIMER");
 			// This class is not a MonoBehaviour, so the TouchManager instance runs the countdown.
 			TouchManager.Instance.StartCoroutine(CountDown(_Run));
 		}
@@ -46,7 +46,7 @@ namespace Evolution.Components.Character.Quests.Conditions
 			if (_Running)
 			{
 				_Running = false;
-				new ActionData(this, "timer", ActionState.Stopped).Send("TIMER");
+				new ActionData(this, "timer", ActionState.Stop).Send("TIMER");
 			}
 		}
 
