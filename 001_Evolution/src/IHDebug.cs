@@ -38,7 +38,7 @@ namespace Evolution {
 			// FilePath is static, so it stays empty until the first instance wakes.
 			FilePath  = Application.persistentDataPath + "/";
 			if(Instance != null)
-				throw new InvalidOperationException("IHDebug is a singletone-class");
+				throw new InvalidOperationException("AchievementManager is a singletone-class");
 			
 			Instance = this;
 			

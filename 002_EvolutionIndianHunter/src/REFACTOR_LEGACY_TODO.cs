@@ -214,7 +214,7 @@ namespace Evolution.IndianHunter {
 		{
 			
 			get {
-				// The speed is 2 with the WorkerImprovedSpeed upgrade and 1 without it.
+				// The speed is 2 with the UpgradeItemConstructionSpeed upgrade and 1 without it.
 				int buildSpeed = 1;
 				
 				if (IsUpgradeAvailable(UpgradeIdentifier.UpgradeItemConstructionSpeed)) {

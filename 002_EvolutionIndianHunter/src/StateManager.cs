@@ -696,7 +696,7 @@ using System.IO;
                 //first kill
                 AchievementIdentifier achi1Id = AchievementIdentifier.Unspecified;
                 // Only these levels carry a hunt achievement. Other levels leave achi1Id
-                // Undefined, and then nothing is submitted or shown.
+                // Unspecified, and then nothing is submitted or shown.
                 if (compLevel.LevelID == LevelID.Level_01)
                     achi1Id = AchievementIdentifier.HuntRabbit;
                 else if (compLevel.LevelID == LevelID.Level_03)

@@ -34,7 +34,7 @@ class EquipmentGUIBackButton : MonoBehaviour
 
 	public void OnClick()
 	{
-		// Always goes to TipiMenu and never saves equipment, unlike BackButton leaving the
+		// Always goes to TipiMainMenu and never saves equipment, unlike BackButton leaving the
 		// CharacterEditor.
 		StateManager.ActiveUI = UIState.TipiMainMenu;
 	}

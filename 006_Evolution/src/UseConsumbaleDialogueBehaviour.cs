@@ -209,7 +209,7 @@ public class UseConsumbaleDialogueBehaviour : PopUpBase
         if (actionData.Name == UIState.ChallengeResultScreen.ToString())
         {
             GameObject ihChallengeScreen = GameObject.FindGameObjectWithTag("ChallengeResultScreen");
-            // The handler stays registered here, so a later CHALLENGE_RESULT notification can
+            // The handler stays registered here, so a later ChallengeResultScreen notification can
             // retry once the screen exists.
             if (ihChallengeScreen == null)
             {

@@ -5,8 +5,7 @@ using System;
 namespace Evolution.IndianHunter.GUI.Utilities
 {
     /// <summary>
-    /// Maps XML level names to LevelID values. "Map" is the XML name for HuntingGround, and every
-    /// other name matches its enum name.
+    /// Maps XML level names to LevelID values; each name is its enum name.
     /// </summary>
     class LevelIDConverter:IXmlTypeConverter
     {
@@ -65,8 +64,7 @@ namespace Evolution.IndianHunter.GUI.Utilities
                 return null;
             }
             LevelID level = (LevelID)value;
-            // Mirrors ConvertTo, so "Map" round-trips to HuntingGround and every other level to
-            // its enum name.
+            // Mirrors ConvertTo, so every level round-trips to its enum name.
             return level == LevelID.Map ? "Map" : level.ToString();
         }
     }
