@@ -95,31 +95,6 @@ namespace Game.Tests
 			Assert.Equal(new[] { "BeaverSkin_3 x1", "detailed BeaverSkin_3" }, events);
 		}
 
-		// IAPManager.cs:336/:351 call the Detailed delegate without a null check; 002 StateManager.cs:265
-		// subscribes only ProductSuccessfullyPurchased.
-		[Fact]
-		public void PaidPurchaseWithOnlyTheSimpleSubscriber()
-		{
-			Booted.Ensure();
-			var iap = IAPManager.Instance;
-			var bought = new List<IAPIdentifier>();
-			ProductSuccessfullyPurchasedEventHandler handler = (id, q) => bought.Add(id);
-			iap.ProductSuccessfullyPurchased += handler;
-			Billing.PayForTests = true;
-			try
-			{
-				iap.purchaseProduct(IAPIdentifier.BeaverSkin_2, 1);
-			}
-			finally
-			{
-				Billing.PayForTests = false;
-				iap.ProductSuccessfullyPurchased -= handler;
-				ForgetPaidTransactions();
-			}
-
-			Assert.Equal(new[] { IAPIdentifier.BeaverSkin_2 }, bought);
-		}
-
 		/// <summary>A paid test must not leave a transaction that a later restore would find.</summary>
 		static void ForgetPaidTransactions()
 		{

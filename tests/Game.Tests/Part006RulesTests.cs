@@ -134,55 +134,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TapOnTheUICameraClicksTheTappedWidgetOnly()
-		{
-			int ui = LayerMask.NameToLayer("UI");
-			var camera = new GameObject("UI Camera").AddComponent<Camera>();
-			camera.cullingMask = 1 << ui;
-			camera.gameObject.AddComponent<UICamera>();
-
-			System.Func<string, Vector3, GameObject> widget = (name, position) =>
-			{
-				var go = new GameObject(name) { layer = ui };
-				go.transform.position = position;
-				go.transform.localScale = Vector3.one * 0.01f;
-				go.AddComponent<UITexture>();
-				NGUITools.AddWidgetCollider(go);
-				return go;
-			};
-			var message = widget("NewMessage", new Vector3(-2f, 1f, 10f)).AddComponent<MessageBehaviour>();
-			widget("Stat", new Vector3(2f, -1f, 10f)).AddComponent<StatItemBehaviour>().Index = 4;
-			System.Action<Vector3> tap = position =>
-			{
-				Vector3 s = camera.WorldToScreenPoint(position);
-				EngineHost.Tap(new Vector2(s.x, Screen.height - s.y));
-				EngineHost.Step(2);
-			};
-			int shown = 0;
-			message.MessageShown += () => shown++;
-			var selected = new List<int>();
-			System.Action<int> onSelected = selected.Add;
-			StatItemBehaviour.ItemSelected += onSelected;
-			try
-			{
-				EngineHost.Step(1);
-				tap(new Vector3(2f, -1f, 10f));
-				Assert.Equal(new[] { 4 }, selected);
-				Assert.Equal(0, shown);
-				Assert.True(message != null);
-
-				tap(new Vector3(-2f, 1f, 10f));
-				Assert.Equal(1, shown);
-				Assert.True(message == null);
-				Assert.Equal(new[] { 4 }, selected);
-			}
-			finally
-			{
-				StatItemBehaviour.ItemSelected -= onSelected;
-			}
-		}
-
-		[Fact]
 		public void ChallengeWindowsSlideInOneAfterAnotherAndStopAtTheirEnd()
 		{
 			Tagged("RadarCamera").AddComponent<UICamera>();

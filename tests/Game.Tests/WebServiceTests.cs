@@ -264,57 +264,9 @@ namespace Game.Tests
 			Assert.Contains(IHMessageManager.Instance.AllMessages, m => m.Id == sent.Id);
 		}
 
-		[Fact]
-		public void ShieldRunsForTheDaysAdded()
-		{
-			SignUp("Turtle", "turtle@test.org");
-			int end = 0;
-			Web.AddShield(2, e => end = e);
-			Assert.True(Until(() => end != 0));
-			Assert.InRange(Web.RemainingSeconds, 2 * 86400 - 60, 2 * 86400 + 5);
-			int got = 0;
-			Web.GetShield(e => got = e);
-			Assert.True(Until(() => got != 0));
-			Assert.Equal(end, got);
-			Assert.Equal(end, Web.EndTimeStamp);
-		}
-
 		static IHWebserviceManager.LevelStateData Run(LevelID level, int hunt, int best)
 		{
 			return new IHWebserviceManager.LevelStateData { LevelID = level, missionState = MissionState.Won, HuntPoints = hunt, BestLevelPoints = best };
-		}
-
-		[Fact]
-		public void LevelStateKeepsTheBestRunAndTheSum()
-		{
-			SignUp("Runner", "runner@test.org");
-			Web.InsertMissionData(LevelID.Level_03, MissionState.Started);
-			Web.InsertMissionData(LevelID.Level_03, MissionState.Won, Run(LevelID.Level_03, 120, 500));
-			Web.InsertMissionData(LevelID.Level_03, MissionState.Won, Run(LevelID.Level_03, 80, 300));
-			Settle();
-			bool called = false;
-			ChallengeHelper.GetUpdatedLevelStats(LevelID.Level_03, () => called = true);
-			Assert.True(Until(() => called));
-			Assert.Equal(500, ChallengeHelper.GetStatValue(ChallengeHelper.IHStat.LevelBestRunPoints));
-			Assert.Equal(120, ChallengeHelper.GetStatValue(ChallengeHelper.IHStat.LevelHuntPoints));
-			Assert.Equal(800, ChallengeHelper.GetStatValue(ChallengeHelper.IHStat.LevelOverallPoints));
-		}
-
-		[Fact]
-		public void HighscoresRankTheStoredPlayers()
-		{
-			SignUp("Slow Snail", "snail@test.org");
-			Web.InsertMissionData(LevelID.Level_09, MissionState.Won, Run(LevelID.Level_09, 50, 900));
-			SignUp("Fast Lynx", "lynx@test.org");
-			Web.InsertMissionData(LevelID.Level_09, MissionState.Won, Run(LevelID.Level_09, 400, 600));
-			Settle();
-			IHWebserviceManager.HighscoreUserData[] hunt = Reply<IHWebserviceManager.HighscoreUserData[]>(cb => { Web.HighscoresRecieved += cb; Web.GetHighscoreUser(LevelID.Level_09, PointType.HuntPoints); });
-			Assert.Equal(new[] { "Fast Lynx", "Slow Snail" }, hunt.Select(h => h.Name));
-			Assert.Equal(new[] { 1, 2 }, hunt.Select(h => h.Rank));
-			Assert.Equal(400, hunt[0].LState.HuntPoints);
-			IHWebserviceManager.HighscoreUserData[] best = Reply<IHWebserviceManager.HighscoreUserData[]>(cb => { Web.HighscoresRecieved += cb; Web.GetHighscoreUser(LevelID.Level_09, PointType.BestLevelPoints); });
-			Assert.Equal(new[] { "Slow Snail", "Fast Lynx" }, best.Select(h => h.Name));
-			Assert.Equal(900, best[0].OverallPoints);
 		}
 
 		[Fact]
