@@ -34,7 +34,6 @@ namespace Host
 				Level level = (Level)id;
 				EngineHost.RegisterScene(level.LevelFileName, () => BuildStoryLevel(level));
 			}
-			EngineHost.RegisterPrefab("Prefabs/SpiritAnimal", () => CampScenes.Root("SpiritAnimal"));
 			// 006's player loads the bow weapon as "Arrow" (ItemLibrary), 002's as "Bow".
 			foreach (string kind in new[] { "Spear", "Tomahawk", "Bow", "Arrow" })
 			{
@@ -182,7 +181,7 @@ namespace Host
 		/// escape behaviour and animation; its hip bone, the mount point on its left and the
 		/// mount trigger (mount offered, not automatic) with the mount and unmount clips.
 		/// </summary>
-		static GameObject BuildHorse(string name, Vector3 position)
+		internal static GameObject BuildHorse(string name, Vector3 position)
 		{
 			var horse = new GameObject(name) { tag = "Horses" };
 			horse.SetActive(false);

@@ -308,7 +308,8 @@ namespace Host
 			var player = GameObject.Find("char_child_Riding").GetComponent<PlayerRideCharacter>();
 			GameObject chaytonsHorse = player.ObjectToMountOn;
 			chaytonsHorse.AddComponent<RidingAnimationController>();
-			var hersHorse = Horse("anml_mustang_Akecheta", new Vector3(-4f, 0.05f, -4f));
+			var hersHorse = LevelScenes.BuildHorse("anml_mustang_Akecheta", new Vector3(-4f, 0.05f, -4f));
+			hersHorse.AddComponent<RidingAnimationController>();
 			hersHorse.GetComponent<HorseExtension>().ShouldFollowPlayerInLevel12 = true;
 
 			var child = EndNpc("npc_Chayton", Evolution.IndianHunter.NPC.Hunter, new Vector3(0f, 0.05f, -60f), chaytonsHorse);
@@ -370,30 +371,6 @@ namespace Host
 			cut.Level6HorseMountPoint = horse.transform.Find("MountPoint").gameObject;
 			go.SetActive(true);
 			return npc;
-		}
-
-		/// <summary>A horse of the end: NPC (no behaviour tree), escape behaviour and riding animation, hip bone and mount point.</summary>
-		static GameObject Horse(string name, Vector3 position)
-		{
-			var horse = new GameObject(name) { tag = "Horses" };
-			horse.SetActive(false);
-			horse.transform.position = position;
-			var cc = horse.AddComponent<CharacterController>();
-			cc.height = 1.8f;
-			cc.radius = 0.6f;
-			cc.center = new Vector3(0f, 0.9f, 0f);
-			horse.AddComponent<Animation>();
-			var npc = horse.AddComponent<NpcCharacter>();
-			npc.NpcType = Evolution.IndianHunter.NPC.Animal;
-			npc.BehaviourTreeIdentifier = "";
-			npc.Items = new IH_ItemType[0];
-			npc.Prefabs = new GameObject[0];
-			horse.AddComponent<HorseExtension>();
-			horse.AddComponent<RidingAnimationController>();
-			CampScenes.Child(horse, "Bone_Ce_Hip_Jnt").transform.localPosition = new Vector3(0f, 1f, 0f);
-			CampScenes.Child(horse, "MountPoint").transform.localPosition = new Vector3(-1f, 0f, 0f);
-			horse.SetActive(true);
-			return horse;
 		}
 
 		static Animation ClipHolder(GameObject parent, string name, string clip)
