@@ -47,11 +47,11 @@ namespace Evolution.IndianHunter.GUI.Behaviours
 		{
 			// Only one pause holder is tracked, by its sender type name; only the same type can
 			// release it.
-			if (data.State == ActionState.Pause && _PausedSourceName == null)
+			if (data.State == ActionState.Paused && _PausedSourceName == null)
 			{
 				_PausedSourceName = data.Sender.GetType().Name;
 			}
-			else if (data.State == ActionState.Resume && _PausedSourceName == data.Sender.GetType().Name)
+			else if (data.State == ActionState.Continued && _PausedSourceName == data.Sender.GetType().Name)
 			{
 				_PausedSourceName = null;
 			}

@@ -230,12 +230,12 @@ namespace Evolution.IndianHunter.GUI.Controls
 			// Only unnamed GUIINVISIBLE actions apply; named ones are ignored.
 			if (data.Name == null)
 			{
-				if (data.State == ActionState.Inside)
+				if (data.State == ActionState.Start)
 				{
 					Alpha = InactiveBehaviour.MinAlpha;
 					_UseMinAlpha = true;
 				}
-				else if (data.State == ActionState.Outside)
+				else if (data.State == ActionState.Stop)
 				{
 					Alpha = _OriginalAlpha;
 					_UseMinAlpha = false;
