@@ -42,8 +42,8 @@ namespace Evolution.IndianHunter {
             Quests[Level.Level_01] = LevelQuest(Level.Level_01, 300, "RANGE", "TARGET",
                 new[] { Step("IH_LEVEL_01_TARGET_1", hit, "IH_LEVEL_01_TARGET_2"), Step("IH_LEVEL_01_TARGET_2", hit, "IH_LEVEL_01_TARGET_3"),
                         Step("IH_LEVEL_01_TARGET_3", hit, null) }, "Darthboard",
-                new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.MISC, "LEVEL_01_TARGET", ActionState.Started) },
-                new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.MISC, "LEVEL_01_TARGET", ActionState.Stopped) });
+                new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.MISC, "LEVEL_01_TARGET", ActionState.TriggeredOn) },
+                new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.MISC, "LEVEL_01_TARGET", ActionState.TriggeredOff) });
             // Akecheta at the practice range: once the child has hit the target, he goes to his
             // place beside the range, turns down it, throws the willow ring for the child to hit in
             // flight (Weidenring) and cheers.
@@ -66,13 +66,13 @@ namespace Evolution.IndianHunter {
                 }) { Name = "IH_LEVEL_01_AKECHETA", InvisibleToPlayer = true };
             // Level 2: the bison hunt (its points and escape) is on while the hunt quest runs.
             Quests[Level.Level_02] = HuntQuest(Level.Level_02, 600,
-                new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.QUESTS, "LEVEL02_HUNT_BISON", ActionState.Paused) },
-                new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.QUESTS, "LEVEL02_HUNT_BISON", ActionState.Stopped) });
+                new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.QUESTS, "LEVEL02_HUNT_BISON", ActionState.Start) },
+                new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.QUESTS, "LEVEL02_HUNT_BISON", ActionState.Finish) });
             // Level 4: the sacred fire on the way is lit when the child enters its place.
             Quests[Level.Level_04] = HuntQuest(Level.Level_04, 600, null, null, null,
-                new QuestInfo(4, conditions: new ConditionInfo[] { new ActionConditionInfo(ActionChannels.TRIGGERS, "SacredFireZone", ActionState.Started) },
-                              triggers: new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.GAMEOBJECTS, "SacredFire"), new ActionTriggerInfo(ActionChannels.PARTICLES, "SacredFire"),
-                                  new ActionTriggerInfo(ActionChannels.PARTICLES, "SacredFire", ActionState.Paused), new ActionTriggerInfo(ActionChannels.TRIGGERCOMPONENTS, "SacredFire") })
+                new QuestInfo(4, conditions: new ConditionInfo[] { new ActionConditionInfo(ActionChannels.TRIGGERS, "SacredFireZone", ActionState.TriggeredOn) },
+                              triggers: new TriggerInfo[] { new ActionTriggerInfo(ActionChannels.GAMEOBJECTS, "SacredFire", ActionState.TriggeredOn), new ActionTriggerInfo(ActionChannels.PARTICLES, "SacredFire", ActionState.TriggeredOn),
+                                  new ActionTriggerInfo(ActionChannels.PARTICLES, "SacredFire", ActionState.On), new ActionTriggerInfo(ActionChannels.TRIGGERCOMPONENTS, "SacredFire", ActionState.TriggeredOn) })
                     { Name = "IH_LEVEL_04_SACRED_FIRE", IsActiveByDefault = true, InvisibleToPlayer = true });
             foreach (Level level in new[] { Level.Level_03, Level.Level_05, Level.Level_06, Level.Level_07,
                                             Level.Level_08, Level.Level_09, Level.Level_10, Level.Level_11, Level.Level_12 })
@@ -90,9 +90,9 @@ namespace Evolution.IndianHunter {
         private static QuestInfo HuntQuest(Level level, int seconds, TriggerInfo[] huntStart, TriggerInfo[] huntEnd, IH_ItemType? build = null, params QuestInfo[] places)
         {
             string name = "IH_" + level.LevelID.ToString().ToUpper();
-            var end = Step(name + "_HUNT_END", new ActionConditionInfo(ActionChannels.TRIGGERS, name + "_END", ActionState.Started), build == null ? null : name + "_BUILD");
+            var end = Step(name + "_HUNT_END", new ActionConditionInfo(ActionChannels.TRIGGERS, name + "_END", ActionState.TriggeredOn), build == null ? null : name + "_BUILD");
             return LevelQuest(level, seconds, "TRACKS", "HUNT", build == null ? new[] { end } : new[] { end,
-                    new QuestInfo(0, conditions: new ConditionInfo[] { new ActionConditionInfo(ActionChannels.GAMEOBJECTS, "BUILD_ACTION", ActionState.Stopped) },
+                    new QuestInfo(0, conditions: new ConditionInfo[] { new ActionConditionInfo(ActionChannels.GAMEOBJECTS, "BUILD_ACTION", ActionState.Finished) },
                                   actions: new TriggerInfo[] { new GUI.Controls.ItemBuildInterface.BuildTriggerInfo(ItemLibrary.GetItem(build.Value)) })
                         { Name = name + "_BUILD", InvisibleToPlayer = true } },
                 name + "_END", huntStart, huntEnd, places);
@@ -119,12 +119,12 @@ namespace Evolution.IndianHunter {
         {
             string name = "IH_" + level.LevelID.ToString().ToUpper();
             var taskEndTriggers = new List<TriggerInfo>(taskEnd ?? new TriggerInfo[0]);
-            taskEndTriggers.Add(new ActionTriggerInfo(ActionChannels.TIMER, "timerpoints", ActionState.Paused, 1));
+            taskEndTriggers.Add(new ActionTriggerInfo(ActionChannels.TIMER, "timerpoints", ActionState.Start, 1));
             taskEndTriggers.Add(new QuestStateTriggerInfo(QuestStateChange.Completed, name));
             taskSteps[0].IsActiveByDefault = true;
             var steps = new[]
             {
-                new QuestInfo(1, conditions: new ConditionInfo[] { new ActionConditionInfo(ActionChannels.TRIGGERS, name + "_" + first, ActionState.Started) },
+                new QuestInfo(1, conditions: new ConditionInfo[] { new ActionConditionInfo(ActionChannels.TRIGGERS, name + "_" + first, ActionState.TriggeredOn) },
                               requiredQuests: new QuestReferenceInfo[] { name + "_" + task })
                     { Name = name + "_" + first, IsActiveByDefault = true, Location = new[] { name + "_" + first } },
                 new QuestInfo(2, taskSteps, new ConditionInfo[] { new DisplayedConditionInfo((seconds / 60).ToString()) },

@@ -28,7 +28,7 @@ namespace Evolution.IndianHunter.GUI.Behaviours
 		private void HandleTargetClicked ()
 		{
 			// Stops the tutorial step named senses2 whenever the menu is closed.
-			new ActionData (this, "senses2", ActionState.Stopped).Send ("TUTORIAL");
+			new ActionData (this, "senses2", ActionState.Stop).Send ("TUTORIAL");
 			REFACTOR_LEGACY_TODO.ButtonClicked();
 			if (StateManager.UIType == UIType.IngameMenu)
 			{
