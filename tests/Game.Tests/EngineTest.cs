@@ -12,6 +12,8 @@ namespace Game.Tests
 	{
 		protected EngineTest()
 		{
+			// The game's managers (IN_Main) are there before a test, as they are whatever test runs first.
+			Booted.Ensure();
 			Application.platform = RuntimePlatform.IPhonePlayer;
 			// The booted game's layout UI lives on across scenes; a test builds the UI it needs.
 			var ui = GameObject.Find("UI");
