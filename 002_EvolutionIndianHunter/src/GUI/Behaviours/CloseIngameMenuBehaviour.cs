@@ -46,12 +46,12 @@ namespace Evolution.IndianHunter.GUI.Behaviours
 		private void HandlePauseAction (ActionData data)
 		{
 			// Only one pause holder is tracked, by its sender type name; only the same type can
-			// release it.
-			if (data.State == ActionState.Paused && _PausedSourceName == null)
+			// release it. The senders name a pause and its end in their own pairs.
+			if ((data.State == ActionState.Pause || data.State == ActionState.On || data.State == ActionState.Enter || data.State == ActionState.Start) && _PausedSourceName == null)
 			{
 				_PausedSourceName = data.Sender.GetType().Name;
 			}
-			else if (data.State == ActionState.Continued && _PausedSourceName == data.Sender.GetType().Name)
+			else if ((data.State == ActionState.Resume || data.State == ActionState.Off || data.State == ActionState.Exit || data.State == ActionState.End) && _PausedSourceName == data.Sender.GetType().Name)
 			{
 				_PausedSourceName = null;
 			}

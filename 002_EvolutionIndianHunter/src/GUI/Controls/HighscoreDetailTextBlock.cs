@@ -224,7 +224,7 @@ namespace Evolution.IndianHunter.GUI.Controls
 				if (_PauseWhenDisplayed) {
 					Time.timeScale = 0;
 						RaycastListener.Instance.Active = false;
-					new ActionData(this, "pause", ActionState.Paused, null).Send("PAUSE");
+					new ActionData(this, "pause", ActionState.Start, null).Send("PAUSE");
 				}
 
 				if (_BlendTime == 0) {
@@ -293,7 +293,7 @@ namespace Evolution.IndianHunter.GUI.Controls
 					Time.timeScale = 1;
 						RaycastListener.Instance.Active = true;
 				}
-				new ActionData(this, "pause", ActionState.Continued, null).Send("PAUSE");
+				new ActionData(this, "pause", ActionState.End, null).Send("PAUSE");
 			}
 			Action a = _Closed;
 			if (a != null) a();

@@ -186,7 +186,7 @@ namespace Evolution.IndianHunter.GUI.Controls
             //disable Raycasting (picking enemies with mouse)
             RaycastListener.Instance.Active = false;
 
-            new ActionData(this, "pause", ActionState.Paused, null).Send("PAUSE");
+            new ActionData(this, "pause", ActionState.On, null).Send("PAUSE");
         }
 
         private void updateTextAndPicture()
@@ -268,7 +268,7 @@ namespace Evolution.IndianHunter.GUI.Controls
                 RaycastListener.Instance.Active = true;
             }
 
-            new ActionData(this, "pause", ActionState.Continued, null).Send("PAUSE");
+            new ActionData(this, "pause", ActionState.Off, null).Send("PAUSE");
             var act = _LearnboxClosed;
             if (act != null)
             {

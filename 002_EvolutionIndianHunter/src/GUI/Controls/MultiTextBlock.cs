@@ -162,7 +162,7 @@ namespace Evolution.IndianHunter.GUI.Controls
                  // Pauses the game and disables raycasts until the close button handler undoes it.
                  Time.timeScale = 0;
                  RaycastListener.Instance.Active = false;
-                 var actionData = new ActionData(this, "pause", ActionState.Paused);
+                 var actionData = new ActionData(this, "pause", ActionState.Enter);
                  actionData.Send("PAUSE");
              }
              
@@ -239,7 +239,7 @@ namespace Evolution.IndianHunter.GUI.Controls
                     RaycastListener.Instance.Active = true;
                 }
 
-			    var actionData = new ActionData(this, "pause", ActionState.Continued);
+			    var actionData = new ActionData(this, "pause", ActionState.Exit);
 			    actionData.Send("PAUSE");
 			}
 	
