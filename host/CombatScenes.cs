@@ -35,10 +35,6 @@ namespace Host
 			ground.transform.position = new Vector3(0f, -0.5f, 0f);
 
 			RootCamera(GameObject.FindGameObjectWithTag("2D-UI-Root"));
-			// The scene camera's NGUI events on the animals' layer (a tap targets one), where the preloader's camera stands.
-			var events = WorldEvents(null, 1 << LayerMask.NameToLayer("NPCWithColliders"));
-			events.transform.position = Camera.main.transform.position;
-			events.transform.rotation = Camera.main.transform.rotation;
 
 			BuildPlayer();
 			NguiScenes.AddLevelUI();
@@ -54,18 +50,14 @@ namespace Host
 		}
 
 		/// <summary>A scene camera's NGUI events (taps on what it sees of the layers): it draws nothing.</summary>
-		public static GameObject WorldEvents(GameObject camera, int layers)
+		public static void WorldEvents(GameObject camera, int layers)
 		{
 			var events = new GameObject("WorldEventCamera", typeof(Camera), typeof(UICamera));
-			if (camera != null)
-			{
-				events.transform.parent = camera.transform;
-				events.transform.localPosition = Vector3.zero;
-				events.transform.localRotation = Quaternion.identity;
-			}
+			events.transform.parent = camera.transform;
+			events.transform.localPosition = Vector3.zero;
+			events.transform.localRotation = Quaternion.identity;
 			events.camera.enabled = false;
 			events.camera.cullingMask = layers;
-			return events;
 		}
 
 		/// <summary>

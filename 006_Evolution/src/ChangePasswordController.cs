@@ -22,11 +22,7 @@ public class ChangePasswordController : MonoBehaviour
 	public void ChangePassword()
 	{
 		Debug.Log("Trying to change the password");
-		string strByhashKey = newPass.value + "PASSWORD_HASH_SALT_PLACEHOLDER";
-
-		var byteHash = System.Text.Encoding.ASCII.GetBytes(strByhashKey);
-		var hash = new System.Security.Cryptography.MD5CryptoServiceProvider().ComputeHash(byteHash);
-		string strByhashKeyFinal = BitConverter.ToString(hash).Replace("-", string.Empty).ToLower();
+		string strByhashKeyFinal = IHWebserviceManager.Instance.GetSaltedHashForPassword(newPass.value);
 
 		if (Validate())
 		{
@@ -46,11 +42,7 @@ public class ChangePasswordController : MonoBehaviour
 
 	public bool Validate()
 	{
-		string strByhashKey = oldPass.value + "PASSWORD_HASH_SALT_PLACEHOLDER";
-
-		var byteHash = System.Text.Encoding.ASCII.GetBytes(strByhashKey);
-		var hash = new System.Security.Cryptography.MD5CryptoServiceProvider().ComputeHash(byteHash);
-		string strByhashKeyFinal = BitConverter.ToString(hash).Replace("-", string.Empty).ToLower();
+		string strByhashKeyFinal = IHWebserviceManager.Instance.GetSaltedHashForPassword(oldPass.value);
 		
 		if (!IHWebserviceManager.Instance.IsCorrectPassword(strByhashKeyFinal))
 		{

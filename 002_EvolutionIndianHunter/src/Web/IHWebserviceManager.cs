@@ -2302,8 +2302,8 @@ namespace Evolution.IndianHunter.Web
 			return key;
 		}
 
-		/// <summary>The password as the service and the prefs keep it, hashed as ChangePasswordController hashes it.</summary>
-		private string GetSaltedHashForPassword(string passClear)
+		/// <summary>The password as the service and the prefs keep it: login, registration and the password change hash it here.</summary>
+		public string GetSaltedHashForPassword(string passClear)
 		{
 			byte[] hash = new MD5CryptoServiceProvider().ComputeHash(Encoding.ASCII.GetBytes(passClear + "PASSWORD_HASH_SALT_PLACEHOLDER"));
 			return BitConverter.ToString(hash).Replace("-", string.Empty).ToLower();
