@@ -138,6 +138,8 @@ namespace Game.Tests
 		[Fact]
 		public void Job4_ASpearInABisonsHeadTakesItsDamageScoresHuntPointsAndStartsTheHerdButOneInAkechetaIsFriendlyFire()
 		{
+			// A new player's spear (an earlier test's player may have crafted a stronger one).
+			Booted.SignUp("Spear Thrower", "animals.test");
 			var player = Load(Level.Level_09);
 			var bison = GameObject.Find("anml_bison_2").GetComponent<AnimalExtension>();
 			var board = BehaviourTreeAI.groupBoardDictionary["Level09Bisons"];
