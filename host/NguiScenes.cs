@@ -29,7 +29,8 @@ namespace Host
 			EngineHost.RegisterPrefab("Prefabs/UI/ChallengeMode", ChallengeMode);
 			EngineHost.RegisterPrefab("Prefabs/UI/ChallengeDisplay", ChallengeDisplay);
 			EngineHost.RegisterPrefab("Prefabs/UI/StatItem", StatItem);
-			EngineHost.RegisterPrefab("Prefabs/UI/StatSelection", StatSelection);
+			// Under the state's name, as its container asks for it (StatSelectionScreen, or 006's alias).
+			EngineHost.RegisterPrefab("Prefabs/UI/States/" + UIState.StatSelectionScreen, StatSelection);
 			EngineHost.RegisterPrefab("Prefabs/UI/MessageCell", () => MessageCell("MessageCell", typeof(MessageViewController)));
 			EngineHost.RegisterPrefab("Prefabs/UI/CombatMessage", CombatMessage);
 			EngineHost.RegisterPrefab("Prefabs/UI/NewMessagePopup", NewMessagePopup);
@@ -165,8 +166,9 @@ namespace Host
 		/// <summary>
 		/// What a menu scene adds to the camp UI (CampScenes.AddCampUI): the back button on its
 		/// background, the inbox button, the new-message popups over the map, the options, the
-		/// containers of the account screens, the profile and the duel's result with the buttons that
-		/// switch to the first three, and a map button that opens the first region's level popup.
+		/// containers of the account screens, the profile, the duel's stat selection and its result
+		/// with the buttons that switch to the first three, and a map button that opens the first
+		/// region's level popup.
 		/// </summary>
 		public static GameObject AddMenuUI(GameObject root)
 		{
@@ -190,7 +192,7 @@ namespace Host
 			display.SetActive(true);
 
 			AddOptions(root);
-			AddContainers(root, UIState.ForgotPasswordMenu, UIState.ChangePassword, UIState.Profile, UIState.ChallengeResultScreen);
+			AddContainers(root, UIState.ForgotPasswordMenu, UIState.ChangePassword, UIState.Profile, UIState.ChallengeResultScreen, UIState.StatSelectionScreen);
 			foreach (UIState state in new[] { UIState.Profile, UIState.ChangePassword, UIState.ForgotPasswordMenu })
 				Child(root, state + "Button", typeof(BoxCollider), typeof(SwitchMenuBehaviour)).GetComponent<SwitchMenuBehaviour>().StateToSwitchTo = state;
 
@@ -317,6 +319,8 @@ namespace Host
 			var dialogue = popup.AddComponent<UseConsumbaleDialogueBehaviour>();
 			dialogue.dialogueLabel = Label(popup, "Dialogue");
 			dialogue.iconDescriptionLabel = Label(popup, "IconDescription");
+			Message(Child(popup, "YesButton", typeof(UIButton)), popup, "OnYes");
+			Message(Child(popup, "NoButton", typeof(UIButton)), popup, "OnNo");
 			return popup;
 		}
 
@@ -406,6 +410,16 @@ namespace Host
 			return item;
 		}
 
+		/// <summary>A prefab's button that calls the method on the target (its copy in an instance).</summary>
+		static GameObject Message(GameObject button, GameObject target, string method)
+		{
+			button.AddComponent<BoxCollider>();
+			var message = button.AddComponent<UIButtonMessage>();
+			message.target = target;
+			message.functionName = method;
+			return button;
+		}
+
 		/// <summary>The stat selection of a duel: a table of stats, the reroll and confirm buttons.</summary>
 		static GameObject StatSelection()
 		{
@@ -416,7 +430,8 @@ namespace Host
 			var stats = view.AddComponent<StatSelectionViewController>();
 			stats.ItemPrefab = Load("Prefabs/UI/StatItem");
 			stats.scenePrefab = Load("Prefabs/UI/ChallengeScene");
-			stats.ConfirmButton = Child(popup, "ConfirmButton", typeof(BoxCollider), typeof(UIButton)).GetComponent<UIButton>();
+			stats.ConfirmButton = Message(Child(popup, "ConfirmButton", typeof(UIButton)), view, "OnConfirmSelection").GetComponent<UIButton>();
+			Message(Child(popup, "RerollButton", typeof(UIButton)), view, "OnReroll");
 			stats.PlayerLabel = Label(popup, "PlayerName");
 			stats.OpponentLabel = Label(popup, "OpponentName");
 			return popup;

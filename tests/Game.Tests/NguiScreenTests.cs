@@ -385,30 +385,38 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void StatSelectionDealsFiveStatsOfThePlayerOneTappedIsTheChoiceAndAPotionRerolls()
+		public void APotionBeforeADuelDealsFiveStatsOneTappedIsComparedAndAnotherPotionRerolls()
 		{
+			var run = new IHWebserviceManager.LevelStateData { LevelID = LevelID.Level_02, missionState = MissionState.Won, HuntPoints = 10, BestLevelPoints = 100 };
+			SignUp("Slow Heron");
+			Web.InsertMissionData(LevelID.Level_02, MissionState.Won, run);
 			SignUp("Stat Picker");
+			Web.InsertMissionData(LevelID.Level_02, MissionState.Won, run);
 			foreach (ResourceType type in new[] { ResourceType.Feather, ResourceType.Skin, ResourceType.Food, ResourceType.Bone, ResourceType.BeaverSkin })
 				ResourceManager.Instance.SetResourceCount(type, 2);
 			ResourceManager.Instance.SetResourceCount(ResourceType.Wood, 40);
-			// As the opponent list before it: the player's stats of the level challenged on.
-			ChallengeHelper.LevelChallengedOn = LevelID.Level_02;
-			ChallengeHelper.GetUpdatedLevelStats(LevelID.Level_02, () => { });
-			Settle();
 			var potion = ConsumableItem.GetItemByType(CraftingItemType.MultiplayerPotion);
-			int potions = potion.Count;
 			potion.Buy(1);
 			Settle();
-			GameObject root = MenuUI();
-			ChallengeHelper.Opponent = new IHWebserviceManager.ChallengeUserData { name = "Sleeps long", clan = Clan.Comanche, attachedEquipment = new string[0], feathers = 40 };
 
-			var view = NGUITools.AddChild(root, Resources.Load<GameObject>("Prefabs/UI/StatSelection")).GetComponentInChildren<StatSelectionViewController>();
+			// The opponent list of level 2, an attack, and yes to a potion: the stat selection.
+			Find<LevelButtonBehaviour>("Level_02MapButton").OnLevelSelection();
+			EngineHost.Step();
+			Click(Find<OpenPopup>("MultiplayerButton"));
+			Settle();
+			EngineHost.Wait(1f);
+			Click(Find<ChallengeModeBehaviour>().GetComponentsInChildren<EnemyWindowBehaviour>().Single(w => w.PlayerName.text == "Slow Heron").GetComponentInChildren<AttackButtonBehaviour>());
+			EngineHost.Wait(1f);
+			Click(Find<UIButton>("YesButton"));
+			Settle();
 			EngineHost.Step(2);
+			var view = Find<StatSelectionViewController>();
+			Assert.Equal(UIState.StatSelectionScreen, StateManager.ActiveUI);
 			Func<StatItemBehaviour[]> items = () => view.GetComponentsInChildren<StatItemBehaviour>();
-			Assert.Equal((potions + 1).ToString(), view.AmountCount);
+			Assert.Equal("0", view.AmountCount);
 			Assert.Equal(5, items().Select(i => i.StatKey).Distinct().Count());
 			Assert.All(items(), i => Assert.StartsWith("IH_STAT_", i.StatKey));
-			Assert.Single(Object.FindObjectsOfType<Evolution.IndianHunter.Character.Player.ChallengePlayerController>(), c => c.transform.parent.name == "RightChar");
+			Assert.Equal("Slow Heron", view.OpponentLabel.text);
 
 			// A stat tapped is selected, another replaces it, the same again clears the choice.
 			Click(items()[1]);
@@ -419,15 +427,27 @@ namespace Game.Tests
 			Assert.All(items(), i => Assert.False(i.IsSelected));
 			Assert.False(view.ConfirmButton.collider.enabled);
 
-			// A reroll potion deals five stats anew.
+			// Another potion (bought meanwhile) deals five stats anew.
+			potion.Buy(1);
+			Settle();
 			Click(items()[2]);
-			view.OnReroll();
+			Click(Find<UIButton>("RerollButton"));
 			EngineHost.Step(2);
-			Assert.Equal(potions.ToString(), view.AmountCount);
-			Assert.Equal(potions, potion.Count);
+			Assert.Equal(0, potion.Count);
 			Assert.Equal(5, items().Select(i => i.StatKey).Distinct().Count());
 			Assert.All(items(), i => Assert.False(i.IsSelected));
-			Assert.False(view.ConfirmButton.collider.enabled);
+
+			// The stat confirmed is compared with the others; the result screen shows the duel.
+			Click(items()[0]);
+			string chosen = items()[0].StatKey;
+			Click(view.ConfirmButton);
+			Settle();
+			var result = Find<ChallengeResultScreenViewController>();
+			Assert.Equal("Stat Picker Slow Heron", result.playerNameLabel.text + " " + result.opponentNameLabel.text);
+			Assert.Contains(chosen, result.Result.skillList.Select(s => "IH_STAT_" + s.skill.ToString().ToUpper()));
+			EngineHost.Wait(15f);
+			Assert.Contains(result.skillDisplayBehaviours, s => s.StatKey == chosen);
+			Assert.NotNull(result.messageBox.GetComponent<Evolution.IndianHunter.GUI_Classes.MessageBoxController>().TitleKey);
 		}
 
 		[Fact]
@@ -554,7 +574,7 @@ namespace Game.Tests
 				// The second is attacked; no potion is used: the duel runs as it stands.
 				Find<ChallengeModeBehaviour>().SelectEnemy(windows[1].user);
 				EngineHost.Wait(2f);
-				Find<UseConsumbaleDialogueBehaviour>().OnNo();
+				Click(Find<UIButton>("NoButton"));
 				EngineHost.Step(2);
 				var result = Find<ChallengeResultScreenViewController>();
 				Assert.Equal("Sleeps long", result.opponentNameLabel.text);

@@ -272,7 +272,7 @@ namespace Game.Tests
 			var mole = Find<ChallengeModeBehaviour>().GetComponentsInChildren<EnemyWindowBehaviour>().Single(w => w.PlayerName.text == "Weak Mole");
 			Click(mole.GetComponentInChildren<AttackButtonBehaviour>());
 			EngineHost.Wait(1f);
-			Find<UseConsumbaleDialogueBehaviour>().OnNo();
+			Click(Find<UIButton>("NoButton"));
 			Settle();
 			var result = Find<ChallengeResultScreenViewController>();
 			Assert.Equal("Strong Puma Weak Mole", result.playerNameLabel.text + " " + result.opponentNameLabel.text);

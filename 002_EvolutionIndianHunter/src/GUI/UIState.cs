@@ -90,7 +90,6 @@ namespace Evolution.IndianHunter.GUI
 		Timeout,
 		ChallengeLoadingPopup,
 		CHALLENGE_COOLDOWN,
-		MAIN_SUCCESS_POPUP,
 		EquipmentDebugGUI,
 		Minigame,
 		ItemShopDetail,
@@ -155,6 +154,8 @@ namespace Evolution.IndianHunter.GUI
 		ModelreviewTutorialEquipment,
 		ModelreviewComplete,
 		ModelreviewPartComplete,
-		ModelreviewClear
+		ModelreviewClear,
+		// 006's name of the stat selection before a duel (UseConsumbaleDialogueBehaviour).
+		MAIN_SUCCESS_POPUP = StatSelectionScreen
 	}
 }
