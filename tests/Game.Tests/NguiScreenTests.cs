@@ -387,11 +387,11 @@ namespace Game.Tests
 		[Fact]
 		public void APotionBeforeADuelDealsFiveStatsOneTappedIsComparedAndAnotherPotionRerolls()
 		{
-			var run = new IHWebserviceManager.LevelStateData { LevelID = LevelID.Level_02, missionState = MissionState.Won, HuntPoints = 10, BestLevelPoints = 100 };
+			var run = new IHWebserviceManager.LevelStateData { LevelID = LevelID.Level_06, missionState = MissionState.Won, HuntPoints = 10, BestLevelPoints = 100 };
 			SignUp("Slow Heron");
-			Web.InsertMissionData(LevelID.Level_02, MissionState.Won, run);
+			Web.InsertMissionData(LevelID.Level_06, MissionState.Won, run);
 			SignUp("Stat Picker");
-			Web.InsertMissionData(LevelID.Level_02, MissionState.Won, run);
+			Web.InsertMissionData(LevelID.Level_06, MissionState.Won, run);
 			foreach (ResourceType type in new[] { ResourceType.Feather, ResourceType.Skin, ResourceType.Food, ResourceType.Bone, ResourceType.BeaverSkin })
 				ResourceManager.Instance.SetResourceCount(type, 2);
 			ResourceManager.Instance.SetResourceCount(ResourceType.Wood, 40);
@@ -399,8 +399,8 @@ namespace Game.Tests
 			potion.Buy(1);
 			Settle();
 
-			// The opponent list of level 2, an attack, and yes to a potion: the stat selection.
-			Find<LevelButtonBehaviour>("Level_02MapButton").OnLevelSelection();
+			// The opponent list of level 6, an attack, and yes to a potion: the stat selection.
+			Find<LevelButtonBehaviour>("Level_06MapButton").OnLevelSelection();
 			EngineHost.Step();
 			Click(Find<OpenPopup>("MultiplayerButton"));
 			Settle();
