@@ -120,6 +120,16 @@ namespace Host
 			return go;
 		}
 
+		/// <summary>A prefab's button that calls the method on the target (its copy in an instance).</summary>
+		internal static GameObject Message(GameObject button, GameObject target, string method)
+		{
+			button.AddComponent<BoxCollider>();
+			var message = button.AddComponent<UIButtonMessage>();
+			message.target = target;
+			message.functionName = method;
+			return button;
+		}
+
 		internal static GameObject Load(string path)
 		{
 			return (GameObject)Resources.Load(path, typeof(GameObject));
@@ -370,9 +380,7 @@ namespace Host
 				product.Identifier = IAPIdentifier.BeaverSkin_0 + i;
 				product.Amount = amounts[i];
 				product.ReadyToBuy = true;
-				var buy = Tappable(Child(product.gameObject, "BuyButton", typeof(BoxCollider), typeof(UIButtonMessage)), 2 * i - 4, 0).GetComponent<UIButtonMessage>();
-				buy.target = product.gameObject;
-				buy.functionName = "Buy";
+				Tappable(Message(Child(product.gameObject, "BuyButton"), product.gameObject, "Buy"), 2 * i - 4, 0);
 			}
 			return screen;
 		}

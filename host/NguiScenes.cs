@@ -410,16 +410,6 @@ namespace Host
 			return item;
 		}
 
-		/// <summary>A prefab's button that calls the method on the target (its copy in an instance).</summary>
-		static GameObject Message(GameObject button, GameObject target, string method)
-		{
-			button.AddComponent<BoxCollider>();
-			var message = button.AddComponent<UIButtonMessage>();
-			message.target = target;
-			message.functionName = method;
-			return button;
-		}
-
 		/// <summary>The stat selection of a duel: a table of stats, the reroll and confirm buttons.</summary>
 		static GameObject StatSelection()
 		{
