@@ -71,7 +71,15 @@ namespace Evolution.Messages
                 Text = TextKey + " NotImplemented";
                 return Text;
             }
-            return String.Format(Text, Params);
+            string text = Text;
+            if (Params != null)
+            {
+                foreach (KeyValuePair<string, string> pair in Params)
+                {
+                    text = text.Replace("{" + pair.Key + "}", pair.Value);
+                }
+            }
+            return text;
         }
     }
 }
