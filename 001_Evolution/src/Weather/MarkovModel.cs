@@ -31,9 +31,9 @@ namespace Evolution.Weather
 				{
 					sum+=matrix[r,c];
 				}
-				// Exact float comparison, so rows such as 0.1+0.2+0.7 can fail to add up to
-				// exactly 1.
-				if(sum!=1)
+				// Approximate float comparison, so rows such as 0.1+0.2+0.7 still count as
+				// adding up to 1.
+				if(!Mathf.Approximately(sum,1))
 				{
 					Debug.LogWarning("MARKOV MODEL: Rows of transition matrix must equal 1!");
 					return false;
