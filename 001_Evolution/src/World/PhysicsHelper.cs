@@ -58,7 +58,7 @@ namespace Evolution.World
 
         public static float FindAngleOfReach(float distance, float velocity)
         {
-            return 0.5f * Mathf.Asin(Physics.gravity.y / distance / velocity * velocity);
+            return 0.5f * Mathf.Asin(Physics.gravity.magnitude * distance / (velocity * velocity));
         }
 
         /// <summary>
