@@ -80,13 +80,16 @@ public class AttackBehaviour : AttendiveBehaviour
     {
         if (theFoe != null)
         {
-            // Ends early if the NPC starts fleeing, and FoeReached is still called in that case.
+            // Ends early if the NPC starts fleeing, and FoeReached is skipped in that case.
             while (Vector3.Distance(gameObject.transform.position, theFoe.transform.position) > DistanceForFoeReached && !IsFleeing)
             {
                 yield return null;
             }
 
-            FoeReached(theFoe);
+            if (!IsFleeing)
+            {
+                FoeReached(theFoe);
+            }
         }
 
     }
