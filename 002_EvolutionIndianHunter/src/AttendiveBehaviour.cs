@@ -208,7 +208,7 @@ public abstract class AttendiveBehaviour : NPCBaseWithBodyParts, ISeeSenseCallba
             !IsAttendive
             )
         {
-            StartCoroutine(BeAttendive(foe));
+            StartCoroutine("BeAttendive", foe);
             _LastNoticeTimeStamp = Time.time;
         }
     }
@@ -259,9 +259,8 @@ public abstract class AttendiveBehaviour : NPCBaseWithBodyParts, ISeeSenseCallba
 
         if (IsAttendive)
         {
-            // Stopping by name only ends coroutines started by name, so this does not stop a
-            // coroutine started through the IEnumerator overload; the state reset below still
-            // clears IsAttendive.
+            // The alert coroutine is started by name, so stopping it by name ends it; the state
+            // reset below clears IsAttendive.
             StopCoroutine("BeAttendive");
             PrepareRestorePrePostPlayAnimationState(false);
         }
