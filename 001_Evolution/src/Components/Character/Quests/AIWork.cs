@@ -32,7 +32,7 @@ namespace Evolution.Components.Character.Quests
     }
 
     /// <summary>
-    /// Turn towards the scene object named Target over Time seconds; a Time of 0 divides by zero.
+    /// Turn towards the scene object named Target over Time seconds; a Time of 0 turns at once.
     /// </summary>
     public class AI_ROTATE_TO : AIWork
     {

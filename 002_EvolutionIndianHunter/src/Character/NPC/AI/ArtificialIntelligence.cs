@@ -261,9 +261,9 @@ namespace Evolution.IndianHunter.Character.NPC.AI
 
             do
             {
-                // The blend goes from near 0 to 1 as the time runs out. A time of 0 divides by
-                // zero.
-                _Character.transform.rotation = Quaternion.Slerp(_Character.transform.rotation, rotation, 1 - (endTime - Time.timeSinceLevelLoad) / time);
+                // The blend goes from near 0 to 1 as the time runs out. A time of 0 turns at
+                // once.
+                _Character.transform.rotation = Quaternion.Slerp(_Character.transform.rotation, rotation, time > 0 ? 1 - (endTime - Time.timeSinceLevelLoad) / time : 1.0f);
                 yield return 0;
             }
             while (Time.timeSinceLevelLoad < endTime);
