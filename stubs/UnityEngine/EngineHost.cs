@@ -266,10 +266,10 @@ namespace UnityEngine
             return s.Handle;
         }
 
-        /// <summary>Stops the owner's coroutines started by that method name, or all of them.</summary>
-        internal static void StopCoroutines(MonoBehaviour owner, string name)
+        /// <summary>Stops the owner's coroutine of that handle, those started by that method name, or all of them.</summary>
+        internal static void StopCoroutines(MonoBehaviour owner, string name, Coroutine handle = null)
         {
-            foreach (CoroutineState s in _Coroutines.Where(c => c.Owner == owner && (name == null || c.Name == name)).ToArray())
+            foreach (CoroutineState s in _Coroutines.Where(c => c.Owner == owner && (handle != null ? c.Handle == handle : name == null || c.Name == name)).ToArray())
             {
                 _Coroutines.Remove(s);
                 s.Handle.isDone = true;

@@ -599,6 +599,11 @@ namespace UnityEngine
             EngineHost.StopCoroutines(this, methodName);
         }
 
+        public void StopCoroutine(Coroutine routine)
+        {
+            EngineHost.StopCoroutines(this, null, routine);
+        }
+
         public void StopAllCoroutines()
         {
             EngineHost.StopCoroutines(this, null);

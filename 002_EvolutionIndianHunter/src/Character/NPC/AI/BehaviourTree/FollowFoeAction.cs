@@ -73,6 +73,7 @@ namespace Evolution.IndianHunter.Character.NPC.AI.BehaviourTree
         /// </summary>
         float maxDistance = 25; //this is the distance to if you want it to follow and from far away reset.
         bool escaped = false;
+        Coroutine followRoutine;
 
         public FollowFoeAction(string name = null) : base(name)
         {
@@ -105,7 +106,7 @@ namespace Evolution.IndianHunter.Character.NPC.AI.BehaviourTree
                 State = NodeState.running;
                 // The foe is captured at start; a later change on the board does not redirect this
                 // chase.
-                character.StartCoroutine(FollowGameObject(this.internalBlackboard.lastNoticedFoe, this.maxTimeToFollow, this.distance, this.maxDistance));
+                followRoutine = character.StartCoroutine(FollowGameObject(this.internalBlackboard.lastNoticedFoe, this.maxTimeToFollow, this.distance, this.maxDistance));
                 return NodeState.running;
             }
             else if (State == NodeState.running)
@@ -148,15 +149,18 @@ namespace Evolution.IndianHunter.Character.NPC.AI.BehaviourTree
 
 
         /// <summary>
-        /// Clearing follow also ends a running coroutine at its next check, even if StopCoroutine
-        /// by name does not match it.
+        /// Stops the running coroutine by its handle; clearing follow also ends it at its next check.
         /// </summary>
         public override void Stop()
         {
             reachedFoe = false;
             escaped = false;
             follow = false;            
-            character.StopCoroutine("FollowGameObject");
+            if (followRoutine != null)
+            {
+                character.StopCoroutine(followRoutine);
+                followRoutine = null;
+            }
             State = NodeState.ready;
             base.Stop();
         }
