@@ -30,6 +30,7 @@ namespace Evolution.IndianHunter.Character.NPC.AI.BehaviourTree
             if(State == NodeState.running){
                 return NodeState.running;
             }
+            State = NodeState.ready;
             return NodeState.success;
         }
 
