@@ -108,7 +108,8 @@ namespace Evolution.IndianHunter.Character.NPC.AI.BehaviourTree
 				yield return 0;
 			} while (_isPlayingAttackAnimation);
 
-            State = NodeState.success;
+            if (State == NodeState.running)
+                State = NodeState.success;
 
         }
 
@@ -126,7 +127,8 @@ namespace Evolution.IndianHunter.Character.NPC.AI.BehaviourTree
         private void HandleAnimationFinished(){
             _isPlayingAttackAnimation = false;
             _theController.AllowAutomaticIdleAnimations = true;
-            State = NodeState.success;
+            if (State == NodeState.running)
+                State = NodeState.success;
         }
     }
 }
