@@ -74,6 +74,14 @@ namespace Game.Tests
 			Assert.Equal(0, c.Runs);
 			Assert.Equal(Ok, sequence.Execute());
 			Assert.Equal(new[] { 1, 2, 1 }, new[] { a.Runs, b.Runs, c.Runs });
+
+			// Stopped while a child runs, it starts over at its first child (a condition) next time.
+			Leaf check = new Leaf(Ok), walk = new Leaf(Run);
+			var herd = Tree(new Sequence(), check, walk);
+			herd.Execute();
+			herd.Stop();
+			herd.Execute();
+			Assert.Equal(2, check.Runs);
 		}
 
 		[Fact]

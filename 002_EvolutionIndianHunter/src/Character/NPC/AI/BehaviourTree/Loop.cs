@@ -60,6 +60,7 @@ namespace Evolution.IndianHunter.Character.NPC.AI.BehaviourTree
         /// </summary>
         public override void Stop()
         {
+            lastRunningNode = null;
             foreach (var child in children)
             {
                 child.Stop();

@@ -47,6 +47,7 @@ namespace Evolution.IndianHunter.Character.NPC.AI.BehaviourTree
 		}
 		public override void Stop()
 		{
+			lastRunningNode = null;
 			foreach (var child in children)
 			{
 				child.Stop();
