@@ -130,7 +130,7 @@ namespace Evolution.IndianHunter.Character.NPC {
         /// that lead through _IsLead.
         /// </summary>
         protected override void FindLead() {
-            _Lead = Bisons.FirstOrDefault(p => p._IsLead);
+            _Lead = Bisons.FirstOrDefault(p => p != null && p._IsLead);
 
             if (_Lead == null) {
                 _IsLead = true;
@@ -258,7 +258,7 @@ namespace Evolution.IndianHunter.Character.NPC {
                     // The hit point and spear direction are stored relative to the hit body part,
                     // so they can be attached to the same part in the next level.
                     _SaveWoundStateToPlayerPrefs(theHitBodyPart.transform.worldToLocalMatrix.MultiplyPoint(thePoint), 
-                                                 theHitBodyPart.transform.worldToLocalMatrix.MultiplyPoint(theCollider.transform.forward), 
+                                                 theHitBodyPart.transform.worldToLocalMatrix.MultiplyVector(theCollider.transform.forward), 
                                                  theCollider.transform.localRotation, theHitBodyPart.name);
 
                     Destroy(GetComponent<NPCHearSense>());
