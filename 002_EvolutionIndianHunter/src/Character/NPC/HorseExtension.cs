@@ -40,8 +40,8 @@ namespace Evolution.IndianHunter.Character.NPC
 		}
 
 		/// <summary>
-		/// Runs to one of the two waypoints farthest from here (WaypointAbility picks between them).
-		/// With fewer than two waypoints there is none and the flee ends at once.
+		/// Runs to the waypoint farthest from here. With no waypoints there is none and the flee
+		/// ends at once.
 		/// </summary>
 		public void FleeToFarthestWaypoint()
 		{

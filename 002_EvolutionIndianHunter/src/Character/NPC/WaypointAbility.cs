@@ -76,7 +76,7 @@ namespace Evolution.IndianHunter.Character.NPC
 					break;
 				case MovementState.Walk:
 					_PlayerMoves = true;
-					_PlayerRuns = true;
+					_PlayerRuns = false;
 					break;
 				case MovementState.Sneak:
 					_PlayerMoves = true;
@@ -194,7 +194,7 @@ namespace Evolution.IndianHunter.Character.NPC
 							{
 								SetCurrentWaypoint(theWaypoint);
 
-								yield return StartCoroutine(GotoWaypoint());
+								yield return StartCoroutine("GotoWaypoint");
 							}
 						}
 					}
@@ -304,12 +304,12 @@ namespace Evolution.IndianHunter.Character.NPC
 
 		public BisonWaypoint GetNearestWaypointFromHere(Vector3 here)
 		{
-			return _GetAWaypointFromHere(here, false, 1);
+			return _GetAWaypointFromHere(here, false, 0);
 		}
 
 		public BisonWaypoint GetFarthestWaypointFromHere(Vector3 here)
 		{
-			return _GetAWaypointFromHere(here, true, 1);
+			return _GetAWaypointFromHere(here, true, 0);
 		}
 
 		protected virtual void SetCurrentWaypoint(BisonWaypoint theWaypoint)
