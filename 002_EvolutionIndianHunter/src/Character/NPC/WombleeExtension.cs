@@ -60,7 +60,7 @@ namespace Evolution.IndianHunter.Character.NPC
                 NPCPart.AllowAutomaticIdleAnimation = false;
                 animation.CrossFade(animationToPlay.name, Random.Range(0.1f, 0.2f));
 
-                yield return new WaitForSeconds(animation.clip.length);
+                yield return new WaitForSeconds(animationToPlay.length);
                 NPCPart.AllowAutomaticIdleAnimation = true;
             }
         }
