@@ -46,9 +46,9 @@ namespace Evolution.IndianHunter.Character
         {
             // Starts at 1 and adds each damping value before dividing by the count, so the base of
             // 1 is averaged in as well. For example, one modifier with damping 0.5 gives (1 + 0.5)
-            // / 1 = 1.5. With no damping modifiers the factor stays 1.
+            // / 2 = 0.75. With no damping modifiers the factor stays 1.
             float factor = 1.0f;
-            int modifiercount = 0;
+            int modifiercount = 1;
 
             foreach (INoiseModifier modifier in _Modifiers)
             {
