@@ -420,6 +420,9 @@ namespace Evolution.IndianHunter.Character.Player
 
             if (state == CharacterState.Combat)
             {
+                // drop pending aim cross-fades of a previously selected weapon
+                base.StopAllCoroutines();
+
                 // Assumes SelectedWeapon is set while entering Combat or CombatShoot.
                 if (character.SelectedWeapon.Classification == WeaponInfo.WeaponClassification.Spear)
                 {
