@@ -105,9 +105,9 @@ namespace Evolution.IndianHunter.Character.Player {
                             FadeOutPlane.active = false;
                         }
                     }
-                    // Runs after the block above, so on the frame a fade ends the GUI follows
-                    // _ShowUIInCutscenes rather than the true just set.
-                    EnableGUI(_ShowUIInCutscenes);
+                    // Runs after the block above; on the frame a fade ends the GUI keeps the true
+                    // just set.
+                    EnableGUI(_ShowUIInCutscenes || !_IsFadingOut);
                     FadeOutPlane.renderer.material.color = new Color(0.0f, 0.0f, 0.0f, fade);
                 }
 
@@ -118,7 +118,7 @@ namespace Evolution.IndianHunter.Character.Player {
                         EnableGUI(true);
                         FadeOutPlane.active = false;
                     }
-                    EnableGUI(_ShowUIInCutscenes);
+                    EnableGUI(_ShowUIInCutscenes || !_IsFadingIn);
                     FadeOutPlane.renderer.material.color = new Color(0.0f, 0.0f, 0.0f, fade);
                 }
             } else {
