@@ -459,6 +459,16 @@ namespace Game.Tests
 			var tomahawk = ShootAndLand<TomahawkWeapon>(player);
 			Assert.True((tomahawk.transform.position - from).z > 3f, "tomahawk at " + tomahawk.transform.position);
 			REFACTOR_LEGACY_TODO.ThrowDistance -= listener;
+
+			// A weapon chosen in combat with none in stock cancels combat, and its count stays 0.
+			LayoutUI.Click("selectedWeaponButton");
+			LayoutUI.Click("bowChoiceButton");
+			Assert.True(REFACTOR_LEGACY_TODO.CombatMode);
+			player.Inventory.First(s => s.Item == ItemLibrary.GetItem(IH_ItemType.WEAPON_Tomahawk)).Count = 0;
+			LayoutUI.Click("selectedWeaponButton");
+			LayoutUI.Click("tomahawkChoiceButton");
+			Assert.Equal(0, Count(player, IH_ItemType.WEAPON_Tomahawk));
+			Assert.False(REFACTOR_LEGACY_TODO.CombatMode);
 		}
 
 		[Fact]

@@ -178,9 +178,9 @@ namespace Evolution.IndianHunter.Character.Player
 				return;
 			}
 			_TimeSinceLastTrail = UnityEngine.Time.timeSinceLevelLoad;
-			// An item is used up whenever a trail slot exists, even if the upgrade alone would
+			// An item is used up whenever the trail slot holds one, even if the upgrade alone would
 			// have allowed the trail.
-			if (SelectedWeapon.Name != null && viewSlot != null)
+			if (SelectedWeapon.Name != null && viewSlot != null && viewSlot.Count > 0)
 			{
 				viewSlot.Count--;
 			}
@@ -227,7 +227,7 @@ namespace Evolution.IndianHunter.Character.Player
 			// Resetting the throw time means the 2-second shot cooldown in LateUpdate starts over
 			// after each weapon swap.
 			_LastTimeSinceThrow = UnityEngine.Time.timeSinceLevelLoad;
-			if (slot != null)
+			if (slot != null && slot.Count > 0)
 			{
 				if (Sheet.AttachItem(slot.Item))
 				{
@@ -236,8 +236,8 @@ namespace Evolution.IndianHunter.Character.Player
 			}
 			else
 			{
-				// If the selected weapon has no inventory slot, combat mode is cancelled and the
-				// hand stays empty.
+				// If the selected weapon has no inventory slot or no stock, combat mode is cancelled
+				// and the hand stays empty.
 				REFACTOR_LEGACY_TODO.CombatMode = false;
 			}
 		}
