@@ -309,7 +309,8 @@ namespace Evolution.IndianHunter.Character.Player
             Camera.SetNewCutSceneTarget(null, null, false);
             // MountTrigger is only set through SetMountDataAndMount. A player who was mounted at
             // level 12 start has none stored.
-            MountTrigger.UnMountPlayer();
+            if (MountTrigger != null)
+                MountTrigger.UnMountPlayer();
         }
 
         private void EnableCutScene()
