@@ -28,8 +28,8 @@ namespace Evolution.IndianHunter.Character.Player
 			// Setup runs in the first Update after EnableController rather than inside it, so the
 			// character and its child animations are looked up one frame later.
 			if (_GetAnimation) {
-				this._InitAnimations();
 				_GetAnimation = false;
+				this._InitAnimations();
 			}
 		}
 
@@ -138,6 +138,9 @@ namespace Evolution.IndianHunter.Character.Player
 
 		private void HandleStateChanged (CharacterBase character, CharacterState state)
 		{
+			if (_rideAnimation == null) {
+				return;
+			}
 			if ((state == CharacterState.Combat) || (state == CharacterState.CombatShoot)) {
 				_rideAnimation [RidingIdleAnimationName].layer = 4;
 				_rideAnimation [RidingAnimationName].layer = 4;
@@ -164,9 +167,11 @@ namespace Evolution.IndianHunter.Character.Player
 
 			if (_rideAnimation == null) {
 				this.GetRideAnimation ();
-				// Throws if GetRideAnimation found no child Animation with both clips.
-				this._rideAnimation.Stop();
-				this._rideAnimation.Play (this.RidingIdleAnimationName);
+				// Skipped if GetRideAnimation found no child Animation with both clips.
+				if (this._rideAnimation != null) {
+					this._rideAnimation.Stop();
+					this._rideAnimation.Play (this.RidingIdleAnimationName);
+				}
 			}
 			else {
 				this._rideAnimation.Stop ();
