@@ -114,7 +114,13 @@ namespace Evolution.IndianHunter.Character.Player
       }
 
       // Follows the finger that started the stick rather than whatever touch is at index 0.
-      var currentTouch = Input.GetTouch(_lastTouchId == -1 ? 0 : FindTouch(_lastTouchId));
+      var index = _lastTouchId == -1 ? 0 : FindTouch(_lastTouchId);
+      if (index == -1)
+      {
+        Reset();
+        return;
+      }
+      var currentTouch = Input.GetTouch(index);
 
       switch (currentTouch.phase)
       {

@@ -58,10 +58,11 @@ namespace Evolution.IndianHunter.Character.Player
                 // currently tracking one touch
                 var index = GetTouchWithId(TouchId);
 
-                // The tracked finger has gone without an Ended or Canceled phase. TouchId stays
-                // set, so no new touch is picked up until Reset.
+                // The tracked finger has gone without an Ended or Canceled phase. The joystick
+                // returns to idle so a new touch can be picked up.
                 if (index == -1)
                 {
+                    Reset();
                     return;
                 }
 
