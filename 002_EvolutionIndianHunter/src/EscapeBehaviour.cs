@@ -59,9 +59,12 @@ public class EscapeBehaviour:AttendiveBehaviour{
 			//dont tell yourself again :-)
 			if (curRefugee != this) {
 				if (curRefugee != null) {
-					// Each refugee's flee runs immediately on this call, because FleeToNewWaypoint
-					// does its work before returning.
-					this.StartCoroutine(curRefugee.FleeToNewWaypoint(fleePoint));
+					// The base FleeToNewWaypoint does its work and returns null; an iterator
+					// override (PrairieDogExtension) runs here as a coroutine.
+					IEnumerator flee = curRefugee.FleeToNewWaypoint(fleePoint);
+					if (flee != null) {
+						this.StartCoroutine(flee);
+					}
 				}
 			}
 		}
