@@ -51,6 +51,11 @@ namespace Evolution.IndianHunter.GUI.Behaviours
         {
             target.Click -= HandleTargetClicked;
             REFACTOR_LEGACY_TODO.MountAvailable -= HandleMountHorseChanged;
+            PlayerCharacter player = EvoApplication.PlayerCharacter as PlayerCharacter;
+            if (player != null)
+            {
+                player.StateChanged -= HandleStateChanged;
+            }
             _Target = null;
         }
 
