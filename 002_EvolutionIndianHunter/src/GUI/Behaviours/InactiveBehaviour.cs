@@ -109,10 +109,13 @@ namespace Evolution.IndianHunter.GUI.Behaviours
 						}
 					}
 				} else if ((ActionName != null) && (ActionName == data.Name)) {
+					bool wasActive = _Active;
 					_Active = true;
 					this._Target.Visible = true;
 					if (forceInvisible) {
-						this._OriginalAlpha = _Target.Alpha;
+						if (!wasActive) {
+							this._OriginalAlpha = _Target.Alpha;
+						}
 						this._Target.Alpha = MinAlpha;
 					} else {
 						this._Target.Alpha = _OriginalAlpha;
