@@ -457,8 +457,8 @@ namespace Game.Tests
 					Assert.Equal(1, PlayerPrefs.GetInt("IH_ACHIEVEMENT_HuntRabbit"));
 					var window = windows().Last();
 					Assert.Equal(before + 1, windows().Length);
-					Assert.Equal("Rabbit hunter", window.Children.OfType<IHTextBlock>().Single().Text);
-					Assert.Equal("Achievements/HuntRabbit", window.Children.OfType<Image>().Single().Texture.name);
+					Assert.Equal("Rabbit hunter", window.Children.OfType<IHTextBlock>().Single(t => t.Visible).Text);
+					Assert.Equal("Achievements/HuntRabbit", window.Children.OfType<Image>().Single(i => i.Visible).Texture.name);
 					// It slides in from above the screen, stays three seconds and fades out.
 					Assert.True(window.Position.y < 0);
 					EngineHost.Wait(2.5f);
@@ -620,7 +620,7 @@ namespace Game.Tests
 					Assert.Equal("IH_Level_04", SceneOf("nextLevel"));
 					var windows = Get<UIStateContainer>("IH:Highscores").Children.OfType<AchievementWindow>().Where(w => w.Name == "ctrl_HuntElch").ToArray();
 					Assert.Equal(elk ? 0 : 1, windows.Length);
-					if (!elk) Assert.Equal("Elk hunter", windows[0].Children.OfType<IHTextBlock>().Single().Text);
+					if (!elk) Assert.Equal("Elk hunter", windows[0].Children.OfType<IHTextBlock>().Single(t => t.Visible).Text);
 
 					// The challenge result (no code of the game switches to it): hunt, time and
 					// challenge points of the level, and its repeat button.

@@ -62,6 +62,8 @@ namespace Evolution.IndianHunter.GUI.Controls
 			
 			AddChild(image);
 			AddChild(title);
+			AddChild(reward);
+			AddChild(rewardIcon);
 			
 			TouchManager.Instance.StartCoroutine(this.Animate());
 			
