@@ -161,8 +161,7 @@ namespace Evolution.IndianHunter.GUI.Controls
                 }
             }            
 
-            // One page per text key. With zero keys the first page lookup would index outside the
-            // array.
+            // One page per text key. With zero keys the page is shown without text.
             _MaxPosition = _TextKeys.Length;
             _PicturePrefix = item.IconLarge;
 
@@ -196,7 +195,7 @@ namespace Evolution.IndianHunter.GUI.Controls
             _Image.Texture = ItemLibrary.LoadTexture(_PicturePrefix + "_" + _CurrentPosition);
             // Pages are 1-based while the key array is 0-based, so page 1 uses key 0 and the image
             // suffix "_1".
-            _TextArea.Text = EvoApplication.Language.GetText(_TextKeys[_CurrentPosition-1]);
+            _TextArea.Text = _TextKeys.Length > 0 ? EvoApplication.Language.GetText(_TextKeys[_CurrentPosition-1]) : string.Empty;
         }
 
         /// <summary>
