@@ -267,7 +267,7 @@ namespace Evolution.IndianHunter.GUI.Controls
 			
 			yield return new WaitForSeconds(pauseTime);
 			
-			if (startTimerTime == _StartVisibleTime) {
+			if (startTimerTime == _StartVisibleTime && Visible) {
 				this.HandleTextBlockClicked();
 			}
 		}

@@ -212,7 +212,7 @@ namespace Evolution.IndianHunter.GUI.Controls
 		{
 			yield return new WaitForSeconds(_VisibleTime);
 			// Only the newest timer acts; older ones find a changed start time and do nothing.
-			if (startTimerTime == _StartVisibleTime)
+			if (startTimerTime == _StartVisibleTime && Visible)
 			HandleTextBlockClicked();
 		}
 
