@@ -16,7 +16,7 @@ namespace Evolution.IndianHunter.GUI
     }
     public string ConvertBack(object value, IFormatProvider provider = null)
     {
-      return (string)value;
+      return value == null ? null : value.ToString();
     }
   }
 }

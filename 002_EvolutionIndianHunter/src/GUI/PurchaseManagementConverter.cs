@@ -15,8 +15,8 @@ namespace Evolution.IndianHunter.GUI
     }
     public string ConvertBack(object value, IFormatProvider provider = null)
     {
-      // Cast to string; an enum value passed here throws an InvalidCastException.
-      return (string)value;
+      // Convert the enum value back to its name.
+      return value == null ? null : value.ToString();
     }
   }
 }
