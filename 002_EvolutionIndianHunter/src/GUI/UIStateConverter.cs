@@ -14,8 +14,8 @@ namespace Evolution.IndianHunter.GUI
     }
     public string ConvertBack(object value, IFormatProvider provider = null)
     {
-      // Cast to string; an enum value passed here throws an InvalidCastException.
-      return (string)value;
+      // Returns the enum value's name as text.
+      return value == null ? null : value.ToString();
     }
   }
 }
