@@ -39,7 +39,7 @@ namespace Evolution.IndianHunter
 
         /// <summary>
         /// Linear search by display name; the first match wins and null means nothing matched.
-        /// Names are not unique (see the level 7 bow parts).
+        /// Names are not guaranteed to be unique.
         /// </summary>
         public static ItemInfo GetItem(string name)
         {
@@ -268,13 +268,12 @@ namespace Evolution.IndianHunter
             AllItems[(int)IH_ItemType.IH_LEVEL_06_HICKORY_TREE] = new MiscItem(offset++) { Name = "IH_LEVEL_06_HICKORY_TREE", IconLarge = "UI/lernboxen/27_Hickory_Tree" };
             AllItems[(int)IH_ItemType.IH_LEVEL_06_PURPLE_CONE_FLOWER] = new MiscItem(offset++) { Name = "IH_LEVEL_06_PURPLE_CONE_FLOWER", IconLarge = "UI/lernboxen/26_Purple_Cone_Flower" };
             AllItems[(int)IH_ItemType.IH_LEVEL_06_WILDE_ZWIEBEL] = new MiscItem(offset++) { Name = "IH_LEVEL_06_WILDE_ZWIEBEL", IconLarge = "UI/lernboxen/11_Wilde_Zwiebel" };
-            // All four bow parts share the name "IH_LEVEL_07_BOW_LINEN", so GetItem(string)
-            // returns only the first of them (the BOW_WOOD entry), and GetItemPrefab loads the
-            // same prefab for all four.
-            AllItems[(int)IH_ItemType.IH_LEVEL_07_BOW_WOOD] = new MiscItem(offset++) { Name = "IH_LEVEL_07_BOW_LINEN", IconLarge = "UI/items/bogen_leinen_solo" };
-            AllItems[(int)IH_ItemType.IH_LEVEL_07_BOW_ORNAMENTS] = new MiscItem(offset++) { Name = "IH_LEVEL_07_BOW_LINEN", IconLarge = "UI/items/bogen_verzierung_solo" };
+            // Each of the four bow parts has its own name, so GetItem(string) and GetItemPrefab
+            // resolve each part separately.
+            AllItems[(int)IH_ItemType.IH_LEVEL_07_BOW_WOOD] = new MiscItem(offset++) { Name = "IH_LEVEL_07_BOW_WOOD", IconLarge = "UI/items/bogen_leinen_solo" };
+            AllItems[(int)IH_ItemType.IH_LEVEL_07_BOW_ORNAMENTS] = new MiscItem(offset++) { Name = "IH_LEVEL_07_BOW_ORNAMENTS", IconLarge = "UI/items/bogen_verzierung_solo" };
             AllItems[(int)IH_ItemType.IH_LEVEL_07_BOW_LINEN] = new MiscItem(offset++) { Name = "IH_LEVEL_07_BOW_LINEN", IconLarge = "UI/items/bogen_sehne_solo" };
-            AllItems[(int)IH_ItemType.IH_LEVEL_07_BOW_STRING] = new MiscItem(offset++) { Name = "IH_LEVEL_07_BOW_LINEN", IconLarge = "UI/items/bogen_holz_solo" };
+            AllItems[(int)IH_ItemType.IH_LEVEL_07_BOW_STRING] = new MiscItem(offset++) { Name = "IH_LEVEL_07_BOW_STRING", IconLarge = "UI/items/bogen_holz_solo" };
             AllItems[(int)IH_ItemType.IH_LEVEL_07_BOW] = new MiscItem(offset++)
             {
                 Name = "IH_LEVEL_07_BOW",
