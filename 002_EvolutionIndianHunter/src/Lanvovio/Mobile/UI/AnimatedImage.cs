@@ -41,6 +41,7 @@ namespace Lanvovio.Mobile.UI
 		}
 		
 		public override void Dispose() {
+			if (tweenObject != null) GameObject.Destroy(tweenObject);
 			base.Dispose();
 		}
 		
