@@ -389,12 +389,12 @@ namespace Evolution.IndianHunter {
 				Debug.Log( WeaponIdentifier + " Nicht in config.xml gefunden");
 			
 			// When no matching Weapon node exists, damage, wind and distance stay at their
-			// defaults (0) and only the name is filled in. Parsing uses the current culture, so a
-			// decimal point in the file must match it.
+			// defaults (0) and only the name is filled in. Parsing uses the invariant culture, so
+			// decimals in the file use a point.
 			if (xPathNode != null) {
-				ws.damage = (float)double.Parse(xPathNode.GetAttribute("damage", ""));
-				ws.wind = (float)double.Parse(xPathNode.GetAttribute("wind", ""));
-				ws.distance = (float)double.Parse(xPathNode.GetAttribute("distance", ""));
+				ws.damage = (float)double.Parse(xPathNode.GetAttribute("damage", ""), System.Globalization.CultureInfo.InvariantCulture);
+				ws.wind = (float)double.Parse(xPathNode.GetAttribute("wind", ""), System.Globalization.CultureInfo.InvariantCulture);
+				ws.distance = (float)double.Parse(xPathNode.GetAttribute("distance", ""), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			ws.name = WeaponIdentifier;

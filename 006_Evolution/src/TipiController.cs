@@ -90,7 +90,7 @@ public class TipiController : MonoBehaviour
                     list.Add(new ItemAttribute(
                     (ItemAttributeType)Enum.Parse(typeof(ItemAttributeType), cells[cell++], true),
                     (ItemAttributeModifier)Enum.Parse(typeof(ItemAttributeModifier), cells[cell++], true),
-                    double.Parse(cells[cell++]))
+                    double.Parse(cells[cell++], System.Globalization.CultureInfo.InvariantCulture))
                     );
                 }
 
