@@ -148,9 +148,13 @@ using System.IO;
             // would first run this constructor.
             StateManager.LoadPreferences();
 
-            // Russian, Polish and Turkish share one font. Every language not listed here,
-            // including Unknown, gets the Latin font.
+            // Russian, Polish and Turkish share one font; any other language gets the Latin font.
+            // A stored Unknown falls back to the device language first.
             SystemLanguage systemLanguage = StateManager.Language;
+            if (systemLanguage == SystemLanguage.Unknown)
+            {
+                systemLanguage = Application.systemLanguage;
+            }
             if (systemLanguage == SystemLanguage.Japanese)
             {
                 IHData.Instance.loadJapaneseFont();
