@@ -602,6 +602,15 @@ namespace Game.Tests
 				Assert.Equal(UIState.Map, StateManager.ActiveUI);
 				Assert.Null(Object.FindObjectOfType<ChallengeResultScreenViewController>());
 				Assert.Null(Object.FindObjectOfType<ChallengeSceneViewController>());
+
+				// A potion's stat: with no reroll potion held, the item count compares as 0.
+				IHWebserviceManager.ChallengeData data = null;
+				Action<IHWebserviceManager.ChallengeData> done = d => data = d;
+				Web.ChallengeDone += done;
+				Web.ChallengeUser(LevelID.Level_02, windows[0].user, "ItemCount", true);
+				Web.ChallengeDone -= done;
+				Assert.Equal(ChallengeHelper.IHStat.ItemCount, data.skillList[4].skill);
+				Assert.Equal(0, data.skillList[4].my);
 			}
 			finally
 			{

@@ -94,9 +94,9 @@ namespace Evolution.IndianHunter.Web
                 case IHStat.SkinCount:
                     return ResourceManager.Instance.Resources[ResourceType.Skin];
                 case IHStat.ItemCount:
-                    // FirstOrDefault gives null when no slot holds the reroll potion, so reading
-                    // Count then throws; ItemCount assumes that slot exists.
-                    return CharacterBase.GlobalInventory.FirstOrDefault(slot => slot.Item.Name == "IH_REROLL_POTION").Count;
+                    // When no slot holds the reroll potion, FirstOrDefault over the counts gives
+                    // 0, so ItemCount is 0.
+                    return CharacterBase.GlobalInventory.Where(slot => slot.Item.Name == "IH_REROLL_POTION").Select(slot => slot.Count).FirstOrDefault();
                 // Every level stat reads _levelState, which stays null until OnLevelDataReceived
                 // runs.
                 case IHStat.LevelFeatherPoints:
