@@ -271,7 +271,7 @@ public class ChallengeSceneViewController : MonoBehaviour
 
         // Crafting types are turned into strings by their enum names; only names matching "Bow",
         // "Spear" or "Tomahawk" count in GetBestWeapon.
-        List<CraftingItem> lPlayerWeapons = CraftingManager.Instance.GetAllExistingItems().FindAll(x => x.Type == CraftingItemType.Spear || x.Type == CraftingItemType.Arrow || x.Type == CraftingItemType.Tomahawk || x.Type == CraftingItemType.Bow);
+        List<CraftingItem> lPlayerWeapons = CraftingManager.Instance.GetAllExistingItems().FindAll(x => x != null && (x.Type == CraftingItemType.Spear || x.Type == CraftingItemType.Arrow || x.Type == CraftingItemType.Tomahawk || x.Type == CraftingItemType.Bow));
         List<IHWebserviceManager.UserWeapons> lPlayerWeaponList = new List<IHWebserviceManager.UserWeapons>();
 
         foreach (CraftingItem weapon in lPlayerWeapons)

@@ -47,6 +47,10 @@ namespace Evolution.IndianHunter.World
 
             foreach (var item in items)
             {
+                if (item == null)
+                {
+                    continue;
+                }
                 foreach (var attribute in item.Attributes)
                 {
                     // Modifiers other than Add and Mul are ignored.
