@@ -232,7 +232,8 @@ namespace Evolution.IndianHunter.World.Items
                 Target.renderer.material = _materialUnmarked;
             }
 
-            Debug.Log("Switching shader to: " + _materialUnmarked.shader.name);
+            if (_materialUnmarked != null)
+                Debug.Log("Switching shader to: " + _materialUnmarked.shader.name);
         }
 
         public float GetDistance(Vector3 fromPos)
