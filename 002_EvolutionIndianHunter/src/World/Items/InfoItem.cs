@@ -49,6 +49,7 @@ namespace Evolution.IndianHunter.World.Items
             _InfoItem = (GameObject) Instantiate(InfoPrefab);
 
             _Collider = _InfoItem.collider;
+            _MeshRenderer = _InfoItem.GetComponentInChildren<MeshRenderer>();
 
             // Routes raycast hits and clicks on the box back to this item.
             var c = _InfoItem.gameObject.AddComponent<InfoItemCollider>();
