@@ -34,8 +34,7 @@ namespace Evolution.IndianHunter.World
                 _Loop = Loop;
                 _Index = Index;
                 StartCoroutine("_WaitForMusic");
-                // The following track, looped, starts one track length after the call, not after
-                // the wait.
+                // The following track, looped, starts one track length after the wait ends.
                 if(StartNext && Loop == false && Index+1 < MusicTracks.Length)
                 {
                     StartCoroutine("_WaitForNextMusic");
@@ -61,7 +60,7 @@ namespace Evolution.IndianHunter.World
 
         IEnumerator _WaitForNextMusic()
         {
-            yield return new WaitForSeconds(MusicTracks[_Index].length);
+            yield return new WaitForSeconds(_TimeToWait + MusicTracks[_Index].length);
             // The follow-on track always loops.
             _Loop = true;
             _Index = _Index + 1;
