@@ -182,7 +182,10 @@ namespace Evolution.IndianHunter.World.Resources
 		{
 			Debug.Log("Destroying Harvestable Object: " + _info);
 			// Also removes the marker, which is parented to this object.
-			UnityEngine.Object.Destroy(InteractiveObject.gameObject);
+			if (InteractiveObject != null)
+			{
+				UnityEngine.Object.Destroy(InteractiveObject.gameObject);
+			}
 			ResourceManager.Instance.Collected -= HandleCollected;
 			ResourceManager.Instance.HarvestStarted -= HandleHarvestingStarted;
 			ResourceManager.Instance.ReadyToCollect -= ReadyToCollect;
