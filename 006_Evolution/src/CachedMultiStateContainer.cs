@@ -17,7 +17,7 @@ public class CachedMultiStateContainer : StateContainer
         }
 
         set {
-            // Setting false has no effect, and the first true only sets Loaded; children are
+            // Setting false deactivates the children, and the first true only sets Loaded; children are
             // activated only on a later true.
             if (value) {
                 if (Loaded) {
@@ -27,6 +27,10 @@ public class CachedMultiStateContainer : StateContainer
                     }
                 } else
                     Loaded = true;
+            } else {
+                for (int i = 0; i < transform.childCount; i++) {
+                    transform.GetChild(i).gameObject.SetActive(false);
+                }
             }
         }
     }
