@@ -32,7 +32,7 @@ public class CraftItemCell
         set
         {
             _content = value;
-            // Only sets IsCrafting to true; a finished item never resets it to false here.
+            // Sets IsCrafting from the item's current crafting status.
             SetCraftingStatus(_content);
             TitleKey = _content.GetNameKey();
             DescriptionKey = _content.GetDescKey();
@@ -75,10 +75,9 @@ public class CraftItemCell
 
     private void SetCraftingStatus(CraftingItem item)
     {
-        if (!CraftingManager.Instance.CraftingFinished(
+        IsCrafting = !CraftingManager.Instance.CraftingFinished(
             item.Type,
-            CraftingManager.Instance.GetCraftingStatus(item.Type)))
-            IsCrafting = true;
+            CraftingManager.Instance.GetCraftingStatus(item.Type));
     }
 
     public void OnCraftingButtonClicked()
