@@ -538,6 +538,9 @@ namespace Evolution.CombatMiniGame
 		/// </summary>
 		private void OnProjectileCollision(UnityEngine.GameObject collider)
 		{
+			if (!IsPlaying)
+				return;
+
 			if (collider == null)
 			{
 				RestartGame();
