@@ -37,6 +37,11 @@ public class FiniteStateMachine
 	StateTransition _transition;
 	public void ChangeState( State nextState)
 	{
+        if (_isInTransition)
+        {
+			return;
+		}
+
         if (nextState == _activeState)
         {
 			return;
