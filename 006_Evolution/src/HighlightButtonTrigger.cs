@@ -55,6 +55,9 @@ public class HighlightButtonTrigger : MonoBehaviour
 	
 	void HighlightButton()
 	{
+		if (highlight != null)
+			return;
+
 		GameObject prefab = (GameObject)Resources.Load("Prefabs/UI/" + prefabName);
 		
 		if (prefab == null)
