@@ -183,7 +183,7 @@ public class HighscoreViewController : MonoBehaviour
     }
 
     /// <summary>
-    /// Reads the feather count last stored on the server for this level, saves the new count and
+    /// Reads the feather count last stored on the server for this level, saves the higher count and
     /// hands both to GiveUserRewards. The panel stays hidden unless it is unlocked in PlayerPrefs
     /// or the developer view is on.
     /// </summary>
@@ -211,7 +211,7 @@ public class HighscoreViewController : MonoBehaviour
                 if (success)
                 {
                     // Store the new one
-                    IHWebserviceManager.Instance.StoreValue("IH_" + StateManager.LevelStates.Level.LevelID.ToString().ToUpper() + "_FEATHERS", newFeatherCount.ToString(), "LEVELSTATES", true, delegate(string str)
+                    IHWebserviceManager.Instance.StoreValue("IH_" + StateManager.LevelStates.Level.LevelID.ToString().ToUpper() + "_FEATHERS", Math.Max(newFeatherCount, oldFeatherCount).ToString(), "LEVELSTATES", true, delegate(string str)
                     {
                         GiveUserRewards(newFeatherCount, oldFeatherCount);
                     });

@@ -341,6 +341,16 @@ namespace Game.Tests
 				Assert.Equal(UIState.Map, StateManager.ActiveUI);
 				Assert.Equal("Music/Map", MusicPlayer.Instance.audio.clip.name);
 				Settle();
+
+				// A weaker run later keeps the level's best count.
+				StateManager.LoadLevel(Level.Level_11);
+				EngineHost.Wait(1);
+				StateManager.LevelStates.HuntPoints = 10;
+				Find<InGameHUDViewController>().OnLeaveLevel();
+				Assert.True(Until(() => StateManager.ActiveUI == UIState.Highscores));
+				Settle();
+				Assert.InRange(Find<HighscoreViewController>().Feathers.transform.childCount, 0, 2);
+				Assert.Equal("3", Reply<IHWebserviceManager.KeyStorePair>(cb => Web.GetValue("IH_LEVEL_11_FEATHERS", "LEVELSTATES", cb)).Value);
 			}
 			finally
 			{
