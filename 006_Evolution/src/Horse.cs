@@ -25,6 +25,10 @@ public class Horse : MonoBehaviour, IDrivable
 
     private bool _playerCanRide;    
 
+    private bool _mountPoseSaved;
+    private Vector3 _mountLocalPosition;
+    private Quaternion _mountLocalRotation;
+
     public bool canBeMounted = true;
     public bool canBeDismounted = true;
 
@@ -317,6 +321,14 @@ public class Horse : MonoBehaviour, IDrivable
             EmbarkSide = localPosition.x > 0 ? Types.EmbarkSide.Right : Types.EmbarkSide.Left;
 
             MountTransform = mountTransform;
+            if (!_mountPoseSaved)
+            {
+                _mountLocalPosition = MountTransform.localPosition;
+                _mountLocalRotation = MountTransform.localRotation;
+                _mountPoseSaved = true;
+            }
+            MountTransform.localPosition = _mountLocalPosition;
+            MountTransform.localRotation = _mountLocalRotation;
             Vector3 mountPosition = MountTransform.localPosition;
 
             if (EmbarkSide == Types.EmbarkSide.Right)
@@ -325,8 +337,8 @@ public class Horse : MonoBehaviour, IDrivable
                 // plane. The rotation x and w are negated as well; negating a whole quaternion
                 // gives the same rotation, so this matches negating y and z.
                 mountPosition.x *= -1;
-                // This changes the shared mountTransform itself. If the rider mounts from the
-                // right twice, the flip is applied twice and the point goes back to the left.
+                // This changes the shared mountTransform itself, so it is reset to its saved
+                // pose above before each mount.
                 MountTransform.localPosition = mountPosition;
                 MountTransform.localRotation = new Quaternion(MountTransform.localRotation.x * -1, MountTransform.localRotation.y, MountTransform.localRotation.z, MountTransform.localRotation.w * -1);
             }
