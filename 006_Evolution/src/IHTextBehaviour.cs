@@ -72,6 +72,11 @@ public class IHTextBehaviour : MonoBehaviour {
       TextKey=Key;
     }
 
+    void OnDestroy()
+    {
+      LanguageDictionary.GetInstance().LanguageChanged -= HandleLanguageChanged;
+    }
+
     public void HandleLanguageChanged()
     {
       if (_TextKey!=null) {
