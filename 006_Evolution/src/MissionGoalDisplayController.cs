@@ -110,6 +110,10 @@ public class MissionGoalDisplayController: MonoBehaviour
         }
 
         // For example, LevelID "welverio" gives the prefix "IH_WELVERIO".
+        if (StateManager.LevelStates.Level == null)
+        {
+            return;
+        }
         string levelid = "IH_" + StateManager.LevelStates.Level.LevelID.ToString().ToUpper();
         Debug.Log("data" + levelid);
         // Only visible state changes of player quests whose name starts with the current level
