@@ -146,6 +146,8 @@ public class PlayerCharacterExtensions : PlayerCharacter
 
     private bool _hasJumpUpgrade;
 
+    private float _walkMoveSpeed;
+
     private CharacterState charState;
 
     // used to display Scent particles
@@ -285,6 +287,7 @@ public class PlayerCharacterExtensions : PlayerCharacter
         // The multiplier scales the motor's current speed, not WalkSpeed, so a value of 1.2 turns
         // a motor speed of 4.5 into 5.4 while WalkSpeed stays 4.5.
         _motor.Settings.MoveSpeed *= walkSpeedMultiplier;
+        _walkMoveSpeed = _motor.Settings.MoveSpeed;
         Debug.Log("Walkspeed: " + WalkSpeed);
 
         SneakVolumeModifier = (float)AttributeManager.Instance.GetCachedAttributeValue(ItemAttributeType.Noise);
@@ -384,9 +387,10 @@ public class PlayerCharacterExtensions : PlayerCharacter
         if (windObject != null)
         {
             // Slots left empty, when the particle object or some children are missing, hold null
-            // and would fail here.
+            // and are skipped here.
             foreach (var particleSystem in particleSystems)
             {
+                if (particleSystem == null) continue;
                 // Both speed and lifetime scale with wind strength, so a strength of 2 doubles
                 // each and the plume travels about four times as far.
                 particleSystem.startSpeed *= windObject.WindStrength;
@@ -675,7 +679,7 @@ public class PlayerCharacterExtensions : PlayerCharacter
 
             // Lerps from the value already changed last frame, so the speed eases in faster than
             // linear and reaches the target when t reaches 1.
-            _motor.Settings.MoveSpeed = sneakMode ? Mathf.Lerp(_motor.Settings.MoveSpeed, SneakSpeed, t) : Mathf.Lerp(_motor.Settings.MoveSpeed, WalkSpeed, t);
+            _motor.Settings.MoveSpeed = sneakMode ? Mathf.Lerp(_motor.Settings.MoveSpeed, SneakSpeed, t) : Mathf.Lerp(_motor.Settings.MoveSpeed, _walkMoveSpeed, t);
 
             yield return null;
         }
@@ -1449,9 +1453,9 @@ public class PlayerCharacterExtensions : PlayerCharacter
             _evoCameraController.ChangeState(CameraState.FollowTarget);
         }
 
-        // Reports false here just as on disembark, even though the player is now riding.
+        // Reports true here, since the player is now riding.
         if (_driverStateChanged != null)
-            _driverStateChanged(false);
+            _driverStateChanged(true);
     }
 
     void OnDisembark()
