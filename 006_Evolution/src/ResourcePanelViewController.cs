@@ -15,6 +15,7 @@ public class ResourcePanelViewController : MonoBehaviour
     /// </summary>
     public static Dictionary<ResourceType, int> _resources;
     public List<ResourceView> view;
+    private bool _locked;
 
     private void Start()
     {
@@ -53,6 +54,7 @@ public class ResourcePanelViewController : MonoBehaviour
         else
         {
             gameObject.SetActive(false);
+            _locked = true;
             // A locked panel stays hidden until the tutorial channel sends ENABLE_RESOURCE_PANEL.
             EvoApplication.ActionChannels["TUTORIAL"].Add(OnActionDataReceived);
         }
@@ -74,9 +76,9 @@ public class ResourcePanelViewController : MonoBehaviour
         }
         else
         {
-            // Already visible panels skip the recount, so only a panel becoming visible catches up
-            // on missed changes.
-            if(gameObject.activeSelf) return;
+            // Already visible or still locked panels skip the recount, so only a panel becoming
+            // visible catches up on missed changes.
+            if(gameObject.activeSelf || _locked) return;
             gameObject.SetActive(true);
             CheckResourceCount();
         }
@@ -92,6 +94,7 @@ public class ResourcePanelViewController : MonoBehaviour
     {
         if (data.Name == "ENABLE_RESOURCE_PANEL")
         {
+            _locked = false;
             gameObject.SetActive(true);
         }
     }
@@ -151,7 +154,7 @@ public class ResourcePanelViewController : MonoBehaviour
     {
         if(_resources == null) return;
 
-        foreach (var resourcePair in _resources)
+        foreach (var resourcePair in _resources.ToList())
         {
             // Indexes the manager's dictionary directly, so every key in the local copy must also
             // exist there.
@@ -207,7 +210,7 @@ public class ResourcePanelViewController : MonoBehaviour
 
     private void DoRegionOrMainMenuCheck()
     {
-        if (StateManager.ActiveUI != UIState.MainMenu) return;
+        if (StateManager.ActiveUI != UIState.MainMenu || _locked) return;
         // In the main menu the panel is shown only on a region.
         gameObject.SetActive(REFACTOR_LEGACY_TODO.IsRegion());
     }
