@@ -83,14 +83,14 @@ public class SelectWeaponBehaviour : MonoBehaviour
     {
         var selectedWeapon = (EvoApplication.PlayerCharacter as Evolution.IndianHunter.Character.Player.PlayerCharacter).SelectedWeapon;
 
-        // Counts for other items are ignored, but the label is still redrawn, using the changed
-        // item for the infinity check.
+        // Counts for other items are ignored, but the label is still redrawn, using the selected
+        // weapon for the infinity check.
         if (slot.Item == selectedWeapon)
         {
             _inventoryCount = count;
         }
 
-        DisplayWeaponCount(_sheetCount, _inventoryCount, slot.Item);
+        DisplayWeaponCount(_sheetCount, _inventoryCount, selectedWeapon);
     }
 
     /// <summary>
