@@ -90,7 +90,7 @@ public class SelectWeaponButton : MonoBehaviour {
         if (slot.Item == info) {
             _inventoryCount = count;
         }
-        DisplayWeaponCount(_sheetCount, _inventoryCount, slot.Item);
+        DisplayWeaponCount(_sheetCount, _inventoryCount, info);
     }
 
     /// <summary>
