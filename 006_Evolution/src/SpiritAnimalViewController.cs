@@ -112,6 +112,7 @@ public class SpiritAnimalViewController : Clickable {
 			
 			
 			_animal = animal.GetComponent<SpiritAnimalBehaviour> ();
+			_animal.HandleGuideSuccessfull -= HandleGuided;
 			_animal.HandleGuideSuccessfull += HandleGuided;
 			
 			_animal.Guide ();
