@@ -52,7 +52,8 @@ public class StateContainer : MonoBehaviour
 				{
 					// Destroy accepts null, so unloading twice is harmless here.
 					Destroy(StateObject);				
-					StatePrefab = null;
+					if (StatePrefabPath != string.Empty)
+						StatePrefab = null;
 				}
 				
 			}
