@@ -57,7 +57,7 @@ namespace Lanvovio.Mobile.UI
 			// GUI.color is restored before the caption so the text is not faded.
 			GUI.color = col;
 			if (!String.IsNullOrEmpty (Text)) {
-				GUI.Label (new Rect (gpos.x, gpos.y, size.x, size.y), Text, _TextStyle);
+				GUI.Label (new Rect (gpos.x, gpos.y, size.x, size.y), Text, _TextStyle ?? GUIStyle.none);
 			}
 		}
 

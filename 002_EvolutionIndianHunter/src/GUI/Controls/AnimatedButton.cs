@@ -37,7 +37,7 @@ namespace Evolution.IndianHunter.GUI.Controls
 			
 			UnityEngine.GUI.color = col;
 			
-			if (!string.IsNullOrEmpty(Text)) UnityEngine.GUI.Label(new Rect(pos.x, pos.y, size.x, size.y), Text, _TextStyle);
+			if (!string.IsNullOrEmpty(Text)) UnityEngine.GUI.Label(new Rect(pos.x, pos.y, size.x, size.y), Text, _TextStyle ?? GUIStyle.none);
 		}
 	}
 }
