@@ -23,13 +23,12 @@ namespace Lanvovio.Mobile.UI
             {
                 return _Position;
             }
-			// Invalidates only this control's cached global position; children keep theirs until
-			// something of their own changes.
+			// Invalidates the cached global position of this control and of all its descendants.
 			set
 			{
                 Vector2 oldPos = _Position;
 				_Position = value;
-				_GlobalPositionCalculated = false;
+				InvalidateGlobalPosition();
                 if (_PositionChanged != null) _PositionChanged(_Position, oldPos);
 			}
         }
@@ -65,6 +64,7 @@ namespace Lanvovio.Mobile.UI
                 {
                     Vector2 oldSize = _Size;
                     _Size = value;
+                    InvalidateGlobalPosition();
                     if (_SizeChanged != null) _SizeChanged(_Size, oldSize);
                 }
 			}
@@ -75,8 +75,8 @@ namespace Lanvovio.Mobile.UI
         [XmlTypeConverter(typeof(Vector2Converter))]
         public virtual Vector2 GlobalPosition
         {
-            // Cached until Position, alignment or Parent change. The cache does not notice a move
-            // or resize of the parent.
+            // Cached until Position, Size, alignment or Parent change; the parent's Position and
+            // Size setters also clear it.
             get
             {
                 if (!_GlobalPositionCalculated)
@@ -133,7 +133,7 @@ namespace Lanvovio.Mobile.UI
             {
                 Vector2 oldPos = _Position;
                 _Position.x = value;
-                _GlobalPositionCalculated = false;
+                InvalidateGlobalPosition();
                 if (_PositionChanged != null) _PositionChanged(_Position, oldPos);
             }
         }
@@ -147,7 +147,7 @@ namespace Lanvovio.Mobile.UI
             {
                 Vector2 oldPos = _Position;
                 _Position.y = value;
-                _GlobalPositionCalculated = false;
+                InvalidateGlobalPosition();
                 if (_PositionChanged != null) _PositionChanged(_Position, oldPos);
             }
         }
@@ -163,6 +163,7 @@ namespace Lanvovio.Mobile.UI
                 {
                     Vector2 oldSize = _Size;
                     _Size.x = value;
+                    InvalidateGlobalPosition();
                     if (_SizeChanged != null) _SizeChanged(_Size, oldSize);
                 }
             }
@@ -180,6 +181,7 @@ namespace Lanvovio.Mobile.UI
                 {
                     Vector2 oldSize = _Size;
                     _Size.y = value;
+                    InvalidateGlobalPosition();
                     if (_SizeChanged != null) _SizeChanged(_Size, oldSize);
                 }
             }
@@ -389,6 +391,19 @@ namespace Lanvovio.Mobile.UI
         private ParentChangedEvent _ParentChangeEvent;
 
         #endregion
+
+        private void InvalidateGlobalPosition()
+        {
+            _GlobalPositionCalculated = false;
+            if (HasChildren)
+            {
+                foreach (object child in Children)
+                {
+                    Control control = child as Control;
+                    if (control != null) control.InvalidateGlobalPosition();
+                }
+            }
+        }
 
         private void HandleParentSizeChanged(Vector2 newSize, Vector2 oldSize)
         {
