@@ -55,9 +55,9 @@ namespace Lanvovio.Mobile.UI
 				Style.wordWrap = true;
 			Vector2 gpos = GlobalPosition;
 			Vector2 size = Size;
-			// The edited text returned by GUI.TextArea is discarded, so typing does not change
+			// The edited text returned by GUI.TextArea is assigned back to
 			// Text.
-			GUI.TextArea(new Rect(gpos.x, gpos.y, size.x, size.y), _Text??"", Style??GUIStyle.none);
+			Text = GUI.TextArea(new Rect(gpos.x, gpos.y, size.x, size.y), _Text??"", Style??GUIStyle.none);
 		}
 	}
 }
