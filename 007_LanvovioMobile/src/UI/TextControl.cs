@@ -6,9 +6,14 @@ namespace Lanvovio.Mobile.UI
 	{
 		public TextControl (string name = null) : base (name)
 		{
-			// Subscribes to the shared dictionary for the life of the process; nothing here
-			// unsubscribes, so the dictionary keeps this control reachable.
+			// Subscribes to the shared dictionary; Dispose unsubscribes.
 			LanguageDictionary.GetInstance().LanguageChanged += HandleLanguageChanged;
+		}
+
+		public override void Dispose()
+		{
+			LanguageDictionary.GetInstance().LanguageChanged -= HandleLanguageChanged;
+			base.Dispose();
 		}
 
 		public void HandleLanguageChanged()

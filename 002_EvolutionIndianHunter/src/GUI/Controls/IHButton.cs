@@ -14,6 +14,12 @@ namespace Evolution.IndianHunter.GUI.Controls
 			LanguageDictionary.GetInstance().LanguageChanged += HandleLanguageChanged2;
 		}
 
+		public override void Dispose()
+		{
+			LanguageDictionary.GetInstance().LanguageChanged -= HandleLanguageChanged2;
+			base.Dispose();
+		}
+
 		public void HandleLanguageChanged2()
 		{
 			if (Style != null)

@@ -10,8 +10,14 @@ namespace Evolution.IndianHunter.GUI.Controls
     {
         public IHTextBlock (string name = null) : base(name)
         { 
-            // Subscribes for the object's lifetime; nothing here unsubscribes.
+            // Subscribes to the shared dictionary; Dispose unsubscribes.
             LanguageDictionary.GetInstance().LanguageChanged += HandleLanguageChanged2;
+        }
+
+        public override void Dispose()
+        {
+            LanguageDictionary.GetInstance().LanguageChanged -= HandleLanguageChanged2;
+            base.Dispose();
         }
         
         public void HandleLanguageChanged2()
