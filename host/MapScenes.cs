@@ -8,7 +8,7 @@ using static Host.CampScenes;
 namespace Host
 {
 	/// <summary>
-	/// The map scene (IH_Map) as its file would hold it for 006's map and tutorials (issue 11): the
+	/// The map scene (IH_Map) as its file would hold it for 006's map and tutorials: the
 	/// level buttons with their highlights, the first-time-on-map sender, the mission goal and the
 	/// tutorial popups. The NGUI root with the camp and menu screens is CampScenes'/NguiScenes'.
 	/// A button's method is what its onClick binding calls (the host's `call`/`send`); the markers

@@ -13,7 +13,7 @@ using static Host.CampScenes;
 namespace Host
 {
 	/// <summary>
-	/// The prefabs of 006's NGUI screens (issue 11) as their files would hold them: the game's
+	/// The prefabs of 006's NGUI screens as their files would hold them: the game's
 	/// controllers with the widgets they bind. A button's method is what its onClick binding calls
 	/// (the host's `call`/`send`).
 	/// </summary>

@@ -52,7 +52,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job1_TheHerdWandersTogetherFleesFromTheChildItNoticesAndTheGrizzlyFollowsAndStrikes()
+		public void TheHerdWandersTogetherFleesFromTheChildItNoticesAndTheGrizzlyFollowsAndStrikes()
 		{
 			var player = Load(Level.Level_09);
 			var herd = Enumerable.Range(1, 4).Select(i => GameObject.Find("anml_bison_" + i)).ToArray();
@@ -98,7 +98,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job3_AkechetasQuestSendsHimToAPlaceTurnsHimToTheTargetThrowsTheWillowRingAndPlaysHisClip()
+		public void AkechetasQuestSendsHimToAPlaceTurnsHimToTheTargetThrowsTheWillowRingAndPlaysHisClip()
 		{
 			Load(Level.Level_01);
 			var player = (CharacterBase)EvoApplication.PlayerCharacter;
@@ -136,7 +136,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job4_ASpearInABisonsHeadTakesItsDamageScoresHuntPointsAndStartsTheHerdButOneInAkechetaIsFriendlyFire()
+		public void ASpearInABisonsHeadTakesItsDamageScoresHuntPointsAndStartsTheHerdButOneInAkechetaIsFriendlyFire()
 		{
 			// A new player's spear (an earlier test's player may have crafted a stronger one).
 			Booted.SignUp("Spear Thrower", "animals.test");
@@ -288,7 +288,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job2_TheGrizzlySeesTheChildAheadHearsHimRunButNotSneakAndSmellsHimDownwindOnceTheSensesAreShown()
+		public void TheGrizzlySeesTheChildAheadHearsHimRunButNotSneakAndSmellsHimDownwindOnceTheSensesAreShown()
 		{
 			// Sight: standing still 15 m ahead, he is seen; 8 m behind, he is not.
 			var sensed = new List<GameObject>();

@@ -62,7 +62,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job1_ResourceCountersComeFromTheServiceCountGainsAndCostsAndShowOnceUnlocked()
+		public void ResourceCountersComeFromTheServiceCountGainsAndCostsAndShowOnceUnlocked()
 		{
 			SignUp("Counter Keeper", (ResourceType.Wood, 40), (ResourceType.Food, 10));
 			Stock.Invalidate();
@@ -98,7 +98,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job5_CraftingInTheCampCostsTakesTimeFinishesAndRaisesTheAttribute()
+		public void CraftingInTheCampCostsTakesTimeFinishesAndRaisesTheAttribute()
 		{
 			SignUp("Tipi Crafter", (ResourceType.Stone, 7), (ResourceType.Wood, 12), (ResourceType.Skin, 0), (ResourceType.BeaverSkin, 10));
 			Camp(UIState.TipiWeapons);
@@ -162,7 +162,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job6_PotionsAreBoughtWithinTheMaxStockConsumedAndCountedForUnlocks()
+		public void PotionsAreBoughtWithinTheMaxStockConsumedAndCountedForUnlocks()
 		{
 			SignUp("Potion Brewer", (ResourceType.Wood, 45));
 			Reply<IHWebserviceManager.KeyStorePair>(cb => Web.AddValue("MultiplayerPotion_CONSUMED", "10", "USERDATA", cb));
@@ -197,7 +197,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job9_ShieldIsBoughtForDaysWithBeaverSkinsAndTheIconShowsTheTimeLeft()
+		public void ShieldIsBoughtForDaysWithBeaverSkinsAndTheIconShowsTheTimeLeft()
 		{
 			SignUp("Shield Bearer", (ResourceType.BeaverSkin, 120));
 			Camp(UIState.ShieldShop);
@@ -224,7 +224,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job10_BeaverSkinShopListsTheProductsAndATappedUnpaidPurchaseChangesNothing()
+		public void BeaverSkinShopListsTheProductsAndATappedUnpaidPurchaseChangesNothing()
 		{
 			SignUp("Skin Buyer", (ResourceType.BeaverSkin, 3));
 			StateManager.LoadLevel(Level.Region_01);
@@ -274,7 +274,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job4_AHarvestIsSkippedAndMissingResourcesArePaidWithBeaverSkins()
+		public void AHarvestIsSkippedAndMissingResourcesArePaidWithBeaverSkins()
 		{
 			SignUp("Skin Spender", (ResourceType.Wood, 2), (ResourceType.Skin, 0), (ResourceType.BeaverSkin, 10));
 			Harvestable tree = HarvestATree();
@@ -427,7 +427,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job3_AnAnimalKilledInARegionYieldsSkinThenMeatThenBones()
+		public void AnAnimalKilledInARegionYieldsSkinThenMeatThenBones()
 		{
 			SignUp("Skinner", (ResourceType.Skin, 0), (ResourceType.Food, 0), (ResourceType.Bone, 0));
 			int fauna = Stock.Capacities[LevelID.Region_01].Fauna;
@@ -468,7 +468,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job7_Level5sQuestBuildsTheWaterbagFromThePartsPickedUpByDraggingThemInOrder()
+		public void Level5sQuestBuildsTheWaterbagFromThePartsPickedUpByDraggingThemInOrder()
 		{
 			// The level is started from the map, so its HUD screen is shown as the state changes.
 			LayoutUI.Load();
@@ -514,7 +514,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job8_TheCharacterEditorListsCategoriesBuysEquipsSavesAndResets()
+		public void TheCharacterEditorListsCategoriesBuysEquipsSavesAndResets()
 		{
 			SignUp("Dresser", (ResourceType.Skin, 12), (ResourceType.Bone, 4));
 			var head = new EquipmentItem("avatar_a_head_all_02_01");
@@ -569,7 +569,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job2_HarvestingInARegionSpawnsStartsWaitsAndCollects()
+		public void HarvestingInARegionSpawnsStartsWaitsAndCollects()
 		{
 			SignUp("Wood Cutter", (ResourceType.Wood, 5));
 			Assert.Equal(100, Stock.Capacities[LevelID.Region_01].Wood);
@@ -595,7 +595,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job11_TheRegionsBisonIsHuntedWithArrowsBoughtInTheCamp()
+		public void TheRegionsBisonIsHuntedWithArrowsBoughtInTheCamp()
 		{
 			SignUp("Bow Hunter", (ResourceType.Wood, 4));
 			Camp(UIState.TipiPotions);

@@ -21,7 +21,7 @@ using static Game.Tests.Booted;
 
 namespace Game.Tests
 {
-	/// <summary>006's debug and film helpers (issue 11, job 9) in the host's DebugTools scene.</summary>
+	/// <summary>006's debug and film helpers in the host's DebugTools scene.</summary>
 	public class DebugToolTests : EngineTest
 	{
 		static void Open()
@@ -44,7 +44,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job9_LogListStateViewCheatBarAttributesAndTheEquipmentDebugGui()
+		public void LogListStateViewCheatBarAttributesAndTheEquipmentDebugGui()
 		{
 			Web.SelectClan(Clan.Pawnee);
 			Web.Register("Debugger", "pw", "debugger@debug.test");
@@ -94,7 +94,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job9_FilmKeysPickCamerasAndSendTheBisonLoopedClipsKeepPlayingFarObjectsAreCulledAndTheArcHitsItsTarget()
+		public void FilmKeysPickCamerasAndSendTheBisonLoopedClipsKeepPlayingFarObjectsAreCulledAndTheArcHitsItsTarget()
 		{
 			Booted.Ensure();
 			Open();

@@ -29,7 +29,7 @@ namespace Game.Tests
 	public class LayoutUITests
 	{
 		[Fact]
-		public void Job1_AfterThePreloaderTheLayoutsScreensAreRegisteredAndTheFirstScreenIsShown()
+		public void AfterThePreloaderTheLayoutsScreensAreRegisteredAndTheFirstScreenIsShown()
 		{
 			Load(true);
 			var screens = UIContext.Instance.OfType<UIStateContainer>().ToDictionary(c => c.Name, c => c.State);
@@ -71,7 +71,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job2_MenuButtonsBackButtonsTheIngameMenuAndSwitchedContent()
+		public void MenuButtonsBackButtonsTheIngameMenuAndSwitchedContent()
 		{
 			Load(true);
 			Application.platform = RuntimePlatform.WindowsPlayer;

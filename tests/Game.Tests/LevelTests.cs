@@ -49,7 +49,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job1_ArrowKeysMoveTheChildAndRunMakesMoreNoiseThanSneak()
+		public void ArrowKeysMoveTheChildAndRunMakesMoreNoiseThanSneak()
 		{
 			var player = Load(Level.Level_02);
 			var noise = new List<float>();
@@ -82,7 +82,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job1_TheStickPushedUpByTheHostsDragMovesTheChildForward()
+		public void TheStickPushedUpByTheHostsDragMovesTheChildForward()
 		{
 			var player = Load(Level.Level_02, RuntimePlatform.IPhonePlayer);
 			// From the stick's centre (95;95 from the bottom left, 70 wide) 70 points up.
@@ -91,7 +91,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job1_TheHostHoldsControlOrAltWithAnArrowToGoSlowerThanARun()
+		public void TheHostHoldsControlOrAltWithAnArrowToGoSlowerThanARun()
 		{
 			var player = Load(Level.Level_02);
 			// A run takes the child 5 m a second, Control (0.7 of the input) about a quarter of that, Alt (0.2) a crawl.
@@ -103,7 +103,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job7_Level01StartsWithTheBonfireWeapons()
+		public void Level01StartsWithTheBonfireWeapons()
 		{
 			// 006's player (the story level's inventory).
 			Load(Level.Level_01);
@@ -116,7 +116,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job3_SpearsAreThrownFromTheInventoryUntilNoneIsLeftAndALandedOneIsPickedUp()
+		public void SpearsAreThrownFromTheInventoryUntilNoneIsLeftAndALandedOneIsPickedUp()
 		{
 			var player = Load(Level.Level_02);
 			new ActionData(null, "firebutton", ActionState.Started, null).Send("GUIINVISIBLE");
@@ -153,7 +153,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job2_TheCameraFollowsIsPulledInFrontOfAWallPlaysCutscenesAndFades()
+		public void TheCameraFollowsIsPulledInFrontOfAWallPlaysCutscenesAndFades()
 		{
 			var player = Load(Level.Level_02);
 			var cam = (CameraController)UnityEngine.Object.FindObjectOfType(typeof(CameraController));
@@ -212,7 +212,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job5_TheTriggerOffersTheHorseTheChildMountsRidesAndDismountsAndLevel12StartsMounted()
+		public void TheTriggerOffersTheHorseTheChildMountsRidesAndDismountsAndLevel12StartsMounted()
 		{
 			var player = Load(Level.Level_02);
 			var horse = GameObject.Find("anml_mustang");
@@ -289,7 +289,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job4_TheLockedCrosshairOpensThePowerBarItsGreenAimsAtTheHeadAndTheProjectileFliesThere()
+		public void TheLockedCrosshairOpensThePowerBarItsGreenAimsAtTheHeadAndTheProjectileFliesThere()
 		{
 			var player = LoadRegion(3, out DummyTarget target);
 			var results = new List<CombatResult>();
@@ -334,7 +334,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job4_ATapBesideTheCrosshairAbortsAndWithoutBowsOnlyOutOfAmmoShowsUntilTheGameEnds()
+		public void ATapBesideTheCrosshairAbortsAndWithoutBowsOnlyOutOfAmmoShowsUntilTheGameEnds()
 		{
 			var player = LoadRegion(1, out DummyTarget target);
 			var empty = new List<WeaponInfo.WeaponClassification>();
@@ -370,7 +370,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job4_ATapBeforeTheLockMissesAndTheShotLandsOnTheGround()
+		public void ATapBeforeTheLockMissesAndTheShotLandsOnTheGround()
 		{
 			var player = LoadRegion(2, out DummyTarget target);
 			var results = new List<CombatResult>();
@@ -407,7 +407,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job3_TheBowShootsAlongItsAimArcTheWindDriftsArrowsTheTrailCostsATrailAndTheTomahawkFlies()
+		public void TheBowShootsAlongItsAimArcTheWindDriftsArrowsTheTrailCostsATrailAndTheTomahawkFlies()
 		{
 			var player = Load(Level.Level_04);
 			var wind = GameObject.Find("WindObject").GetComponent<WindObject>();
@@ -472,14 +472,14 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job6_RainOrSnowComesOverTime()
+		public void RainOrSnowComesOverTime()
 		{
 			Load(Level.Level_04);
 			Assert.True(Booted.Until(() => UnityEngine.Object.FindObjectOfType<WeatherParticleSystem>() != null, 600));
 		}
 
 		[Fact]
-		public void Job6_ThePlayerWearsTheClansClothingAndCarriesATorchAtNight()
+		public void ThePlayerWearsTheClansClothingAndCarriesATorchAtNight()
 		{
 			// A Pawnee player, as the login reports it, wearing a bought head.
 			var web = Evolution.IndianHunter.Web.IHWebserviceManager.Instance;

@@ -16,7 +16,7 @@ using static Game.Tests.Booted;
 namespace Game.Tests
 {
 	/// <summary>
-	/// 006's map and tutorials (issue 11, jobs 7 and 8) in the map scene of host/MapScenes.cs, as a
+	/// 006's map and tutorials in the map scene of host/MapScenes.cs, as a
 	/// signed-up player reaches it, under the camp UI's NGUI root.
 	/// </summary>
 	public class MapScreenTests : EngineTest
@@ -81,7 +81,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job7_MapButtonsOpenAfterTheirLevelsWithTheLastOneHighlightedAndRegionsCountTheirHarvests()
+		public void MapButtonsOpenAfterTheirLevelsWithTheLastOneHighlightedAndRegionsCountTheirHarvests()
 		{
 			var tutorial = new List<string>();
 			Action<ActionData> listen = a => tutorial.Add(a.Name + " " + a.State);
@@ -153,7 +153,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job8_ATutorialQuestOpensItsPopupHighlightsTheRegionAndSetsTheMissionGoalUntilTheRegionIsEntered()
+		public void ATutorialQuestOpensItsPopupHighlightsTheRegionAndSetsTheMissionGoalUntilTheRegionIsEntered()
 		{
 			Booted.Ensure();
 			PlayerPrefs.DeleteKey("IH_HIGHLIGHT_MULTIPLAYER_BUTTON");

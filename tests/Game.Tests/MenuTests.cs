@@ -43,7 +43,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job3_TryConnectingRegisterWithAClanLogInGuestTheNameAndLogOut()
+		public void TryConnectingRegisterWithAClanLogInGuestTheNameAndLogOut()
 		{
 			WithMouse(() =>
 			{
@@ -150,7 +150,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job4_VolumesLanguageTutorialsDifficultyAndCodes()
+		public void VolumesLanguageTutorialsDifficultyAndCodes()
 		{
 			WithMouse(() =>
 			{
@@ -271,7 +271,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job5_LevelButtonsLockRatePayLoadRestartAndLeave()
+		public void LevelButtonsLockRatePayLoadRestartAndLeave()
 		{
 			WithMouse(() =>
 			{
@@ -368,7 +368,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job7_ShopTilesWithPricesAnUnpaidPurchaseRestoreAndWeaponUpgrades()
+		public void ShopTilesWithPricesAnUnpaidPurchaseRestoreAndWeaponUpgrades()
 		{
 			Load();
 			var iap = Evolution.IAP.IAPManager.Instance;
@@ -437,7 +437,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job8_TheAchievementWindowAfterALevelAndTheLeaderboardAndAchievementButtons()
+		public void TheAchievementWindowAfterALevelAndTheLeaderboardAndAchievementButtons()
 		{
 			WithMouse(() =>
 			{
@@ -490,7 +490,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job9_LexiconTopicsEntriesAndPagesPerLevel()
+		public void LexiconTopicsEntriesAndPagesPerLevel()
 		{
 			Load();
 			StateManager.ActiveUI = UIState.MainMenu;
@@ -550,7 +550,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job6_ResultScreensPointsRatingNextRepeatPagerChallengeAndRanking()
+		public void ResultScreensPointsRatingNextRepeatPagerChallengeAndRanking()
 		{
 			WithMouse(() =>
 			{

@@ -20,7 +20,7 @@ using static Game.Tests.Booted;
 namespace Game.Tests
 {
 	/// <summary>
-	/// 006's NGUI screens (issue 11) with the prefabs of host/NguiScenes.cs, over the booted game
+	/// 006's NGUI screens with the prefabs of host/NguiScenes.cs, over the booted game
 	/// and the game-server stand-in. A button's method is called as its onClick binding would.
 	/// </summary>
 	public class NguiScreenTests : EngineTest
@@ -40,7 +40,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job10_StateMachineEntersUpdatesAndExitsOnlyAlongItsTransitions()
+		public void StateMachineEntersUpdatesAndExitsOnlyAlongItsTransitions()
 		{
 			var log = new List<string>();
 			Func<string, State> state = name => new State(() => log.Add("enter " + name), () => log.Add(name), () => log.Add("exit " + name));
@@ -76,7 +76,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job1_ContainersBackButtonPopupsAndTheLevelPopupMoveBetweenScreens()
+		public void ContainersBackButtonPopupsAndTheLevelPopupMoveBetweenScreens()
 		{
 			SignUp("Screen Walker");
 			GameObject root = MenuUI();
@@ -148,7 +148,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job3_PasswordScreensTheProfilePanelAndTheConnectionOverlay()
+		public void PasswordScreensTheProfilePanelAndTheConnectionOverlay()
 		{
 			SignUp("Key Keeper");
 			GameObject root = MenuUI();
@@ -235,7 +235,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job4_InboxListsMessagesNewestFirstAndACombatMessageOpensMarkedRead()
+		public void InboxListsMessagesNewestFirstAndACombatMessageOpensMarkedRead()
 		{
 			SignUp("Inbox Reader");
 			Web.InsertMessage(Combat(1000100, "Grey Wolf", 3, "5"));
@@ -280,7 +280,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job4_NewMessagePopupsOfALoginShowOneAtATime()
+		public void NewMessagePopupsOfALoginShowOneAtATime()
 		{
 			SignUp("Popup Watcher");
 			Web.InsertMessage(Combat(1000100, "Grey Wolf", 3, "5"));
@@ -302,7 +302,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job6_LevelSummaryShowsPointsAndFeathersRewardsEachNewFeatherAndContinuesToTheMap()
+		public void LevelSummaryShowsPointsAndFeathersRewardsEachNewFeatherAndContinuesToTheMap()
 		{
 			SignUp("Summary Reader");
 			// The level was won before with one feather.
@@ -461,7 +461,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job2_OptionsShowLocalizedLabelsSwitchLanguageAndStoreVolumesAndQuality()
+		public void OptionsShowLocalizedLabelsSwitchLanguageAndStoreVolumesAndQuality()
 		{
 			Booted.Ensure();
 			SystemLanguage language = StateManager.Language;
@@ -526,7 +526,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job2_ThePauseMenuOfALevelStopsTimeTogglesSensesAndLeaves()
+		public void ThePauseMenuOfALevelStopsTimeTogglesSensesAndLeaves()
 		{
 			SignUp("Pause Taker");
 			LayoutUI.Load();
@@ -563,7 +563,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job5_ATutorialDuelWithADummyOpponentShowsEachSkillItsFeathersAndTheResult()
+		public void ATutorialDuelWithADummyOpponentShowsEachSkillItsFeathersAndTheResult()
 		{
 			SignUp("Duel Novice");
 			GameObject root = MenuUI();

@@ -103,7 +103,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job5_Level01GoalsAndTimerShowAndATargetHitEndsTheLevelOnTheResultScreen()
+		public void Level01GoalsAndTimerShowAndATargetHitEndsTheLevelOnTheResultScreen()
 		{
 			var player = Start(Level.Level_01);
 			var over = new List<string>();
@@ -145,7 +145,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job5_WhenTheTimeRunsOutTheLevelFails()
+		public void WhenTheTimeRunsOutTheLevelFails()
 		{
 			Start(Level.Level_01);
 			Walk(() => Goals().Length == 2);
@@ -157,7 +157,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job5_HuntLevelsFollowTheTracksAndEndBackAtTheCamp_Level04UnlocksTheTrousers()
+		public void HuntLevelsFollowTheTracksAndEndBackAtTheCamp_Level04UnlocksTheTrousers()
 		{
 			var player = Start(Level.Level_04);
 			Assert.Equal(new[] { Text("IH_LEVEL_04_TRACKS_GOAL_1") }, Goals());
@@ -168,7 +168,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job6_PointsAddUpOnTheDisplayAndTheResultAndTheBestRunStaysTheHighscore()
+		public void PointsAddUpOnTheDisplayAndTheResultAndTheBestRunStaysTheHighscore()
 		{
 			var player = Start(Level.Level_02);
 			Assert.Equal(Text("TEXT_POINTS") + ": 0", Get<TextBlock>("pointDisplay").Text);
@@ -203,7 +203,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job7_PickupsWalkByTracksAndTheLearnBoxPayOnce()
+		public void PickupsWalkByTracksAndTheLearnBoxPayOnce()
 		{
 			var player = Start(Level.Level_02);
 			var trail = GameObject.Find("Trail");
@@ -253,7 +253,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job8_TheSpiritAnimalGuidesToTheActiveQuestsPlace()
+		public void TheSpiritAnimalGuidesToTheActiveQuestsPlace()
 		{
 			var player = Start(Level.Level_02);
 			var animal = GameObject.Find("SpiritAnimal(Clone)");
@@ -279,7 +279,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job9_TheTargetIsHitWithTheGamesThrowAndScores()
+		public void TheTargetIsHitWithTheGamesThrowAndScores()
 		{
 			Start(Level.Level_01);
 			Walk(() => Goals().Length == 2);
@@ -304,7 +304,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job9_TheTargetScoresByHitZoneOnlyOnceTheRangeIsReachedAndTheWillowRingOnce()
+		public void TheTargetScoresByHitZoneOnlyOnceTheRangeIsReachedAndTheWillowRingOnce()
 		{
 			Start(Level.Level_01);
 			Throw(Hitzone.Core);

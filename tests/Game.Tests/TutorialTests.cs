@@ -65,7 +65,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job10_TheTutorialsStartOnTheMapAndGoOnByTheirConditionsWithTheirGroupAndOverlay()
+		public void TheTutorialsStartOnTheMapAndGoOnByTheirConditionsWithTheirGroupAndOverlay()
 		{
 			Ensure();
 			bool enabled = StateManager.TutorialsEnabled;

@@ -43,7 +43,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job10_TriggersPlayMusicRaiseNoiseKeepTheSongRemoveTheTreeAndSendTheHorse()
+		public void TriggersPlayMusicRaiseNoiseKeepTheSongRemoveTheTreeAndSendTheHorse()
 		{
 			PlayerPrefs.DeleteKey("IH_EVENT_" + SingleEventContent.Level_04_Song);
 			var player = Load(Level.Level_04);
@@ -78,7 +78,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job10_TheLevelQuestSwitchesTheSacredFireWhenThePlayerEntersItsZone()
+		public void TheLevelQuestSwitchesTheSacredFireWhenThePlayerEntersItsZone()
 		{
 			var player = Load(Level.Level_04);
 			var pit = GameObject.Find("SacredFirePit");
@@ -96,7 +96,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job10_CutSceneFliesTheCameraAndHandsItBackWhenAborted()
+		public void CutSceneFliesTheCameraAndHandsItBackWhenAborted()
 		{
 			var player = Load(Level.Level_04);
 			var camera = (CameraController)Object.FindObjectOfType(typeof(CameraController));
@@ -122,7 +122,7 @@ namespace Game.Tests
 			Assert.False(start.audio.isPlaying);
 		}
 		[Fact]
-		public void Job11_AStormInALevelRainsAroundTheCameraAndThunderFlashes()
+		public void AStormInALevelRainsAroundTheCameraAndThunderFlashes()
 		{
 			Load(Level.Level_07);
 			var weather = GameObject.Find("Skydome").GetComponent<WeatherManager>();
@@ -143,7 +143,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job12_FishSwimJumpAndLeaveByTheMouthWhileBirdsAndScenesMove()
+		public void FishSwimJumpAndLeaveByTheMouthWhileBirdsAndScenesMove()
 		{
 			Load(Level.Level_07);
 			UnityEngine.Random.seed = 3;
@@ -181,7 +181,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job10_Level12EndsWithChaytonAndAkechetaRidingOff()
+		public void Level12EndsWithChaytonAndAkechetaRidingOff()
 		{
 			var player = Load(Level.Level_12);
 			Assert.True(player.IsRiding);
