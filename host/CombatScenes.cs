@@ -8,7 +8,7 @@ using static Host.CampScenes;
 namespace Host
 {
 	/// <summary>
-	/// The player of 006 (PlayerCharacterExtensions) in the region levels and level 1's target
+	/// The PlayerCharacterExtensions player in the region levels and level 1's target
 	/// practice, whose code and NGUI HUD tell regions apart (global inventory, resource panel),
 	/// and the combat mini-game prefab it opens there: the region as CampScenes builds it, with the
 	/// ground, the player on its motor and animator, the NGUI root's "UI-Camera" and the level HUD
@@ -61,7 +61,7 @@ namespace Host
 		}
 
 		/// <summary>
-		/// Level 1's target practice (a story level to the player's code): the 006 player, and the
+		/// Level 1's target practice (a story level to the player's code): the PlayerCharacterExtensions player, and the
 		/// NGUI root of its mini-game with its camera and popups.
 		/// </summary>
 		public static void BuildStoryPlayer()
@@ -72,7 +72,7 @@ namespace Host
 			BuildPlayer().transform.position = new Vector3(0f, 0.05f, 0f);
 		}
 
-		/// <summary>The child with the 006 components and the bones its sheet and weapons use.</summary>
+		/// <summary>The child with the PlayerCharacterExtensions components and the bones its sheet and weapons use.</summary>
 		static GameObject BuildPlayer()
 		{
 			var player = new GameObject("char_child") { tag = "Player", layer = LayerMask.NameToLayer("Player") };

@@ -34,7 +34,7 @@ namespace Host
 				Level level = (Level)id;
 				EngineHost.RegisterScene(level.LevelFileName, () => BuildStoryLevel(level));
 			}
-			// 006's player loads the bow weapon as "Arrow" (ItemLibrary), 002's as "Bow".
+			// The PlayerCharacterExtensions player loads the bow weapon as "Arrow" (ItemLibrary), the riding one as "Bow".
 			foreach (string kind in new[] { "Spear", "Tomahawk", "Bow", "Arrow" })
 			{
 				IH_ItemType type = kind == "Spear" ? IH_ItemType.WEAPON_Spear_0 : kind == "Tomahawk" ? IH_ItemType.WEAPON_Tomahawk : IH_ItemType.WEAPON_Arrow;
@@ -47,9 +47,9 @@ namespace Host
 		}
 
 		/// <summary>
-		/// A story level: the player PlayerRideCharacter (002; the story code checks Level_01 and
+		/// A story level: the player PlayerRideCharacter (the story code checks Level_01 and
 		/// Level_12 on PlayerCharacter_LEGACY) on "char_child_Riding"; level 1's target practice has
-		/// 006's player "char_child" with its camera (CombatScenes). Loaded directly (not through
+		/// the PlayerCharacterExtensions player "char_child" with its camera (CombatScenes). Loaded directly (not through
 		/// StateManager.LoadLevel), the level states do not yet name the level, so the load is
 		/// passed on to StateManager.LoadLevel as the level buttons do (after the boot, if the game
 		/// has not yet reached IN_Main).
@@ -87,7 +87,7 @@ namespace Host
 			else
 				BuildHorse("anml_mustang", new Vector3(-30f, 0f, 0f));
 
-			// Level 1's target practice is played by 006's player with its combat mini-game.
+			// Level 1's target practice is played by the PlayerCharacterExtensions player with its combat mini-game.
 			if (level == Level.Level_01)
 				CombatScenes.BuildStoryPlayer();
 			else
@@ -101,7 +101,7 @@ namespace Host
 			fade.renderer.material = new Material { name = "FadeOutPlane" };
 			fade.transform.parent = camera.transform;
 			camera.transform.position = new Vector3(0f, 3f, -6f);
-			// 006's player has its own camera, whose taps target the practice target.
+			// The PlayerCharacterExtensions player has its own camera, whose taps target the practice target.
 			if (level == Level.Level_01)
 			{
 				camera.AddComponent<EvoCameraController>().FadeOutPlane = fade;
@@ -253,7 +253,7 @@ namespace Host
 			go.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.1f, 1.2f);
 			go.AddComponent<TrailRenderer>().enabled = false;
 			go.AddComponent<ItemTypeInfo>().ItemType = type;
-			// The tip a scripted projectile (006) starts its flight from.
+			// The tip a scripted projectile starts its flight from.
 			CampScenes.Child(go, "PointOfImpact").transform.localPosition = new Vector3(0f, 0f, 0.6f);
 			// The bow prefab is also the bow in the left hand, whose "Intro" clip draws it.
 			if (type == IH_ItemType.WEAPON_Arrow)

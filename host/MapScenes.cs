@@ -8,11 +8,11 @@ using static Host.CampScenes;
 namespace Host
 {
 	/// <summary>
-	/// The map scene (IH_Map) as its file would hold it for 006's map and tutorials: the
+	/// The map scene (IH_Map) as its file would hold it for the NGUI map and tutorials: the
 	/// level buttons with their highlights, the first-time-on-map sender, the mission goal and the
 	/// tutorial popups. The NGUI root with the camp and menu screens is CampScenes'/NguiScenes'.
 	/// A button's method is what its onClick binding calls (the host's `call`/`send`); the markers
-	/// are tapped through the map's camera. Also the developers' scene of 006's debug and film
+	/// are tapped through the map's camera. Also the developers' scene of the debug and film
 	/// helpers (DebugTools), which the game never loads, and the film's bison in level 9.
 	/// </summary>
 	public static class MapScenes

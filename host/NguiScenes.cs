@@ -13,7 +13,7 @@ using static Host.CampScenes;
 namespace Host
 {
 	/// <summary>
-	/// The prefabs of 006's NGUI screens as their files would hold them: the game's
+	/// The prefabs of the NGUI screens as their files would hold them: the game's
 	/// controllers with the widgets they bind. A button's method is what its onClick binding calls
 	/// (the host's `call`/`send`).
 	/// </summary>
@@ -29,7 +29,7 @@ namespace Host
 			EngineHost.RegisterPrefab("Prefabs/UI/ChallengeMode", ChallengeMode);
 			EngineHost.RegisterPrefab("Prefabs/UI/ChallengeDisplay", ChallengeDisplay);
 			EngineHost.RegisterPrefab("Prefabs/UI/StatItem", StatItem);
-			// Under the state's name, as its container asks for it (StatSelectionScreen, or 006's alias).
+			// Under the state's name, as its container asks for it (StatSelectionScreen, or its alias MAIN_SUCCESS_POPUP).
 			EngineHost.RegisterPrefab("Prefabs/UI/States/" + UIState.StatSelectionScreen, StatSelection);
 			EngineHost.RegisterPrefab("Prefabs/UI/MessageCell", () => MessageCell("MessageCell", typeof(MessageViewController)));
 			EngineHost.RegisterPrefab("Prefabs/UI/CombatMessage", CombatMessage);
@@ -45,7 +45,7 @@ namespace Host
 			LevelScenes.Built += level => AddLevelUI();
 			// The host's own scene of the menu screens (the game shows them over its map).
 			EngineHost.RegisterScene("NguiMenu", () => AddMenuUI(CampScenes.AddCampUI()));
-			// IN_Main as Scenes builds it, with 006's screens that live for the whole game.
+			// IN_Main as Scenes builds it, with the NGUI screens that live for the whole game.
 			EngineHost.RegisterScene("IN_Main", () => { Scenes.BuildMain(); AddMainUI(); });
 		}
 
@@ -75,7 +75,7 @@ namespace Host
 		}
 
 		/// <summary>
-		/// What a story level or a region holds of 006's NGUI screens: the pause menu, and the HUD
+		/// What a story level or a region holds of the NGUI screens: the pause menu, and the HUD
 		/// with its pause button and the continue button that leaves the level (in a story level
 		/// once it is done).
 		/// </summary>

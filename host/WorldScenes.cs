@@ -14,7 +14,7 @@ namespace Host
 	/// <summary>
 	/// The world of the story levels as their scene files would hold it, added once the player and
 	/// camera stand (LevelScenes.Built): the precipitation prefabs and thunder of the sky dome, the
-	/// fish stream, birds and scenery scripts (005) in every level; the triggers (music, noise, a
+	/// fish stream, birds and scenery scripts in every level; the triggers (music, noise, a
 	/// single event, removing objects, NPC actions, action-channel switches, a camera cutscene) in
 	/// level 4. They stand away from the player's start. Art is left out.
 	/// </summary>
@@ -179,7 +179,7 @@ namespace Host
 		}
 
 		/// <summary>
-		/// 005's scenery scripts: a turning wind wheel and prayer wheel, butterflies and a tumbleweed
+		/// The scenery scripts: a turning wind wheel and prayer wheel, butterflies and a tumbleweed
 		/// (the stand-in's bodies have no ground contact, so it drifts without gravity).
 		/// </summary>
 		static void Scenery()

@@ -105,7 +105,7 @@ public class EvoCameraController : CameraControllerBase
 		}
 	}
 
-	#region Used by the 006 callers
+	#region Used by the NGUI-era callers
 
 	/// <summary>
 	/// The settings object is kept, not copied, so changes made to it in the inspector show at once.

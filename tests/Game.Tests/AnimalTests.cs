@@ -152,7 +152,7 @@ namespace Game.Tests
 			Assert.True(board.shouldFlee);
 			REFACTOR_LEGACY_TODO.CombatMode = false;
 
-			// Akecheta is no game: level 1's throw (006's projectile) in his head is reported as friendly fire.
+			// Akecheta is no game: level 1's throw (the scripted projectile) in his head is reported as friendly fire.
 			Load(Level.Level_01);
 			var akecheta = GameObject.Find("Akecheta").GetComponent<AkechetaExtension>();
 			var friendlyFire = new List<GameObject>();

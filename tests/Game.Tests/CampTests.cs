@@ -27,7 +27,7 @@ using static Game.Tests.Booted;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The region levels and the camp screens (host/CampScenes.cs) over 002's resource, harvest,
+	/// The region levels and the camp screens (host/CampScenes.cs) over the resource, harvest,
 	/// crafting and consumable managers, against the game-server stand-in. Each test signs up a
 	/// player of its own; a button's method is called as its onClick binding would call it.
 	/// </summary>

@@ -21,7 +21,7 @@ using static Game.Tests.Booted;
 
 namespace Game.Tests
 {
-	/// <summary>006's debug and film helpers in the host's DebugTools scene.</summary>
+	/// <summary>The debug and film helpers in the host's DebugTools scene.</summary>
 	public class DebugToolTests : EngineTest
 	{
 		static void Open()

@@ -105,13 +105,13 @@ namespace Game.Tests
 		[Fact]
 		public void Level01StartsWithTheBonfireWeapons()
 		{
-			// 006's player (the story level's inventory).
+			// The PlayerCharacterExtensions player (the story level's inventory).
 			Load(Level.Level_01);
 			var player = UnityEngine.Object.FindObjectOfType<PlayerCharacterExtensions>();
 			Assert.Equal(6, Count(player, IH_ItemType.WEAPON_Spear_0));
 			Assert.Equal(6, Count(player, IH_ItemType.WEAPON_Tomahawk));
 			Assert.Equal(12, Count(player, IH_ItemType.TRAIL));
-			// 006's player stores what it wears: answered before the next test's screens.
+			// The PlayerCharacterExtensions player stores what it wears: answered before the next test's screens.
 			Booted.Settle();
 		}
 
@@ -251,7 +251,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Region 1 with the 006 player and the given bows in the global inventory, and a dummy
+		/// Region 1 with the PlayerCharacterExtensions player and the given bows in the global inventory, and a dummy
 		/// target 8 m ahead of it, in the arrow's range (an obstacle the projectile hits).
 		/// </summary>
 		static PlayerCharacterExtensions LoadRegion(int bows, out DummyTarget target)

@@ -16,7 +16,7 @@ using static Game.Tests.Booted;
 namespace Game.Tests
 {
 	/// <summary>
-	/// 006's map and tutorials in the map scene of host/MapScenes.cs, as a
+	/// The NGUI map and tutorials in the map scene of host/MapScenes.cs, as a
 	/// signed-up player reaches it, under the camp UI's NGUI root.
 	/// </summary>
 	public class MapScreenTests : EngineTest

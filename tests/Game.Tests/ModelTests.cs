@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The plain model of 001: action channels, messages, teams, ballistics, sheet and abilities.</summary>
+	/// <summary>The plain model of the Evolution framework: action channels, messages, teams, ballistics, sheet and abilities.</summary>
 	public class ModelTests
 	{
 		[Fact]

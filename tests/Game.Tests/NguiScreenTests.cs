@@ -20,7 +20,7 @@ using static Game.Tests.Booted;
 namespace Game.Tests
 {
 	/// <summary>
-	/// 006's NGUI screens with the prefabs of host/NguiScenes.cs, over the booted game
+	/// The NGUI screens with the prefabs of host/NguiScenes.cs, over the booted game
 	/// and the game-server stand-in. A button's method is called as its onClick binding would.
 	/// </summary>
 	public class NguiScreenTests : EngineTest
@@ -121,7 +121,7 @@ namespace Game.Tests
 			Assert.Empty(Object.FindObjectsOfType<NotificationViewController>());
 			Assert.Empty(Object.FindObjectsOfType<UnlockViewController>());
 
-			// 001's code creates a prefab through its NGUI connection.
+			// The Evolution framework creates a prefab through its NGUI connection.
 			INGUIConnection creator = new GameObject("NGUI").AddComponent<NGUICreator>();
 			GameObject created = creator.Instantiate("Prefabs/UI/ItemUnlocked", root);
 			Assert.Same(root.transform, created.transform.parent);

@@ -49,7 +49,7 @@ namespace Game.Tests
 			var timers = (List<Action<ActionData>>)typeof(ActionChannel).GetField("_Handlers", BindingFlags.NonPublic | BindingFlags.Instance)
 				.GetValue(EvoApplication.ActionChannels["TIMER"]);
 			timers.RemoveAll(h => h.Target is BehaviourBase b && b.Parent != UIContext.Instance["timerDisplay"]);
-			// 006's player (level 1) walks with the stick of the touch screen, 002's with the keys.
+			// The PlayerCharacterExtensions player (level 1) walks with the stick of the touch screen, the riding one with the keys.
 			Application.platform = level == Level.Level_01 ? RuntimePlatform.IPhonePlayer : RuntimePlatform.WindowsPlayer;
 			REFACTOR_LEGACY_TODO.CombatMode = false;
 			UnityEngine.Random.seed = 1;

@@ -51,7 +51,7 @@ namespace Evolution.Equipment
         Pants = 1 << 11,
         Shoes = 1 << 12,
         Torch = 1 << 13,
-        // Categories of 006's equipment GUI that no catalogue item uses yet.
+        // Categories of the NGUI equipment screens that no catalogue item uses yet.
         Gloves = 1 << 14,
         UpperShoes = 1 << 15,
         LowerShoes = 1 << 16,

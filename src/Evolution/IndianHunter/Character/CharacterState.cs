@@ -12,12 +12,12 @@ namespace Evolution.IndianHunter.Character
 		CombatShoot,
 		Dead,
 		Injured,
-		/// <summary>A human hunter NPC's own state (006 player extensions).</summary>
+		/// <summary>A human hunter NPC's own state (PlayerCharacterExtensions).</summary>
 		Hunter,
 		/// <summary>An NPC that only moves away, e.g. a horse that flees after being hit.</summary>
 		Move,
 
-		// Name 006 uses for the normal state; never turned into strings, so an alias.
+		// Name PlayerCharacterExtensions uses for the normal state; never turned into strings, so an alias.
 		None = Normal
 	}
 	

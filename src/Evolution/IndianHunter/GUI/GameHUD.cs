@@ -90,7 +90,7 @@ namespace Evolution.IndianHunter.GUI {
                                         parser.RegisterType<MenuSoundBehaviour>("MenuSoundBehaviour");
                                         parser.RegisterType<QuitHighscoreBehaviour>("QuitHighscoreBehaviour");
                                         parser.RegisterType<LanguageSelectionBehaviour>("LanguageSelectionBehaviour");
-                                        parser.RegisterType<Behaviours.WeaponContextBehaviour>("WeaponContextBehaviour"); // not 006's global MonoBehaviour of that name
+                                        parser.RegisterType<Behaviours.WeaponContextBehaviour>("WeaponContextBehaviour"); // not the global MonoBehaviour of that name
                                         parser.RegisterType<TimerBehaviour>("TimerBehaviour");
                                         parser.RegisterType<ChallengeTimerBehaviour>("ChallengeTimerBehaviour");
                                         parser.RegisterType<PurchaseGameUpgradeBehavior>("PurchaseGameUpgradeBehavior");

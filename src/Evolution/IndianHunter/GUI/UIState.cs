@@ -85,7 +85,7 @@ namespace Evolution.IndianHunter.GUI
 		ForgotPasswordMenu,
 		ChangePassword,
 		InGameMenu,
-		// Screens named by 006 (its own screens and the navigation lists in BackButton and
+		// Screens named by the NGUI code (its own screens and the navigation lists in BackButton and
 		// SwitchMenuBehaviour). Appended so no earlier value moves.
 		Timeout,
 		ChallengeLoadingPopup,
@@ -155,7 +155,7 @@ namespace Evolution.IndianHunter.GUI
 		ModelreviewComplete,
 		ModelreviewPartComplete,
 		ModelreviewClear,
-		// 006's name of the stat selection before a duel (UseConsumbaleDialogueBehaviour).
+		// The NGUI code's name of the stat selection before a duel (UseConsumbaleDialogueBehaviour).
 		MAIN_SUCCESS_POPUP = StatSelectionScreen
 	}
 }

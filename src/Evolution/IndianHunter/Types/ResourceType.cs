@@ -47,10 +47,10 @@ namespace Evolution.IndianHunter.Types
 		Rattlesnake,
 		Eagle,
 		Golem,
-		// Cheats and the resource panel (006).
+		// Cheats and the resource panel (ResourcePanelViewController).
 		Killpoint,
 		HARVESTABLE_ITEMS,
-		// Crafting costs of the tipi loader (006 TipiController).
+		// Crafting costs of the tipi loader (TipiController).
 		Adelaer,
 		Ameise,
 		Biber,

@@ -59,7 +59,7 @@ namespace Evolution.IndianHunter.World.Items
 		Protection,
 		WorkerForce,
 		// Spirit animal
-		/// <summary>Cooldown of the spirit-animal guide (006 SpiritAnimalViewController).</summary>
+		/// <summary>Cooldown of the spirit-animal guide (SpiritAnimalViewController).</summary>
 		CatCast
 	}
 }

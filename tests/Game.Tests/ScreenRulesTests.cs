@@ -9,8 +9,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The rules of part 006's screen classes, joined as the game joins them.</summary>
-	public class Part006RulesTests : EngineTest
+	/// <summary>The rules of the NGUI screen classes, joined as the game joins them.</summary>
+	public class ScreenRulesTests : EngineTest
 	{
 		static GameObject Prefab(string path, System.Action<GameObject> build)
 		{
@@ -35,17 +35,17 @@ namespace Game.Tests
 			var root = Tagged("2D-UI-Root");
 			root.AddComponent<UIPanel>().depth = 3;
 			NGUITools.AddChild(root).AddComponent<UIPanel>().depth = 7;
-			Prefab("Prefabs/UI/Tutorials/P006_Tip", go => { go.AddComponent<UIPanel>(); go.AddComponent<TutorialViewController>(); });
+			Prefab("Prefabs/UI/Tutorials/Rules_Tip", go => { go.AddComponent<UIPanel>(); go.AddComponent<TutorialViewController>(); });
 			var tutorials = new GameObject("Tutorials");
 			tutorials.SetActive(false);
 			tutorials.AddComponent<TutorialPopupManager>();
 			var trigger = tutorials.AddComponent<ActivateTutorialTrigger>();
-			trigger.ActionIdentifier = "P006_TIP";
-			trigger.TutorialPrefab = "P006_Tip";
+			trigger.ActionIdentifier = "RULES_TIP";
+			trigger.TutorialPrefab = "Rules_Tip";
 			tutorials.SetActive(true);
 
 			foreach (string quest in new[] { "QUEST_A", "QUEST_A", "QUEST_B", "QUEST_B" })
-				new ActionData(this, "P006_TIP", ActionState.Started, quest).Send("TUTORIAL");
+				new ActionData(this, "RULES_TIP", ActionState.Started, quest).Send("TUTORIAL");
 			EngineHost.Step(1);
 
 			var first = root.GetComponentsInChildren<TutorialViewController>().Single();
@@ -100,7 +100,7 @@ namespace Game.Tests
 		[Fact]
 		public void CostGridShowsOneCellPerCostedResourceInOrderAndReplacesItsCells()
 		{
-			GameObject cell = Prefab("Tests/P006ResourceCell", go =>
+			GameObject cell = Prefab("Tests/RulesResourceCell", go =>
 			{
 				go.AddComponent<ResourceViewController>();
 				NGUITools.AddChild<UITexture>(go);
@@ -137,7 +137,7 @@ namespace Game.Tests
 		public void ChallengeWindowsSlideInOneAfterAnotherAndStopAtTheirEnd()
 		{
 			Tagged("RadarCamera").AddComponent<UICamera>();
-			GameObject window = Prefab("Tests/P006EnemyWindow", go =>
+			GameObject window = Prefab("Tests/RulesEnemyWindow", go =>
 			{
 				go.AddComponent<TweenPosition>().enabled = false;
 				var w = go.AddComponent<EnemyWindowBehaviour>();

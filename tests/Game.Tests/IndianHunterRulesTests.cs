@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class Part002RulesTests : EngineTest
+	public class IndianHunterRulesTests : EngineTest
 	{
 		/// <summary>A leaf that returns its results in turn (the last one repeats).</summary>
 		class Leaf : Node
@@ -120,7 +120,7 @@ namespace Game.Tests
 		[Fact]
 		public void QuestCompletesOnItsActionRunsItsTriggersAndStartsTheFollowUp()
 		{
-			const string channel = "PART002_TEST";
+			const string channel = "RULES_TEST";
 			var heard = new List<ActionData>();
 			Action<ActionData> listen = heard.Add;
 			EvoApplication.ActionChannels[channel].Add(listen);
@@ -130,13 +130,13 @@ namespace Game.Tests
 				var first = new QuestInfo(2,
 					conditions: new ConditionInfo[] { new ActionConditionInfo(channel, "HIT", ActionState.Stopped) },
 					triggers: new TriggerInfo[] { new ActionTriggerInfo(channel, "FIRST_DONE", arguments: "tag") },
-					requiredQuests: new QuestReferenceInfo[] { "P002_SECOND" })
-				{ Name = "P002_FIRST", IsActiveByDefault = true };
+					requiredQuests: new QuestReferenceInfo[] { "RULES_SECOND" })
+				{ Name = "RULES_FIRST", IsActiveByDefault = true };
 				var second = new QuestInfo(3,
 					conditions: new ConditionInfo[] { new TimerConditionInfo(1f) },
 					triggers: new TriggerInfo[] { new ActionTriggerInfo(channel, "SECOND_DONE") })
-				{ Name = "P002_SECOND" };
-				Quest root = new QuestManager(null).Add(new QuestInfo(1, quests: new[] { first, second }) { Name = "P002_ROOT" });
+				{ Name = "RULES_SECOND" };
+				Quest root = new QuestManager(null).Add(new QuestInfo(1, quests: new[] { first, second }) { Name = "RULES_ROOT" });
 				Quest q1 = root.Childs.First(), q2 = root.Childs.Last();
 
 				root.Start();
