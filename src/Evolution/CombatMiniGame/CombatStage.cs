@@ -357,8 +357,8 @@ namespace Evolution.CombatMiniGame
 			float weaponDistance = REFACTOR_LEGACY_TODO.GetWeaponStats(_instance.Player.GetCurrentWeaponType()).distance;
 			float distanceToTarget = _instance.Target.GetDistance(_instance.Player.transform.position);
 
-			// Compares a distance with range squared plus 100; for example, a weapon range of 20
-			// allows up to 500.
+			// GetDistance gives the squared distance; it is compared with range squared plus 100, so
+			// a weapon range of 20 allows a squared distance up to 500.
 			float maxCombatDistance = 100f + (weaponDistance * weaponDistance);
 			if (distanceToTarget < maxCombatDistance)
 			{

@@ -130,10 +130,10 @@ namespace Evolution.IndianHunter.Character.Player
 
             // The torch coroutine only starts when a Skydome with a DayNightCycleManager exists at
             // Awake.
-            var gameObjectaa = GameObject.Find("Skydome");
-            if (gameObjectaa != null)
+            var skydome = GameObject.Find("Skydome");
+            if (skydome != null)
             {
-                man = gameObjectaa.GetComponent<DayNightCycleManager>();
+                man = skydome.GetComponent<DayNightCycleManager>();
                 if (man != null)
                     StartCoroutine(this.HandleTorchDisplay());
             }

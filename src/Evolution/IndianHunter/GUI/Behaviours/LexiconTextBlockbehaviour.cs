@@ -84,21 +84,21 @@ namespace Evolution.IndianHunter.GUI.Behaviours
                         // For other sections the head shows only the first line of the localised
                         // text.
                         _Target.TextKey = _Prefix + "_" + Name;
-                        string bla = _Target.Text;
+                        string text = _Target.Text;
 
-                        if (bla != null && bla != "")
+                        if (text != null && text != "")
                         {
-                            bla = bla.Trim();
-                            int end = bla.IndexOf("\n");
+                            text = text.Trim();
+                            int end = text.IndexOf("\n");
 
                             if (end >= 0)
                             {
-                                bla = bla.Substring(0, end);
+                                text = text.Substring(0, end);
                             }
                             // The result of this Trim is discarded, so trailing space on the first
                             // line is kept.
-                            bla.Trim();
-                            _Target.Text = bla;
+                            text.Trim();
+                            _Target.Text = text;
 
                         }
                     }
@@ -116,19 +116,19 @@ namespace Evolution.IndianHunter.GUI.Behaviours
                         // itself is kept.
                         _Target.TextKey = _Prefix + "_" + Name;
 
-                        string bla = _Target.Text;
+                        string text = _Target.Text;
 
-                        if (bla != null && bla != "")
+                        if (text != null && text != "")
                         {
-                            bla = bla.Trim();
-                            int start = bla.IndexOf("\n");
+                            text = text.Trim();
+                            int start = text.IndexOf("\n");
 
 
                             if (start >= 0)
                             {
-                                bla = bla.Substring(start);
+                                text = text.Substring(start);
                             }
-                            _Target.Text = bla;
+                            _Target.Text = text;
 
                         }
                     }
