@@ -9,10 +9,10 @@ using AnimalType = Evolution.IndianHunter.AnimalType;
 namespace Host
 {
 	/// <summary>
-	/// The animals and people of the story levels as their scene files would hold them (shared/survey
-	/// B.md J16–J22, §4): NPCs with their real classes, waypoints, body-part hit colliders and senses,
-	/// added once the level's player and camera stand; and the animal prefabs the regions' spawn
-	/// points load. Art is left out.
+	/// The animals and people of the story levels as their scene files would hold them: NPCs with
+	/// their real classes, waypoints, body-part hit colliders and senses, added once the level's
+	/// player and camera stand; and the animal prefabs the regions' spawn points load. Art is left
+	/// out.
 	/// </summary>
 	public static class AnimalScenes
 	{

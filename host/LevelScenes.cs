@@ -15,7 +15,7 @@ using UnityEngine;
 namespace Host
 {
 	/// <summary>
-	/// The level scenes IH_&lt;LevelID&gt; as their files would hold them (shared/survey/B.md §4): the
+	/// The level scenes IH_&lt;LevelID&gt; as their files would hold them: the
 	/// player with its real classes, the camera with its controller, the ground, the wind, and the
 	/// prefabs the level loads. Art is left out.
 	/// </summary>
