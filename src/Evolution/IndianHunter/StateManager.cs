@@ -148,8 +148,9 @@ using System.IO;
             // would first run this constructor.
             StateManager.LoadPreferences();
 
-            // Russian, Polish and Turkish share one font; any other language gets the Latin font.
-            // A stored Unknown falls back to the device language first.
+            // Only when nothing was stored does the device language become the setting, before the
+            // font is chosen. Russian, Polish and Turkish share one font; any other language gets
+            // the Latin font.
             SystemLanguage systemLanguage = StateManager.Language;
             if (systemLanguage == SystemLanguage.Unknown)
             {
@@ -172,12 +173,7 @@ using System.IO;
                 IHData.Instance.loadLatinFont();
             }
 
-            // Only when nothing was stored does the device language become the setting. The setter
-            // then persists it, so later starts read it back from LANGUAGE.
-            if (systemLanguage == SystemLanguage.Unknown)
-            {
-                systemLanguage = Application.systemLanguage;
-            }
+            // The setter persists the language, so later starts read it back from LANGUAGE.
             StateManager.Language = systemLanguage;
 
             // Apply configured language
