@@ -14,9 +14,9 @@ namespace Host
 {
 	/// <summary>
 	/// The region levels (IH_Region_01..03) and the prefabs of the camp screens as their files would
-	/// hold them: the game's NGUI controllers with the NGUI widgets they bind, the harvest markers and
-	/// trees of the Harvestable harvesting, and the popups the controllers instantiate. A button's method is
-	/// what its onClick binding calls (the host's `call`/`send`); in a region, whose UI camera
+	/// hold them: the game's NGUI controllers with the widgets they bind, the harvest markers and
+	/// trees of the harvesting (Harvestable), and the popups the controllers instantiate. A button's
+	/// method is what its onClick binding calls (the host's `call`/`send`); in a region, whose UI camera
 	/// takes taps, the camp's buttons and the markers are tapped.
 	/// </summary>
 	public static class CampScenes
@@ -216,7 +216,8 @@ namespace Host
 			ground.layer = LayerMask.NameToLayer("Ground");
 			ground.GetComponent<BoxCollider>().size = new Vector3(100f, 1f, 100f);
 			ground.transform.position = new Vector3(0f, -0.5f, 0f);
-			// A bison to hunt: killed here, it becomes a corpse to dispose of (the hunter is CombatScenes' PlayerCharacterExtensions player).
+			// A bison to hunt: killed here, it becomes a corpse to dispose of (the hunter is
+			// CombatScenes' PlayerCharacterExtensions player).
 			Bison(new Vector3(0, 0, 8));
 		}
 

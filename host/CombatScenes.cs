@@ -61,8 +61,9 @@ namespace Host
 		}
 
 		/// <summary>
-		/// Level 1's target practice (a story level to the player's code): the PlayerCharacterExtensions player, and the
-		/// NGUI root of its mini-game with its camera and popups.
+		/// Level 1's target practice (a story level to the player's code): the
+		/// PlayerCharacterExtensions player, and the NGUI root of its mini-game with its camera and
+		/// popups.
 		/// </summary>
 		public static void BuildStoryPlayer()
 		{
@@ -72,7 +73,10 @@ namespace Host
 			BuildPlayer().transform.position = new Vector3(0f, 0.05f, 0f);
 		}
 
-		/// <summary>The child with the PlayerCharacterExtensions components and the bones its sheet and weapons use.</summary>
+		/// <summary>
+		/// The child with the PlayerCharacterExtensions components and the bones its sheet and
+		/// weapons use.
+		/// </summary>
 		static GameObject BuildPlayer()
 		{
 			var player = new GameObject("char_child") { tag = "Player", layer = LayerMask.NameToLayer("Player") };

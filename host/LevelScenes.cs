@@ -34,7 +34,8 @@ namespace Host
 				Level level = (Level)id;
 				EngineHost.RegisterScene(level.LevelFileName, () => BuildStoryLevel(level));
 			}
-			// The PlayerCharacterExtensions player loads the bow weapon as "Arrow" (ItemLibrary), the riding one as "Bow".
+			// The PlayerCharacterExtensions player loads the bow weapon as "Arrow" (ItemLibrary), the
+			// riding one as "Bow".
 			foreach (string kind in new[] { "Spear", "Tomahawk", "Bow", "Arrow" })
 			{
 				IH_ItemType type = kind == "Spear" ? IH_ItemType.WEAPON_Spear_0 : kind == "Tomahawk" ? IH_ItemType.WEAPON_Tomahawk : IH_ItemType.WEAPON_Arrow;
@@ -49,10 +50,10 @@ namespace Host
 		/// <summary>
 		/// A story level: the player PlayerRideCharacter (the story code checks Level_01 and
 		/// Level_12 on PlayerCharacter_LEGACY) on "char_child_Riding"; level 1's target practice has
-		/// the PlayerCharacterExtensions player "char_child" with its camera (CombatScenes). Loaded directly (not through
-		/// StateManager.LoadLevel), the level states do not yet name the level, so the load is
-		/// passed on to StateManager.LoadLevel as the level buttons do (after the boot, if the game
-		/// has not yet reached IN_Main).
+		/// the PlayerCharacterExtensions player "char_child" with its camera (CombatScenes). Loaded
+		/// directly (not through StateManager.LoadLevel), the level states do not yet name the level,
+		/// so the load is passed on to StateManager.LoadLevel as the level buttons do (after the boot,
+		/// if the game has not yet reached IN_Main).
 		/// </summary>
 		static void BuildStoryLevel(Level level)
 		{
@@ -87,7 +88,8 @@ namespace Host
 			else
 				BuildHorse("anml_mustang", new Vector3(-30f, 0f, 0f));
 
-			// Level 1's target practice is played by the PlayerCharacterExtensions player with its combat mini-game.
+			// Level 1's target practice is played by the PlayerCharacterExtensions player with its
+			// combat mini-game.
 			if (level == Level.Level_01)
 				CombatScenes.BuildStoryPlayer();
 			else
@@ -101,7 +103,8 @@ namespace Host
 			fade.renderer.material = new Material { name = "FadeOutPlane" };
 			fade.transform.parent = camera.transform;
 			camera.transform.position = new Vector3(0f, 3f, -6f);
-			// The PlayerCharacterExtensions player has its own camera, whose taps target the practice target.
+			// The PlayerCharacterExtensions player has its own camera, whose taps target the practice
+			// target.
 			if (level == Level.Level_01)
 			{
 				camera.AddComponent<EvoCameraController>().FadeOutPlane = fade;

@@ -29,7 +29,8 @@ namespace Host
 			EngineHost.RegisterPrefab("Prefabs/UI/ChallengeMode", ChallengeMode);
 			EngineHost.RegisterPrefab("Prefabs/UI/ChallengeDisplay", ChallengeDisplay);
 			EngineHost.RegisterPrefab("Prefabs/UI/StatItem", StatItem);
-			// Under the state's name, as its container asks for it (StatSelectionScreen, or its alias MAIN_SUCCESS_POPUP).
+			// Under the state's name, as its container asks for it (StatSelectionScreen, or its alias
+			// MAIN_SUCCESS_POPUP).
 			EngineHost.RegisterPrefab("Prefabs/UI/States/" + UIState.StatSelectionScreen, StatSelection);
 			EngineHost.RegisterPrefab("Prefabs/UI/MessageCell", () => MessageCell("MessageCell", typeof(MessageViewController)));
 			EngineHost.RegisterPrefab("Prefabs/UI/CombatMessage", CombatMessage);

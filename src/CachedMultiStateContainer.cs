@@ -17,8 +17,8 @@ public class CachedMultiStateContainer : StateContainer
         }
 
         set {
-            // Setting false deactivates the children, and the first true only sets Loaded; children are
-            // activated only on a later true.
+            // Setting false deactivates the children, and the first true only sets Loaded; children
+            // are activated only on a later true.
             if (value) {
                 if (Loaded) {
                     Debug.LogWarning("SEtting this false");

@@ -1,4 +1,4 @@
-// Stand-in for the inventory classes of NGUI's example scenes, which the game's copied example scripts
+// Stand-in for the inventory classes of NGUI's example scenes, which the copied example scripts
 // (EquipItems, EquipRandomItem, InvAttachmentPoint) call: InvBaseItem (an item kind with a slot,
 // a level range and a model), InvGameItem (one made item), InvDatabase (a component holding item
 // kinds; FindByID looks one up by database id << 16 | item id) and InvEquipment (a component

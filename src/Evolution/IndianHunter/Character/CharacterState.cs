@@ -17,7 +17,8 @@ namespace Evolution.IndianHunter.Character
 		/// <summary>An NPC that only moves away, e.g. a horse that flees after being hit.</summary>
 		Move,
 
-		// Name PlayerCharacterExtensions uses for the normal state; never turned into strings, so an alias.
+		// Name PlayerCharacterExtensions uses for the normal state; never turned into strings, so an
+		// alias.
 		None = Normal
 	}
 	

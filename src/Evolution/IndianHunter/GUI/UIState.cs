@@ -85,8 +85,8 @@ namespace Evolution.IndianHunter.GUI
 		ForgotPasswordMenu,
 		ChangePassword,
 		InGameMenu,
-		// Screens named by the NGUI code (its own screens and the navigation lists in BackButton and
-		// SwitchMenuBehaviour). Appended so no earlier value moves.
+		// Screens named by the NGUI code (its own screens and the navigation lists in BackButton
+		// and SwitchMenuBehaviour). Appended so no earlier value moves.
 		Timeout,
 		ChallengeLoadingPopup,
 		CHALLENGE_COOLDOWN,

@@ -55,8 +55,7 @@ namespace Lanvovio.Mobile.UI
 				Style.wordWrap = true;
 			Vector2 gpos = GlobalPosition;
 			Vector2 size = Size;
-			// The edited text returned by GUI.TextArea is assigned back to
-			// Text.
+			// The edited text returned by GUI.TextArea is assigned back to Text.
 			Text = GUI.TextArea(new Rect(gpos.x, gpos.y, size.x, size.y), _Text??"", Style??GUIStyle.none);
 		}
 	}
