@@ -91,9 +91,17 @@ namespace Game.Tests
 			Assert.Equal(Ok, Tree(Make("NotDecorator"), new Leaf(No)).Execute());
 			Assert.Equal(Run, Tree(Make("NotDecorator"), new Leaf(Run)).Execute());
 
+			// A loop whose children all succeed starts over on the next tick, not in the same one;
+			// a loop selector, too, after a success.
 			Leaf step = new Leaf(Ok, Ok, No), other = new Leaf(Ok);
-			Assert.Equal(No, Tree(new Loop(), other, step).Execute());
+			var loop = Tree(new Loop(), other, step);
+			Assert.Equal(Run, loop.Execute());
+			Assert.Equal(Run, loop.Execute());
+			Assert.Equal(No, loop.Execute());
 			Assert.Equal(3, step.Runs);
+			Leaf miss = new Leaf(No), hit = new Leaf(Ok, Run);
+			Assert.Equal(Run, Tree(new LoopSelector(), miss, hit).Execute());
+			Assert.Equal(1, hit.Runs);
 
 			var busy = new Leaf(Run);
 			var countDown = Tree(Make("CountDownDecorator", 0.5f), busy);

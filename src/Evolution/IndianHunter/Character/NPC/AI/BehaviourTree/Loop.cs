@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Evolution.IndianHunter.Character.NPC.AI.BehaviourTree
 {
     /// <summary>
-    /// Runs children in order and starts over from the first child each time all of them succeed,
-    /// resuming at the child that last returned running.
+    /// Runs children in order and, once all of them succeed, returns running and starts over from
+    /// the first child on the next tick; resumes at the child that last returned running.
     /// </summary>
     public class Loop : Node
     {
@@ -20,7 +20,6 @@ namespace Evolution.IndianHunter.Character.NPC.AI.BehaviourTree
                 Debug.LogWarning("No Valid Children in SequenceNode");
                 return NodeState.error;
             }
-            while(true){
             foreach (Node child in children)
             {
                 // When lastRunningNode is set, earlier children are skipped until that child is
@@ -53,7 +52,7 @@ namespace Evolution.IndianHunter.Character.NPC.AI.BehaviourTree
                     }
                 }
             }
-            }
+            return NodeState.running;
         }
         /// <summary>
         /// Stops every child, not just the one that was running.

@@ -3,8 +3,9 @@ using UnityEngine;
 namespace Evolution.IndianHunter.Character.NPC.AI.BehaviourTree
 {
     /// <summary>
-    /// Tries children in order until one succeeds, then starts again from the first child; returns
-    /// only when a child is running or reports an unknown state.
+    /// Tries children in order until one succeeds or all have failed, then returns running and
+    /// starts again from the first child on the next tick; a running child or an unknown state
+    /// ends the tick at once.
     /// </summary>
     public class LoopSelector : Node
     {
@@ -21,7 +22,6 @@ namespace Evolution.IndianHunter.Character.NPC.AI.BehaviourTree
                 
                 return NodeState.error;
             }
-            while(true){
             foreach (Node child in children)
             {
                 NodeState childResult = child.Execute();
@@ -69,7 +69,7 @@ namespace Evolution.IndianHunter.Character.NPC.AI.BehaviourTree
                    return NodeState.error;
                 }
             }
-            }
+            return NodeState.running;
         }
         public override void Stop()
         {
