@@ -86,6 +86,12 @@ namespace Game.Tests
 			Assert.Equal(0.75f, dcm.moon.light.intensity, 3);
 			Assert.Equal(1f, dcm.moon.renderer.sharedMaterial.GetFloat("_Transparency"));
 			Assert.Equal(new[] { TimeOfDay.DuskDawn, TimeOfDay.Day, TimeOfDay.DuskDawn, TimeOfDay.Night }, phases);
+
+			// Set straight to midday, the sun shines again and the moon is gone.
+			cycle.CurrentTimeFloat = 12f;
+			EngineHost.Step();
+			Assert.True(dcm.sun.light.enabled && dcm.sun.renderer.enabled);
+			Assert.False(dcm.moon.light.enabled || dcm.moon.renderer.enabled);
 		}
 
 		[Fact]
@@ -152,6 +158,9 @@ namespace Game.Tests
 			weather.TransitionDuration = 2f;
 
 			weather.SetWeatherStateTo(WeatherState.Precip.Dry, WeatherState.PrecipAmount.Light, 0.6f, 15f, 1f);
+			// A second forced state while the first one runs is ignored.
+			weather.SetWeatherStateTo(WeatherState.Precip.Dry, WeatherState.PrecipAmount.Light, 0.2f, 15f, 1f);
+			EngineHost.Step();
 			Assert.True(weather.IsInTransition);
 			EngineHost.Wait(0.9f);
 			Assert.Equal(0f, dcm.clouds.Parameters.Cover);

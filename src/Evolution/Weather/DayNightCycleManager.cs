@@ -419,6 +419,10 @@ namespace Evolution.Weather
 					renderer.material.SetColor("_horizonColor", horizon.Day);
 					dcm.clouds.Parameters.Brightness=1.0f; 
 					renderer.material.SetFloat("_sunHaloRadius",sunHaloStrength);
+					dcm.sun.gameObject.renderer.enabled=true;
+					dcm.sun.gameObject.light.enabled=true;
+					dcm.moon.gameObject.renderer.enabled=false;
+					dcm.moon.gameObject.light.enabled=false;
 					dcm.moon.Transparency=0f;
 					dcm.sun.gameObject.light.intensity=Mathf.Clamp01(dcm.sun.MaxIntensity-dcm.clouds.Parameters.Cover);
 					if(!overrideAmbientLight)

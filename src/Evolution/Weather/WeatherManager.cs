@@ -450,7 +450,8 @@ namespace Evolution.Weather
         }
 
         /// <summary>
-        /// Forces a transition at once, skipping the timer and the random draw.
+        /// Forces a transition at once, skipping the timer and the random draw. While a transition
+        /// runs the call is ignored, as Update waits for it to end.
         /// </summary>
         public void SetWeatherStateTo(
             WeatherState.Precip precip, 
@@ -459,6 +460,11 @@ namespace Evolution.Weather
             float temperature, 
             float windStrength)
         {
+            if (this.isInTransition)
+            {
+                return;
+            }
+
             this.timeSinceLastGeneration = 0;
 
             this.prevState = this.curState.Copy();
