@@ -592,6 +592,10 @@ namespace Game.Tests
 			Assert.Equal(25, Stock.GetResourceCount(ResourceType.Wood));
 			Assert.Empty(Stock.HarvestingItems);
 			Assert.Equal(2, Object.FindObjectsOfType<Harvestable>().Length);
+			// A collect the service refuses (that harvest is gone) leaves collecting open.
+			Stock.TryCollect(harvest);
+			Settle();
+			Assert.False(ResourceManager.isCollecting);
 		}
 
 		[Fact]

@@ -264,8 +264,8 @@ namespace Evolution.IndianHunter.World.Resources
 		}
 
 		/// <summary>
-		/// Only one collect request may be in flight; isCollecting is static and is reset only in
-		/// CollectedHandle.
+		/// Only one collect request may be in flight; isCollecting is static and is reset in
+		/// CollectedHandle, whatever the reply.
 		/// </summary>
 		public void TryCollect(HarvestableInfo info)
 		{
@@ -333,6 +333,11 @@ namespace Evolution.IndianHunter.World.Resources
 					if (currentVal > 0 && nVal > 100 && info.Resource == ResourceType.Wood)
 						IHWebserviceManager.Instance.Inventory.AddUnlockedItem("avatar_a_pinny_all_05_01");
 				});
+			}
+			else
+			{
+				// A null reply (a refused collect) unlocks collecting as well.
+				isCollecting = false;
 			}
 
 		}
@@ -418,11 +423,11 @@ namespace Evolution.IndianHunter.World.Resources
 		}
 
 		/// <summary>
-		/// Dictionary.Add throws if the level already has an entry, e.g. Region_01 from Init.
+		/// Replaces an entry the level already has, e.g. Region_01 from Init.
 		/// </summary>
 		public void CapacitiesLoadedHandle(LevelID level, LevelCapacity capacity)
 		{
-			Capacities.Add(level, capacity);
+			Capacities[level] = capacity;
 		}
 
 		/// <summary>
