@@ -208,16 +208,16 @@ namespace Game.Tests
 			var player = Start(Level.Level_02);
 			var trail = GameObject.Find("Trail");
 			int trails = player.Inventory.Where(slot => slot.Item == ItemLibrary.GetItem(IH_ItemType.TRAIL)).Sum(slot => slot.Count);
-			// Tapped from afar it scores, but stays where it lies.
+			// Tapped from afar it neither scores nor goes: it stays where it lies.
 			trail.SendMessage("OnClick");
 			EngineHost.Step();
-			Assert.Equal(25, StateManager.LevelStates.MiscPoints);
+			Assert.Equal(0, StateManager.LevelStates.MiscPoints);
 			Assert.True(trail != null);
 			player.transform.position = new Vector3(-1f, 0.05f, 2f);
 			EngineHost.Step();
 			trail.SendMessage("OnClick");
 			EngineHost.Step();
-			Assert.Equal(50, StateManager.LevelStates.MiscPoints);
+			Assert.Equal(25, StateManager.LevelStates.MiscPoints);
 			Assert.True(trail == null);
 			Assert.Equal(trails + 1, player.Inventory.Where(slot => slot.Item == ItemLibrary.GetItem(IH_ItemType.TRAIL)).Sum(slot => slot.Count));
 			// The tracks are taken by walking over them.

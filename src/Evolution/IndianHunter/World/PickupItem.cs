@@ -22,17 +22,15 @@ namespace Evolution.IndianHunter.World
 			// Clicks and raycast hits are ignored while the listener is inactive.
 			if(RaycastListener.Instance.Active)
 			{
-				// Points are added before the distance check, so a click from 3.5 units or more
-				// still scores but leaves the item in place.
-				if(Points != 0)
-				{
-					StateManager.LevelStates.MiscPoints += Points;
-				}
                 var player = EvoApplication.PlayerCharacter as Character.Player.PlayerCharacter;
-				// Only within 3.5 world units of the player does the item go into inventory, grant
-				// resources and get destroyed.
+				// Only within 3.5 world units of the player does the item score, go into inventory,
+				// grant resources and get destroyed; a click from farther leaves it in place.
 				if(Vector3.Distance (transform.position, player.transform.position) < 3.5f)
 				{
+					if(Points != 0)
+					{
+						StateManager.LevelStates.MiscPoints += Points;
+					}
                     REFACTOR_LEGACY_TODO.PlayFeedbackSound(FeedbackSound.ItemPickedUp);
 					if (Type == PickupType.GlobalInventory)
 					{
@@ -51,8 +49,8 @@ namespace Evolution.IndianHunter.World
 							ResourceManager.Instance.AddResource(resource.Type, resource.Amount);
 						}
 					}
-					// Destroying the object ends the pickup, so each item grants its inventory and
-					// resources only once.
+					// Destroying the object ends the pickup, so each item grants its points, inventory
+					// and resources only once.
 					Destroy(gameObject);
 				}
 			}
