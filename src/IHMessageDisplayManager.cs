@@ -61,7 +61,8 @@ public class IHMessageDisplayManager : MonoBehaviour
     private void ShowMessage(Message message)
     {
         GameObject messagePrefab;
-        // Message types with no mapped prefab are dropped without display.
+        // Message types with no mapped prefab are dropped without display, and the next queued
+        // message is shown in their place.
         MessageTypeToPrefabMapper.TryGetValue(message.Type, out messagePrefab);
         if (messagePrefab != null)
         {
@@ -71,6 +72,10 @@ public class IHMessageDisplayManager : MonoBehaviour
             // Each shown message calls back here, which is how the queue advances one message at a
             // time.
             messageB.MessageShown += OnMessageShown;
+        }
+        else
+        {
+            OnMessageShown();
         }
     }
 

@@ -283,10 +283,13 @@ namespace Game.Tests
 		public void NewMessagePopupsOfALoginShowOneAtATime()
 		{
 			SignUp("Popup Watcher");
+			// The second one is of a type without a popup: it is passed over.
 			Web.InsertMessage(Combat(1000100, "Grey Wolf", 3, "5"));
+			Web.InsertMessage(new Message { TextKey = "IH_CHALLENGE_WON", Type = MessageType.News, TimeStamp = 1000150 });
 			Web.InsertMessage(Combat(1000200, "Red Hawk", -2, "-4"));
 			Settle();
 			GameObject anchor = MenuUI().transform.Find("NewMessages").gameObject;
+			anchor.GetComponent<IHMessageDisplayManager>().MessageTypeToPrefabMapper.Remove(MessageType.News);
 
 			// As a login's data loading (over the map) asks for the unread messages: the first
 			// shows, the next waits for its click.
