@@ -177,6 +177,37 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void TutorialConditionsKeepTheirResultThroughOtherActionsAndResources()
+		{
+			const string channel = "RULES_TEST";
+			var stock = Evolution.IndianHunter.World.Resources.ResourceManager.Instance;
+			int now = Evolution.IndianHunter.Web.IHWebserviceManager.Instance.NormalizedTime;
+			var skin = new Evolution.IndianHunter.World.Resources.HarvestableInfo { Id = 901, Resource = ResourceType.Skin, StartTime = now - 100, HarvestingTime = 10 };
+			var wood = new Evolution.IndianHunter.World.Resources.HarvestableInfo { Id = 902, Resource = ResourceType.Wood, StartTime = now - 100, HarvestingTime = 10 };
+			var step = new QuestManager(null).Add(new QuestInfo(1, conditions: new ConditionInfo[] {
+				new Evolution.IndianHunter.Tutorials.Conditions.ActiveUIStateConditionInfo(StateManager.ActiveUI),
+				new Evolution.IndianHunter.Tutorials.Conditions.WaitForResourceCollectionConditionInfo(ResourceType.Skin),
+				new ActionConditionInfo(channel, "GO", ActionState.Stopped) }) { Name = "RULES_TUTORIAL" });
+			step.Start();
+			try
+			{
+				// The skin gets ready, then the wood; another MISC action than a screen change follows.
+				stock.HarvestingItems.Add(skin);
+				stock.HarvestingItems.Add(wood);
+				EngineHost.Step();
+				new ActionData(this, "LEVEL_01_TARGET_HITS", ActionState.Exclusive, 1).Send("MISC");
+				new ActionData(this, "GO", ActionState.Stopped).Send(channel);
+				Assert.Equal(QuestState.Completed, step.State);
+			}
+			finally
+			{
+				stock.HarvestingItems.Remove(skin);
+				stock.HarvestingItems.Remove(wood);
+				step.Stop();
+			}
+		}
+
 		static List<string[]> ReadAll(CSVReader csv)
 		{
 			var rows = new List<string[]>();

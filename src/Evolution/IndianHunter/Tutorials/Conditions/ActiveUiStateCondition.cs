@@ -5,8 +5,8 @@ namespace Evolution.IndianHunter.Tutorials.Conditions {
     using UnityEngine;
     
     /// <summary>
-    /// Completes while the active UI matches _uiState. Every MISC action updates it, including ones
-    /// that are not screen changes.
+    /// Completes while the active UI matches _uiState. Every MISC action updates it from the active
+    /// UI, including ones that are not screen changes.
     /// </summary>
     class ActiveUiStateCondition : TutorialConditionBase {
         UIState _uiState;
@@ -23,7 +23,7 @@ namespace Evolution.IndianHunter.Tutorials.Conditions {
         }
 
         private void OnActiveUIChange(ActionData obj) {
-            Completed = obj.Name == _uiState.ToString();
+            Completed = StateManager.ActiveUI == _uiState;
         }
 
         protected override void Stop() {

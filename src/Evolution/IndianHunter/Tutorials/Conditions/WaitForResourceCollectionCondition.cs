@@ -26,8 +26,8 @@ namespace Evolution.IndianHunter.Tutorials.Conditions
             List<HarvestableInfo> _harvestedItems = ResourceManager.Instance.HarvestingItems;
             Debug.Log("Checking if resource is ready to collect...");
             Completed = _harvestedItems.Find(hInfo => hInfo.ReadyToCollect && hInfo.Resource == _info.ResType) != null;
-            // Subscribes after the initial check; an event for another resource type sets
-            // Completed back to false.
+            // Subscribes after the initial check; an event for another resource type leaves
+            // Completed as it is.
             ResourceManager.Instance.ReadyToCollect += OnResourceReadyToCollect;
         }
 
@@ -36,7 +36,8 @@ namespace Evolution.IndianHunter.Tutorials.Conditions
             Debug.Log("Resource ready to collect : " + harvestableInfo);
             Debug.Log("Resource ready to collect : " + harvestableInfo.HType);
             Debug.Log("Resource ready to collect : " + harvestableInfo.Resource);
-            Completed = harvestableInfo.Resource == _info.ResType;
+            if (harvestableInfo.Resource == _info.ResType)
+                Completed = true;
         }
 
         protected override void Stop()
