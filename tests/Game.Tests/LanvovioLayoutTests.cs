@@ -124,6 +124,15 @@ namespace Game.Tests
 			Assert.True(container.AddChild(button, new Button()));
 			Assert.False(container.AddChild(button, "not a control"));
 			Assert.Throws<CoreException>(() => new Container().AddChild(button));
+
+			// Removed children are disposed (and leave the registry) only when asked.
+			var list = new Container();
+			list.AddChild(new Button("kept"));
+			list.RemoveChilds<Button>();
+			Assert.True(UIContext.Instance.Contains("kept"));
+			list.AddChild(new Button("gone"));
+			list.RemoveChilds<Button>(true);
+			Assert.False(UIContext.Instance.Contains("gone"));
 		}
 
 		[Fact]

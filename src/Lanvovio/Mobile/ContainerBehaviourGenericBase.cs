@@ -148,7 +148,7 @@ namespace Lanvovio.Mobile
             {
                 RemoveChild(child);
                 IDisposable d = child as IDisposable;
-                if (child is IDisposable) d.Dispose();
+                if (dispose && d != null) d.Dispose();
             }
             return removed;
         }

@@ -45,9 +45,8 @@ namespace Evolution.IndianHunter.GUI.Controls
 				var border = Resources.Load("UI/lexikon/buttonborder") as Texture;
 				_Border.Visible = true;
 				_Border.Texture = border;
-				
-				base.LoadAssets();
 			}
+			base.LoadAssets();
 		}
 	}
 }
