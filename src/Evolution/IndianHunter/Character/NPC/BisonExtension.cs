@@ -484,6 +484,7 @@ namespace Evolution.IndianHunter.Character.NPC {
                 if ((newLifePoints < 0) ) {
                     newLifePoints = 0;
                 }
+                Lifepoints = newLifePoints;
 
                 int deltaLifepoints = oldLifepoints - newLifePoints;
 
